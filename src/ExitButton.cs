@@ -1,0 +1,21 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ExitButton : MonoBehaviour
+{
+
+    private Button button;
+
+    /// <summary>
+    /// Hides itself on the first frame.
+    /// </summary>
+    private void Start() {
+        button = GetComponent<Button>();
+        gameObject.SetActive(false);
+    }
+
+    private void OnButtonClick(){
+        Application.Quit();
+    }
+
+}

@@ -1,0 +1,9 @@
+namespace Pelsara.Mirage.Configs.Abilities
+{
+	/// <summary>
+	/// Adds no members; all behaviour comes from EnumExtensions over AbilityEffectType.
+	/// </summary>
+	public class AbilityEffectTypeExtensions : EnumExtensions<AbilityEffectType>
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace Pelsara.Mirage.Configs
+{
+    /// <summary>
+    /// Binds the shared enum extension helpers to StatusEffect.
+    /// </summary>
+    public class StatsEffectExtensions : EnumExtensions<StatusEffect> { }
+}

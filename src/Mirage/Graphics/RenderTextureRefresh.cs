@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace Pelsara.Mirage.Graphics
+{
+	/// <summary>
+	/// Keeps a serialized camera reference and a full-screen flag.
+	/// </summary>
+	public class RenderTextureRefresh : MonoBehaviour
+	{
+		[SerializeField]
+		private Camera cam;
+		private bool fullScreen;
+	}
+}

@@ -1,0 +1,12 @@
+using Pelsara.Framework.CommandHandling;
+
+namespace Pelsara.Mirage.Multiplayer.Socket.MessageData {
+	/// <summary>
+	/// One owned card with its level and experience.
+	/// </summary>
+	public class CollectionData {
+		public string cardId;
+		public int level;
+		public int exp;
+	}
+}

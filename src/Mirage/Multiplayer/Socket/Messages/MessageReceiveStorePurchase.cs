@@ -1,0 +1,14 @@
+using Pelsara.Obbetro.Messages;
+using Pelsara.Mirage.Multiplayer.Socket.MessageData;
+
+namespace Pelsara.Mirage.Multiplayer.Socket.Messages
+{
+	/// <summary>
+	/// Purchase result: updated quests and granted rewards.
+	/// </summary>
+	public class MessageReceiveStorePurchase
+	{
+		public string[][] quests;
+		public ReceivedRewardsData rewards;
+	}
+}

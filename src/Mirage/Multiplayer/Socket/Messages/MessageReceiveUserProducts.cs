@@ -1,0 +1,14 @@
+using Pelsara.Obbetro.Messages;
+using Pelsara.Mirage.Multiplayer.Socket.Constants;
+using Pelsara.Mirage.Multiplayer.Socket.MessageData;
+
+namespace Pelsara.Mirage.Multiplayer.Socket.Messages
+{
+	/// <summary>
+	/// Reuses the UserProductData shape unchanged.
+	/// </summary>
+	public class MessageReceiveUserProducts : UserProductData
+	{
+
+	}
+}

@@ -1,0 +1,23 @@
+using Pelsara.Obbetro.Messages;
+using Obbetro;
+using Pelsara.Obbetro.Serialization;
+using Pelsara.Obbetro.Constraints;
+using Pelsara.Mirage.Multiplayer.Socket.Constants;
+
+namespace Pelsara.Mirage.Multiplayer.Socket.Messages
+{
+	/// <summary>
+	/// Withdraws a pending challenge; the token must be the one the server issued for it.
+	/// </summary>
+	public class MessageSendChallengeCancel : BaseSocketMessage
+	{
+		public override int MessageTypeID => 142;
+
+		public MessageSendChallengeCancel(string token)
+		{
+			var data = new JSONObject();
+			data.AddField("token", token);
+			this.data = data;
+		}
+	}
+}

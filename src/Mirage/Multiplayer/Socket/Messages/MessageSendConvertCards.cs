@@ -1,0 +1,22 @@
+using Pelsara.Obbetro.Messages;
+using Obbetro;
+using Pelsara.Obbetro.Serialization;
+using Pelsara.Mirage.Multiplayer.Socket.Constants;
+using Pelsara.Obbetro.Constraints;
+
+namespace Pelsara.Mirage.Multiplayer.Socket.Messages
+{
+	/// <summary>
+	/// Asks the server to convert cards. The payload is an empty object, not null.
+	/// </summary>
+	public class MessageSendConvertCards : BaseSocketMessage
+	{
+		public override int MessageTypeID => 72;
+
+		public MessageSendConvertCards()
+		{
+			var data = new JSONObject();
+			this.data = data;
+		}
+	}
+}

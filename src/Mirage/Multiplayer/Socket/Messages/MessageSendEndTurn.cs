@@ -1,0 +1,21 @@
+using Pelsara.Obbetro.Constraints;
+using Pelsara.Mirage.Multiplayer.Socket.Constants;
+using Obbetro;
+using Pelsara.Obbetro.Serialization;
+using Pelsara.Mirage.Multiplayer.Socket.MessageData;
+
+namespace Pelsara.Mirage.Multiplayer.Socket.Messages
+{
+	/// <summary>
+	/// Ends this player's turn. The base constructor has already set the echo field.
+	/// </summary>
+	public class MessageSendEndTurn : SendMatchMessage
+	{
+		public override int MessageTypeID => 81;
+
+		public MessageSendEndTurn(string matchId)
+		{
+			data.AddField("matchId", matchId);
+		}
+	}
+}

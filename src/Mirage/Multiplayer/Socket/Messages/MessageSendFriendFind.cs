@@ -1,0 +1,23 @@
+using Pelsara.Obbetro.Messages;
+using Obbetro;
+using Pelsara.Obbetro.Serialization;
+using Pelsara.Obbetro.Constraints;
+using Pelsara.Mirage.Multiplayer.Socket.Constants;
+
+namespace Pelsara.Mirage.Multiplayer.Socket.Messages
+{
+	/// <summary>
+	/// Looks up a user by uid; the reply arrives as MessageReceiveFriendFound.
+	/// </summary>
+	public class MessageSendFriendFind : BaseSocketMessage
+	{
+		public override int MessageTypeID => 132;
+
+		public MessageSendFriendFind(string uid)
+		{
+			var data = new JSONObject();
+			data.AddField("uid", uid);
+			this.data = data;
+		}
+	}
+}

@@ -1,0 +1,23 @@
+using Pelsara.Obbetro.Messages;
+using Obbetro;
+using Pelsara.Obbetro.Serialization;
+using Pelsara.Obbetro.Constraints;
+using Pelsara.Mirage.Multiplayer.Socket.Constants;
+
+namespace Pelsara.Mirage.Multiplayer.Socket.Messages
+{
+	/// <summary>
+	/// Sends a friend request to the user with this uid.
+	/// </summary>
+	public class MessageSendFriendRequest : BaseSocketMessage
+	{
+		public override int MessageTypeID => 133;
+
+		public MessageSendFriendRequest(string uid)
+		{
+			var data = new JSONObject();
+			data.AddField("uid", uid);
+			this.data = data;
+		}
+	}
+}

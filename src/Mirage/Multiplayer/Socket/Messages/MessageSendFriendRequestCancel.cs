@@ -1,0 +1,23 @@
+using Pelsara.Obbetro.Messages;
+using Obbetro;
+using Pelsara.Obbetro.Serialization;
+using Pelsara.Obbetro.Constraints;
+using Pelsara.Mirage.Multiplayer.Socket.Constants;
+
+namespace Pelsara.Mirage.Multiplayer.Socket.Messages
+{
+	/// <summary>
+	/// Withdraws a friend request this client sent earlier to uid.
+	/// </summary>
+	public class MessageSendFriendRequestCancel : BaseSocketMessage
+	{
+		public override int MessageTypeID => 135;
+
+		public MessageSendFriendRequestCancel(string uid)
+		{
+			var data = new JSONObject();
+			data.AddField("uid", uid);
+			this.data = data;
+		}
+	}
+}

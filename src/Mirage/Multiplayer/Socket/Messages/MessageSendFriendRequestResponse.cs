@@ -1,0 +1,24 @@
+using Pelsara.Obbetro.Messages;
+using Obbetro;
+using Pelsara.Obbetro.Serialization;
+using Pelsara.Obbetro.Constraints;
+using Pelsara.Mirage.Multiplayer.Socket.Constants;
+
+namespace Pelsara.Mirage.Multiplayer.Socket.Messages
+{
+	/// <summary>
+	/// Accepts or declines a request received from uid; the flag goes as "accept".
+	/// </summary>
+	public class MessageSendFriendRequestResponse : BaseSocketMessage
+	{
+		public override int MessageTypeID => 134;
+
+		public MessageSendFriendRequestResponse(string uid, bool accept)
+		{
+			var data = new JSONObject();
+			data.AddField("uid", uid);
+			data.AddField("accept", accept);
+			this.data = data;
+		}
+	}
+}

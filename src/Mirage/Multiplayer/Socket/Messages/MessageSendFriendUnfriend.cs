@@ -1,0 +1,24 @@
+using Pelsara.Obbetro.Messages;
+using Obbetro;
+using Pelsara.Obbetro.Serialization;
+using Pelsara.Obbetro.Constraints;
+using Pelsara.Mirage.Multiplayer.Socket.Constants;
+
+namespace Pelsara.Mirage.Multiplayer.Socket.Messages
+{
+	/// <summary>
+	/// Removes uid from this user's friends; the other side receives
+	/// MessageReceiveFriendUnfriended.
+	/// </summary>
+	public class MessageSendFriendUnfriend : BaseSocketMessage
+	{
+		public override int MessageTypeID => 137;
+
+		public MessageSendFriendUnfriend(string uid)
+		{
+			var data = new JSONObject();
+			data.AddField("uid", uid);
+			this.data = data;
+		}
+	}
+}

@@ -1,0 +1,23 @@
+using Pelsara.Obbetro.Messages;
+using Obbetro;
+using Pelsara.Obbetro.Constraints;
+using Pelsara.Obbetro.Serialization;
+using Pelsara.Mirage.Multiplayer.Socket.Constants;
+
+namespace Pelsara.Mirage.Multiplayer.Socket.Messages
+{
+	/// <summary>
+	/// Turns server-pushed friend updates on or off; sent as the "active" field.
+	/// </summary>
+	public class MessageSendFriendUpdates : BaseSocketMessage
+	{
+		public override int MessageTypeID => 130;
+
+		public MessageSendFriendUpdates(bool enabled)
+		{
+			var data = new JSONObject();
+			data.AddField("active", enabled);
+			this.data = data;
+		}
+	}
+}

@@ -1,0 +1,23 @@
+using Pelsara.Obbetro.Messages;
+using Obbetro;
+using Pelsara.Obbetro.Serialization;
+using Pelsara.Mirage.Multiplayer.Socket.Constants;
+using Pelsara.Obbetro.Constraints;
+
+namespace Pelsara.Mirage.Multiplayer.Socket.Messages
+{
+	/// <summary>
+	/// Fuses the card with this template id; it goes under the "cardId" key.
+	/// </summary>
+	public class MessageSendFuseCard : BaseSocketMessage
+	{
+		public override int MessageTypeID => 70;
+
+		public MessageSendFuseCard(string templateId)
+		{
+			var data = new JSONObject();
+			data.AddField("cardId", templateId);
+			this.data = data;
+		}
+	}
+}

@@ -1,0 +1,21 @@
+using Obbetro;
+using Pelsara.Obbetro.Constraints;
+using Pelsara.Mirage.Multiplayer.Socket.Constants;
+using Pelsara.Obbetro.Serialization;
+using Pelsara.Mirage.Multiplayer.Socket.MessageData;
+
+namespace Pelsara.Mirage.Multiplayer.Socket.Messages
+{
+	/// <summary>
+	/// Forfeits the match; the request carries a fresh echo id from the base class.
+	/// </summary>
+	public class MessageSendMatchForfeit : SendMatchMessage
+	{
+		public override int MessageTypeID => 82;
+
+		public MessageSendMatchForfeit(string matchId)
+		{
+			data.AddField("matchId", matchId);
+		}
+	}
+}

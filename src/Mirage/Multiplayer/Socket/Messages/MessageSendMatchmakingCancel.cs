@@ -1,0 +1,20 @@
+using Pelsara.Obbetro.Messages;
+using Pelsara.Obbetro.Serialization;
+using Pelsara.Obbetro.Constraints;
+using Pelsara.Mirage.Multiplayer.Socket.Constants;
+
+namespace Pelsara.Mirage.Multiplayer.Socket.Messages
+{
+	/// <summary>
+	/// Leaves the matchmaking queue. No payload is set.
+	/// </summary>
+	public class MessageSendMatchmakingCancel : BaseSocketMessage
+	{
+		public override int MessageTypeID => 51;
+
+		public MessageSendMatchmakingCancel()
+		{
+
+		}
+	}
+}

@@ -1,0 +1,25 @@
+using Pelsara.Obbetro.Messages;
+using Obbetro;
+using Pelsara.Obbetro.Serialization;
+using Pelsara.Obbetro.Constraints;
+using Pelsara.Mirage.Multiplayer.Socket.Constants;
+
+namespace Pelsara.Mirage.Multiplayer.Socket.Messages
+{
+	/// <summary>
+	/// Joins matchmaking with a deck and a mode; confirmation comes as
+	/// MessageReceiveMatchmakingStarted.
+	/// </summary>
+	public class MessageSendMatchmakingStart : BaseSocketMessage
+	{
+		public override int MessageTypeID => 50;
+
+		public MessageSendMatchmakingStart(string selectedDeckId, string gameMode)
+		{
+			var data = new JSONObject();
+			data.AddField("deckId", selectedDeckId);
+			data.AddField("mode", gameMode);
+			this.data = data;
+		}
+	}
+}

@@ -1,0 +1,24 @@
+using Pelsara.Obbetro.Messages;
+using Obbetro;
+using Pelsara.Obbetro.Constraints;
+using Pelsara.Obbetro.Serialization;
+using Pelsara.Mirage.Multiplayer.Socket.Constants;
+
+namespace Pelsara.Mirage.Multiplayer.Socket.Messages
+{
+	/// <summary>
+	/// Plays the card at cardIndex onto targetIndex. The indices are positions the server resolves,
+	/// not ids.
+	/// </summary>
+	public class MessageSendPlayCard : SendMatchMessage
+	{
+		public override int MessageTypeID => 83;
+
+		public MessageSendPlayCard(string matchId, int cardIndex, int targetIndex)
+		{
+			data.AddField("matchId", matchId);
+			data.AddField("cardIndex", cardIndex);
+			data.AddField("targetIndex", targetIndex);
+		}
+	}
+}

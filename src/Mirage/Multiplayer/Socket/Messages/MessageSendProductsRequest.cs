@@ -1,0 +1,25 @@
+using Pelsara.Obbetro.Messages;
+using Obbetro;
+using Pelsara.Obbetro.Serialization;
+using Pelsara.Obbetro.Constraints;
+using Pelsara.Mirage.Multiplayer.Socket.Constants;
+
+namespace Pelsara.Mirage.Multiplayer.Socket.Messages
+{
+	/// <summary>
+	/// Requests products for one store in a given currency code, sent as "store" and
+	/// "currencyCode".
+	/// </summary>
+	public class MessageSendProductsRequest : BaseSocketMessage
+	{
+		public override int MessageTypeID => 109;
+
+		public MessageSendProductsRequest(string shopId, string currency)
+		{
+			var data = new JSONObject();
+			data.AddField("store", shopId);
+			data.AddField("currencyCode", currency);
+			this.data = data;
+		}
+	}
+}

@@ -1,0 +1,22 @@
+using Pelsara.Obbetro.Messages;
+using Obbetro;
+using Pelsara.Obbetro.Serialization;
+using Pelsara.Obbetro.Constraints;
+using Pelsara.Mirage.Multiplayer.Socket.Constants;
+
+namespace Pelsara.Mirage.Multiplayer.Socket.Messages
+{
+	/// <summary>
+	/// Cancels the quest at questIndex, a position in the player's quest list.
+	/// </summary>
+	public class MessageSendQuestCancel : BaseSocketMessage
+	{
+		public override int MessageTypeID => 112;
+
+		public MessageSendQuestCancel(int questIndex)
+		{
+			data = new JSONObject();
+			data.AddField("questIndex", questIndex);
+		}
+	}
+}

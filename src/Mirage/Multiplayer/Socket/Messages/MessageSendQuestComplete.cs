@@ -1,0 +1,22 @@
+using Obbetro;
+using Pelsara.Obbetro.Serialization;
+using Pelsara.Obbetro.Constraints;
+using Pelsara.Mirage.Multiplayer.Socket.Constants;
+using Pelsara.Obbetro.Messages;
+
+namespace Pelsara.Mirage.Multiplayer.Socket.Messages
+{
+	/// <summary>
+	/// Claims the quest at questIndex, the same indexing as a cancel.
+	/// </summary>
+	public class MessageSendQuestComplete : BaseSocketMessage
+	{
+		public override int MessageTypeID => 110;
+
+		public MessageSendQuestComplete(int questIndex)
+		{
+			data = new JSONObject();
+			data.AddField("questIndex", questIndex);
+		}
+	}
+}

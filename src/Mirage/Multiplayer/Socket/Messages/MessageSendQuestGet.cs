@@ -1,0 +1,20 @@
+using Pelsara.Obbetro.Messages;
+using Obbetro;
+using Pelsara.Obbetro.Serialization;
+using Pelsara.Obbetro.Constraints;
+using Pelsara.Mirage.Multiplayer.Socket.Constants;
+
+namespace Pelsara.Mirage.Multiplayer.Socket.Messages
+{
+	/// <summary>
+	/// Requests the quest list; the message has no payload.
+	/// </summary>
+	public class MessageSendQuestGet : BaseSocketMessage
+	{
+		public override int MessageTypeID => 114;
+
+		public MessageSendQuestGet()
+		{
+		}
+	}
+}

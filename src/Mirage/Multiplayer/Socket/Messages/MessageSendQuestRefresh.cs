@@ -1,0 +1,20 @@
+using Pelsara.Obbetro.Messages;
+using Obbetro;
+using Pelsara.Obbetro.Serialization;
+using Pelsara.Obbetro.Constraints;
+using Pelsara.Mirage.Multiplayer.Socket.Constants;
+
+namespace Pelsara.Mirage.Multiplayer.Socket.Messages
+{
+	/// <summary>
+	/// Requests a quest refresh; the message has no payload.
+	/// </summary>
+	public class MessageSendQuestRefresh : BaseSocketMessage
+	{
+		public override int MessageTypeID => 116;
+
+		public MessageSendQuestRefresh()
+		{
+		}
+	}
+}

@@ -1,0 +1,22 @@
+using Pelsara.Obbetro.Messages;
+using Obbetro;
+using Pelsara.Obbetro.Constraints;
+using Pelsara.Obbetro.Serialization;
+using Pelsara.Mirage.Multiplayer.Socket.Constants;
+
+namespace Pelsara.Mirage.Multiplayer.Socket.Messages
+{
+	/// <summary>
+	/// Recycles the card at cardIndex in the player's hand for this match.
+	/// </summary>
+	public class MessageSendRecycleCard : SendMatchMessage
+	{
+		public override int MessageTypeID => 84;
+
+		public MessageSendRecycleCard(string matchId, int cardIndex)
+		{
+			data.AddField("matchId", matchId);
+			data.AddField("cardIndex", cardIndex);
+		}
+	}
+}

@@ -1,0 +1,23 @@
+using Pelsara.Obbetro.Messages;
+using Obbetro;
+using Pelsara.Obbetro.Serialization;
+using Pelsara.Obbetro.Constraints;
+using Pelsara.Mirage.Multiplayer.Socket.Constants;
+
+namespace Pelsara.Mirage.Multiplayer.Socket.Messages
+{
+	/// <summary>
+	/// Buys the shop package with this id.
+	/// </summary>
+	public class MessageSendShopBuy : BaseSocketMessage
+	{
+		public override int MessageTypeID => 100;
+
+		public MessageSendShopBuy(string packageID)
+		{
+			var data = new JSONObject();
+			data.AddField("packageId", packageID);
+			this.data = data;
+		}
+	}
+}

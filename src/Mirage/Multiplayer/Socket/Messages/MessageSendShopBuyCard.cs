@@ -1,0 +1,23 @@
+using Pelsara.Obbetro.Messages;
+using Obbetro;
+using Pelsara.Obbetro.Serialization;
+using Pelsara.Obbetro.Constraints;
+using Pelsara.Mirage.Multiplayer.Socket.Constants;
+
+namespace Pelsara.Mirage.Multiplayer.Socket.Messages
+{
+	/// <summary>
+	/// Buys a card offer by its index in the current offer list.
+	/// </summary>
+	public class MessageSendShopBuyCard : BaseSocketMessage
+	{
+		public override int MessageTypeID => 101;
+
+		public MessageSendShopBuyCard(int offerIndex)
+		{
+			var data = new JSONObject();
+			data.AddField("offerIndex", offerIndex);
+			this.data = data;
+		}
+	}
+}

@@ -1,0 +1,24 @@
+using Pelsara.Obbetro.Messages;
+using Obbetro;
+using Pelsara.Obbetro.Serialization;
+using Pelsara.Obbetro.Constraints;
+using Pelsara.Mirage.Multiplayer.Socket.Constants;
+
+namespace Pelsara.Mirage.Multiplayer.Socket.Messages
+{
+	/// <summary>
+	/// Starts a single-player stage with the chosen deck.
+	/// </summary>
+	public class MessageSendSingleplayerStart : BaseSocketMessage
+	{
+		public override int MessageTypeID => 55;
+
+		public MessageSendSingleplayerStart(string selectedDeckId, string stageId)
+		{
+			var data = new JSONObject();
+			data.AddField("deckId", selectedDeckId);
+			data.AddField("stageId", stageId);
+			this.data = data;
+		}
+	}
+}

@@ -1,0 +1,23 @@
+using Pelsara.Obbetro.Messages;
+using Obbetro;
+using Pelsara.Obbetro.Serialization;
+using Pelsara.Mirage.Multiplayer.Socket.Constants;
+using Pelsara.Obbetro.Constraints;
+
+namespace Pelsara.Mirage.Multiplayer.Socket.Messages
+{
+	/// <summary>
+	/// Unlocks the card with this template id, sent under the "cardId" key.
+	/// </summary>
+	public class MessageSendUnlockCard : BaseSocketMessage
+	{
+		public override int MessageTypeID => 71;
+
+		public MessageSendUnlockCard(string templateId)
+		{
+			var data = new JSONObject();
+			data.AddField("cardId", templateId);
+			this.data = data;
+		}
+	}
+}

@@ -1,0 +1,20 @@
+using Pelsara.Obbetro.Messages;
+using Obbetro;
+using Pelsara.Obbetro.Serialization;
+using Pelsara.Obbetro.Constraints;
+using Pelsara.Mirage.Multiplayer.Socket.Constants;
+
+namespace Pelsara.Mirage.Multiplayer.Socket.Messages
+{
+	/// <summary>
+	/// Asks for the user's products; the reply is MessageReceiveUserProducts.
+	/// </summary>
+	public class MessageSendUserProductsRequest : BaseSocketMessage
+	{
+		public override int MessageTypeID => 108;
+
+		public MessageSendUserProductsRequest()
+		{
+		}
+	}
+}

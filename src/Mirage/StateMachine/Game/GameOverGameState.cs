@@ -1,0 +1,10 @@
+namespace Pelsara.Mirage.StateMachine.Game
+{
+    /// <summary>
+    /// Concrete game flow state; created once by the machine.
+    /// </summary>
+    public class GameOverGameState : GameState
+    {
+
+    }
+}

@@ -1,0 +1,10 @@
+namespace Pelsara.Mirage.StateMachine.Game
+{
+    /// <summary>
+    /// Concrete game flow transition; its edges come from CreateTransition.
+    /// </summary>
+    public class StartGameTransition : GameTransition
+    {
+
+    }
+}

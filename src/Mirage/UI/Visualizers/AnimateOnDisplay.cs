@@ -1,0 +1,30 @@
+using DG.Tweening;
+using UnityEngine;
+
+namespace Pelsara.Mirage.UI.Visualizers
+{
+    public class AnimateOnDisplay : MonoBehaviour, IDataVisualizer
+    {
+        [SerializeField] private Transform transformToAnimate;
+        [SerializeField] private Vector3 relativePositionFrom;
+        [SerializeField] private float duration;
+        [SerializeField] private Ease easeType;
+
+        public void Create() {}
+
+        /// <summary>
+        /// Each display moves the transform from relativePositionFrom to its current local
+        /// position, using the configured ease.
+        /// </summary>
+        public void Display()
+        {
+            transformToAnimate
+                .DOLocalMove(relativePositionFrom, duration)
+                .From()
+                .SetEase(easeType);
+        }
+
+        public void Release() {}
+        public void Reset() {}
+    }
+}

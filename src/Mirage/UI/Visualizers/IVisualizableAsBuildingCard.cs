@@ -1,0 +1,10 @@
+namespace Pelsara.Mirage.UI.Visualizers
+{
+    /// <summary>
+    /// Building cards add only Strength to the card contract.
+    /// </summary>
+    public interface IVisualizableAsBuildingCard : IVisualizableAsCard, ICardName, ILocalizationKey, ICardKingdom
+    {
+        int Strength { get; }
+    }
+}

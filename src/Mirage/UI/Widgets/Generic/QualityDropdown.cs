@@ -1,0 +1,124 @@
+using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Framework.Localization;
+using Pelsara.Framework.UserInterface;
+using Pelsara.Mirage.Multiplayer;
+using Pelsara.Mirage.UI.Windows.Options;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Pelsara.Mirage.UI.Widgets.Generic
+{
+    /// <summary>
+    /// Options dropdown for the Unity quality level. The saved level is applied when the window is
+    /// initialized.
+    /// </summary>
+    public class QualityDropdown : MonoBehaviour, IOnWindowInitialized, IOnWindowShow, IOnBackButtonPressed
+    {
+        private ServiceReference<StormboundLocalizationService> localization;
+
+        [SerializeField]
+        private TMPro.TMP_Dropdown dropdown;
+
+        [SerializeField]
+        private TMPro.TextMeshProUGUI currentLabel;
+
+        /// <summary>
+        /// Only quality levels with these names get an option. Any other level name is skipped.
+        /// </summary>
+        private Dictionary<string, string> qualityLevelToLocalizationKey = new Dictionary<string, string>() {
+            { "Low", "options_quality_low" },
+            { "Medium", "options_quality_medium" },
+            { "High", "options_quality_high" }
+        };
+
+        private ServiceReference<UserDataService> userDataService;
+
+        public void Start()
+        {
+            dropdown.onValueChanged.AddListener(OnQualityLevelPicked);
+
+            localization.Reference.OnLanguageChangeEvent += OnLanguageChanged;
+        }
+
+        private void OnLanguageChanged(ILocalizationService obj)
+        {
+            RepopulateOptions();
+        }
+
+        private void OnDestroy()
+        {
+            dropdown.onValueChanged.RemoveAllListeners();
+        }
+
+        public void OnWindowInitialized(Pelsara.Framework.UserInterface.Window window)
+        {
+            RepopulateOptions();
+            UpdateQualityAccordingToSaveData();
+        }
+
+        public void OnWindowShow()
+        {
+            dropdown.Hide();
+            RepopulateOptions();
+        }
+
+        private void RepopulateOptions()
+        {
+            dropdown.ClearOptions();
+
+            for(int i = 0; i < QualitySettings.names.Length; i++)
+            {
+                // Skipped names shift the option positions, so option positions match quality
+                // indexes only when every level name is in the map.
+                if(this.qualityLevelToLocalizationKey.ContainsKey(QualitySettings.names[i]))
+                {
+                    var key = this.qualityLevelToLocalizationKey[QualitySettings.names[i]];
+                    dropdown.options.Add(new TMPro.TMP_Dropdown.OptionData(localization.Reference.GetString(key)));
+                    if(i == QualitySettings.GetQualityLevel())
+                    {
+                        // The Unity quality index is used as the option position. This holds only
+                        // when no level was skipped.
+                        dropdown.value = i;
+                    }
+                }
+            }
+
+            UpdateDisplayedValue();
+        }
+
+        private void UpdateDisplayedValue()
+        {
+            if(dropdown.options.Count == 0)
+            {
+                return;
+            }
+
+            currentLabel.text = dropdown.options[dropdown.value].text;
+        }
+
+        private static void UpdateQualityAccordingToSaveData()
+        {
+            // If nothing is saved, the current quality level is used, so the call leaves it
+            // unchanged.
+            int value = Data.DataStorage<OptionsDataKey>.GetData<int>(OptionsDataKey.QualityLevel,
+                                                                            QualitySettings.GetQualityLevel());
+
+            QualitySettings.SetQualityLevel(value);
+        }
+
+        private void OnQualityLevelPicked(int index)
+        {
+            // The option index is saved as the quality level and then applied through the same
+            // load path used at startup.
+            Data.DataStorage<OptionsDataKey>.SetData(OptionsDataKey.QualityLevel, index);
+            dropdown.value = index;
+            UpdateQualityAccordingToSaveData();
+            UpdateDisplayedValue();
+        }
+
+        public void OnBackButtonPressed()
+        {
+            dropdown.Hide();
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using Pelsara.Mirage.IAP;
+using Pelsara.Mirage.Cards;
+using Pelsara.Mirage.Reference;
+using Pelsara.Mirage.UI.Messages;
+using Pelsara.Mirage.UI.Visualizers;
+using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Framework.UserInterface;
+using Pelsara.Framework.Messaging;
+
+namespace Pelsara.Mirage.UI.Windows.Shop
+{
+    /// <summary>
+    /// Binds DailyOfferVisualizer to wildcard offers; all of its behavior is inherited.
+    /// </summary>
+    public class WildcardOfferVisualizer : DailyOfferVisualizer<WildcardOffer>
+    {
+
+    }
+}

@@ -1,0 +1,12 @@
+namespace Promises
+{
+    /// <summary>
+    /// Pending is 0, so a default state reads as pending.
+    /// </summary>
+    public enum PromiseState
+    {
+        Pending,
+        Rejected,
+        Resolved
+    }
+}
