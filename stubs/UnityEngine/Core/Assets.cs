@@ -1,0 +1,116 @@
+// Stands in for Unity's blank asset types (TextAsset, Sprite, Texture, AudioClip, Material, Shader, ...), WWW and the Android bridge.
+using System;
+using System.Collections;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        [NonSerialized] private byte[] data = new byte[0];
+        public TextAsset() { }
+        public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text ?? ""); }
+        internal TextAsset(byte[] bytes) { data = bytes; }
+        public string text { get { return Encoding.UTF8.GetString(data); } }
+        public byte[] bytes { get { return data; } }
+        public override string ToString() { return text; }
+    }
+
+    public class Texture : Object
+    {
+        public int width;
+        public int height;
+    }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D() { }
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+    }
+
+    public class Sprite : Object
+    {
+        public Texture2D texture;
+        public Rect rect;
+        public Vector2 pivot;
+        public float pixelsPerUnit = 100f;
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+        {
+            return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
+        }
+    }
+
+    public class AudioClip : Object
+    {
+        public float length;
+    }
+
+    public class Shader : Object
+    {
+        public static Shader Find(string name) { return new Shader { name = name }; }
+    }
+
+    public class Material : Object
+    {
+        public Shader shader;
+        public Color color = Color.white;
+        public Material() { }
+        public Material(Shader shader) { this.shader = shader; }
+        public Material(Material source) { shader = source.shader; color = source.color; name = source.name; }
+    }
+
+    public class Mesh : Object { }
+
+    public class RuntimeAnimatorController : Object { }
+
+    public class WWW : CustomYieldInstruction, IDisposable
+    {
+        private byte[] data;
+        public string url { get; }
+        public string error { get; private set; }
+        public bool isDone { get { return true; } }
+
+        public WWW(string url)
+        {
+            this.url = url;
+            try
+            {
+                string path = url.StartsWith("file://") ? new Uri(url).LocalPath : url;
+                if (File.Exists(path)) data = File.ReadAllBytes(path);
+                else
+                    using (var client = new System.Net.Http.HttpClient())
+                        data = client.GetByteArrayAsync(url).GetAwaiter().GetResult();
+            }
+            catch (Exception e) { error = e.Message; data = new byte[0]; }
+        }
+
+        public override bool keepWaiting { get { return false; } }
+        public byte[] bytes { get { return data; } }
+        public string text { get { return Encoding.UTF8.GetString(data); } }
+        public Texture2D texture { get { return error == null && data.Length > 0 ? new Texture2D(1, 1) : null; } }
+        public void Dispose() { }
+    }
+
+    public class AndroidJavaObject : IDisposable
+    {
+        public AndroidJavaObject(string className, params object[] args) { }
+        public void Call(string methodName, params object[] args) { }
+        public T Call<T>(string methodName, params object[] args) { return default(T); }
+        public void CallStatic(string methodName, params object[] args) { }
+        public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
+        public T Get<T>(string fieldName) { return default(T); }
+        public void Set<T>(string fieldName, T val) { }
+        public T GetStatic<T>(string fieldName) { return default(T); }
+        public void SetStatic<T>(string fieldName, T val) { }
+        public void Dispose() { }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className) { }
+    }
+}
