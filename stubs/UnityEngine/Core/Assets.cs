@@ -35,6 +35,7 @@ namespace UnityEngine
         public Rect rect;
         public Vector2 pivot;
         public float pixelsPerUnit = 100f;
+        public Rect textureRect { get { return rect; } }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
 
@@ -52,6 +53,7 @@ namespace UnityEngine
     public class Shader : Object
     {
         public static Shader Find(string name) { return new Shader { name = name }; }
+        public static void SetGlobalVector(string name, Vector4 value) { }
     }
 
     public class Material : Object
@@ -61,6 +63,8 @@ namespace UnityEngine
         public Material() { }
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source) { shader = source.shader; color = source.color; name = source.name; }
+        public void SetColor(string name, Color value) { if (name == "_Color") color = value; }
+        public void SetFloat(string name, float value) { }
     }
 
     public class Mesh : Object { }

@@ -78,16 +78,22 @@ namespace UnityEngine
             RunStarts();
             foreach (MonoBehaviour b in behaviours.ToArray())
                 if (b.started && b.isActiveAndEnabled && !b.destroyed) Send(b, "Update");
-            AfterUpdate?.Invoke();
+            Raise(AfterUpdate);
             foreach (Coroutine c in coroutines.ToArray())
                 if (c.Ready) c.Step();
             foreach (MonoBehaviour b in behaviours.ToArray())
                 if (b.started && b.isActiveAndEnabled && !b.destroyed) Send(b, "LateUpdate");
-            AfterLateUpdate?.Invoke();
+            Raise(AfterLateUpdate);
             foreach (Coroutine c in coroutines.ToArray())
                 if (c.endOfFrame && !c.done) c.Step();
             RunDestroys();
             Input.EndFrame();
+        }
+
+        private static void Raise(Action hook)
+        {
+            try { hook?.Invoke(); }
+            catch (Exception e) { Debug.LogException(e); }
         }
 
         private static void RunStarts()

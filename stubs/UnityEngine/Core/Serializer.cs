@@ -1,5 +1,5 @@
 // Stands in for Unity's serializer: which fields are serialized, filling fresh objects, and Instantiate's deep copy.
-// Stand-in classes (declared in this assembly) have all their instance fields serialized except [NonSerialized] ones.
+// Fields declared in this assembly (stand-ins) are all serialized except [NonSerialized] ones, and get no placeholders.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -86,7 +86,8 @@ namespace UnityEngine
                 object value = f.GetValue(target);
                 if (value == null || (value is Object o && o.destroyed))
                 {
-                    object made = MakeDefault(ft, f.Name, owner, depth, classDepth, placeholders);
+                    bool engineField = f.DeclaringType.Assembly == typeof(Object).Assembly;
+                    object made = MakeDefault(ft, f.Name, owner, depth, classDepth, placeholders && !engineField);
                     if (made != null) f.SetValue(target, made);
                 }
                 else if (!ft.IsValueType && IsSerializableClass(value.GetType()) && !(value is Object))
@@ -125,7 +126,11 @@ namespace UnityEngine
             if (isComponent || ft == typeof(GameObject))
             {
                 GameObject go = new GameObject(fieldName, owner == null || owner.isPrefab);
-                if (owner != null) go.transform.SetParentRaw(owner.transform);
+                if (owner != null)
+                {
+                    if (owner.transform is RectTransform) go.transform.ReplaceWith(new RectTransform());
+                    go.transform.SetParentRaw(owner.transform);
+                }
                 if (!isComponent) return go;
                 return go.AddComponentAt(ft, depth + 1);
             }
