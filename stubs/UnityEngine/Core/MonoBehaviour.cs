@@ -77,7 +77,11 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction { }
+    public class YieldInstruction
+    {
+        // A coroutine yielding this resumes once it turns false (checked each frame after Update).
+        public virtual bool keepWaiting { get { return false; } }
+    }
 
     public class WaitForSeconds : YieldInstruction
     {
@@ -139,6 +143,7 @@ namespace UnityEngine
         internal float resumeTime;
         internal bool endOfFrame;
         internal Coroutine waitingFor;
+        internal YieldInstruction waitingOn;
         internal readonly List<Coroutine> waiters = new List<Coroutine>();
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
@@ -154,6 +159,7 @@ namespace UnityEngine
             {
                 if (done || endOfFrame) return false;
                 if (waitingFor != null) return waitingFor.done;
+                if (waitingOn != null) return !waitingOn.keepWaiting;
                 return Time.frameCount >= readyFrame && Time.time >= resumeTime;
             }
         }
@@ -161,6 +167,7 @@ namespace UnityEngine
         internal void Step()
         {
             waitingFor = null;
+            waitingOn = null;
             resumeTime = 0f;
             endOfFrame = false;
             while (!done)
@@ -191,7 +198,8 @@ namespace UnityEngine
                     c.waiters.Add(this);
                     return;
                 }
-                if (y is IEnumerator e2 && !(y is Coroutine)) { stack.Push(e2); continue; }
+                if (y is IEnumerator e2) { stack.Push(e2); continue; }
+                if (y is YieldInstruction yi && yi.keepWaiting) { waitingOn = yi; return; }
                 readyFrame = Time.frameCount + 1;
                 return;
             }

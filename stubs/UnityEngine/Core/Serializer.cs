@@ -170,7 +170,7 @@ namespace UnityEngine
             Transform ct = clone.transform;
             if (parent != null) ct.SetParentRaw(parent);
             if (position.HasValue) { ct.position = position.Value; ct.rotation = rotation.Value; }
-            else if (parent != null && worldStays)
+            else if (parent == null || worldStays)
             {
                 ct.position = source.transform.position;
                 ct.rotation = source.transform.rotation;
