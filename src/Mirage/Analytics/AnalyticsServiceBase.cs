@@ -10,7 +10,7 @@ using Pelsara.Mirage.Campaign;
 using Pelsara.Mirage.Resources;
 using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.Multiplayer.Ranking;
-using Pelsara.Mirage.Promises;
+using Promises;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Client.Cards;
 using Pelsara.Mirage.Client.Data;

@@ -8,7 +8,7 @@ using Pelsara.Mirage.Configs.Cards;
 using Pelsara.Mirage.IAP;
 using Pelsara.Mirage.Campaign;
 using Pelsara.Mirage.Polish.Decks;
-using Pelsara.Mirage.Promises;
+using Promises;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Client.Cards;
 using Pelsara.Mirage.Client.Data;

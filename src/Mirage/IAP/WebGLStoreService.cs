@@ -68,7 +68,7 @@ namespace Pelsara.Mirage.IAP {
 		protected override IPromise DoPurchase(StoreProduct product) {
 			// A second request while one is pending is rejected here instead of replacing
 			// purchasePromise, which would orphan the first caller's promise.
-			if (purchasePromise != null && purchasePromise.CurState == Promise.State.Pending) {
+			if (purchasePromise != null && purchasePromise.CurState == PromiseState.Pending) {
 				Debug.LogError("Can't do 2 purchases at the same time!");
 				return Promise.Rejected(new Exception("Can't do 2 purchases at the same time!"));
 			}
