@@ -269,7 +269,7 @@ namespace Pelsara.Framework.Routines
         private static IEnumerator EveryFrameFor(float seconds, Action<RoutineTimer> callback)
         {
             var timer = new RoutineTimer();
-            for (float time = 0f; time < seconds; time += Time.deltaTime)
+            for (float time = 0f; time < seconds; time += UnityEngine.Time.deltaTime)
             {
                 timer.NormalizedTime = time / seconds;
                 callback(timer);

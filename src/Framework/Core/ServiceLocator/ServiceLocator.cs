@@ -23,6 +23,15 @@ namespace Pelsara
         public static ServiceLocator Default { get; } = new ServiceLocator();
 
         /// <summary>
+        /// Each run of the player starts with no registrations, as a fresh Unity player does.
+        /// </summary>
+        [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.SubsystemRegistration)]
+        private static void ResetOnLoad()
+        {
+            Default.RemoveAll();
+        }
+
+        /// <summary>
         /// Without a registration gives the null service of T if one is registered and allowed,
         /// else null, or throws when allowNullService is false.
         /// </summary>
