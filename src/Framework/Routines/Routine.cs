@@ -193,7 +193,7 @@ namespace Pelsara.Framework.Routines
 
         private IEnumerator Run()
         {
-            while (true)
+            while (Running)
             {
                 if (owner is UnityEngine.Object unityOwner && unityOwner == null)
                 {
@@ -213,11 +213,11 @@ namespace Pelsara.Framework.Routines
                 }
                 if (!more)
                 {
-                    break;
+                    End(true);
+                    yield break;
                 }
                 yield return enumerator.Current;
             }
-            End(true);
         }
 
         private void End(bool toTheEnd)
