@@ -64,19 +64,24 @@ public class ServiceLocatorTests
     }
 
     [Fact]
-    public void RegistrationsUnderIdsAreKeptApart()
+    public void RegistrationsUnderIdsAreKeptApartAndAnIdWithoutOneGetsThePlainOne()
     {
         ServiceReference<Counter> grid = "grid";
         ServiceReference<Counter> board = new ServiceReference<Counter>("board");
         ServiceReference<Counter> plain = null;
         var gridCounter = new Counter();
-        var plainCounter = new Counter();
         ServiceLocator.Default.RegisterInstance(gridCounter, "grid");
-        ServiceLocator.Default.RegisterInstance(plainCounter);
-
-        Assert.Same(gridCounter, grid.Reference);
-        Assert.Same(plainCounter, plain.Reference);
+        Assert.Null(plain.Reference);
         Assert.Null(board.Reference);
         Assert.Throws<System.InvalidOperationException>(() => ServiceLocator.Default.GetService<Counter>("board", false));
+
+        var plainCounter = new Counter();
+        Counter waited = null;
+        board.WaitForInstance(c => waited = c);
+        ServiceLocator.Default.RegisterInstance(plainCounter);
+        Assert.Same(gridCounter, grid.Reference);
+        Assert.Same(plainCounter, plain.Reference);
+        Assert.Same(plainCounter, board.Reference);
+        Assert.Same(plainCounter, waited);
     }
 }

@@ -8,8 +8,9 @@ namespace Pelsara
 {
     /// <summary>
     /// The service locator: one registration per service type and id, the id null for the plain
-    /// registration. Registering replaces the one before (which gets IOnUnregister), then calls the
-    /// instance's IOnRegister, then everyone waiting for it, then its IOnServiceRegistered.
+    /// registration. Asked for an id with no registration of its own, it gives the plain one.
+    /// Registering replaces the one before (which gets IOnUnregister), then calls the instance's
+    /// IOnRegister, then everyone waiting for it, then its IOnServiceRegistered.
     /// It sits in namespace Pelsara so that code anywhere in Pelsara.* can also write
     /// ServiceLocator.Service and ServiceLocator.ServiceReference for the types of
     /// Pelsara.Framework.Core.ServiceLocator.
@@ -43,7 +44,7 @@ namespace Pelsara
         public T GetService<T>(object id, bool allowNullService = true) where T : class
         {
             ServiceRegistrationData data;
-            if (registrations.TryGetValue((typeof(T), id), out data))
+            if (TryFind(typeof(T), id, out data))
             {
                 return (T)data.Registration.GetInstance();
             }
@@ -137,7 +138,7 @@ namespace Pelsara
         internal ServiceInstanceState GetState<T>(object id)
         {
             ServiceRegistrationData data;
-            if (!registrations.TryGetValue((typeof(T), id), out data))
+            if (!TryFind(typeof(T), id, out data))
             {
                 return ServiceInstanceState.None;
             }
@@ -153,7 +154,8 @@ namespace Pelsara
         /// </summary>
         internal void WaitForService<T>(object id, Action<T> callback) where T : class
         {
-            if (registrations.ContainsKey((typeof(T), id)))
+            ServiceRegistrationData data;
+            if (TryFind(typeof(T), id, out data))
             {
                 callback(GetService<T>(id));
                 return;
@@ -172,13 +174,18 @@ namespace Pelsara
             registrations[(type, id)] = new ServiceRegistrationData(registration);
             object instance = registration.GetInstance();
             (instance as IOnRegister)?.OnRegister();
-            List<Action<object>> list;
-            if (waiters.TryGetValue((type, id), out list))
+            foreach ((Type, object) key in waiters.Keys.Where(key => key.Item1 == type && (Equals(key.Item2, id) || id == null && !registrations.ContainsKey(key))).ToList())
             {
-                waiters.Remove((type, id));
+                List<Action<object>> list = waiters[key];
+                waiters.Remove(key);
                 list.ForEach(callback => callback(instance));
             }
             (instance as IOnServiceRegistered)?.OnServiceRegistered();
+        }
+
+        private bool TryFind(Type type, object id, out ServiceRegistrationData data)
+        {
+            return registrations.TryGetValue((type, id), out data) || id != null && registrations.TryGetValue((type, null), out data);
         }
 
         private void Remove((Type, object) key)

@@ -12,9 +12,9 @@ namespace Pelsara.Framework.Core.ServiceLocator
     }
 
     /// <summary>
-    /// Finds the service T registered under its id (null, the plain registration, unless made from
-    /// an id or a string) each time Reference is read, so it sees services registered after it
-    /// was made. A struct: a field left unset refers to the plain registration.
+    /// Finds the service T registered under its id (made from an id or a string; else, or when
+    /// the id has no registration, the plain one) each time Reference is read, so it sees services
+    /// registered after it was made. A struct: a field left unset refers to the plain registration.
     /// </summary>
     public struct ServiceReference<T> where T : class
     {
