@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 using Env = Pelsara.Framework.Remote.Environment;
 
 public class HelperTests
