@@ -2,6 +2,7 @@ using Pelsara.Framework.Animations;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Client.Results;
+using Pelsara.Mirage.Configs.Players;
 using UnityEngine;
 
 namespace Pelsara.Mirage.Camera
@@ -68,9 +69,9 @@ namespace Pelsara.Mirage.Camera
 
         protected void OnGameEndedResult(GameEnded gameResult)
         {
-            // Only a Player1 win plays the win animation, and every other result plays the lose
+            // Only a local player win plays the win animation, and every other result plays the lose
             // animation.
-            bool player1win = gameResult.WinningPlayer.GetPlayerType() == PlayerType.Player1;
+            bool player1win = gameResult.WinningPlayer.GetPlayerType() == PlayerType.LocalPlayer;
 
             if(player1win)
                 animator.SetTrigger(winAnimationTrigger);

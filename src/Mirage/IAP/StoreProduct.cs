@@ -36,7 +36,7 @@ namespace Pelsara.Mirage.IAP
 		}
 
 		/// <summary>
-		/// The deck takes its kingdom from the last card that is not Abyss. If all cards are Abyss,
+		/// The deck takes its kingdom from the last card that is not Neutral. If all cards are Neutral,
 		/// the template's default kingdom is kept.
 		/// </summary>
 		private void AddDeck()
@@ -45,7 +45,7 @@ namespace Pelsara.Mirage.IAP
 			deckTemplate.Name = Title;
 			for (int i = 0; i < CardRewards.Count; i++)
 			{
-				if (CardRewards[i].CardTemplate.Kingdom != Kingdom.Abyss)
+				if (CardRewards[i].CardTemplate.Kingdom != Kingdom.Neutral)
 				{
 					deckTemplate.Kingdom = CardRewards[i].CardTemplate.Kingdom;
 				}

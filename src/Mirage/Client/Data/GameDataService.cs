@@ -39,7 +39,7 @@ namespace Pelsara.Mirage.Client.Data
 		    {
 			    // NONE is treated as "not loaded yet", so a stored NONE is read from PlayerPrefs
 			    // again on every access.
-			    if (this.gameType != GameType.NONE) 
+			    if (this.gameType != GameType.None) 
 					return gameType;
 			    // Defaults to 0 when nothing is stored.
 			    this.gameType = (GameType) PlayerPrefs.GetInt(LAST_SELECTED_GAME_TYPE, 0);

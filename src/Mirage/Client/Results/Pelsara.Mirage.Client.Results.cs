@@ -161,7 +161,5 @@ namespace Pelsara.Mirage.Client.Results
 
 	public delegate void InstantResultHandler<TResult>(TResult gameResult) where TResult : GameResult;
 
-	public delegate void ResultFinished(ResultTask resultTask);
-
 	public delegate bool ResultValidator<TResult>(TResult gameResult) where TResult : GameResult;
 }

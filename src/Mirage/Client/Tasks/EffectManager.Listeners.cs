@@ -258,7 +258,7 @@ namespace Pelsara.Mirage.Client.Tasks
 			yield return new WaitForSeconds(showCardDuration);
 			// Only the local player's card goes to the bin anchor. The remote one flies to a fixed
 			// off-screen point.
-			if (gameResult.Player.GetPlayerType() == PlayerType.Local)
+			if (gameResult.Player.GetPlayerType() == PlayerType.LocalPlayer)
 			{
 				// Send to own deck
 				yield return LocalPlayerCardExit(visuals);
@@ -388,7 +388,7 @@ namespace Pelsara.Mirage.Client.Tasks
 			visuals.ShowAt(windowService.Reference.RectTransform, uiPosition, 0.2f, default, false, false, false, CardVisuals.Size.None, 0.5f);
 			visuals.AnimateTo(cardPopupDuration, null, uiPosition + Vector3.up * 200f, Vector3.one * 0.8f, true, CardVisuals.Size.Big, 1f, Ease.OutBack, false);
 			yield return new WaitForSeconds(cardPopupToMoveTime);
-			if (gameResult.Player.GetPlayerType() == PlayerType.Local)
+			if (gameResult.Player.GetPlayerType() == PlayerType.LocalPlayer)
 			{
 				// Send to own deck
 				yield return LocalPlayerCardExit(visuals);

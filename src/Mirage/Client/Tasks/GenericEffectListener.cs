@@ -46,7 +46,7 @@ namespace Pelsara.Mirage.Client.Tasks {
 		/// </summary>
 		public void VisualizeTrigger(GenericAbilityEffectResult gameResult, Action onFinished) {
 			switch (gameResult.AbilityTriggerType) {
-				case AbilityTriggerType.OnMove:
+				case AbilityTriggerType.OnActivate:
 				case AbilityTriggerType.OnPlay:
 					if (gameResult.SourceTile == null || gameResult.Source == null) {
 						onFinished();

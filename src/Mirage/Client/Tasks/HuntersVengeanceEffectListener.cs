@@ -50,7 +50,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
             // The spawn position and rotation depend on whether the acting player is local or
             // remote.
-            bool isLocal = gameResult.Player.GetPlayerType() == PlayerType.Local;
+            bool isLocal = gameResult.Player.GetPlayerType() == PlayerType.LocalPlayer;
 
             var poolEffect = isLocal
                 ? SimplePool.SpawnType<VisualEffectsPoolDataItem>(effectType, localEffectPosition, Quaternion.Euler(localEffectRotation))

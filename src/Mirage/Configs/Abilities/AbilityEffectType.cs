@@ -1,4 +1,3 @@
-using Pelsara.Mirage.Structs;
 using UnityEngine;
 using UnityEngine.Serialization;
 
