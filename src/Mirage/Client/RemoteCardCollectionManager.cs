@@ -5,7 +5,6 @@ using Pelsara.Mirage.Client.Cards;
 using Pelsara.Mirage.Client.Data;
 using Pelsara.Mirage.Configs.Cards;
 using Pelsara.Mirage.Configs.Decks;
-using Pelsara.Mirage.DataModel;
 using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.Shop;
 

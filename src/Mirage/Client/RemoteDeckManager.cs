@@ -6,7 +6,6 @@ using Pelsara.Framework.Localization;
 using Pelsara.Mirage.Client.Data;
 using Pelsara.Mirage.Configs.Decks;
 using Pelsara.Mirage.Configs.General;
-using Pelsara.Mirage.DataModel;
 using Pelsara.Mirage.Multiplayer;
 
 namespace Pelsara.Mirage.Client

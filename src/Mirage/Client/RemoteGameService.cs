@@ -14,7 +14,6 @@ using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.Multiplayer.Socket;
 using Pelsara.Mirage.Multiplayer.Socket.Messages;
 using Pelsara.Mirage.SceneManagement;
-using Pelsara.Mirage.Sequences;
 using Pelsara.Mirage.StateMachine.Game;
 using Pelsara.Mirage.Timers;
 using Pelsara.Mirage.UI.Widgets.Popups;

@@ -4,7 +4,6 @@ namespace Pelsara.Mirage.GameFlow
 
 	using Client;
 
-	using EditorTools.Pooling;
 
 	using Framework.Core.ServiceLocator;
 	using Framework.Enums;
@@ -26,7 +25,6 @@ namespace Pelsara.Mirage.GameFlow
 
 	using StateMachine.Game;
 
-	using UI.WidgetBag.Common;
 	using UI.Widgets.Popups;
 	using UI.Windows;
 	using UI.Windows.MainMenu;

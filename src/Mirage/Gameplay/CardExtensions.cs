@@ -1,5 +1,4 @@
 using System;
-using Pelsara.Configuration.Client;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Localization;
 using Pelsara.Mirage.UI.Visualizers;

@@ -3,23 +3,9 @@ using UnityEngine;
 using Pelsara.Mirage.Client.Board;
 using Pelsara.Mirage.Configs.Decks;
 using Pelsara.Framework.Core.ServiceLocator;
-using Pelsara.Framework.Messaging.Networking;
-using Pelsara.Framework.Messaging;
-using Pelsara.Framework.Extensions;
 using Pelsara.Framework.Enums;
-using Pelsara.Mirage.Client.GameFlow;
-using Pelsara.Mirage.Client.StoreIntegration;
-using Pelsara.Mirage.Client.Lobbies;
-using Pelsara.Framework.States;
-using Pelsara.Mirage.Client.Model.Offers;
-using Pelsara.Framework.States.NodeTrees;
-using Pelsara.Mirage.Client.Promotions.Banners.Banner;
 using Pelsara.Mirage.UI;
-using Pelsara.Mirage.Client.Data.ConfigWrappers;
-using Pelsara.Mirage.Client.Controllers.Collection;
 using Pelsara.Mirage.Configs.Cards;
-using Configs;
-using HardCurrency = Pelsara.Mirage.Client.StoreIntegration.HardCurrency;
 
 namespace Pelsara.Mirage.Client.Data
 {

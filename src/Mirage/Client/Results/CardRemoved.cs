@@ -1,6 +1,4 @@
 using Pelsara.Mirage.Client.Cards;
-using Pelsara.Mirage.Client.Client;
-using Pelsara.Mirage.Client.ResultProcessing;
 
 namespace Pelsara.Mirage.Client.Results
 {

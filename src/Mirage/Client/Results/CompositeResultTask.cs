@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Pelsara.Framework.Debugging;
-using Pelsara.Framework.Extensions;
-using Pelsara.Framework.Nesting;
 using System.Linq;
 
 namespace Pelsara.Mirage.Client.Results

@@ -1,6 +1,5 @@
 using Pelsara.Mirage.Client.Board;
 using Pelsara.Mirage.Client.Cards;
-using Pelsara.Framework.Extensions;
 using Pelsara.Framework.Enums;
 using Pelsara.Mirage.Client.Data;
 using Pelsara.Mirage.Client.Tasks;

@@ -1,6 +1,3 @@
-using Pelsara.Framework.Debugging;
-using Pelsara.Framework.Extensions;
-using Pelsara.Framework.Nesting;
 using UnityEngine;
 
 namespace Pelsara.Mirage.Client.Results

@@ -1,4 +1,3 @@
-using Pelsara.Framework.Extensions;
 using Pelsara.Mirage.Client.Board;
 using Pelsara.Mirage.Configs;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Pelsara.Framework.Core.EventSystem;
 using Pelsara.Mirage.Client.Board;
 using Pelsara.Mirage.Client.Results;
 using System;

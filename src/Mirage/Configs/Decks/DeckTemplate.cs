@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Pelsara.Framework.External;
-using Pelsara.Mirage.Client.Catalog;
 using UnityEngine;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.UI.DeckVisualization;
