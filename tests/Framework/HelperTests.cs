@@ -2,8 +2,9 @@ using System;
 using System.Collections.Generic;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 using Env = Pelsara.Framework.Remote.Environment;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public class HelperTests
 {
