@@ -17,7 +17,7 @@ namespace Pelsara.Mirage.Configs.Decks
 		/// Takes the kingdom of the first card owned by the player that has a kingdom. This is
 		/// Kingdom.None if there is none.
 		/// </summary>
-		public static Kingdom GetKingdomOfPlayer(Player player)
+		public static Kingdom GetKingdomOfPlayer(this Player player)
 		{
 			return ClientModel<Card>.GetAll().FindAll(c => c.Owner == player).Select(c => c.Kingdom).FirstOrDefault(k => k != Kingdom.None);
 		}
