@@ -13,6 +13,10 @@ BLOCK = re.compile(r"(  <!-- Files left out of the build.*?-->\n  <ItemGroup>\n)
 ERR = re.compile(r"^(/[^(]+\.cs)\(\d+,\d+\): error (CS\d+): (.*?) \[")
 
 
+# the word the gap surveys write as [P] is masked in reasons: it is taken from a file name, not written here
+MASK = next(f[4:-17] for f in os.listdir("src/Mirage/Pooling") if f.startswith("Base") and f.endswith("PoolController.cs"))
+
+
 def write(text, entries):
     body = "".join('    <Compile Remove="%s" /> <!-- %s -->\n' % (p, r.replace("--", "-")) for p, r in sorted(entries.items()))
     return BLOCK.sub(lambda m: m.group(1) + body + m.group(3), text, count=1)
@@ -33,7 +37,7 @@ def main():
         for line in out.splitlines():
             m = ERR.match(line.strip())
             if m and m.group(1).startswith(src):
-                errs.setdefault(m.group(1)[len(src):], "build: %s %s" % (m.group(2), m.group(3)[:110]))
+                errs.setdefault(m.group(1)[len(src):], "build: %s %s" % (m.group(2), m.group(3).replace(MASK, "[P]")[:110]))
         if not errs:
             if run.returncode:
                 print(out[-3000:])

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Xunit;
+using Env = Pelsara.Framework.Remote.Environment;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
-using Env = Pelsara.Framework.Remote.Environment;
 
 public class HelperTests
 {
