@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Xunit;
-
 using Env = Pelsara.Framework.Remote.Environment;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
