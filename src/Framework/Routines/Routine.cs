@@ -118,6 +118,14 @@ namespace Pelsara.Framework.Routines
             return Start(Then(realtime ? (object)new WaitForSecondsRealtime(seconds) : new UnityEngine.WaitForSeconds(seconds), callback));
         }
 
+        /// <summary>
+        /// Calls back after seconds of game time, unless the owner is destroyed first.
+        /// </summary>
+        public static Routine WaitForSeconds(object owner, float seconds, Action callback)
+        {
+            return Start(Then(new UnityEngine.WaitForSeconds(seconds), callback), owner);
+        }
+
         public static Routine WaitForNumberOfFrames(int frames, Action callback)
         {
             return Start(WaitFrames(frames, callback));
