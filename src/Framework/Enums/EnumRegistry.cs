@@ -73,6 +73,11 @@ namespace Pelsara.Framework.Enums
             return null;
         }
 
+        public static T GetEnum<T>(string guid) where T : Enum
+        {
+            return GetEnum(guid) as T;
+        }
+
         public static Enum GetEnum(Type type)
         {
             if (Instance == null)

@@ -18,6 +18,11 @@ namespace System.Linq
             return list[random.Next(list.Length)];
         }
 
+        public static bool IsIndexWithinBounds<T>(this T[] list, int index)
+        {
+            return Collections.Generic.ListExtensions.IsIndexInRange(list, index);
+        }
+
         /// <summary>
         /// Same in-place Fisher-Yates shuffle as the list version, sharing this class's random
         /// generator.

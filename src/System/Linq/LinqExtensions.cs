@@ -4,6 +4,11 @@ namespace System.Linq
 {
     public static class LinqExtensions
     {
+        public static bool IsEmpty<TSource>(this IEnumerable<TSource> source)
+        {
+            return !source.Any();
+        }
+
         public static TSource MinBy<TSource, TKey>(this IEnumerable<TSource> source, Func<TSource, TKey> selector)
         {
             return MinBy(source, selector, null);

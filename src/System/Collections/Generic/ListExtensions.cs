@@ -23,6 +23,18 @@ namespace System.Collections.Generic
             }
         }
 
+        /// <summary>
+        /// Picks a uniformly random element. An empty list throws rather than returning a default.
+        /// </summary>
+        public static T Random<T>(this IList<T> list)
+        {
+            if (list.Count == 0)
+            {
+                throw new IndexOutOfRangeException("Cannot take random element from an empty list");
+            }
+            return list[rng.Next(list.Count)];
+        }
+
         public static bool IsIndexInRange<T>(this IList<T> list, int index)
         {
             return index >= 0 && index < list.Count;
