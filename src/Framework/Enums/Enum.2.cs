@@ -31,20 +31,6 @@ namespace Pelsara.Framework.Enums
             get { return items[index]; }
         }
 
-        /// <summary>
-        /// Items do not hold their enum in the asset data; each learns it when the enum loads.
-        /// </summary>
-        protected virtual void OnEnable()
-        {
-            for (int i = 0; i < items.Count; i++)
-            {
-                if (items[i] != null)
-                {
-                    items[i].ParentEnum = this;
-                }
-            }
-        }
-
         public override EnumItem GetEnumItem(string guid)
         {
             for (int i = 0; i < items.Count; i++)

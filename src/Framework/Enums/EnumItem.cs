@@ -29,12 +29,25 @@ namespace Pelsara.Framework.Enums
         }
 
         /// <summary>
-        /// Set by the enum that holds this item when it loads.
+        /// The registered enum that holds this item, found on first use; null when none does.
         /// </summary>
         public Enum ParentEnum
         {
-            get { return parentEnum; }
-            internal set { parentEnum = value; }
+            get
+            {
+                if (parentEnum == null)
+                {
+                    for (int i = 0; i < EnumRegistry.Enums.Count; i++)
+                    {
+                        if (!EnumRegistry.Enums[i].IsNull() && EnumRegistry.Enums[i].GetEnumItem(enumItemGuid) == this)
+                        {
+                            parentEnum = EnumRegistry.Enums[i];
+                        }
+                    }
+                }
+
+                return parentEnum;
+            }
         }
 
         public int CompareTo(EnumItem other)
