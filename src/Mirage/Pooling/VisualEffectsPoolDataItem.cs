@@ -1,5 +1,4 @@
 using Pelsara.Framework.Enums;
-using Pelsara.Framework.ObjectData;
 using UnityEngine;
 
 namespace Pelsara.Mirage.Pooling {
