@@ -4,7 +4,6 @@ using Pelsara.Mirage.Configs.Reward;
 using Pelsara.Mirage.Pooling;
 using Xunit;
 
-[Collection("Engine")]
 public class EnumTests
 {
     [Fact]

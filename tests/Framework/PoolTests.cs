@@ -3,7 +3,6 @@ using Pelsara.Pooling;
 using UnityEngine;
 using Xunit;
 
-[Collection("Engine")]
 public class PoolTests
 {
     private class Counter : MonoBehaviour, IOnPool, IOnSpawn, IOnDespawn

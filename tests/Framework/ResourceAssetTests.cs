@@ -1,7 +1,6 @@
 using Pelsara.Framework.ResourceAssets.Types;
 using Xunit;
 
-[Collection("Engine")]
 public class ResourceAssetTests
 {
     [Fact]
