@@ -5,7 +5,7 @@ namespace Pelsara.Framework.Enums
     /// <summary>
     /// Specifies different editor options for a specific enum.
     /// </summary>
-    [AttributeUsage(AttributeTargets.Enum, AllowMultiple = false, Inherited = true)]
+    [AttributeUsage(AttributeTargets.Enum | AttributeTargets.Field, AllowMultiple = false, Inherited = true)]
     public class EnumEditorOptionsAttribute : Attribute
     {
         /// <summary>

@@ -1,3 +1,4 @@
+using System;
 namespace Pelsara.Mirage.Configs.Units
 {
     /// <summary>
