@@ -33,7 +33,7 @@ namespace Pelsara.Mirage.UI.Windows.Shop
         protected override void OnInitialize(IProduct item)
         {
             StoreOfferConfigItem config =
-                  StoreOfferConfigItem.Values.FirstOrDefault(x => x.Id == this.Item.ProductId);
+                  StoreOfferConfig.Values.FirstOrDefault(x => x.Id == this.Item.ProductId);
             if (config == null)
             {
                 // Products without a matching config entry are hidden instead of shown as an empty
