@@ -66,11 +66,12 @@ namespace UnityEngine
             return t == null ? null : CreateInstance(t);
         }
 
-        internal static ScriptableObject CreateInstance(Type type, int depth)
+        internal static ScriptableObject CreateInstance(Type type, int depth, Action<ScriptableObject> load = null)
         {
             if (type.IsAbstract || !typeof(ScriptableObject).IsAssignableFrom(type)) return null;
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
             Serializer.Fill(so, null, depth);
+            load?.Invoke(so);
             PlayerLoop.Invoke(so, PlayerLoop.FindMethod(type, "Awake", 0), null);
             PlayerLoop.Invoke(so, PlayerLoop.FindMethod(type, "OnEnable", 0), null);
             return so;

@@ -72,10 +72,20 @@ namespace UnityEngine
                         else
                             asset = new TextAsset(Encoding.UTF8.GetBytes(root.GetRawText()));
                     }
-                    else asset = ScriptableObject.CreateInstance(type);
+                    else
+                    {
+                        // Unity sends Awake and OnEnable once the asset's fields are loaded.
+                        JsonElement data = root;
+                        asset = ScriptableObject.CreateInstance(type, 0, so =>
+                        {
+                            so.name = Path.GetFileName(path);
+                            cache[path] = so;
+                            JsonUtility.Read(data, so);
+                        });
+                    }
                     asset.name = Path.GetFileName(path);
                     cache[path] = asset;
-                    if (!(asset is TextAsset)) JsonUtility.Read(root, asset);
+                    if (!(asset is TextAsset) && !(asset is ScriptableObject)) JsonUtility.Read(root, asset);
                 }
             }
             asset.name = Path.GetFileName(path);
@@ -153,7 +163,7 @@ namespace UnityEngine
         {
             if (string.IsNullOrEmpty(json)) return null;
             if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-            object target = Activator.CreateInstance(type, true);
+            object target = Serializer.New(type);
             using (JsonDocument doc = Parse(json)) target = Read(doc.RootElement, target);
             if (!type.IsValueType) Serializer.Fill(target, null, 0, 0, false);
             return target;
@@ -239,7 +249,7 @@ namespace UnityEngine
             if (target == null)
             {
                 if (actual.IsAbstract || actual.IsInterface) return existing;
-                target = Activator.CreateInstance(actual, true);
+                target = Serializer.New(actual);
                 if (!actual.IsValueType) Serializer.Fill(target, null, 0, 0, false);
             }
             return Read(e, target);

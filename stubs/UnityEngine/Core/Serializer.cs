@@ -1,6 +1,7 @@
 // Stands in for Unity's serializer: which fields are serialized, filling fresh objects, and Instantiate's deep copy.
 // Fields declared in this assembly (stand-ins) are all serialized except [NonSerialized] ones, and get no placeholders.
 using System;
+using System.Runtime.CompilerServices;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -95,6 +96,13 @@ namespace UnityEngine
             }
         }
 
+        // Unity's serializer builds a class that has no parameterless constructor without running one.
+        internal static object New(Type t)
+        {
+            return t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
+        }
+
         private static object MakeDefault(Type ft, string fieldName, GameObject owner, int depth, int classDepth, bool placeholders)
         {
             if (ft == typeof(string)) return string.Empty;
@@ -105,7 +113,7 @@ namespace UnityEngine
                 return placeholders ? Placeholder(ft, fieldName, owner, depth) : null;
             if (IsSerializableClass(ft))
             {
-                object v = Activator.CreateInstance(ft, true);
+                object v = New(ft);
                 Fill(v, owner, depth, classDepth + 1, placeholders);
                 return v;
             }
@@ -266,7 +274,7 @@ namespace UnityEngine
             }
             if (IsSerializableClass(t))
             {
-                object c = Activator.CreateInstance(t, true);
+                object c = New(t);
                 foreach (FieldInfo f in SerializedFields(t))
                     if (TryCopyValue(f.GetValue(v), f.FieldType, map, out object fc, depth + 1)) f.SetValue(c, fc);
                 copy = c;
