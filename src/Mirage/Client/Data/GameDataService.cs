@@ -23,7 +23,7 @@ namespace Pelsara.Mirage.Client.Data
 	    {
 		    get
 		    {
-			    // NONE is treated as "not loaded yet", so a stored NONE is read from PlayerPrefs
+			    // None is treated as "not loaded yet", so a stored None is read from PlayerPrefs
 			    // again on every access.
 			    if (this.gameType != GameType.None) 
 					return gameType;
