@@ -126,7 +126,7 @@ namespace Pelsara.Mirage.Audio
         {
             if (currentMusic != null)
             {
-                audioManager.Reference.StopPlayingSound(currentMusic, stopWithFadeout: true);
+                audioManager.Reference.StopPlayingSound(currentMusic, hardStop: false);
             }
 
             currentMusic = context;
@@ -146,7 +146,7 @@ namespace Pelsara.Mirage.Audio
         {
             if (currentAmbient != null)
             {
-                audioManager.Reference.StopPlayingSound(currentAmbient, stopWithFadeout: true);
+                audioManager.Reference.StopPlayingSound(currentAmbient, hardStop: false);
             }
 
             currentAmbient = context;
@@ -158,7 +158,7 @@ namespace Pelsara.Mirage.Audio
         {
             if (currentAmbient != null)
             {
-                audioManager.Reference.StopPlayingSound(currentAmbient, stopWithFadeout: true);
+                audioManager.Reference.StopPlayingSound(currentAmbient, hardStop: false);
             }
 
             ambientPlayer = null;
@@ -194,7 +194,7 @@ namespace Pelsara.Mirage.Audio
         {
             if (currentMusic != null)
             {
-                audioManager.Reference.StopPlayingSound(currentMusic, stopWithFadeout: true);
+                audioManager.Reference.StopPlayingSound(currentMusic, hardStop: false);
             }
 
             musicPlayer = null;

@@ -13,7 +13,7 @@ namespace Pelsara.Mirage.IAP {
         }
 
 		protected override void OnInitialize() {
-			Title = LocalizationKey.Localize();
+			Title = new Framework.Localization.UI.LocalizationKey("resourcereward-wildcard").Localize();
 		}
 	}
 }

@@ -20,7 +20,7 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay
         [SerializeField]
         private string templateKey = "gameplay_rank";
 
-        private LocalizationKey localizedTemplate = null;
+        private LocalizationKey localizedTemplate;
 
         protected override void OnGameInitialized()
         {
