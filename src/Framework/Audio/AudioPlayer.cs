@@ -68,7 +68,7 @@ namespace Pelsara.Framework.Audio
         private IEnumerator FadeOutRoutine()
         {
             float startVolume = source.volume;
-            for (float time = 0f; time < FADE_OUT_SECONDS; time += Time.unscaledDeltaTime)
+            for (float time = 0f; time < FADE_OUT_SECONDS; time += UnityEngine.Time.unscaledDeltaTime)
             {
                 source.volume = Mathf.Lerp(startVolume, 0f, time / FADE_OUT_SECONDS);
                 yield return null;
