@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using Pelsara.Framework.Localization;
+using Pelsara.Mirage.Multiplayer;
+using Pelsara.Mirage.Multiplayer.Socket.MessageData;
+using UnityEngine;
+using Xunit;
+
+[Collection("PlayerLoop")]
+public class LocalizationTests : IDisposable
+{
+    private static readonly Dictionary<string, string> files = new Dictionary<string, string>
+    {
+        { "en", "{\"gameplay_level\": \"Level {0}\", \"shop_buy\": \"Buy\"}" },
+        { "de", "{\"gameplay_level\": \"Stufe {0}\", \"shop_buy\": \"Kaufen\"}" },
+    };
+
+    private readonly HttpListener server = new HttpListener();
+    private readonly ServerStartupData startupData = new ServerStartupData { Localization = new Dictionary<string, LocalizationData>() };
+
+    public LocalizationTests()
+    {
+        Application.persistentDataPath = null;
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        string root = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+        probe.Stop();
+        server.Prefixes.Add(root);
+        server.Start();
+        server.BeginGetContext(Serve, null);
+        foreach (string language in files.Keys)
+        {
+            startupData.Localization[language] = new LocalizationData { url = root + language + ".json" };
+        }
+    }
+
+    private void Serve(IAsyncResult result)
+    {
+        if (!server.IsListening) return;
+        HttpListenerContext context = server.EndGetContext(result);
+        server.BeginGetContext(Serve, null);
+        byte[] body = Encoding.UTF8.GetBytes(files[context.Request.Url.AbsolutePath.Trim('/').Replace(".json", "")]);
+        context.Response.OutputStream.Write(body, 0, body.Length);
+        context.Response.Close();
+    }
+
+    public void Dispose()
+    {
+        server.Close();
+    }
+
+    private StormboundLocalizationService Start()
+    {
+        var service = new StormboundLocalizationService();
+        service.Initialize(startupData);
+        return service;
+    }
+
+    [Fact]
+    public void StringsComeFromTheLanguageFileAndAMissingKeyGivesTheDefaultOrTheKey()
+    {
+        var service = Start();
+        Assert.Equal("en", service.GetLanguage());
+        Assert.Equal("Level 7", string.Format(service.GetString("gameplay_level"), 7));
+        Assert.Equal("none", service.GetString("missing", "none"));
+        Assert.Equal("missing", service.GetString("missing"));
+    }
+
+    [Fact]
+    public void ChangingTheLanguageRaisesTheEventWithTheNewStringsAndIsKept()
+    {
+        var service = Start();
+        var seen = new List<string>();
+        service.OnLanguageChangeEvent += s => seen.Add(s.GetString("shop_buy"));
+
+        service.SetLanguage("fr");
+        service.SetLanguage("de");
+
+        Assert.Equal(new[] { "Kaufen" }, seen);
+        Assert.Equal(new[] { "en", "de" }, service.GetLanguages());
+        Assert.Equal("de", Start().GetLanguage());
+    }
+
+    [Fact]
+    public void NumbersAreGroupedAsTheLanguageCultureDoes()
+    {
+        var service = Start();
+        Assert.Equal("1,234,567", service.LocalizeNumber(1234567));
+        service.SetLanguage("de");
+        Assert.Equal("1.234.567", service.LocalizeNumber(1234567));
+        Assert.Equal("de", service.GetCultureInfo().Name);
+    }
+}
