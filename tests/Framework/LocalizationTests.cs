@@ -3,9 +3,12 @@ using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Localization;
+using Pelsara.Framework.Localization.UI;
 using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.Multiplayer.Socket.MessageData;
+using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -70,16 +73,22 @@ public class LocalizationTests : IDisposable
     }
 
     [Fact]
-    public void ChangingTheLanguageRaisesTheEventWithTheNewStringsAndIsKept()
+    public void ChangingTheLanguageRelocalizesTextsAndIsKept()
     {
+        PlayerLoop.Reset();
         var service = Start();
+        Service<ILocalizationService>.Register(service, true);
         var seen = new List<string>();
-        service.OnLanguageChangeEvent += s => seen.Add(s.GetString("shop_buy"));
+        service.OnLanguageChangeEvent += s => seen.Add(s.GetLanguage());
+        var label = new GameObject("Label").AddComponent<TextMeshProUGUI>();
+        label.gameObject.AddComponent<TMProLocalization>().Key = new LocalizationKey("shop_buy");
+        Assert.Equal("Buy", label.text);
 
         service.SetLanguage("fr");
         service.SetLanguage("de");
 
-        Assert.Equal(new[] { "Kaufen" }, seen);
+        Assert.Equal("Kaufen", label.text);
+        Assert.Equal(new[] { "de" }, seen);
         Assert.Equal(new[] { "en", "de" }, service.GetLanguages());
         Assert.Equal("de", Start().GetLanguage());
     }
