@@ -1,0 +1,18 @@
+// Stands in for UnityEngine.Audio.AudioMixer: keeps its exposed parameters.
+using System.Collections.Generic;
+
+namespace UnityEngine.Audio
+{
+    public class AudioMixer : Object
+    {
+        private readonly Dictionary<string, float> values = new Dictionary<string, float>();
+
+        public bool SetFloat(string name, float value)
+        {
+            values[name] = value;
+            return true;
+        }
+
+        public bool GetFloat(string name, out float value) { return values.TryGetValue(name, out value); }
+    }
+}
