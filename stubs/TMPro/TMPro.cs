@@ -33,7 +33,7 @@ namespace TMPro
 
     public class TextMeshPro : TMP_Text
     {
-        public new Renderer renderer { get { return GetComponent<Renderer>(); } }
+        public Renderer renderer { get { return GetComponent<Renderer>() ?? gameObject.AddComponent<MeshRenderer>(); } }
     }
 
     public class TMP_Dropdown : Selectable

@@ -8,7 +8,7 @@ namespace Pelsara.Mirage.Graphics
 	public class RenderTextureRefresh : MonoBehaviour
 	{
 		[SerializeField]
-		private Camera cam;
+		private UnityEngine.Camera cam;
 		private bool fullScreen;
 	}
 }

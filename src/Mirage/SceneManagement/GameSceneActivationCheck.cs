@@ -33,7 +33,7 @@ namespace Pelsara.Mirage.SceneManagement
         {
             // FindObjectsOfTypeAll also returns inactive objects and loaded assets, not only scene
             // roots, so inactive objects are included too.
-            var rootObjects = Resources.FindObjectsOfTypeAll<GameObject>();
+            var rootObjects = UnityEngine.Resources.FindObjectsOfTypeAll<GameObject>();
 
             List<IOnGameSceneStart> gameSceneElements = new List<IOnGameSceneStart>();
             for (int i = 0; i < rootObjects.Length; ++i)

@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Object = UnityEngine.Object;
+using PlatformID = Pelsara.Framework.UserInterface.PlatformID;
 
 namespace Pelsara.Mirage.UI
 {

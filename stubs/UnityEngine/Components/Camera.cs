@@ -27,6 +27,12 @@ namespace UnityEngine
             return new Ray(transform.position, transform.rotation * local);
         }
 
+        /// <summary>The ray through a viewport point (0..1 across the screen).</summary>
+        public Ray ViewportPointToRay(Vector3 position)
+        {
+            return ScreenPointToRay(new Vector3(position.x * Screen.width, position.y * Screen.height, position.z));
+        }
+
         /// <summary>A world point in screen pixels, z being its depth in front of the camera.</summary>
         public Vector3 WorldToScreenPoint(Vector3 position)
         {

@@ -65,8 +65,8 @@ namespace UnityEngine
         public Color startColor = Color.white;
         public float emissionRate = 10f;
 
-        public void Play() { isPlaying = true; }
+        public void Play(bool withChildren = true) { isPlaying = true; }
 
-        public void Stop() { isPlaying = false; }
+        public void Stop(bool withChildren = true) { isPlaying = false; }
     }
 }

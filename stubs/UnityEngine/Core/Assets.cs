@@ -1,6 +1,7 @@
 // Stands in for Unity's blank asset types (TextAsset, Sprite, Texture, AudioClip, Material, Shader, ...), WWW and the Android bridge.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
@@ -35,6 +36,7 @@ namespace UnityEngine
         public Rect rect;
         public Vector2 pivot;
         public float pixelsPerUnit = 100f;
+        public Rect textureRect { get { return rect; } }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
 
@@ -52,15 +54,23 @@ namespace UnityEngine
     public class Shader : Object
     {
         public static Shader Find(string name) { return new Shader { name = name }; }
+        public static void SetGlobalVector(string name, Vector4 value) { }
     }
 
     public class Material : Object
     {
+        [NonSerialized] private Dictionary<string, object> properties = new Dictionary<string, object>();
         public Shader shader;
         public Color color = Color.white;
+        public Texture mainTexture;
         public Material() { }
         public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; color = source.color; name = source.name; }
+        public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; name = source.name; properties = new Dictionary<string, object>(source.Properties); }
+        private Dictionary<string, object> Properties { get { return properties ?? (properties = new Dictionary<string, object>()); } }
+        public void SetFloat(string name, float value) { Properties[name] = value; }
+        public float GetFloat(string name) { return Properties.TryGetValue(name, out object v) && v is float f ? f : 0f; }
+        public void SetColor(string name, Color value) { Properties[name] = value; }
+        public void SetTexture(string name, Texture value) { Properties[name] = value; }
     }
 
     public class Mesh : Object { }

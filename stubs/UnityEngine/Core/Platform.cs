@@ -237,6 +237,7 @@ namespace UnityEngine
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
         public int tapCount { get; set; }
+        public float radius { get; set; }
     }
 
     public class Gyroscope

@@ -11,7 +11,7 @@ namespace UnityEngine.SceneManagement
     {
         internal int handle;
 
-        private SceneManager.Loaded Info { get { return SceneManager.loaded.FirstOrDefault(s => s.handle == handle); } }
+        private SceneManager.Loaded Info { get { int h = handle; return SceneManager.loaded.FirstOrDefault(s => s.handle == h); } }
 
         public int buildIndex { get { return Info?.buildIndex ?? -1; } }
 

@@ -150,7 +150,7 @@ namespace Pelsara.Mirage.Client.Tasks
 			yield return sequence.WaitForCompletion();
 		}
 
-		private Vector3 GetPositionFromScreenPoint(Camera camera, Vector3 screenPoint, float distance)
+		private Vector3 GetPositionFromScreenPoint(UnityEngine.Camera camera, Vector3 screenPoint, float distance)
 		{
 			// If the ray misses the plane, Raycast leaves d at zero or negative, and the returned
 			// point is then the ray origin or lies behind it.

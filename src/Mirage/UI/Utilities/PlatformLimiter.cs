@@ -12,7 +12,7 @@ namespace Pelsara.Mirage.UI.Utilities
     public class PlatformLimiter : MonoBehaviour
     {
         [SerializeField]
-        PlatformID[] disableForPlatforms;
+        Pelsara.Framework.UserInterface.PlatformID[] disableForPlatforms;
 
         
         private ServiceReference<IWindowService> windowsManagerService;

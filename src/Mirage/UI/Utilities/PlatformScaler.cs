@@ -12,7 +12,7 @@ namespace Pelsara.Mirage.UI.Utilities
     public class PlatformScaler : MonoBehaviour
     {
         [SerializeField]
-        PlatformID[] scaleForPlatform;
+        Pelsara.Framework.UserInterface.PlatformID[] scaleForPlatform;
 
         [SerializeField] 
         Vector3 scaleMultiplier = Vector3.one;

@@ -128,7 +128,7 @@ namespace Pelsara.Mirage.UI.Windows
 
         private void OpenModeSelectScreen()
         {
-            backgroundController.Reference.SetBackground(Background.Standard);
+            backgroundController.Reference.SetBackground(Camera.Background.Standard);
             deckSelect.gameObject.SetActive(false);
             for (int i = 0; i < buttons.Length; i++)
             {
@@ -145,7 +145,7 @@ namespace Pelsara.Mirage.UI.Windows
             gameDataService.Reference.GameType = GameType.Ranked;
             SetView(rankedButton);
 
-            backgroundController.Reference.SetBackground(Background.Ranked);
+            backgroundController.Reference.SetBackground(Camera.Background.Ranked);
 
             DispatchGameModeSelectedEvent(GameType.Ranked);
         }

@@ -31,7 +31,7 @@ namespace Pelsara.Mirage.UI.Windows
         private RectTransform stageParent;
 
         [SerializeField]
-        private Background background;
+        private Camera.Background background;
 
         [SerializeField]
         private TextButtonSubPrefab tutorialButton;

@@ -12,7 +12,7 @@ namespace Pelsara.Mirage.UI.Windows
     {
         public string databaseId;
         public string nameKey;
-        public Background bg;
+        public Camera.Background bg;
         public Sprite icon;
         public Sprite bgVisuals;
         public string descriptionKey;

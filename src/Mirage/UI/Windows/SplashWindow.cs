@@ -293,7 +293,7 @@ namespace Pelsara.Mirage.UI.Windows
         {
             for (int i = 0; i < SceneManager.sceneCount; i++)
             {
-                Scene scene = SceneManager.GetSceneAt(i);
+                UnityEngine.SceneManagement.Scene scene = SceneManager.GetSceneAt(i);
                 if (scene.buildIndex == 1)
                 {
                     return true;

@@ -24,7 +24,7 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
         private Queue<float> dragMomentumQueue = new Queue<float>();
 
         [SerializeField]
-        private Camera uiCamera;
+        private UnityEngine.Camera uiCamera;
 
         [SerializeField]
         private Canvas canvas;
@@ -284,7 +284,7 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
             this.activePages.Clear();
 
             // Unused assets are unloaded on every cleanup, including after despawn.
-            Resources.UnloadUnusedAssets();
+            UnityEngine.Resources.UnloadUnusedAssets();
         }
 
         public void MoveToNewCanvas(Transform objectToMove, Transform newParent, Canvas toRootCanvas)

@@ -11,7 +11,7 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
         /// Every point counts as a hit, so the whole RectTransform catches input. Raycast Target
         /// and the canvas raycaster still decide whether it is asked at all.
         /// </summary>
-        public override bool Raycast(Vector2 sp, Camera eventCamera)
+        public override bool Raycast(Vector2 sp, UnityEngine.Camera eventCamera)
         {
             return true;
         }

@@ -8,7 +8,6 @@ using Pelsara.Framework.Routines;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.UI.Windows.Tutorial;
 using UnityEngine;
-using UnityEngine.Rendering;
 
 namespace Pelsara.Mirage.UI.Windows.Tutorial
 {
