@@ -141,7 +141,7 @@ namespace DG.Tweening
     public sealed class Sequence : Tween
     {
         private readonly List<Item> items = new List<Item>();
-        private float lastTime = -1f, lastItemTime;
+        private float lastTime = -1f, lastTweenTime;
 
         private class Item
         {
@@ -164,13 +164,13 @@ namespace DG.Tweening
                 if (tween.loops < 0) tween.loops = 1;
             }
             items.Add(new Item { time = time, tween = tween, callback = callback });
-            lastItemTime = time;
+            if (tween != null) lastTweenTime = time;
             duration = Math.Max(duration, time + (tween == null ? 0 : tween.delay + tween.FullDuration));
         }
 
         internal void Join(Tween tween)
         {
-            Insert(lastItemTime, tween, null);
+            Insert(lastTweenTime, tween, null);
         }
 
         internal void AddInterval(float interval)

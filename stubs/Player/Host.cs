@@ -101,12 +101,10 @@ namespace Player
             catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException ?? e); }
         }
 
-        // Scene 0 through the SceneManager stand-in, when there is one.
+        // Scene 0 through the SceneManager stand-in.
         private static void LoadFirstScene()
         {
-            Type sm = typeof(UnityEngine.Object).Assembly.GetType("UnityEngine.SceneManagement.SceneManager");
-            MethodInfo load = sm?.GetMethod("LoadScene", new[] { typeof(int) });
-            if (load != null) Call(load);
+            UnityEngine.SceneManagement.SceneManager.LoadScene(0);
         }
 
         // The console program: boot, then frames with typed commands until quit or the limits.

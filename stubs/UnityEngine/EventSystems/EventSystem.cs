@@ -39,7 +39,6 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData
     {
-        public GameObject selectedObject { get; set; }
     }
 
     public class PointerEventData : BaseEventData
@@ -47,10 +46,9 @@ namespace UnityEngine.EventSystems
         public enum InputButton { Left = 0, Right = 1, Middle = 2 }
 
         public int pointerId = PointerInputModule.kMouseLeftId;
-        public Vector2 position, delta, pressPosition;
+        public Vector2 position, delta;
         public InputButton button;
-        public bool dragging, eligibleForClick;
-        public int clickCount;
+        public bool dragging;
         public GameObject pointerEnter, pointerPress, pointerDrag;
         public Camera pressEventCamera;
 

@@ -37,7 +37,7 @@ namespace UnityEngine.SceneManagement
     }
 
     /// <summary>
-    /// Loads happen at the end of the frame they are asked in, as Unity's do: a single load
+    /// Loads happen at the end of the frame they are asked in (the first scene at once), as Unity's do: a single load
     /// destroys the roots of every loaded scene that are not kept by DontDestroyOnLoad, then the
     /// builder registered for the build index creates the new scene's objects. An index with no
     /// builder gives an empty scene.
@@ -101,9 +101,13 @@ namespace UnityEngine.SceneManagement
             return true;
         }
 
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { Ask(sceneBuildIndex, null, mode); }
+        public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
 
-        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { Ask(-1, sceneName, mode); }
+        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { Ask(sceneBuildIndex, null, mode); LoadBeforeFirstFrame(); }
+
+        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
+
+        public static void LoadScene(string sceneName, LoadSceneMode mode) { Ask(-1, sceneName, mode); LoadBeforeFirstFrame(); }
 
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { return Ask(sceneBuildIndex, null, mode); }
 
@@ -139,6 +143,12 @@ namespace UnityEngine.SceneManagement
             var request = new Request { buildIndex = buildIndex, name = name, mode = mode, operation = new AsyncOperation { isDone = false } };
             requests.Add(request);
             return request.operation;
+        }
+
+        // The player's first scene is loaded at once, before the first frame.
+        private static void LoadBeforeFirstFrame()
+        {
+            if (Time.frameCount == 0) RunRequests();
         }
 
         private static void RunRequests()
