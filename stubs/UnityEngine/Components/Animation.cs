@@ -19,8 +19,6 @@ namespace UnityEngine
         private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         private string state;
 
-        public RuntimeAnimatorController runtimeAnimatorController;
-
         public float speed = 1f;
 
         public bool isInitialized { get { return isActiveAndEnabled; } }
@@ -37,8 +35,6 @@ namespace UnityEngine
 
         public void Play(string stateName) { state = stateName; }
 
-        public void Play(string stateName, int layer) { state = stateName; }
-
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { name = state, speed = 1f }; }
 
         public override string DescribeState() { return state == null ? null : "state " + state; }
@@ -46,9 +42,7 @@ namespace UnityEngine
 
     public class Animation : Behaviour
     {
-        public bool isPlaying { get; private set; }
-
-        public bool Play() { return isPlaying = true; }
+        public bool Play() { return true; }
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject

@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.UI's graphics (Graphic, MaskableGraphic, Image, Text, VertexHelper): they keep colour, sprite and text; nothing is drawn.
+// Stands in for UnityEngine.UI's graphics (Graphic, Image, Text, VertexHelper): they keep colour, sprite and text; nothing is drawn.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -21,11 +21,7 @@ namespace UnityEngine.UI
         public virtual void SetNativeSize() { }
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-    }
-
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         [SerializeField] private Sprite m_Sprite;
 
@@ -40,7 +36,7 @@ namespace UnityEngine.UI
         public override string DescribeState() { return m_Sprite == null ? null : "sprite=" + m_Sprite.name; }
     }
 
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         [SerializeField] private string m_Text = "";
 

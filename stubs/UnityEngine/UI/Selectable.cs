@@ -12,9 +12,13 @@ namespace UnityEngine.UI
 
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
 
-        public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
+        /// <summary>Unset, it is the graphic on this object, an Image added if there is none (Unity's default control).</summary>
+        public Graphic targetGraphic
+        {
+            get { return m_TargetGraphic != null ? m_TargetGraphic : (m_TargetGraphic = GetComponent<Graphic>() ?? gameObject.AddComponent<Image>()); }
+        }
 
-        public Image image { get { return m_TargetGraphic as Image; } set { m_TargetGraphic = value; } }
+        public Image image { get { return targetGraphic as Image; } }
 
         /// <summary>Interactable itself and not blocked by a non-interactable canvas group above it.</summary>
         public virtual bool IsInteractable()
