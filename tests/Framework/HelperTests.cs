@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using Xunit;
 using Env = Pelsara.Framework.Remote.Environment;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 public class HelperTests
 {
     [Fact]

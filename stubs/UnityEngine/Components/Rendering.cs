@@ -3,8 +3,12 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        public Material material;
+        private Material m_Material;
+
         public string sortingLayerName = "Default";
+
+        /// <summary>The renderer's material; a default one is made on first use when none is set.</summary>
+        public Material material { get { return m_Material ?? (m_Material = new Material()); } set { m_Material = value; } }
     }
 
     public class MeshRenderer : Renderer

@@ -69,7 +69,7 @@ namespace UnityEngine
         private Dictionary<string, object> Properties { get { return properties ?? (properties = new Dictionary<string, object>()); } }
         public void SetFloat(string name, float value) { Properties[name] = value; }
         public float GetFloat(string name) { return Properties.TryGetValue(name, out object v) && v is float f ? f : 0f; }
-        public void SetColor(string name, Color value) { Properties[name] = value; }
+        public void SetColor(string name, Color value) { Properties[name] = value; if (name == "_Color") color = value; }
         public void SetTexture(string name, Texture value) { Properties[name] = value; }
     }
 
