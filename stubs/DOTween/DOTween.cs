@@ -10,6 +10,11 @@ namespace DG.Tweening
         private static readonly List<Tween> tweens = new List<Tween>();
         private static DOTweenComponent component;
 
+        static DOTween()
+        {
+            PlayerLoop.OnReset += () => tweens.Clear();
+        }
+
         internal static void Add(Tween tween)
         {
             if (component == null)

@@ -38,12 +38,12 @@ namespace Player
             return canvas != null && canvas.overrideSorting ? canvas.sortingOrder : 0;
         }
 
+        // A public property or field of that name, also when an interface declares the property.
         private static object Member(object o, string name)
         {
-            var p = o.GetType().GetProperty(name);
+            var p = o.GetType().GetProperty(name) ?? o.GetType().GetInterfaces().Select(i => i.GetProperty(name)).FirstOrDefault(x => x != null);
             if (p != null) return p.GetValue(o);
-            var f = o.GetType().GetField(name);
-            return f?.GetValue(o);
+            return o.GetType().GetField(name)?.GetValue(o);
         }
 
         // A pointer click: down and up on the pressed object, then click on the first object up the hierarchy that takes it.

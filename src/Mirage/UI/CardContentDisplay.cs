@@ -53,7 +53,7 @@ namespace Pelsara.Mirage.UI
 				// Preview templates are fetched at level 1.
 				cards = previewCardIds.Select<string, IVisualizableAsCard>(id => cardConfigManager.GetCardTemplate(id, 1)).ToList();
 			}
-			var visuals = layoutGroup.Update(cards, cardVisuals);
+			var visuals = layoutGroup.Update<IVisualizableAsCard, CardVisuals>(cards, cardVisuals);
 			for (int i = 0; i < visuals.Count; i++)
 			{
 				var item = visuals[i];

@@ -32,6 +32,8 @@ namespace UnityEngine.EventSystems
     {
         public static EventSystem current { get; set; }
 
+        private void OnEnable() { current = this; }
+
         public GameObject currentSelectedGameObject { get; private set; }
 
         public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
