@@ -54,11 +54,14 @@ namespace TMPro
 
         [SerializeField] private List<OptionData> m_Options = new List<OptionData>();
         [SerializeField] private int m_Value;
+        [SerializeField] private TextMeshProUGUI m_CaptionText;
         [NonSerialized] private DropdownEvent m_OnValueChanged;
 
-        public List<OptionData> options { get { return m_Options; } set { m_Options = value; } }
+        public List<OptionData> options { get { return m_Options; } }
 
-        public DropdownEvent onValueChanged { get { return m_OnValueChanged ?? (m_OnValueChanged = new DropdownEvent()); } set { m_OnValueChanged = value; } }
+        public TMP_Text captionText { get { return m_CaptionText; } }
+
+        public DropdownEvent onValueChanged { get { return m_OnValueChanged ?? (m_OnValueChanged = new DropdownEvent()); } }
 
         public int value
         {
@@ -68,6 +71,7 @@ namespace TMPro
                 int v = Mathf.Clamp(value, 0, Math.Max(m_Options.Count - 1, 0));
                 if (v == m_Value) return;
                 m_Value = v;
+                RefreshShownValue();
                 onValueChanged.Invoke(v);
             }
         }
@@ -76,13 +80,18 @@ namespace TMPro
         {
             m_Options.Clear();
             m_Value = 0;
+            RefreshShownValue();
         }
 
         public void AddOptions(List<OptionData> options) { m_Options.AddRange(options); }
 
         public void AddOptions(List<string> options) { m_Options.AddRange(options.Select(o => new OptionData(o))); }
 
-        public void RefreshShownValue() { }
+        /// <summary>Shows the selected option's text in the caption.</summary>
+        public void RefreshShownValue()
+        {
+            if (m_CaptionText != null) m_CaptionText.text = m_Value < m_Options.Count ? m_Options[m_Value].text : "";
+        }
 
         public void Hide() { }
 
@@ -103,11 +112,11 @@ namespace TMPro
         [NonSerialized] private SubmitEvent m_OnEndEdit;
         [NonSerialized] private OnChangeEvent m_OnValueChanged;
 
-        public Graphic placeholder { get { return m_Placeholder; } set { m_Placeholder = value as TextMeshProUGUI; } }
+        public Graphic placeholder { get { return m_Placeholder; } }
 
-        public SubmitEvent onEndEdit { get { return m_OnEndEdit ?? (m_OnEndEdit = new SubmitEvent()); } set { m_OnEndEdit = value; } }
+        public SubmitEvent onEndEdit { get { return m_OnEndEdit ?? (m_OnEndEdit = new SubmitEvent()); } }
 
-        public OnChangeEvent onValueChanged { get { return m_OnValueChanged ?? (m_OnValueChanged = new OnChangeEvent()); } set { m_OnValueChanged = value; } }
+        public OnChangeEvent onValueChanged { get { return m_OnValueChanged ?? (m_OnValueChanged = new OnChangeEvent()); } }
 
         public string text
         {

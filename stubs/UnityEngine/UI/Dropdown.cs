@@ -22,9 +22,9 @@ namespace UnityEngine.UI
         [SerializeField] private int m_Value;
         [NonSerialized] private DropdownEvent m_OnValueChanged;
 
-        public List<OptionData> options { get { return m_Options; } set { m_Options = value; } }
+        public List<OptionData> options { get { return m_Options; } }
 
-        public DropdownEvent onValueChanged { get { return m_OnValueChanged ?? (m_OnValueChanged = new DropdownEvent()); } set { m_OnValueChanged = value; } }
+        public DropdownEvent onValueChanged { get { return m_OnValueChanged ?? (m_OnValueChanged = new DropdownEvent()); } }
 
         public int value
         {

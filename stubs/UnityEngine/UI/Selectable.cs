@@ -47,7 +47,7 @@ namespace UnityEngine.UI
 
         [NonSerialized] private ButtonClickedEvent m_OnClick;
 
-        public ButtonClickedEvent onClick { get { return m_OnClick ?? (m_OnClick = new ButtonClickedEvent()); } set { m_OnClick = value; } }
+        public ButtonClickedEvent onClick { get { return m_OnClick ?? (m_OnClick = new ButtonClickedEvent()); } }
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
@@ -64,7 +64,7 @@ namespace UnityEngine.UI
         [SerializeField] private bool m_IsOn;
         [NonSerialized] private ToggleEvent m_OnValueChanged;
 
-        public ToggleEvent onValueChanged { get { return m_OnValueChanged ?? (m_OnValueChanged = new ToggleEvent()); } set { m_OnValueChanged = value; } }
+        public ToggleEvent onValueChanged { get { return m_OnValueChanged ?? (m_OnValueChanged = new ToggleEvent()); } }
 
         public bool isOn
         {
@@ -92,11 +92,7 @@ namespace UnityEngine.UI
         [SerializeField] private float m_MinValue, m_MaxValue = 1f, m_Value;
         [NonSerialized] private SliderEvent m_OnValueChanged;
 
-        public SliderEvent onValueChanged { get { return m_OnValueChanged ?? (m_OnValueChanged = new SliderEvent()); } set { m_OnValueChanged = value; } }
-
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; } }
-
-        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; } }
+        public SliderEvent onValueChanged { get { return m_OnValueChanged ?? (m_OnValueChanged = new SliderEvent()); } }
 
         public float value
         {
