@@ -1,3 +1,5 @@
+using Pelsara.Framework.Audio;
+using Pelsara.Framework.TweakPanel;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -20,6 +22,18 @@ namespace Pelsara.Mirage.SceneManagement
         private static void BuildSplashScene()
         {
             new GameObject("EventSystem", typeof(EventSystem));
+            Persistent(new GameObject("AudioManager", typeof(AudioManager)));
+            if (Debug.isDebugBuild)
+            {
+                new GameObject("CommandTester", typeof(CommandTester));
+                Persistent(new GameObject("TweakPanel", typeof(TweakPanelService)));
+            }
+        }
+
+        private static GameObject Persistent(GameObject gameObject)
+        {
+            Object.DontDestroyOnLoad(gameObject);
+            return gameObject;
         }
 
         private static void BuildGameScene()
