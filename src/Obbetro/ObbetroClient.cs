@@ -4,6 +4,11 @@ using System.Threading;
 using System.Collections.Generic;
 using UnityEngine;
 using WebSocketSharp;
+using FullSerializer;
+using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Obbetro;
+using Pelsara.Obbetro.Messages;
+using Pelsara.Pangaea.Client;
 
 namespace Obbetro
 {
@@ -11,7 +16,7 @@ namespace Obbetro
 	/// websocket-sharp callbacks and the two worker threads only queue events. Update drains the
 	/// queues, so subscribers always run on the main thread.
 	/// </summary>
-	public class ObbetroClient : MonoBehaviour
+	public class ObbetroClient : MonoBehaviour, IObbetroClient
 	{
 		public int Latency { get { return latency; } }
 		/// <summary>
@@ -114,7 +119,7 @@ namespace Obbetro
 
 		protected virtual string GetURL()
 		{
-			return config.GetCurrentEnvironment().GetFormattedURL();
+			return pangaeaService.Reference.Settings.GetCurrentEnvironment().GetWebSocketURL();
 		}
 
 		protected virtual void Awake()
@@ -215,7 +220,7 @@ namespace Obbetro
 		public virtual void Connect(string accessToken)
 		{	
 			connected = true;
-			ws.SetUrl(GetURL());
+			ws.SetUrl(GetURL() + "?token=" + Uri.EscapeDataString(accessToken));
 			ResetDelays();
 			StartThreads();
         }
@@ -261,7 +266,7 @@ namespace Obbetro
         }
 
 		/// <summary>
-		/// Clearing connected first lets both loops exit even where Abort has no effect.
+		/// Clearing connected and the thread fields lets both loops exit.
 		/// </summary>
 		public void KillThreads()
 		{
@@ -269,13 +274,11 @@ namespace Obbetro
 
 			if (socketThread != null)
 			{
-				socketThread.Abort();
 				socketThread = null;
 			}
 
 			if (pingThread != null)
 			{
-				pingThread.Abort();
 				pingThread = null;
 			}
 		}
@@ -584,7 +587,7 @@ namespace Obbetro
 			Debug.LogFormat("Socket Thread Starting... {0}", Thread.CurrentThread.ManagedThreadId);
 			var socket = (WebSocket)obj;
 
-			while (connected)
+			while (connected && Thread.CurrentThread == socketThread)
 			{
 				if (!socket.IsConnected && reconnect)
 				{
@@ -631,7 +634,7 @@ namespace Obbetro
 			Debug.LogFormat("Ping Thread Starting... {0}", Thread.CurrentThread.ManagedThreadId);
 			var socket = (WebSocket)obj;
 
-			while (connected)
+			while (connected && Thread.CurrentThread == pingThread)
 			{
 				if (socket.IsAlive)
 				{
@@ -742,6 +745,134 @@ namespace Obbetro
 			{
 				eventQueue.Enqueue(ev);
 			}
+		}
+
+		#endregion
+
+		#region IObbetroClient
+
+		/// <summary>
+		/// The server's answer to each sent message arrives as this message type.
+		/// </summary>
+		private const int ACKNOWLEDGE = 200;
+
+		protected ServiceReference<IPangaeaClient> pangaeaService;
+		private fsSerializer serializer = new fsSerializer();
+		private Promises.Promise loginPromise;
+		private Dictionary<int, KeyValuePair<ISocketMessage, Action<SocketEvent>>> acknowledgements = new Dictionary<int, KeyValuePair<ISocketMessage, Action<SocketEvent>>>();
+
+		/// <summary>
+		/// Connects in emitter mode with the user's session token. The promise resolves on CONNECT
+		/// and is rejected by HANDSHAKE_ERR (the server refused the token) or RECONNECT_END.
+		/// </summary>
+		public Promises.IPromise Login(User user)
+		{
+			if (!initialized)
+			{
+				useEmitter = true;
+				OnObbetroEvent(ObbetroEventType.CONNECT, ev =>
+					{
+						ObbetroClientEventManager.RaiseConnected(true, statusMessage);
+						SettleLogin(null);
+					});
+				OnObbetroEvent(ObbetroEventType.HANDSHAKE_ERR, ev => SettleLogin(new Exception("Obbetro refused the session: " + ev.data)));
+				OnObbetroEvent(ObbetroEventType.RECONNECT_END, ev =>
+					{
+						ObbetroClientEventManager.RaiseConnected(false, statusMessage);
+						SettleLogin(new Exception("Obbetro could not connect"));
+					});
+				On(ACKNOWLEDGE, OnAcknowledgement);
+			}
+
+			loginPromise = new Promises.Promise();
+			var promise = loginPromise;
+			Init();
+			Connect((string)user.Token);
+			return promise;
+		}
+
+		public void Logout()
+		{
+			Disconnect();
+		}
+
+		/// <summary>
+		/// The message goes out as the emitter event named by its type id, with its data as payload.
+		/// </summary>
+		public void Emit(ISocketMessage message, DateTime expireAt = default(DateTime))
+		{
+			Emit(message.MessageTypeID.ToString(), message.AsJson, expireAt);
+		}
+
+		/// <summary>
+		/// The action gets the server's acknowledgement of this message, after the message has got it.
+		/// </summary>
+		public void Emit(ISocketMessage message, Action<SocketEvent> action)
+		{
+			var packet = new ObbetroPacket(message.MessageTypeID.ToString(), message.AsJson, default(DateTime));
+			QueuePacket(packet);
+			acknowledgements[packet.PacketId] = new KeyValuePair<ISocketMessage, Action<SocketEvent>>(message, action);
+		}
+
+		public void On(int type, Action<SocketEvent> callback)
+		{
+			OnEmit(type.ToString(), ev => callback(new SocketEvent(type, ev.data)));
+		}
+
+		/// <summary>
+		/// The payload is read into TOutput by field name; a payload that does not fit is logged and
+		/// dropped.
+		/// </summary>
+		public void On<TOutput>(int type, Action<TOutput> callback)
+		{
+			On(type, ev =>
+				{
+					TOutput output;
+					if (TryRead(ev.data, out output))
+						callback(output);
+				});
+		}
+
+		private void SettleLogin(Exception error)
+		{
+			var promise = loginPromise;
+			loginPromise = null;
+			if (promise == null)
+				return;
+			if (error == null)
+				promise.Resolve();
+			else
+				promise.Reject(error);
+		}
+
+		/// <summary>
+		/// A non-zero code is raised as an error event whether or not anyone waits for the message.
+		/// </summary>
+		private void OnAcknowledgement(SocketEvent ev)
+		{
+			MessageAcknowledgement ack;
+			if (!TryRead(ev.data, out ack) || ack == null)
+				return;
+			if (ack.code != 0)
+				ObbetroClientEventManager.RaiseError(ack.code, ack.message);
+
+			KeyValuePair<ISocketMessage, Action<SocketEvent>> pending;
+			if (acknowledgements.TryGetValue(ack.id, out pending))
+			{
+				acknowledgements.Remove(ack.id);
+				pending.Key.AddAcknowledgement(ack);
+				pending.Value(ev);
+			}
+		}
+
+		private bool TryRead<T>(JSONObject json, out T output)
+		{
+			object value = null;
+			var result = serializer.TryDeserialize(json == null ? fsData.Null : fsJsonParser.Parse(json.ToString()), typeof(T), ref value);
+			output = result.Succeeded && value != null ? (T)value : default(T);
+			if (result.Failed)
+				Debug.LogErrorFormat("Cannot read {0} as {1}: {2}", json, typeof(T).Name, result.FormattedMessages);
+			return result.Succeeded;
 		}
 
 		#endregion

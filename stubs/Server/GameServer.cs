@@ -241,9 +241,10 @@ namespace Stubs.Server
         private JsonNode AuthenticateService(JsonNode body)
         {
             var login = Session(body);
-            if (string.IsNullOrEmpty((string)body["serviceUserId"]) || string.IsNullOrEmpty((string)body["ServiceAccessToken"]))
+            var credentials = body["service"];
+            if (credentials == null || string.IsNullOrEmpty((string)credentials["serviceUserId"]) || string.IsNullOrEmpty((string)credentials["ServiceAccessToken"]))
                 throw new ServerError(401, CANNOT_AUTHENTICATE, "Missing service credentials");
-            var service = body["serviceId"] + ":" + body["serviceUserId"];
+            var service = credentials["serviceId"] + ":" + credentials["serviceUserId"];
             Account linked;
             if (!services.TryGetValue(service, out linked))
                 services[service] = linked = login.Account;

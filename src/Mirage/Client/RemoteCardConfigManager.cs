@@ -39,7 +39,7 @@ namespace Pelsara.Mirage.Client
             }
         }
 
-        public CardTemplate GenerateCardTemplate(Obbetro.JSONObject cardTemplateData)
+        public CardTemplate GenerateCardTemplate(global::Obbetro.JSONObject cardTemplateData)
         {
             CardTemplate cardTemplate;
             // Any card type other than Hero is built as a unit card.
@@ -52,7 +52,7 @@ namespace Pelsara.Mirage.Client
             return cardTemplate;
         }
 
-        private UnitCardTemplate GenerateUnitCardTemplate(Obbetro.JSONObject cardTemplateData)
+        private UnitCardTemplate GenerateUnitCardTemplate(global::Obbetro.JSONObject cardTemplateData)
         {
             // The variant copies name, rarity, kingdom, unit types and visuals from its original,
             // so the original template must already be registered here.
@@ -74,7 +74,7 @@ namespace Pelsara.Mirage.Client
             return cardTemplate as UnitCardTemplate;
         }
 
-        private HeroCardTemplate GenerateHeroCardTemplate(Obbetro.JSONObject cardTemplateData)
+        private HeroCardTemplate GenerateHeroCardTemplate(global::Obbetro.JSONObject cardTemplateData)
         {
             HeroCardTemplate originalTemplate = this.GetCardTemplate(cardTemplateData["originalTemplateId"].str, 1) as HeroCardTemplate;
             List<CardLevel> levels = new List<CardLevel>();

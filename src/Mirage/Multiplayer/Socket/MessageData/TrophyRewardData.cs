@@ -1,4 +1,3 @@
-using Pelsara.Obbetro.Constraints;
 
 namespace Pelsara.Mirage.Multiplayer.Socket.MessageData
 {

@@ -1,5 +1,4 @@
 using Pelsara.Obbetro.Messages;
-using Pelsara.Mirage.Multiplayer.Socket.Constants;
 using Pelsara.Mirage.Multiplayer.Socket.MessageData;
 
 namespace Pelsara.Mirage.Multiplayer.Socket.Messages

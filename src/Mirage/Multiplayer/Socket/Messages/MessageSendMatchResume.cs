@@ -1,8 +1,5 @@
 using Obbetro;
 using Pelsara.Mirage.Multiplayer.Socket.MessageData;
-using Pelsara.Obbetro.Constraints;
-using Pelsara.Mirage.Multiplayer.Socket.Constants;
-using Pelsara.Obbetro.Serialization;
 
 namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 {

@@ -1,7 +1,4 @@
 using Obbetro;
-using Pelsara.Obbetro.Serialization;
-using Pelsara.Obbetro.Constraints;
-using Pelsara.Mirage.Multiplayer.Socket.Constants;
 using Pelsara.Obbetro.Messages;
 
 namespace Pelsara.Mirage.Multiplayer.Socket.Messages

@@ -1,7 +1,4 @@
 using Pelsara.Obbetro.Messages;
-using Pelsara.Obbetro.Serialization;
-using Pelsara.Obbetro.Constraints;
-using Pelsara.Mirage.Multiplayer.Socket.Constants;
 
 namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 {

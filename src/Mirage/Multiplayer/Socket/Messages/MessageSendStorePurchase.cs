@@ -1,8 +1,5 @@
 using Pelsara.Obbetro.Messages;
 using Obbetro;
-using Pelsara.Obbetro.Serialization;
-using Pelsara.Obbetro.Constraints;
-using Pelsara.Mirage.Multiplayer.Socket.Constants;
 using Pelsara.Mirage.IAP;
 using Pelsara.Framework.External;
 

@@ -1,8 +1,5 @@
 using Pelsara.Obbetro.Messages;
 using Obbetro;
-using Pelsara.Obbetro.Serialization;
-using Pelsara.Mirage.Multiplayer.Socket.Constants;
-using Pelsara.Obbetro.Constraints;
 
 namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 {

@@ -1,5 +1,4 @@
 using Pelsara.Obbetro.Messages;
-using Pelsara.Obbetro.Serialization;
 
 namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 {

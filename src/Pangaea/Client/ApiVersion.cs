@@ -1,0 +1,7 @@
+namespace Pelsara.Pangaea.Client
+{
+    public class ApiVersion
+    {
+        public string version;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Pelsara.Pangaea.Client
+{
+    public class MessagesResult
+    {
+        public MessageData[] msgs;
+    }
+}
