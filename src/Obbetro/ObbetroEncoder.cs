@@ -1,7 +1,6 @@
 using System.IO;
 using UnityEngine;
 using System.Collections.Generic;
-using UnityEngine.Networking;
 using WebSocketSharp;
 
 namespace Obbetro

@@ -1,4 +1,3 @@
-using UnityEngine.EventSystems;
 using UnityEngine;
 
 namespace Obbetro

@@ -43,8 +43,8 @@ namespace Stubs.Server
     [AttributeUsage(AttributeTargets.Method)]
     public class HandlesAttribute : Attribute
     {
-        public readonly int TypeId;
-        public HandlesAttribute(int typeId) { TypeId = typeId; }
+        public readonly int MessageTypeId;
+        public HandlesAttribute(int typeId) { MessageTypeId = typeId; }
     }
 
     /// <summary>
@@ -88,7 +88,7 @@ namespace Stubs.Server
             {
                 var handles = method.GetCustomAttribute<HandlesAttribute>();
                 if (handles != null)
-                    Handlers[handles.TypeId] = (Action<Connection, JsonNode>)method.CreateDelegate(typeof(Action<Connection, JsonNode>), this);
+                    Handlers[handles.MessageTypeId] = (Action<Connection, JsonNode>)method.CreateDelegate(typeof(Action<Connection, JsonNode>), this);
             }
         }
 

@@ -1,4 +1,3 @@
-using Pelsara.Framework.CommandHandling;
 
 namespace Pelsara.Mirage.Multiplayer.Socket.MessageData {
 	/// <summary>

@@ -1,4 +1,3 @@
-using Pelsara.Framework.CommandHandling;
 using System;
 using System.Collections.Generic;
 

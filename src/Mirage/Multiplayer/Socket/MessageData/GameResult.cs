@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using Pelsara.Framework.CommandHandling;
 
 namespace Pelsara.Mirage.Multiplayer.Socket.MessageData {
 
