@@ -77,7 +77,10 @@ namespace FullSerializer
             if (storageType.IsEnum)
             {
                 if (data.IsString)
-                    result = Enum.Parse(storageType, data.AsString);
+                {
+                    if (!Enum.TryParse(storageType, data.AsString, out result))
+                        return Mismatch(data, storageType);
+                }
                 else if (data.IsInt64 || data.IsDouble)
                     result = Enum.ToObject(storageType, data.AsInt64);
                 else
