@@ -715,7 +715,7 @@ namespace Obbetro
 					// server ack, dequeue packet
 					if (currentPacket != null && currentPacket.PacketId == (int)packet.JSONData.GetField("id").n)
 					{
-						packetQueue.Dequeue();
+						lock (packetQueueLock) packetQueue.Dequeue();
 						currentPacket = null;
 					}
 

@@ -12,7 +12,6 @@ using Pelsara.Mirage.UI.Windows;
 using System;
 using Pelsara.Mirage.UI.Widgets.Popups;
 using Pelsara.Framework.Localization;
-using Obbetro.Messages;
 using Promises;
 using Scripts.Matchmaking;
 using Pelsara.Framework.Core;
