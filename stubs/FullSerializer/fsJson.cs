@@ -171,12 +171,23 @@ namespace FullSerializer
         public static string CompressedJson(fsData data)
         {
             var sb = new StringBuilder();
-            Write(sb, data);
+            Write(sb, data, null);
             return sb.ToString();
         }
 
-        private static void Write(StringBuilder sb, fsData data)
+        /// <summary>
+        /// One member or item a line, indented by four spaces a level.
+        /// </summary>
+        public static string PrettyJson(fsData data)
         {
+            var sb = new StringBuilder();
+            Write(sb, data, "\n");
+            return sb.ToString();
+        }
+
+        private static void Write(StringBuilder sb, fsData data, string newline)
+        {
+            string inner = newline == null ? null : newline + "    ";
             switch (data.Type)
             {
                 case fsDataType.Null: sb.Append("null"); break;
@@ -188,23 +199,23 @@ namespace FullSerializer
                     sb.Append('[');
                     for (int i = 0; i < data.AsList.Count; i++)
                     {
-                        if (i > 0) sb.Append(',');
-                        Write(sb, data.AsList[i]);
+                        sb.Append(i > 0 ? "," : "").Append(inner);
+                        Write(sb, data.AsList[i], inner);
                     }
-                    sb.Append(']');
+                    sb.Append(data.AsList.Count > 0 ? newline : null).Append(']');
                     break;
                 default:
                     sb.Append('{');
                     bool first = true;
                     foreach (var pair in data.AsDictionary)
                     {
-                        if (!first) sb.Append(',');
+                        sb.Append(first ? "" : ",").Append(inner);
                         first = false;
                         Quote(sb, pair.Key);
-                        sb.Append(':');
-                        Write(sb, pair.Value);
+                        sb.Append(newline == null ? ":" : ": ");
+                        Write(sb, pair.Value, inner);
                     }
-                    sb.Append('}');
+                    sb.Append(first ? null : newline).Append('}');
                     break;
             }
         }
