@@ -12,30 +12,17 @@ namespace Player
 {
     public static class UICommands
     {
-        // The open windows: active objects with a component whose type derives from one named Window, top first.
+        // The open windows of the window managers (components with OpenWindows), top first: by layer order, then last opened.
         [Command("windows")]
         public static void Windows(Host host, string args)
         {
-            var all = PlayerLoop.RootObjects.Where(r => r.activeInHierarchy)
-                .SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>(false)).ToList();
-            var windows = all.Where(c => IsWindow(c.GetType())).Select((w, i) => new { w, i })
-                .OrderByDescending(x => SortingOrder(x.w)).ThenByDescending(x => x.i).Select(x => x.w).ToList();
-            foreach (MonoBehaviour w in windows) host.Out.WriteLine(w.name + "  [" + w.GetType().Name + "]");
-            object focused = all.Select(c => Member(c, "FocussedWindow")).FirstOrDefault(v => v != null);
+            var managers = PlayerLoop.RootObjects.Where(r => r.activeInHierarchy)
+                .SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>(false)).Where(c => Member(c, "OpenWindows") != null).ToList();
+            var windows = managers.SelectMany(m => ((IEnumerable<object>)Member(m, "OpenWindows")).Cast<Component>().Select((w, i) => new { w, i }))
+                .OrderByDescending(x => Member(Member(x.w, "Layer") ?? new object(), "Order") as int? ?? int.MaxValue).ThenByDescending(x => x.i).Select(x => x.w).ToList();
+            foreach (Component w in windows) host.Out.WriteLine(w.name + "  [" + w.GetType().Name + "]");
+            object focused = managers.Select(c => Member(c, "FocussedWindow")).FirstOrDefault(v => v != null);
             host.Out.WriteLine("focused: " + (focused is Component f ? f.name : "none"));
-        }
-
-        private static bool IsWindow(Type t)
-        {
-            for (; t != null; t = t.BaseType)
-                if (t.Name == "Window") return true;
-            return false;
-        }
-
-        private static int SortingOrder(Component c)
-        {
-            Canvas canvas = c.GetComponentInParent<Canvas>();
-            return canvas != null && canvas.overrideSorting ? canvas.sortingOrder : 0;
         }
 
         // A public property or field of that name, also when an interface declares the property.

@@ -36,7 +36,7 @@ namespace Pelsara.Framework.UserInterface
          window.OnUnfocusEvent += OnUnfocusEvent;
       }
 
-      protected void UnregisterEvents()
+      public void UnregisterEvents()
       {
          if (window != null)
          {

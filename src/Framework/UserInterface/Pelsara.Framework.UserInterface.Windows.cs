@@ -103,6 +103,8 @@ namespace Pelsara.Framework.UserInterface
 	public interface IWindowEventListener
 	{
 		void RegisterEvents(IWindow dispatcher);
+
+		void UnregisterEvents();
 	}
 
 	public interface IWindowService

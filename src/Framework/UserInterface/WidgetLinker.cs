@@ -50,7 +50,7 @@ namespace Pelsara.Framework.UserInterface
 		{
 			for (int i = 0; i < eventListeners.Length; ++i)
 			{
-				eventListeners[i].RegisterEvents(window);
+				eventListeners[i].UnregisterEvents();
 			}
 		}
 

@@ -1,4 +1,3 @@
-using Pelsara.Framework.Core.Services;
 using Pelsara.Framework.Core.Validation;
 using Pelsara.Framework.Enums;
 using System;
