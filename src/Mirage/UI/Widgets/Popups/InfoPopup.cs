@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using TMPro;
 using Pelsara.Framework.Core.ServiceLocator;
