@@ -1,12 +1,15 @@
 using System;
 using System.Collections.Generic;
+using Pelsara.Framework.Audio;
 using Pelsara.Framework.SubPrefab;
+using Pelsara.Framework.TweakPanel;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.UI;
 using Pelsara.Mirage.UI.Windows;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using Object = UnityEngine.Object;
 
 namespace Pelsara.Mirage.SceneManagement
 {
@@ -26,15 +29,30 @@ namespace Pelsara.Mirage.SceneManagement
         private static void BuildSplashScene()
         {
             new GameObject("EventSystem", typeof(EventSystem));
+            Persistent(new GameObject("AudioManager", typeof(AudioManager)));
+            if (Debug.isDebugBuild)
+            {
+                new GameObject("CommandTester", typeof(CommandTester));
+                Persistent(new GameObject("TweakPanel", typeof(TweakPanelService)));
+            }
 
             GameObject windows = CreateWindowManager();
+            AddWindow<InfoPopupWindow>(windows, "InfoPopupWindow", "InfoPopup", typeof(WidgetAnimationController));
             AddWindow<StatusWindow>(windows, "StatusWindow", "InfoPopup");
+            AddWindow<UpdateMessageWindow>(windows, "UpdateMessageWindow", "Popup");
             OpenWindowManager(windows);
+        }
+
+        private static GameObject Persistent(GameObject gameObject)
+        {
+            Object.DontDestroyOnLoad(gameObject);
+            return gameObject;
         }
 
         private static void BuildGameScene()
         {
             GameObject windows = CreateWindowManager();
+            AddWindow<InfoPopupWindow>(windows, "InfoPopupWindow", "InfoPopup", typeof(WidgetAnimationController));
             AddWindow<StatusWindow>(windows, "StatusWindow", "InfoPopup");
             AddWindow<Window>(windows, "CollectionWindow", "Background", typeof(CloseWindowOnBack));
             AddWindow<Window>(windows, "CampaignStageWindow", "Background", typeof(CloseWindowOnBack));
@@ -92,7 +110,7 @@ namespace Pelsara.Mirage.SceneManagement
         {
             GameObject holder = new GameObject("Prefabs");
             holder.SetActive(false);
-            Dictionary<Type, UnityEngine.Object> templates = new Dictionary<Type, UnityEngine.Object>();
+            Dictionary<Type, Object> templates = new Dictionary<Type, Object>();
             Queue<SubPrefab> pending = new Queue<SubPrefab>(root.GetComponentsInChildren<SubPrefab>(true));
             while (pending.Count > 0)
             {
@@ -104,11 +122,11 @@ namespace Pelsara.Mirage.SceneManagement
                 }
 
                 type = type.GetGenericArguments()[0];
-                if (!templates.TryGetValue(type, out UnityEngine.Object template))
+                if (!templates.TryGetValue(type, out Object template))
                 {
                     GameObject prefab = new GameObject(type.Name, typeof(RectTransform));
                     prefab.transform.SetParent(holder.transform, false);
-                    templates[type] = template = type == typeof(GameObject) ? prefab : (UnityEngine.Object)prefab.AddComponent(type);
+                    templates[type] = template = type == typeof(GameObject) ? prefab : (Object)prefab.AddComponent(type);
                     foreach (SubPrefab inner in prefab.GetComponentsInChildren<SubPrefab>(true))
                     {
                         pending.Enqueue(inner);
@@ -118,7 +136,7 @@ namespace Pelsara.Mirage.SceneManagement
                 GameObject placeholder = subPrefab.PrefabObject as GameObject ?? (subPrefab.PrefabObject as Component)?.gameObject;
                 if (placeholder != null && placeholder.transform.parent == subPrefab.transform)
                 {
-                    UnityEngine.Object.DestroyImmediate(placeholder);
+                    Object.DestroyImmediate(placeholder);
                 }
 
                 JsonUtility.FromJsonOverwrite("{\"prefab\": {\"instanceID\": " + template.GetInstanceID() + "}}", subPrefab);
