@@ -77,7 +77,8 @@ namespace Pelsara.Mirage.SceneManagement
 
         /// <summary>
         /// A window named after its ID, with the data the scene holds for it: ID, layer and
-        /// orientation (Resources paths of the enum items). An active window opens at start.
+        /// orientation (Resources paths of the enum items). It is built inactive; one set active
+        /// opens when the manager starts.
         /// </summary>
         private static T AddWindow<T>(GameObject manager, string id, string layer, params Type[] widgets) where T : Window
         {
