@@ -66,13 +66,14 @@ public class WindowManagerTests
     }
 
     [Fact]
-    public void CloseLastGoesBackInHistory()
+    public void AWindowActiveInTheSceneOpensAtStartAndCloseLastGoesBackInHistory()
     {
         Window menu = Add(root, "MainMenuWindow", "Background"), shop = Add(root, "ShopWindow", "Background");
         Window first = Add(root, "RankRewardsPopupWindow", "Popup"), second = Add(root, "DeckSelectionPopupWindow", "Popup");
+        menu.gameObject.SetActive(true);
         IWindowService service = Start<WindowManager>();
 
-        service.Open(menu);
+        Assert.Same(menu, service.FocussedWindow);
         service.Open(shop);
         Assert.Same(shop, service.CloseLast());
         Assert.Same(menu, service.FocussedWindow);
