@@ -1,9 +1,9 @@
 namespace Pelsara.Framework.Core.EventTracking
 {
-    /// <summary>
-    /// Marks the data an event tracker carries.
-    /// </summary>
-    public interface IEventData
-    {
-    }
+	/// <summary>
+	/// The data of an event that an IEventTracker carries.
+	/// </summary>
+	public interface IEventData
+	{
+	}
 }
