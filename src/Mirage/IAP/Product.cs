@@ -105,7 +105,7 @@ namespace Pelsara.Mirage.IAP
             AppleProductId = data.itunes;
             ProductId = productId;
             Expiration = data.ttl.FromUnixTimestamp();
-            Limited = data.at != AmountType.unlimited;
+            Limited = data.at != AvailabilityType.Default;
 
             //Discount data
             if (discountData != null)

@@ -1,5 +1,4 @@
 using Pelsara.Mirage.Multiplayer.Socket.MessageData;
-using Pelsara.Mirage.Resources.WildCard;
 
 namespace Pelsara.Mirage.IAP {
 	/// <summary>

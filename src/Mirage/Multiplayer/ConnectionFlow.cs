@@ -34,7 +34,7 @@ using Pelsara.Pangaea.Client.Remote;
 using Promises;
 using UnityEngine;
 using User = Pelsara.Pangaea.Client.User;
-using static Pelsara.Mirage.Multiplayer.Socket.MessageData;
+using Pelsara.Mirage.Multiplayer.Socket.MessageData;
 
 namespace Pelsara.Mirage.Multiplayer
 {

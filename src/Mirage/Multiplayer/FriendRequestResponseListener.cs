@@ -1,11 +1,6 @@
 using Pelsara.Framework.Core;
-using Pelsara.Mirage.Analytics.Events;
-using Pelsara.Mirage.Analytics.Events.Multiplayer;
-using Pelsara.Mirage.Analytics.Events.Values;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Client.Results;
-using Pelsara.Mirage.Debug;
-using Pelsara.Mirage.DropLogic;
 using Pelsara.Mirage.Friends;
 using Pelsara.Mirage.Multiplayer.Socket.Messages;
 using Pelsara.Mirage.Multiplayer.Socket.MessageData;

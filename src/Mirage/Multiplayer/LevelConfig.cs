@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using static Pelsara.Mirage.Multiplayer.Socket.MessageData;
+using Pelsara.Mirage.Multiplayer.Socket.MessageData;
 
 namespace Pelsara.Mirage.Multiplayer
 {

@@ -1,12 +1,7 @@
 using System.Collections.Generic;
 using Pelsara.Framework.Core;
-using Pelsara.Mirage.Analytics.Events;
-using Pelsara.Mirage.Analytics.Events.Multiplayer;
-using Pelsara.Mirage.Analytics.Events.Values;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Client.Results;
-using Pelsara.Mirage.Debug;
-using Pelsara.Mirage.DropLogic;
 using Pelsara.Mirage.Multiplayer.Socket.Messages;
 using Pelsara.Mirage.Multiplayer.Socket.MessageData;
 using UnityEngine;
@@ -54,9 +49,9 @@ namespace Pelsara.Mirage.Multiplayer
 			Options optionsData = MessageDataUtility.ParseOptionsData(message.options);
 			// A message without matchResults means the match has not finished.
 			bool finishedMatch = message.matchResults != null;
-			// With no matchResults, opponentConcedes stands in as the reason, so check
-			// DidMatchFinish before trusting FinishReason.
-			ReasonType reasonType = (finishedMatch ? message.matchResults.reason : ReasonType.opponentConcedes);
+			// With no matchResults, Default stands in as the reason, so check DidMatchFinish
+			// before trusting FinishReason.
+			ReasonType reasonType = (finishedMatch ? message.matchResults.reason : ReasonType.Default);
 			// The echo field is passed through as the request id.
 			matchResultData = new MatchResultData(optionsData, gameResults, finishedMatch, reasonType, message.echo);
 			return true;

@@ -1,12 +1,7 @@
 using System.Collections.Generic;
 using Pelsara.Framework.Core;
-using Pelsara.Mirage.Analytics.Events;
-using Pelsara.Mirage.Analytics.Events.Multiplayer;
-using Pelsara.Mirage.Analytics.Events.Values;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Client.Results;
-using Pelsara.Mirage.Debug;
-using Pelsara.Mirage.DropLogic;
 using Pelsara.Mirage.Multiplayer.Socket.Messages;
 using Pelsara.Mirage.Multiplayer.Socket.MessageData;
 using UnityEngine;
@@ -27,7 +22,7 @@ namespace Pelsara.Mirage.Multiplayer
 			matchStartData = new MatchStartData(MessageDataUtility.ParseMatchStateData(message.matchState), MessageDataUtility.ParseOptionsData(message.options), new List<GameResult>
 			{
 				new GameResumed(),
-				new TurnStarted(message.matchState.players.Find((PlayerData pd) => pd.isActive).uid)
+				new TurnStarted(message.matchState.players.Find((Socket.MessageData.PlayerData pd) => pd.isActive).uid)
 			});
 			return true;
 		}

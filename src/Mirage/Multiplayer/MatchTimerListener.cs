@@ -1,11 +1,7 @@
 using System;
-using Pelsara.Mirage.Analytics.Events.Multiplayer;
-using Pelsara.Mirage.Analytics.Events.Values;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Client.Results;
-using Pelsara.Mirage.DropLogic;
 using Pelsara.Mirage.Multiplayer.Socket.Messages;
-using Pelsara.Mirage.Reflection;
 using UnityEngine;
 
 namespace Pelsara.Mirage.Multiplayer

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Pelsara.Framework.Core;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Multiplayer.Socket;
-using Pelsara.Mirage.Multiplayer.Messages;
 using Pelsara.Mirage.Multiplayer.Socket.Messages;
 
 namespace Pelsara.Mirage.Multiplayer

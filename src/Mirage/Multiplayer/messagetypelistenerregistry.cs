@@ -15,9 +15,18 @@ namespace Pelsara.Mirage.Multiplayer
         private static ServiceReference<IObbetroClient> socketClient;
         private static Dictionary<SocketReceiveMessageType, List<Action<object>>> subscriptions =
             new Dictionary<SocketReceiveMessageType, List<Action<object>>>();
+        private static IObbetroClient subscribedClient;
 
         public static void Subscribe<TMessage>(SocketReceiveMessageType messageType, Action<TMessage> callback)
         {
+            // A new socket client (the program started again in the same process) has none of
+            // the kinds registered.
+            if (subscribedClient != socketClient.Reference)
+            {
+                subscriptions.Clear();
+                subscribedClient = socketClient.Reference;
+            }
+
             List<Action<object>> subscriptionsForMessage;
             if (subscriptions.TryGetValue(messageType, out subscriptionsForMessage) == false)
             {

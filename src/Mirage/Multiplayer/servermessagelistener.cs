@@ -10,8 +10,14 @@ namespace Pelsara.Mirage.Multiplayer
     public abstract class ServerMessageListener
     {
         protected List<Action> genericCallbacks = new List<Action>();
+        private List<Action<int, string>> errorCallbacks = new List<Action<int, string>>();
 
         protected abstract SocketReceiveMessageType socketMessageType { get; }
+
+        public SocketReceiveMessageType MessageType
+        {
+            get { return socketMessageType; }
+        }
 
         public void AddCallback(Action callback)
         {
@@ -22,6 +28,24 @@ namespace Pelsara.Mirage.Multiplayer
         {
             // Removes only the first matching entry; a callback added twice stays registered once.
             genericCallbacks.Remove(callback);
+        }
+
+        public void AddErrorCallback(Action<int, string> callback)
+        {
+            errorCallbacks.Add(callback);
+        }
+
+        public void RemoveErrorCallback(Action<int, string> callback)
+        {
+            errorCallbacks.Remove(callback);
+        }
+
+        /// <summary>
+        /// The server refused the request this message answers: code and message of its error.
+        /// </summary>
+        public void InvokeError(int code, string message)
+        {
+            errorCallbacks.ToList().ForEach(callback => callback.Invoke(code, message));
         }
 
         public virtual void Initialize()

@@ -1,6 +1,6 @@
 namespace Pelsara.Mirage.Rewards
 {
-    using Pelsara.Mirage.UI.Windows;
+    using RewardDisplay = Pelsara.Mirage.UI.Windows.RewardDisplay;
     using UnityEngine;
 
     public class RankReward: Reward

@@ -2,7 +2,7 @@ namespace Pelsara.Mirage.Rewards
 {
     using Pelsara.Framework.Core.ServiceLocator;
     using Pelsara.Mirage.Resources;
-    using Pelsara.Mirage.UI.Windows;
+    using RewardDisplay = Pelsara.Mirage.UI.Windows.RewardDisplay;
     using UnityEngine;
 
     public class ResourceReward: Reward

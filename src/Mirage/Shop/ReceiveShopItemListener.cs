@@ -19,9 +19,9 @@ namespace Pelsara.Mirage.Shop
 		protected override bool ParseMessage(ReceivedRewardsData message, out UserDataUpdate userDataUpdate)
 		{
 			userDataUpdate = MessageDataUtility.ParseRewardsData(
-				message.trophies, message.rankReward, bonusStar: message.hasBonusStar,
-				bonusLevel: message.hasFirstWin,
-				level: message.level, resources: message.resources, cards: message.cards, chests: message.chests);
+				message.trophies, message.rankReward, hasBonusStar: message.hasBonusStar,
+				hasFirstWin: message.hasFirstWin,
+				levelData: message.level, resourceRewardData: message.resources, cardRewardData: message.cards, chestRewardData: message.chests);
 			return true;
 		}
 	}

@@ -19,10 +19,10 @@ namespace Pelsara.Mirage.Shop
 		protected override bool ParseMessage(StoreItemData message,  out ReceiveStoreItemData data)
 		{
 			UserDataUpdate userDataUpdate = MessageDataUtility.ParseRewardsData(
-				message.rewards.trophies, message.rewards.rankReward, bonusStar: message.rewards.hasBonusStar,
-				bonusLevel: message.rewards.hasFirstWin,
-				level: message.rewards.level, resources: message.rewards.resources, cards: message.rewards.cards, 
-				chests: message.rewards.chests);
+				message.rewards.trophies, message.rewards.rankReward, hasBonusStar: message.rewards.hasBonusStar,
+				hasFirstWin: message.rewards.hasFirstWin,
+				levelData: message.rewards.level, resourceRewardData: message.rewards.resources, cardRewardData: message.rewards.cards, 
+				chestRewardData: message.rewards.chests);
             
 			data = new ReceiveStoreItemData();
 			data.userDataUpdate = userDataUpdate;

@@ -3,7 +3,7 @@ using Pelsara.Framework.Localization;
 using Pelsara.Mirage.IAP;
 using Pelsara.Mirage.Rewards;
 using Pelsara.Mirage.UI.Visualizers;
-using Pelsara.Mirage.UI.Windows;
+using RewardDisplay = Pelsara.Mirage.UI.Windows.RewardDisplay;
 using System.Linq;
 using TMPro;
 using UnityEngine;

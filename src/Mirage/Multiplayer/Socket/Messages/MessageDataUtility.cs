@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Pelsara.Framework.Backend;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Enums;
 using Pelsara.Framework.Utilities;
@@ -68,7 +67,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 
 			for (int i = 0; i < matchStateData.players.Count; i++)
 			{
-				PlayerData playerData = matchStateData.players[i];
+				MessageData.PlayerData playerData = matchStateData.players[i];
 
 				Player player = new Player(playerData.uid, playerData.displayName, playerData.currentMana, playerData.maxMana,
 					playerData.rank, playerData.trophies, playerData.kingdom, playerData.uid == localUserId ? localColor : remoteColor);
