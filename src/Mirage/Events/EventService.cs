@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Pelsara.Mirage.IAP;
 using Pelsara.Mirage.Multiplayer;
 
 namespace Pelsara.Mirage.Events

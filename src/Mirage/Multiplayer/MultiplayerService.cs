@@ -2,13 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Pelsara.Framework.Core.ServiceLocator;
-using Pelsara.Framework.Localization;
 using Pelsara.Framework.Routines;
-using Pelsara.Mirage.Campaign;
-using Pelsara.Mirage.Client.Data;
-using Pelsara.Mirage.Configs.Decks;
 using Pelsara.Mirage.Exceptions;
-using Pelsara.Mirage.IAP;
 using Pelsara.Mirage.Multiplayer.Socket.Messages;
 using Pelsara.Obbetro;
 using Pelsara.Obbetro.Messages;
@@ -19,25 +14,17 @@ namespace Pelsara.Mirage.Multiplayer
     /// <summary>
     /// Sends the game's requests over the socket and holds one listener of each kind for the
     /// replies. When the server refuses a request, the error callbacks of the listeners of its
-    /// reply get the error code and message.
+    /// reply get the error code and message. The requests that need the models of other areas
+    /// are in the other parts of the class.
     /// </summary>
-    public class MultiplayerService
+    public partial class MultiplayerService
     {
         private ServiceReference<IObbetroClient> socketClient;
-        private ServiceReference<GameDataService> gameDataService;
-        private ServiceReference<CampaignService> campaignService;
-        private ServiceReference<ILocalizationService> localization;
 
         private Dictionary<Type, ServerMessageListener> listeners = new Dictionary<Type, ServerMessageListener>();
         private string configHash = "";
 
         public string ServerVersion { get; private set; }
-
-        public void Initialize(ServerStartupData startupData)
-        {
-            configHash = startupData.ConfigHash;
-            ServerVersion = startupData.ServerVersion;
-        }
 
         /// <summary>
         /// The listener of this kind, made and subscribed to the socket on first use.
@@ -179,19 +166,9 @@ namespace Pelsara.Mirage.Multiplayer
             Send(new MessageSendPlayerGameInfoRequest(), SocketReceiveMessageType.PLAYER_GAME_INFO);
         }
 
-        public void SendStartMatchmaking()
-        {
-            Send(new MessageSendMatchmakingStart(gameDataService.Reference.SelectedDeckID, gameDataService.Reference.GameType.ToString().ToLower()), SocketReceiveMessageType.MATCH_START);
-        }
-
         public void SendCancelMatchmaking()
         {
             Send(new MessageSendMatchmakingCancel(), SocketReceiveMessageType.MATCHMAKING_CANCEL);
-        }
-
-        public void SendStartSingleplayer()
-        {
-            Send(new MessageSendSingleplayerStart(gameDataService.Reference.SelectedDeckID, campaignService.Reference.SelectedStage.Id), SocketReceiveMessageType.MATCH_START);
         }
 
         public void SendResume(string matchId)
@@ -207,16 +184,6 @@ namespace Pelsara.Mirage.Multiplayer
         public void SendEmote(string matchId, string emoteId)
         {
             Send(new MessageSendEmote(matchId, emoteId), SocketReceiveMessageType.ACKNOWLEDGE);
-        }
-
-        public void SendDeckCreate(DeckTemplate deck)
-        {
-            Send(new MessageSendDeckCreate(deck), SocketReceiveMessageType.DECK_CREATED);
-        }
-
-        public void SendDeckUpdate(DeckTemplate deck)
-        {
-            Send(new MessageSendDeckUpdate(deck), SocketReceiveMessageType.ACKNOWLEDGE);
         }
 
         public void SendDeckDelete(string deckId)
@@ -244,11 +211,6 @@ namespace Pelsara.Mirage.Multiplayer
             Send(new MessageSendProductsRequest(platform, currency), SocketReceiveMessageType.SHOP_PRODUCTS);
         }
 
-        public void SendBuyProduct(ShopProduct product)
-        {
-            SendBuyShopItem(product.ProductId);
-        }
-
         public void SendBuyShopItem(string packageId)
         {
             Send(new MessageSendShopBuy(packageId), SocketReceiveMessageType.SHOP_BUY);
@@ -257,19 +219,6 @@ namespace Pelsara.Mirage.Multiplayer
         public void SendBuyCardOffer(int offerIndex)
         {
             Send(new MessageSendShopBuyCard(offerIndex), SocketReceiveMessageType.SHOP_BUY_CARD);
-        }
-
-        public void SendStorePurchase(ReceiptData receipt)
-        {
-            Send(new MessageSendStorePurchase(receipt), SocketReceiveMessageType.STORE_PURCHASE);
-        }
-
-        /// <summary>
-        /// Steam prices are in US dollars, as the Steam store service asks for them.
-        /// </summary>
-        public void SendSteamPurchaseRequest(StoreProduct product)
-        {
-            Send(new MessageSendSteamPurchaseRequest(product.ProductId, product.Title, localization.Reference.GetLanguage(), "USD"), SocketReceiveMessageType.STORE_STEAM_REQUEST);
         }
 
         public void SendAdWatched(string adId)
@@ -325,16 +274,6 @@ namespace Pelsara.Mirage.Multiplayer
         public void SendFriendUnfriend(string uid)
         {
             Send(new MessageSendFriendUnfriend(uid), SocketReceiveMessageType.ACKNOWLEDGE);
-        }
-
-        public void ChallengeFriend(string uid, string gameMode)
-        {
-            Send(new MessageSendChallengeFriend(uid, gameDataService.Reference.SelectedDeckID, gameMode), SocketReceiveMessageType.CHALLENGE_FRIEND);
-        }
-
-        public void RespondToChallenge(string token, bool accept)
-        {
-            Send(new MessageSendChallengeResponse(token, accept, gameDataService.Reference.SelectedDeckID), SocketReceiveMessageType.MATCH_START);
         }
 
         public void CancelChallenge(string token)

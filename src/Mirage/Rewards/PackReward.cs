@@ -35,13 +35,13 @@ namespace Pelsara.Mirage.Rewards
 		public override GameObject GetVisuals()
 		{
             // The path is built from the pack id, for example "TEMP_PackVisuals/basic-pack".
-            var prefab = Resources.Load<GameObject>(string.Format("TEMP_PackVisuals/{0}", packId));
+            var prefab = UnityEngine.Resources.Load<GameObject>(string.Format("TEMP_PackVisuals/{0}", packId));
 
             // Unknown pack ids fall back to the basic pack prefab; Instantiate throws if that one
             // is also missing.
             if (prefab == null)
             {
-                prefab = Resources.Load<GameObject>(string.Format("TEMP_PackVisuals/{0}", "basic-pack"));
+                prefab = UnityEngine.Resources.Load<GameObject>(string.Format("TEMP_PackVisuals/{0}", "basic-pack"));
             }
 
             return UnityEngine.Object.Instantiate(

@@ -65,7 +65,7 @@ namespace Pelsara.Mirage.Seasonal
 
             // With no SeasonData asset the service stays uninitialized and OnInitialized listeners
             // are never called.
-            if (Resources.Load<SeasonData>("Seasons/SeasonData") == null)
+            if (UnityEngine.Resources.Load<SeasonData>("Seasons/SeasonData") == null)
             {
                 return;
             }
