@@ -13,7 +13,7 @@ namespace Stubs.Server
     /// <summary>
     /// An account as the servers keep it, in memory.
     /// </summary>
-    public class Account
+    public partial class Account
     {
         public string Uid;
         public int Level = 1;
@@ -137,10 +137,10 @@ namespace Stubs.Server
                     await AcceptSocket(context);
                     return;
                 }
-                if (path.StartsWith("images/"))
+                if (path.StartsWith("images/") || path.StartsWith("localization/"))
                 {
                     var bytes = File.ReadAllBytes(Path.Combine(DataDir, path));
-                    context.Response.ContentType = "image/png";
+                    context.Response.ContentType = path.EndsWith(".json") ? "application/json" : "image/png";
                     context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                     context.Response.Close();
                     return;

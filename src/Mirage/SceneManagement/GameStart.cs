@@ -1,5 +1,10 @@
+using Obbetro;
 using Pelsara.Framework.Audio;
+using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.TweakPanel;
+using Pelsara.Mirage.Multiplayer;
+using Pelsara.Obbetro;
+using Pelsara.Pangaea.Client;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -10,7 +15,7 @@ namespace Pelsara.Mirage.SceneManagement
     /// The code form of the game's scenes: registers the builders of the splash scene (build
     /// index 0) and the game scene (build index 1), which create the objects those scenes hold.
     /// </summary>
-    public static class GameStart
+    public static partial class GameStart
     {
         [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.BeforeSceneLoad)]
         private static void RegisterScenes()
@@ -22,6 +27,7 @@ namespace Pelsara.Mirage.SceneManagement
         private static void BuildSplashScene()
         {
             new GameObject("EventSystem", typeof(EventSystem));
+            RegisterNetworkServices();
             Persistent(new GameObject("AudioManager", typeof(AudioManager)));
             if (Debug.isDebugBuild)
             {
@@ -29,6 +35,20 @@ namespace Pelsara.Mirage.SceneManagement
                 Persistent(new GameObject("TweakPanel", typeof(TweakPanelService)));
             }
         }
+
+        /// <summary>
+        /// The network clients, then the services fed by the startup data, which listen on the
+        /// socket as they register.
+        /// </summary>
+        private static void RegisterNetworkServices()
+        {
+            Service<IPangaeaClient>.Register(new PangaeaClient(), true);
+            Service<IObbetroClient>.Register(Persistent(new GameObject("ObbetroClient", typeof(ObbetroClient))).GetComponent<ObbetroClient>(), true);
+            Service<MultiplayerService>.Register(new MultiplayerService(), true);
+            RegisterStartupDataServices();
+        }
+
+        static partial void RegisterStartupDataServices();
 
         private static GameObject Persistent(GameObject gameObject)
         {
