@@ -37,8 +37,22 @@ public abstract class SocketTestBase : IDisposable
         Service<MultiplayerService>.Register(multiplayer, true);
     }
 
+    /// <summary>
+    /// The socket's two threads log as they end: they are waited for, so that their lines reach
+    /// no other test.
+    /// </summary>
     public void Dispose()
     {
+        int ended = 0;
+        Application.LogCallback count = (text, trace, type) =>
+        {
+            if (text.Contains("Thread Aborting"))
+                Interlocked.Increment(ref ended);
+        };
+        Application.logMessageReceived += count;
+        Service<IObbetroClient>.Instance.Logout();
+        SpinWait.SpinUntil(() => user == null || ended >= 2, 3000);
+        Application.logMessageReceived -= count;
         server.Stop();
         HostOptions.Server = null;
         PlayerLoop.Reset();

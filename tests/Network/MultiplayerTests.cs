@@ -69,10 +69,10 @@ public class MultiplayerTests : SocketTestBase
         Assert.Equal(new[] { 10, 9, 8, 7 }, ranking.GetLeagueRewardsList(3).Select(r => r.Key));
 
         var quests = Service<QuestService>.Instance.GetQuests();
-        Assert.Equal(new[] { "play-matches", "play-spells", "win-1" }, quests.Select(q => q.Id));
+        Assert.Equal(new[] { "play-matches-title", "play-spells-title", "win-matches-title" }, quests.Select(q => q.Title));
         // Quests other than unique ones take their type from their slot.
         Assert.Equal(new[] { QuestType.LONG, QuestType.DEFAULT, QuestType.SHORT }, quests.Select(q => q.QuestType));
-        Assert.Equal((8, "play-spells-title", 50), (quests[1].Target, quests[1].Title, quests[1].Rewards.ResourceRewards.Single().Amount));
+        Assert.Equal((8, 50), (quests[1].Target, quests[1].Rewards.ResourceRewards.Single().Amount));
         Assert.InRange(Service<QuestService>.Instance.GetResetTimespan().TotalHours, 23.9, 24);
         Assert.InRange((Service<TimerService>.Instance.CurrentServerTime - DateTime.UtcNow).TotalSeconds, -5, 5);
     }
@@ -86,7 +86,9 @@ public class MultiplayerTests : SocketTestBase
         questService.OnQuestsUpdatedEvent += () => updates++;
         questService.CancelQuest(questService.GetQuests()[2]);
         RunUntil(() => updates == 1);
-        Assert.Equal(new[] { "play-matches", "play-spells", "win-3" }, questService.GetQuests().Select(q => q.Id));
+        // The cancelled quest makes way for the first one the player does not hold.
+        Assert.Equal(new[] { "play-matches-title", "play-spells-title", "win-matches-title" }, questService.GetQuests().Select(q => q.Title));
+        Assert.Equal(3, questService.GetQuests()[2].Target);
         Assert.True(questService.GetQuests().All(q => !q.CanCancel && !q.Granted));
         questService.RefreshQuests();
         RunUntil(() => updates == 2);

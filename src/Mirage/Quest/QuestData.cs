@@ -11,7 +11,6 @@ namespace Pelsara.Mirage.Quest
     {
         private QuestConfigData config;
 
-        public string Id { get; private set; }
         public QuestType QuestType { get; private set; }
         public int Progress { get; set; }
         public int Target { get; private set; }
@@ -35,7 +34,6 @@ namespace Pelsara.Mirage.Quest
         public QuestData(QuestUserData userData, QuestConfigData config)
         {
             this.config = config;
-            Id = userData.QuestId;
             QuestType = userData.QuestType;
             Progress = userData.Progress;
             Target = userData.Target >= 0 ? userData.Target : config.amount;
