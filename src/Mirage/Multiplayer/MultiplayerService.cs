@@ -128,12 +128,12 @@ namespace Pelsara.Mirage.Multiplayer
             var promise = new Promise();
             socketClient.Reference.Emit(message, ack =>
             {
-                int code = (int)ack.data["code"].n;
                 if (promise.CurState != PromiseState.Pending)
                 {
                     return;
                 }
 
+                int code = (int)ack.data["code"].n;
                 if (code == 0)
                 {
                     promise.Resolve();
