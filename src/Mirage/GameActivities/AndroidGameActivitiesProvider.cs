@@ -3,7 +3,6 @@ using Promises;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using GooglePlayGames;
-using GooglePlayGames.BasicApi;
 using Pelsara.Framework.Routines;
 using Pelsara.Mirage.Client;
 using Pelsara.Pangaea.Client.Authentication;

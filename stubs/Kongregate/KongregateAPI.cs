@@ -1,0 +1,145 @@
+// Stands in for the Kongregate SDK: signs in the player's --user (none: guest), reports ready, and logs the panels it is asked to open (each closes after the frame's updates).
+using System;
+using System.Collections.Generic;
+using Kongregate;
+using UnityEngine;
+
+public class KongregateAPI
+{
+    private static KongregateAPI instance;
+    private readonly KongregateServices services = new KongregateServices();
+    private readonly KongregateMobile mobile = new KongregateMobile();
+
+    static KongregateAPI()
+    {
+        PlayerLoop.OnReset += () => instance = null;
+        PlayerLoop.AfterUpdate += () => KongregateManager.Update(instance != null);
+    }
+
+    public static KongregateAPI GetAPI()
+    {
+        return instance ?? (instance = new KongregateAPI());
+    }
+
+    public IServices Services { get { return services; } }
+    public IMobile Mobile { get { return mobile; } }
+
+    /// <summary>
+    /// What the player does in the Kongregate panel: signs in as user, or out with null; the SDK
+    /// then tells of the change.
+    /// </summary>
+    public static void SignIn(string user)
+    {
+        GetAPI().services.User = user;
+        KongregateManager.RaiseGameAuthChanged();
+    }
+
+    private class KongregateServices : IServices
+    {
+        public string User = HostOptions.User;
+
+        public bool IsGuest() { return string.IsNullOrEmpty(User); }
+
+        // A stable id for a name (FNV-1a), so a user keeps the id between runs.
+        public long GetUserId()
+        {
+            if (IsGuest()) return 0;
+            uint hash = 2166136261;
+            foreach (char c in User) hash = (hash ^ c) * 16777619;
+            return hash;
+        }
+
+        public string GetUsername() { return IsGuest() ? "Guest" : User; }
+
+        // The token names the user; the server stand-in reads the user from it.
+        public string GetGameAuthToken() { return IsGuest() ? "" : User; }
+    }
+
+    private class KongregateMobile : IMobile
+    {
+        public void OpenKongregateWindow() { OpenKongregateWindow("default"); }
+
+        public void OpenKongregateWindow(string target)
+        {
+            Debug.Log("[Kongregate] panel opened: " + target);
+            KongregateManager.ClosePanelAfterUpdate();
+        }
+
+        public void ButtonSetNativeRendering(bool nativeRendering) { }
+
+        public string GetOpenURL() { return ""; }
+    }
+}
+
+namespace Kongregate
+{
+    public interface IServices
+    {
+        bool IsGuest();
+        long GetUserId();
+        string GetUsername();
+        string GetGameAuthToken();
+    }
+
+    public interface IMobile
+    {
+        void OpenKongregateWindow();
+        void OpenKongregateWindow(string target);
+        void ButtonSetNativeRendering(bool nativeRendering);
+        string GetOpenURL();
+    }
+
+    /// <summary>
+    /// The SDK's events. Each listener of eventReady is told once, on the frame the API exists.
+    /// </summary>
+    public static class KongregateManager
+    {
+        private static readonly List<Action> readyListeners = new List<Action>();
+        private static bool closePanel;
+
+        static KongregateManager()
+        {
+            PlayerLoop.OnReset += () =>
+            {
+                readyListeners.Clear();
+                closePanel = false;
+                eventGameAuthChanged = null;
+                eventClosePanel = null;
+            };
+        }
+
+        public static event Action eventReady
+        {
+            add { readyListeners.Add(value); }
+            remove { readyListeners.Remove(value); }
+        }
+
+        public static event Action eventGameAuthChanged;
+        public static event Action eventClosePanel;
+
+        internal static void RaiseGameAuthChanged()
+        {
+            eventGameAuthChanged?.Invoke();
+        }
+
+        internal static void ClosePanelAfterUpdate()
+        {
+            closePanel = true;
+        }
+
+        internal static void Update(bool ready)
+        {
+            if (ready && readyListeners.Count > 0)
+            {
+                Action[] listeners = readyListeners.ToArray();
+                readyListeners.Clear();
+                foreach (Action listener in listeners) listener();
+            }
+            if (closePanel)
+            {
+                closePanel = false;
+                eventClosePanel?.Invoke();
+            }
+        }
+    }
+}
