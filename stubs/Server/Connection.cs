@@ -149,6 +149,8 @@ namespace Stubs.Server
                 Action<Connection, JsonNode> handler;
                 if (!server.Handlers.TryGetValue(typeId, out handler))
                     throw new ServerError(400, MESSAGE_UNKNOWN, "Unknown message " + name);
+                if (server.Maintenance)
+                    throw new ServerError(503, 503, "Server under maintenance");
                 lock (server.StateLock)
                     handler(this, payload);
             }

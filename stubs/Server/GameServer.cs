@@ -53,7 +53,7 @@ namespace Stubs.Server
     /// </summary>
     public partial class GameServer
     {
-        private const int UNKNOWN_USER = 2020, CANNOT_AUTHENTICATE = 2021, TOKEN_EXPIRED = 2035;
+        private const int UNKNOWN_USER = 2020, CANNOT_AUTHENTICATE = 2021, TOKEN_EXPIRED = 2035, OBSOLETE_BUILD = 2036;
 
         private class Login
         {
@@ -72,12 +72,25 @@ namespace Stubs.Server
         public readonly object StateLock = new object();
         public readonly Dictionary<int, Action<Connection, JsonNode>> Handlers = new Dictionary<int, Action<Connection, JsonNode>>();
         public readonly string DataDir;
+        /// <summary>
+        /// Every route and socket message is refused with 503.
+        /// </summary>
+        public bool Maintenance;
+        /// <summary>
+        /// A session start is refused as coming from an obsolete build.
+        /// </summary>
+        public bool ObsoleteBuild;
+        /// <summary>
+        /// Service users (by the name their token carries) who already have the accounts of
+        /// data/linked.json, offered to choose from at their first service sign-in.
+        /// </summary>
+        public readonly HashSet<string> LinkedUsers = new HashSet<string>();
 
         private HttpListener listener;
         private readonly List<Connection> connections = new List<Connection>();
         private readonly Dictionary<string, Login> logins = new Dictionary<string, Login>();
         private readonly Dictionary<string, Login> sessions = new Dictionary<string, Login>();
-        private readonly Dictionary<string, Account> services = new Dictionary<string, Account>();
+        private readonly Dictionary<string, List<Account>> services = new Dictionary<string, List<Account>>();
         private readonly Dictionary<string, PendingLink> pendingLinks = new Dictionary<string, PendingLink>();
         private int nextUid = 100000;
 
@@ -182,6 +195,8 @@ namespace Stubs.Server
 
         private JsonNode Route(string path, JsonNode body, HttpListenerRequest request)
         {
+            if (Maintenance)
+                throw new ServerError(503, 503, "Server under maintenance");
             switch (path)
             {
                 case "session/start": return StartSession(body);
@@ -204,6 +219,8 @@ namespace Stubs.Server
             string userId = (string)body["userId"], password = (string)body["password"];
             if (string.IsNullOrEmpty(userId) || string.IsNullOrEmpty(password))
                 throw new ServerError(400, UNKNOWN_USER, "Missing user id or password");
+            if (ObsoleteBuild)
+                throw new ServerError(400, OBSOLETE_BUILD, "Obsolete build");
             Login login;
             if (!logins.TryGetValue(userId, out login))
             {
@@ -235,8 +252,9 @@ namespace Stubs.Server
         }
 
         /// <summary>
-        /// A service user seen for the first time is linked to the session's account. One linked to
-        /// another account offers both: the linked account first, the session's second.
+        /// A service user seen for the first time is linked to the session's account, or, when a
+        /// linked user, to the accounts of data/linked.json. Linked accounts other than the
+        /// session's are offered first, the session's last.
         /// </summary>
         private JsonNode AuthenticateService(JsonNode body)
         {
@@ -245,15 +263,28 @@ namespace Stubs.Server
             if (credentials == null || string.IsNullOrEmpty((string)credentials["serviceUserId"]) || string.IsNullOrEmpty((string)credentials["ServiceAccessToken"]))
                 throw new ServerError(401, CANNOT_AUTHENTICATE, "Missing service credentials");
             var service = credentials["serviceId"] + ":" + credentials["serviceUserId"];
-            Account linked;
+            List<Account> linked;
             if (!services.TryGetValue(service, out linked))
-                services[service] = linked = login.Account;
-            var link = new PendingLink { Service = service, Candidates = new List<Account> { linked } };
-            if (linked != login.Account)
+                services[service] = linked = LinkedUsers.Contains((string)credentials["ServiceAccessToken"]) ? LinkedAccounts() : new List<Account> { login.Account };
+            var link = new PendingLink { Service = service, Candidates = new List<Account>(linked) };
+            if (!linked.Contains(login.Account))
                 link.Candidates.Add(login.Account);
             var serviceToken = Guid.NewGuid().ToString("N");
             pendingLinks[serviceToken] = link;
             return ServiceResult(link, serviceToken, login.Account);
+        }
+
+        private List<Account> LinkedAccounts()
+        {
+            var accounts = new List<Account>();
+            foreach (var data in JsonNode.Parse(File.ReadAllText(Path.Combine(DataDir, "linked.json")))["accounts"].AsArray())
+            {
+                var account = new Account { Uid = (nextUid++).ToString(), Level = (int)data["level"], Cards = (int)data["cards"] };
+                foreach (var pair in data["resources"].AsObject())
+                    account.Resources[pair.Key] = (int)pair.Value;
+                accounts.Add(account);
+            }
+            return accounts;
         }
 
         /// <summary>
@@ -271,7 +302,7 @@ namespace Stubs.Server
             if (index < 0 || index >= link.Candidates.Count)
                 throw new ServerError(400, 1001, "No account at index " + index);
             var chosen = link.Candidates[index];
-            services[link.Service] = chosen;
+            services[link.Service] = new List<Account> { chosen };
             login.Account = chosen;
             pendingLinks.Remove(serviceToken);
             return ServiceResult(new PendingLink { Candidates = new List<Account> { chosen } }, serviceToken, chosen);

@@ -5,7 +5,9 @@ namespace Stubs.Server
 {
     /// <summary>
     /// Options: --port N (HTTP and websocket, default 4321), --ping-interval SECONDS (default 25),
-    /// --data DIR (default the data folder beside the program).
+    /// --data DIR (default the data folder beside the program), --linked NAME (that service user
+    /// has the accounts of data/linked.json; repeatable), --maintenance (everything answers 503),
+    /// --obsolete-build (a session start is refused as from an obsolete build).
     /// </summary>
     public static class Program
     {
@@ -14,17 +16,23 @@ namespace Stubs.Server
             int port = 4321;
             double pingInterval = 25;
             string data = null;
-            for (int i = 0; i + 1 < args.Length; i += 2)
+            bool maintenance = false, obsolete = false;
+            var linked = new System.Collections.Generic.List<string>();
+            for (int i = 0; i < args.Length; i++)
             {
                 switch (args[i])
                 {
-                    case "--port": port = int.Parse(args[i + 1]); break;
-                    case "--ping-interval": pingInterval = double.Parse(args[i + 1], System.Globalization.CultureInfo.InvariantCulture); break;
-                    case "--data": data = args[i + 1]; break;
+                    case "--port": port = int.Parse(args[++i]); break;
+                    case "--ping-interval": pingInterval = double.Parse(args[++i], System.Globalization.CultureInfo.InvariantCulture); break;
+                    case "--data": data = args[++i]; break;
+                    case "--linked": linked.Add(args[++i]); break;
+                    case "--maintenance": maintenance = true; break;
+                    case "--obsolete-build": obsolete = true; break;
                     default: throw new ArgumentException("Unknown option " + args[i]);
                 }
             }
-            var server = new GameServer(data) { PingInterval = TimeSpan.FromSeconds(pingInterval) };
+            var server = new GameServer(data) { PingInterval = TimeSpan.FromSeconds(pingInterval), Maintenance = maintenance, ObsoleteBuild = obsolete };
+            server.LinkedUsers.UnionWith(linked);
             server.Start(port);
             Console.WriteLine("Server listening on http://127.0.0.1:{0}/ and ws://127.0.0.1:{0}/obbetro/", port);
             var stop = new ManualResetEvent(false);
