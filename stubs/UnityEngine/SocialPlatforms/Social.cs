@@ -41,11 +41,4 @@ namespace UnityEngine.SocialPlatforms
         string id { get; }
         void Authenticate(Action<bool, string> callback);
     }
-
-    public interface IAchievement
-    {
-        string id { get; }
-        double percentCompleted { get; }
-        void ReportProgress(Action<bool> callback);
-    }
 }
