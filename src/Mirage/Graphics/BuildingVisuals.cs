@@ -1,6 +1,5 @@
 using Pelsara.Framework.Audio;
 using Pelsara.Framework.Core.ServiceLocator;
-using Pelsara.Framework.Utility;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Client.Board;
 using Pelsara.Mirage.Client.Cards;

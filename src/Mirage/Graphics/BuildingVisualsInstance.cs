@@ -1,7 +1,6 @@
 using Pelsara.Framework.Animations;
 using Pelsara.Framework.Audio;
 using DG.Tweening;
-using Pelsara.Framework.Config;
 using Pelsara.Pooling;
 using Pelsara.Framework.Routines;
 using System.Collections;

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Pelsara.Framework.Utility;
 using UnityEngine;
 
 namespace Pelsara.Mirage.Graphics

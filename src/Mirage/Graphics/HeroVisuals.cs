@@ -7,7 +7,7 @@ using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Client.Board;
 using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Client.Tasks;
-using Pelsara.Framework.Graphs.Unity.Grid;
+using Pelsara.Mirage.Configs.Players;
 using Pelsara.Framework.Routines;
 using Pelsara.Mirage.Pooling;
 using Pelsara.Mirage.UI.Visualizers;

@@ -4,7 +4,6 @@ using DG.Tweening;
 using Pelsara.Framework.Animations;
 using Pelsara.Framework.Audio;
 using Pelsara.Framework.Routines;
-using Pelsara.Framework.Tools.TimeTools;
 using Pelsara.Pooling;
 using UnityEngine;
 using Pelsara.Mirage.Configs.Players;

@@ -1,5 +1,4 @@
 using Pelsara.Framework.Core.ServiceLocator;
-using Pelsara.Framework.Service;
 using Pelsara.Framework.UserInterface;
 
 namespace Pelsara.Mirage.Graphics

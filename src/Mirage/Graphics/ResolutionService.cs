@@ -1,4 +1,3 @@
-using Pelsara.Framework.Utility;
 using System;
 using System.Collections;
 using UnityEngine;

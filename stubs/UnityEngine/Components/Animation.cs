@@ -11,6 +11,9 @@ namespace UnityEngine
 
         public float speed { get; internal set; }
 
+        // No clip plays, so a state is always at its end.
+        public float normalizedTime { get { return 1f; } }
+
         public bool IsName(string name) { return this.name == name; }
     }
 

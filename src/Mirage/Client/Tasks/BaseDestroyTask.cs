@@ -2,7 +2,6 @@ using System.Collections;
 using Pelsara.Framework.Audio;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Routines;
-using Pelsara.Mirage.Board;
 using Pelsara.Mirage.Camera;
 using Pelsara.Mirage.Client.Board;
 using Pelsara.Mirage.Client.Results;

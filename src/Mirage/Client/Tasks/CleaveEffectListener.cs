@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Routines;
-using Pelsara.Mirage.Board;
 using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Graphics.AbilityGraphics;
 using Pelsara.Mirage.Pooling;

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Pelsara.Framework.Routines;
-using Pelsara.Framework.UnityEventExtensions;
 using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Pooling;
 using Pelsara.Pooling;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Pelsara.Framework.Routines;
-using Pelsara.Framework.UnityEventExtensions;
 using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Graphics;
 using Pelsara.Mirage.Pooling;

@@ -1,4 +1,3 @@
-using Pelsara.Framework.Core.Logging;
 using Pelsara.Framework.Routines;
 using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Graphics;

@@ -3,7 +3,7 @@ using System.Collections;
 using Pelsara.Framework.Routines;
 using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Pooling;
-using Pelsara.Mirage.UI.Scripts;
+using Pelsara.Framework.Core.ServiceLocator;
 using UnityEngine;
 
 namespace Pelsara.Mirage.Client.Tasks
@@ -62,7 +62,7 @@ namespace Pelsara.Mirage.Client.Tasks
             {
                 if (gameResult.AffectedTiles[i].Building != null)
                 {
-                    Services.Get<ITileGraphicsLocator>().GetBuildingVisuals(gameResult.AffectedTiles[i].Building).BuildingObject.AttackForDuration(buildingShakeDuration);
+                    Services.Get<ITileGraphicsLocator>().Reference.GetBuildingVisuals(gameResult.AffectedTiles[i].Building).BuildingObject.AttackForDuration(buildingShakeDuration);
                 }
                 
                 SpawnEffectAtPosition(targetPositions[i], VisualEffectsPoolDataItem.GenericDamageAffected);

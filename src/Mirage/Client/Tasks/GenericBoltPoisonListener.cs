@@ -3,7 +3,6 @@ using System.Collections;
 using Pelsara.Framework.Routines;
 using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Pooling;
-using Pelsara.Mirage.UI.Scripts;
 using UnityEngine;
 
 namespace Pelsara.Mirage.Client.Tasks

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Routines;
 using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Pooling;
@@ -42,11 +43,11 @@ namespace Pelsara.Mirage.Client.Tasks
             if (gameResult.AbilityTriggerType == Configs.AbilityTriggers.AbilityTriggerType.OnPlay ||
                 gameResult.SourceTile == null)
             {
-                startPosition = Services.Get<IBoardLocator>().GetPlayerBasePosition(gameResult.Player.GetPlayerType());
+                startPosition = Services.Get<IBoardLocator>().Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
             }
             else
             {
-                startPosition = Services.Get<ITileGraphicsLocator>().GetTileVisuals(gameResult.SourceTile).transform.position;
+                startPosition = Services.Get<ITileGraphicsLocator>().Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
             }
 
             Vector3[] targetPositions = new Vector3[gameResult.AffectedTiles.Length];
@@ -54,7 +55,7 @@ namespace Pelsara.Mirage.Client.Tasks
             
             for (int i = 0; i < gameResult.AffectedTiles.Length; i++)
             {
-                targetPositions[i] = Services.Get<ITileGraphicsLocator>().GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+                targetPositions[i] = Services.Get<ITileGraphicsLocator>().Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
                 // Every bolt is started before anything waits, so they fly at the same time, and
                 // the routine waits until all of them land.
                 routines[i] = FireBolt(startPosition, targetPositions[i], VisualEffectsPoolDataItem.GenericSpawnBolt, 0.5f, 0.1f, 0.0f, boltDuration, 2, false, false, false, 1f, 0.5f);

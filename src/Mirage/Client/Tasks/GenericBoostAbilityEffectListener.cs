@@ -52,7 +52,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
             // The popup goes to AffectedTile and shows AffectedTileDataAmount, not the sum worked
             // out above.
-            Vector3 popupPosition = gameControllerReference.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
+            Vector3 popupPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
 
             ShowIconPopup(EffectIconPoolDataItem.Heal, popupPosition, gameResult.AffectedTileDataAmount);
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Routines;
 using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Pooling;
@@ -39,7 +40,7 @@ namespace Pelsara.Mirage.Client.Tasks
         {
             for (int i = 0; i < gameResult.AffectedTiles.Length; i++)
             {
-                Vector3 targetPosition = Services.Get<ITileGraphicsLocator>().GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+                Vector3 targetPosition = Services.Get<ITileGraphicsLocator>().Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
 
                 // Heal routines are started without being kept, so only the fixed 0.3 second wait
                 // paces the finish, not the length of the heal effect.
@@ -54,7 +55,7 @@ namespace Pelsara.Mirage.Client.Tasks
             Routine[] routines = new Routine[gameResult.AffectedTiles.Length];
             for (int i = 0; i < gameResult.AffectedTiles.Length; i++)
             {
-                Vector3 targetPosition = Services.Get<ITileGraphicsLocator>().GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+                Vector3 targetPosition = Services.Get<ITileGraphicsLocator>().Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
                 PlayAbilityEffect ability = SimplePool.SpawnType(VisualEffectsPoolDataItem.GenericCommandAffected, targetPosition + Vector3.up * 0.2f, Quaternion.identity).GetComponent<PlayAbilityEffect>();
                 // The routines are kept so that ShowCommanded returns only once every command
                 // effect has finished.

@@ -6,7 +6,7 @@ using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Graphics;
 using Pelsara.Mirage.Graphics.AbilityGraphics;
 using Pelsara.Mirage.Pooling;
-using Pelsara.Mirage.UI.Scripts;
+using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Pooling;
 using UnityEngine;
 
@@ -49,7 +49,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
             for (int i = 0; i < gameResult.AffectedTiles.Length; i++)
             {
-                Vector3 targetPosition = Services.Get<ITileGraphicsLocator>().GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+                Vector3 targetPosition = Services.Get<ITileGraphicsLocator>().Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
 
                 PoolMember effectPoolMember = SimplePool.SpawnType(VisualEffectsPoolDataItem.GenericConvert, targetPosition + Vector3.up * 0.1f, Quaternion.identity);
                 Routine.Start(effectPoolMember.GetComponent<PlayAbilityEffect>().TriggerStartEffectRoutine(0.0f, turnToFinishTime));
@@ -59,7 +59,7 @@ namespace Pelsara.Mirage.Client.Tasks
                 List<Transform> pawnTransformParents = new List<Transform>();
                 if (gameResult.AffectedTiles[i].Unit != null)
                 {
-                    Squad squad = Services.Get<IUnitVisualsLocator>().GetUnitVisuals(gameResult.AffectedTiles[i].Unit).Squad;
+                    Squad squad = Services.Get<IUnitVisualsLocator>().Reference.GetUnitVisuals(gameResult.AffectedTiles[i].Unit).Squad;
 
                     for (int j = 0; j < squad.PawnList.Count; j++)
                     {
@@ -68,7 +68,7 @@ namespace Pelsara.Mirage.Client.Tasks
                 }
                 else if (gameResult.AffectedTiles[i].Hero != null)
                 {
-                    pawnTransformParents.Add(Services.Get<IUnitVisualsLocator>().GetHeroVisuals(gameResult.AffectedTiles[i].Hero).SpawnedPawn.transform);
+                    pawnTransformParents.Add(Services.Get<IUnitVisualsLocator>().Reference.GetHeroVisuals(gameResult.AffectedTiles[i].Hero).SpawnedPawn.transform);
                 }
                 
                 // Each target gets its own pooled effect, so the rotator only acts on that tile's

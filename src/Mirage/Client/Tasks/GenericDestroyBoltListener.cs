@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Configs.AbilityTriggers;
 using Pelsara.Mirage.Graphics.AbilityGraphics;
@@ -37,23 +38,23 @@ namespace Pelsara.Mirage.Client.Tasks
             // SourceTile, so it needs a source tile.
             if (gameResult.AbilityTriggerType == AbilityTriggerType.OnPlay)
             {
-                startPosition = Services.Get<IBoardLocator>().GetPlayerBasePosition(gameResult.Player.GetPlayerType());
+                startPosition = Services.Get<IBoardLocator>().Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
             }
             else
             {
-                startPosition = Services.Get<ITileGraphicsLocator>().GetTileVisuals(gameResult.SourceTile).transform.position;
+                startPosition = Services.Get<ITileGraphicsLocator>().Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
             }
 
             List<IPromise> promiseList = new List<IPromise>();
             for (int i = 0; i < gameResult.AffectedTiles.Length; i++)
             {
-                Vector3 targetPosition = Services.Get<ITileGraphicsLocator>().GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+                Vector3 targetPosition = Services.Get<ITileGraphicsLocator>().Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
 
                 // A target tile holding a base is aimed at the acting player's own base position,
                 // not at the tile itself.
                 if (gameResult.AffectedTiles[i].Base != null)
                 {
-                    targetPosition = Services.Get<IBoardLocator>()
+                    targetPosition = Services.Get<IBoardLocator>().Reference
                         .GetPlayerBasePosition(gameResult.Player.GetPlayerType());
                 }
                 

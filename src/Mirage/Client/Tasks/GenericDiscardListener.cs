@@ -8,9 +8,7 @@ using Pelsara.Framework.Routines;
 using Pelsara.Mirage.Client.Cards;
 using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Configs.Players;
-using Pelsara.Mirage.Graphics.MapBoard;
 using Pelsara.Mirage.Pooling;
-using Pelsara.Mirage.UI.Scripts;
 using Pelsara.Mirage.UI.Visualizers;
 using Pelsara.Mirage.UI.Windows.Gameplay;
 using UnityEngine;
@@ -91,12 +89,12 @@ namespace Pelsara.Mirage.Client.Tasks
             
             // Sorting by sibling index makes the cards fan out in the order they sit in the hand,
             // not in the order their ids came in.
-            discardedCards = discardedCards.OrderBy(card => Services.Get<ICardGraphicsLocator>().GetPersistentCardVisuals(card).transform.GetSiblingIndex()).ToList();
+            discardedCards = discardedCards.OrderBy(card => Services.Get<ICardGraphicsLocator>().Reference.GetPersistentCardVisuals(card).transform.GetSiblingIndex()).ToList();
 
             for (int i = 0; i < discardedCards.Count; i++)
             {
                 Card discardedCard = discardedCards[i];
-                CardVisuals discardedCardVisuals = Services.Get<ICardGraphicsLocator>().GetPersistentCardVisuals(discardedCard);
+                CardVisuals discardedCardVisuals = Services.Get<ICardGraphicsLocator>().Reference.GetPersistentCardVisuals(discardedCard);
 
                 Vector3 discardCardPosition = discardedCardVisuals.transform.position;
                 // Each card rises by a smaller amount and is pushed further left. For example, i =
@@ -120,7 +118,7 @@ namespace Pelsara.Mirage.Client.Tasks
             for (int i = discardedCards.Count - 1; i >= 0; i--)
             {
                 Card discardedCard = discardedCards[i];
-                CardVisuals discardedCardVisuals = Services.Get<ICardGraphicsLocator>().GetPersistentCardVisuals(discardedCard);
+                CardVisuals discardedCardVisuals = Services.Get<ICardGraphicsLocator>().Reference.GetPersistentCardVisuals(discardedCard);
 
                 discardedCardVisuals.AnimateTo(hideToFinishTime, playerCardVisuals.Reference.BinController.CardAnchor, Vector3.right * -200, Vector3.one * 0.7f, false, CardVisuals.Size.None, -1f, Ease.OutExpo, false);
                 yield return new WaitForSeconds(0.1f);

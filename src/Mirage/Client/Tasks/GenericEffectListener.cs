@@ -1,19 +1,13 @@
-using Opencoding.CommandHandlers;
-using Pelsara.Core.Routines;
-using Pelsara.Enums;
 using Pelsara.Framework.Core.ServiceLocator;
-using Pelsara.Framework.Core.Tasks;
 using Pelsara.Framework.Routines;
 using Pelsara.Mirage.Camera;
 using Pelsara.Mirage.Client.Board;
-using Pelsara.Mirage.Client.Services;
 using Pelsara.Mirage.Configs.AbilityTriggers;
 using Pelsara.Mirage.Configs.Players;
 using Pelsara.Mirage.Graphics;
 using Pelsara.Mirage.Graphics.AbilityGraphics;
 using Pelsara.Mirage.Pooling;
 using Pelsara.Pooling;
-using Pelsara.Resources;
 using Promises;
 using UnityEngine;
 
@@ -34,6 +28,8 @@ namespace Pelsara.Mirage.Client.Tasks {
 		protected ServiceReference<IAbilityEffectsService> abilityEffectsService;
 		protected ServiceReference<CameraController> cameraController;
 		protected ServiceReference<CameraEffects> cameraEffects;
+		protected ServiceReference<VisualsManager> aog { get { return visualsManager; } }
+		protected ServiceReference<IAbilityEffectsService> aoh { get { return abilityEffectsService; } }
 
 		public abstract bool ShowTrigger { get; }
 

@@ -7,7 +7,6 @@ using UnityEngine;
 
 namespace Pelsara.Mirage.Client.Tasks {
 	using Framework.Core.ServiceLocator;
-	using Services;
 
 	/// <summary>
 	/// Chains run from the source to every affected tile, then heal impacts and popups follow.

@@ -4,7 +4,6 @@ using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Routines;
 using Pelsara.Framework.Time;
 using Pelsara.Mirage.Client.Results;
-using Pelsara.Mirage.Configs.AbilityEffectData;
 using Pelsara.Mirage.Configs.Players;
 using Pelsara.Mirage.Graphics;
 using Pelsara.Mirage.Pooling;
@@ -66,18 +65,18 @@ namespace Pelsara.Mirage.Client.Tasks
         private void ShowBolt(GenericAbilityEffectResult gameResult, Vector3 boltStartPosition)
         {
             Vector3         playerPosition       = GetWorldPositionFromUI(gameResult.Player.GetPlayerType());
-            ManaDisplayController targetPlayerManaDisplayController = manaDisplays.Reference.LocalManaDisplayController;
+            ManaDisplayController targetPlayerManaDisplayController = abilityEffectsService.Reference.LocalManaDisplayController;
 
             if (gameResult.Player.GetPlayerType() == PlayerType.RemotePlayer)
             {
-                targetPlayerManaDisplayController = manaDisplays.Reference.RemoteManaDisplayController;
+                targetPlayerManaDisplayController = abilityEffectsService.Reference.RemoteManaDisplayController;
             }
             
             // Each bolt first marks one mana as pending; the displayed value goes up only when
             // that bolt lands.
             targetPlayerManaDisplayController.AddPendingMana();
             
-            FireBoltMediator fireBoltMediator = FireBolt(boltStartPosition, playerPosition, VisualEffectsPoolDataItem.GenericGainManaBolt); 
+            Routine fireBoltMediator = FireBolt(boltStartPosition, playerPosition, VisualEffectsPoolDataItem.GenericGainManaBolt); 
             fireBoltMediator.OnFinishedEvent +=  targetPlayerManaDisplayController.IncreaseManaValue;
         }
     }

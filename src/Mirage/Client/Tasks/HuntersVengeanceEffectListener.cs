@@ -46,7 +46,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
         private IEnumerator ShowEffect(GenericAbilityEffectResult gameResult, System.Action onFinished)
         {
-            var gameController = gameControllerReference.Reference;
+            var gameController = visualsManager.Reference;
 
             // The spawn position and rotation depend on whether the acting player is local or
             // remote.

@@ -22,7 +22,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
         private IEnumerator ShowEffect(GenericAbilityEffectResult gameResult, System.Action onFinished)
         {
-            var gameController = gameControllerReference.Reference;
+            var gameController = visualsManager.Reference;
             var targetPosition = gameController.GetTileVisuals(gameResult.AffectedTile).transform.position;
             SpawnEffectAtPosition(targetPosition, VisualEffectsPoolDataItem.IcicleBurst, 0f, 0f, 3f);
 

@@ -38,7 +38,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
         private IEnumerator ShowLink(GenericAbilityEffectResult gameResult, System.Action onFinished)
         {
-            var gameController = gameControllerReference.Reference;
+            var gameController = visualsManager.Reference;
             Vector3 startPosition = gameController.GetTileVisuals(gameResult.AffectedTile).transform.position;
 
             var affectedTiles = new List<Tile>();

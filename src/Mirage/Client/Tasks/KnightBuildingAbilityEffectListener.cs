@@ -42,7 +42,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
         private IEnumerator ShowAffected(GenericAbilityEffectResult gameResult)
         {
-            var gameController = gameControllerReference.Reference;
+            var gameController = visualsManager.Reference;
 
             var positions = new Vector3[gameResult.AffectedTiles.Length];
             for (int i = 0; i < gameResult.AffectedTiles.Length; i++)

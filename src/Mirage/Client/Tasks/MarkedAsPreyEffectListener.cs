@@ -22,7 +22,7 @@ namespace Pelsara.Mirage.Client.Tasks
         }
 
         private IEnumerator ShowEffect(GenericAbilityEffectResult gameResult, System.Action onFinished) {
-            var gameController = gameControllerReference.Reference;
+            var gameController = visualsManager.Reference;
             
             var sourcePosition = gameController.GetTileVisuals(gameResult.AffectedTile).transform.position;
             SpawnEffectAtPosition(out var effectPoolOut, sourcePosition, VisualEffectsPoolDataItem.MarkedAsPreyAffected, 0.1f, 0f, 1f);

@@ -28,7 +28,7 @@ namespace Pelsara.Mirage.Client.Tasks
             // AbilityIterator is advanced at the very start, before any waiting.
             gameResult.AbilityIterator++;
             
-            var gameController = gameControllerReference.Reference;
+            var gameController = visualsManager.Reference;
 
             var effectPosition = gameController.GetTileVisuals(gameResult.AffectedTile).transform.position;
             // The effect life equals the sum of the four stage times, although the waits below use

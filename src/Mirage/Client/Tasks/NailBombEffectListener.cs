@@ -42,7 +42,7 @@ namespace Pelsara.Mirage.Client.Tasks
             {
                 var affectedTile = gameResult.AffectedTiles[i];
 
-                var gameController = gameControllerReference.Reference;
+                var gameController = visualsManager.Reference;
 
                 Vector3 endPosition = gameController.GetTileVisuals(affectedTile).transform.position;
                 // Tiles with a base aim at the player position instead of the tile centre.

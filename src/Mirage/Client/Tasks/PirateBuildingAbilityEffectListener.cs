@@ -44,7 +44,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
         private IEnumerator ShowEffect(GenericAbilityEffectResult gameResult, System.Action onFinished)
         {
-            var gameController = gameControllerReference.Reference;
+            var gameController = visualsManager.Reference;
             Vector3 startPosition = gameController.GetTileVisuals(gameResult.SourceTile).transform.position;
             // The height offset is applied once to the start. Targets on a base replace their
             // position entirely, which drops endHeightOffset.
@@ -71,7 +71,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
                     if (gameResult.AffectedTiles[i].Base != null)
                     {
-                        targetPosition = playerBasesReference.Reference.GetPlayerBasePosition(gameResult.AffectedTiles[i].Base.Controller.GetPlayerType());
+                        targetPosition = abilityEffectsService.Reference.GetPlayerBasePosition(gameResult.AffectedTiles[i].Base.Controller.GetPlayerType());
                     }
 
                     // The impact effect is spawned when the bolt finishes, so it follows the
@@ -96,7 +96,7 @@ namespace Pelsara.Mirage.Client.Tasks
                 Vector3 popupPosition = gameController.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
                 if (gameResult.AffectedTiles[i].Base != null)
                 {
-                    popupPosition = playerBasesReference.Reference.GetPlayerBasePosition(gameResult.AffectedTiles[i].Base.Controller.GetPlayerType());
+                    popupPosition = abilityEffectsService.Reference.GetPlayerBasePosition(gameResult.AffectedTiles[i].Base.Controller.GetPlayerType());
                 }
 
                 ShowIconPopup(EffectIconPoolDataItem.Damage, popupPosition, gameResult.AffectedTileData[i]);

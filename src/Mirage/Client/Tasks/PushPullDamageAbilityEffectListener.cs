@@ -168,12 +168,12 @@ namespace Pelsara.Mirage.Client.Tasks
 
                 if (tileObject is Unit)
                 {
-                    spawnedPosition = boardVisuals.Reference.GetUnitVisuals(tileObject as Unit).WorldPosition;
+                    spawnedPosition = visualsManager.Reference.GetUnitVisuals(tileObject as Unit).WorldPosition;
                 }
 
                 if (tileObject is Hero)
                 {
-                    spawnedPosition = boardVisuals.Reference.GetHeroVisuals(tileObject as Hero).WorldPosition;
+                    spawnedPosition = visualsManager.Reference.GetHeroVisuals(tileObject as Hero).WorldPosition;
                 }
 
                 SpawnEffectAtPosition(spawnedPosition, VisualEffectsPoolDataItem.PushDamageHit);

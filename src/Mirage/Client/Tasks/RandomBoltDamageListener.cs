@@ -45,7 +45,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
             for (int i = 0; i < gameResult.AffectedTiles.Length; i++)
             {
-                Vector3 targetPosition = boardVisuals.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+                Vector3 targetPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
 
                 if (gameResult.AffectedTiles[i].Base != null)
                 {

@@ -3,7 +3,6 @@ using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Routines;
 using Pelsara.Framework.Time;
 using Pelsara.Mirage.Client.Results;
-using Pelsara.Mirage.Configs.AbilityEffectData;
 using Pelsara.Mirage.Graphics;
 using Pelsara.Mirage.Pooling;
 using Pelsara.Mirage.UI.Windows.Gameplay;

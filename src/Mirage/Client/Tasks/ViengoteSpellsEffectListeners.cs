@@ -337,15 +337,15 @@ namespace Pelsara.Mirage.Client.Tasks
             PlayerType playerType = gameResult.Player.GetPlayerType();
             Vector3 playerPosition = GetWorldPositionFromUI(playerType);
 
-            ManaDisplayController manaController = matchWindow.Reference.LocalManaDisplayController;
+            ManaDisplayController manaController = abilityEffectsService.Reference.LocalManaDisplayController;
             if (playerType == PlayerType.RemotePlayer)
             {
-                manaController = matchWindow.Reference.RemoteManaDisplayController;
+                manaController = abilityEffectsService.Reference.RemoteManaDisplayController;
             }
             // Pending mana is registered before the bolt leaves, and the displayed value is only
             // raised when the bolt reports it has finished.
             manaController.AddPendingMana();
-            PlayBoltEffect boltEffect = FireBolt(boltSource, playerPosition, 
+            Routine boltEffect = FireBolt(boltSource, playerPosition, 
                 VisualEffectsPoolDataItem.GenericGainManaBolt, 
                 0.5f, 
                 0.1f, 
@@ -388,7 +388,7 @@ namespace Pelsara.Mirage.Client.Tasks
             switch (gameResult.AbilityTriggerType)
             {
                 case AbilityTriggerType.OnPlay:
-                    triggerPosition = matchWindow.Reference
+                    triggerPosition = abilityEffectsService.Reference
                         .GetPlayerBasePosition(gameResult.Player.GetPlayerType());
                     break;
                 default:
@@ -406,7 +406,7 @@ namespace Pelsara.Mirage.Client.Tasks
                 // base position of gameResult.Player instead.
                 if (gameResult.AffectedTiles[i].Base != null)
                 {
-                    targetPosition = matchWindow.Reference
+                    targetPosition = abilityEffectsService.Reference
                         .GetPlayerBasePosition(gameResult.Player.GetPlayerType());
                 }
 
@@ -641,7 +641,7 @@ namespace Pelsara.Mirage.Client.Tasks
             // The bolt flies from the player base to the source tile, which here is the centre of
             // the spawn area.
             Vector3 targetPosition = visualsManager.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
-            Vector3 sourcePosition = matchWindow.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
+            Vector3 sourcePosition = abilityEffectsService.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
 
             {
                 PlayBoltEffect effect = SimplePool.SpawnType(

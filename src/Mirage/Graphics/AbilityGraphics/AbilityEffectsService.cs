@@ -18,7 +18,7 @@ namespace Pelsara.Mirage.Graphics.AbilityGraphics
 	/// registered for its effect type, and answers position and mana-icon lookups for the current
 	/// screen orientation.
 	/// </summary>
-	public class AbilityEffectsService : MonoBehaviour, IAbilityEffectsService
+	public class AbilityEffectsService : MonoBehaviour, IAbilityEffectsService, IBoardLocator
 	{
     ServiceReference<IGameService> gameService;
     protected ServiceReference<IWindowService> windowManager;
@@ -105,6 +105,7 @@ namespace Pelsara.Mirage.Graphics.AbilityGraphics
     private void Start()
     {
       Service<IAbilityEffectsService>.Register(this, true);
+      Service<IBoardLocator>.Register(this, true);
 
       gameService.Reference.OnGameInitializedEvent += OnGameInitialized;
       gameService.Reference.OnGameTerminatedEvent  += OnGameTerminated;

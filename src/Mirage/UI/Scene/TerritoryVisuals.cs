@@ -6,7 +6,6 @@ using Pelsara.Mirage.Client.Board;
 using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Client.Tasks;
 using Pelsara.Mirage.Configs.Players;
-using Pelsara.Mirage.Frameworks.Extensions;
 using Pelsara.Mirage.Timers;
 using UnityEngine;
 

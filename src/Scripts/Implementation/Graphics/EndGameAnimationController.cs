@@ -2,7 +2,6 @@ namespace Scripts.Implementation.Graphics
 {
     using DG.Tweening;
     using Pelsara.Framework.Core.ServiceLocator;
-    using Pelsara.Framework.Gameplay.StateMachine;
     using Pelsara.Mirage.Client;
     using Pelsara.Mirage.Client.Results;
     using Pelsara.Mirage.Configs.Players;

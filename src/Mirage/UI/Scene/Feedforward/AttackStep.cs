@@ -21,7 +21,7 @@ namespace Pelsara.Mirage.UI.Scene.Feedforward
 			get{return true;}
 		}
 
-		public AttackStep(IntVector2 position, TileObject enemyToAttack) : base(position)
+		public AttackStep(IntVector2 position, TileObject enemyToAttack = null) : base(position)
 		{
 			this.enemyToAttack = enemyToAttack;
 		}
