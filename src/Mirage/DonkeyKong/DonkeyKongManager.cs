@@ -1,5 +1,5 @@
 using Pelsara.Framework.Core.ServiceLocator;
-using Pelsara.Framework.Notifications;
+using System;
 using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.Multiplayer.Socket.MessageData;
 using Pelsara.Mirage.Multiplayer.Socket.Messages;
