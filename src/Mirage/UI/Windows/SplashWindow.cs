@@ -55,7 +55,7 @@ namespace Pelsara.Mirage.UI.Windows
 
         public void OnWindowShow()
         {
-            environmentSelect.gameObject.SetActive(false);
+            environmentSelect.gameObject.SetActive(enableEnvironmentSelect);
         }
 
         private void Start()

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Framework.External;
 using Pelsara.Framework.Localization;
-using Pelsara.Mirage.Globalization;
 using Pelsara.Mirage.Client.Data;
 using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.Multiplayer.Ranking;

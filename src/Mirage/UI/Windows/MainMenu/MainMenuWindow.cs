@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using Pelsara.Mirage.Globalization;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Framework.External;
 using Pelsara.Framework.Localization;
@@ -14,7 +13,6 @@ using Pelsara.Mirage.UI.Windows.Feedback;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Web;
 using Pelsara.Mirage.Configs.Decks;
-using Pelsara.UI.Widgets.Generic;
 using Pelsara.Mirage.Multiplayer;
 using DG.Tweening;
 using System.Linq;
@@ -78,6 +76,10 @@ namespace Pelsara.Mirage.UI.Windows.MainMenu
 			rankedButton.onClick.AddListener(OnRankedButtonClick);
 			infoButton.onClick.AddListener(OnRankRewardsClick);
 			campaignButton.onClick.AddListener(OnCampaignButtonClick);
+			friendsButton.onClick.AddListener(OnFriendsButtonClick);
+			deckButton.onClick.AddListener(OnDeckButtonClick);
+			questButton.onClick.AddListener(() => windowService.Reference.Open(WindowID.QuestWindow));
+			shopButton.onClick.AddListener(() => windowService.Reference.Open(WindowID.ShopWindow));
 
 			// These system buttons are optional per layout, so listeners are added only where they
 			// exist.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using Pelsara.Mirage.Globalization;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Framework.Localization;
 using Pelsara.Mirage.UI.Widgets.Popups;
@@ -9,9 +8,7 @@ using Pelsara.Mirage.Multiplayer;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.External;
 using Pelsara.Obbetro;
-using Server.Messages;
 using static Pelsara.Mirage.Client.Data.GameDataService;
-using Pelsara.Mirage.Tutorial;
 
 namespace Pelsara.Mirage.UI.Windows.MainMenu
 {
