@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.UI;
+using Pelsara.Mirage.UI.Widgets.Popups;
 using Pelsara.Mirage.UI.Windows;
 using Player;
 using Promises;
@@ -65,13 +66,14 @@ public class WindowManagerTests
     }
 
     [Fact]
-    public void CloseLastGoesBackInHistory()
+    public void AWindowActiveInTheSceneOpensAtStartAndCloseLastGoesBackInHistory()
     {
         Window menu = Add(root, "MainMenuWindow", "Background"), shop = Add(root, "ShopWindow", "Background");
         Window first = Add(root, "RankRewardsPopupWindow", "Popup"), second = Add(root, "DeckSelectionPopupWindow", "Popup");
+        menu.gameObject.SetActive(true);
         IWindowService service = Start<WindowManager>();
 
-        service.Open(menu);
+        Assert.Same(menu, service.FocussedWindow);
         service.Open(shop);
         Assert.Same(shop, service.CloseLast());
         Assert.Same(menu, service.FocussedWindow);
@@ -137,6 +139,29 @@ public class WindowManagerTests
 
         host.Execute("key Escape");
         Assert.Equal("focused: none\n", host.Execute("windows").Replace("\r", ""));
+        host.Shutdown();
+    }
+
+    [Fact]
+    public void InfoPopupsShowOneAtATimeAndTheirButtonClosesThem()
+    {
+        var host = new Host(new PlayerOptions());
+        host.Boot();
+        host.RunFrames(2);
+        InfoPopupConfigItem.AdFailure.Data.Show();
+        InfoPopupConfigItem.ConnectionError.Data.Show();
+        host.RunFrames(15);
+        string popup = host.Execute("tree InfoPopupWindow");
+        Assert.Contains("TextMeshProUGUI \"popup_ad_failure_message\"", popup);
+        Assert.Contains("popup_ad_failure_title", popup);
+        Assert.Contains("popup_ad_failure_button1", popup);
+        Assert.Equal("InfoPopupWindow  [InfoPopupWindow]\nfocused: InfoPopupWindow\n", host.Execute("windows").Replace("\r", ""));
+
+        host.Execute("click InfoPopupWindow/infoPopup/InfoPopup(Clone)/button1Alternate/TextButton(Clone)/button");
+        host.RunFrames(15);
+        Assert.Equal("focused: none\n", host.Execute("windows").Replace("\r", ""));
+        host.RunFor(0.5);
+        Assert.Contains("popup_connection_error_message", host.Execute("tree InfoPopupWindow"));
         host.Shutdown();
     }
 }

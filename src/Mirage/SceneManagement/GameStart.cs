@@ -9,6 +9,7 @@ using Pelsara.Mirage.UI.Windows;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using Object = UnityEngine.Object;
 
 namespace Pelsara.Mirage.SceneManagement
 {
@@ -36,19 +37,22 @@ namespace Pelsara.Mirage.SceneManagement
             }
 
             GameObject windows = CreateWindowManager();
+            AddWindow<InfoPopupWindow>(windows, "InfoPopupWindow", "InfoPopup", typeof(WidgetAnimationController));
             AddWindow<StatusWindow>(windows, "StatusWindow", "InfoPopup");
+            AddWindow<UpdateMessageWindow>(windows, "UpdateMessageWindow", "Popup");
             OpenWindowManager(windows);
         }
 
         private static GameObject Persistent(GameObject gameObject)
         {
-            UnityEngine.Object.DontDestroyOnLoad(gameObject);
+            Object.DontDestroyOnLoad(gameObject);
             return gameObject;
         }
 
         private static void BuildGameScene()
         {
             GameObject windows = CreateWindowManager();
+            AddWindow<InfoPopupWindow>(windows, "InfoPopupWindow", "InfoPopup", typeof(WidgetAnimationController));
             AddWindow<StatusWindow>(windows, "StatusWindow", "InfoPopup");
             AddWindow<Window>(windows, "CollectionWindow", "Background", typeof(CloseWindowOnBack));
             AddWindow<Window>(windows, "CampaignStageWindow", "Background", typeof(CloseWindowOnBack));
@@ -73,7 +77,8 @@ namespace Pelsara.Mirage.SceneManagement
 
         /// <summary>
         /// A window named after its ID, with the data the scene holds for it: ID, layer and
-        /// orientation (Resources paths of the enum items). An active window opens at start.
+        /// orientation (Resources paths of the enum items). It is built inactive; one set active
+        /// opens when the manager starts.
         /// </summary>
         private static T AddWindow<T>(GameObject manager, string id, string layer, params Type[] widgets) where T : Window
         {
@@ -106,7 +111,7 @@ namespace Pelsara.Mirage.SceneManagement
         {
             GameObject holder = new GameObject("Prefabs");
             holder.SetActive(false);
-            Dictionary<Type, UnityEngine.Object> templates = new Dictionary<Type, UnityEngine.Object>();
+            Dictionary<Type, Object> templates = new Dictionary<Type, Object>();
             Queue<SubPrefab> pending = new Queue<SubPrefab>(root.GetComponentsInChildren<SubPrefab>(true));
             while (pending.Count > 0)
             {
@@ -118,11 +123,11 @@ namespace Pelsara.Mirage.SceneManagement
                 }
 
                 type = type.GetGenericArguments()[0];
-                if (!templates.TryGetValue(type, out UnityEngine.Object template))
+                if (!templates.TryGetValue(type, out Object template))
                 {
                     GameObject prefab = new GameObject(type.Name, typeof(RectTransform));
                     prefab.transform.SetParent(holder.transform, false);
-                    templates[type] = template = type == typeof(GameObject) ? prefab : (UnityEngine.Object)prefab.AddComponent(type);
+                    templates[type] = template = type == typeof(GameObject) ? prefab : (Object)prefab.AddComponent(type);
                     foreach (SubPrefab inner in prefab.GetComponentsInChildren<SubPrefab>(true))
                     {
                         pending.Enqueue(inner);
@@ -132,7 +137,7 @@ namespace Pelsara.Mirage.SceneManagement
                 GameObject placeholder = subPrefab.PrefabObject as GameObject ?? (subPrefab.PrefabObject as Component)?.gameObject;
                 if (placeholder != null && placeholder.transform.parent == subPrefab.transform)
                 {
-                    UnityEngine.Object.DestroyImmediate(placeholder);
+                    Object.DestroyImmediate(placeholder);
                 }
 
                 JsonUtility.FromJsonOverwrite("{\"prefab\": {\"instanceID\": " + template.GetInstanceID() + "}}", subPrefab);
