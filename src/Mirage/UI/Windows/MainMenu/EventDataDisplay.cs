@@ -1,6 +1,7 @@
 using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.Events;
 using Pelsara.Mirage.IAP;
+using Pelsara.UI.Widgets.Generic;
 using Pelsara.Framework.Core.ServiceLocator;
 using UnityEngine;
 using UnityEngine.UI;

@@ -13,6 +13,7 @@ using Pelsara.Mirage.UI.Windows.Feedback;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Web;
 using Pelsara.Mirage.Configs.Decks;
+using Pelsara.UI.Widgets.Generic;
 using Pelsara.Mirage.Multiplayer;
 using DG.Tweening;
 using System.Linq;
