@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace Pelsara.Pangaea.Client.Authentication
 {
     public static class CredentialStoreFactory
@@ -14,6 +16,15 @@ namespace Pelsara.Pangaea.Client.Authentication
                 store = new PlayerPrefsCredentialsStore();
             }
             return store;
+        }
+
+        /// <summary>
+        /// Each run of the player starts with a new store, as a fresh Unity player does.
+        /// </summary>
+        [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.SubsystemRegistration)]
+        private static void ResetOnLoad()
+        {
+            store = null;
         }
     }
 }
