@@ -4,7 +4,6 @@ using DG.Tweening;
 using Pelsara.Pooling;
 using Pelsara.Framework.Routines;
 using System.Collections;
-using Pelsara.Framework.Extensions;
 using Pelsara.Mirage.Client.Tasks;
 using Pelsara.Mirage.Pooling;
 using UnityEngine;

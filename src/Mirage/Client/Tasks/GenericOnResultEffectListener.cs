@@ -1,5 +1,6 @@
 using System;
 using DG.Tweening;
+using Pelsara.Framework.Animations;
 using Pelsara.Framework.Audio;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Routines;

@@ -75,7 +75,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
             yield return visuals.AnimateTo(discardToDrawTime,
                 playerCardVisuals.Reference.BinController.CardAnchor,
-                animateScale:Vector3.one * .7f,
+                scale:Vector3.one * .7f,
                 ease:DG.Tweening.Ease.OutExpo).WaitForCompletion();
             
             // The match resumes as soon as the card lands, while the bin stays open for

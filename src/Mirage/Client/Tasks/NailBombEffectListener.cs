@@ -78,7 +78,7 @@ namespace Pelsara.Mirage.Client.Tasks
             // The random stretch keeps bolts fired together from landing together.
             boltDuration *= Random.Range(0.67f, 1.5f);
 
-            FireBolt(boltStartPosition, endPosition, boltPrefab, arcMaxHeight: 0.5f, arcEndHeight: 0.1f, startDelay: 0f, duration: boltDuration);
+            FireBolt(boltStartPosition, endPosition, boltPrefab, startVerticalOffset: 0.5f, targetVerticalOffset: 0.1f, delay: 0f, duration: boltDuration);
 
             yield return new WaitForSeconds(boltDuration);
 

@@ -1,7 +1,6 @@
 namespace Pelsara.Mirage.Client.Tasks
 {
 	using Framework.Core.ServiceLocator;
-	using Framework.Extensions;
 	using Framework.Routines;
 	using Graphics;
 	using Pelsara.Mirage.Client.Results;
@@ -111,7 +110,7 @@ namespace Pelsara.Mirage.Client.Tasks
 				visuals.AnimateTo(
 				playerCardPopupDuration,
 				scale: Vector3.one * 0.7f,
-				worldPosition: visuals.transform.position + playerCardPopupHeight * Vector3.up);
+				offset: visuals.transform.localPosition + playerCardPopupHeight * Vector3.up);
 			}
 
 			yield return new WaitForSeconds(playerCardPopupToPlayTime);

@@ -93,7 +93,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
         private IEnumerator DoSingleAttack(Pawn pawn, Vector3 movePosition)
         {
-            yield return Routine.Start(pawn.MovePawn(movePosition, instant: true));
+            yield return Routine.Start(pawn.MovePawn(movePosition, playRunAnimation: true));
             pawn.KillPawn();
         }
     }

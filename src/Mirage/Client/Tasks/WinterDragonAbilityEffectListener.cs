@@ -71,7 +71,7 @@ namespace Pelsara.Mirage.Client.Tasks
 				Vector3 initialLocation = aog.Reference.GetTileVisuals(destroyEffectData.FirstSourceTile).transform.position;
 				Vector3 targetLocation = aog.Reference.GetTileVisuals(destroyEffectData.AffectedTiles.Last()).transform.position;
 
-				FireBolt(initialLocation, targetLocation, boltEffect, heightOffset: 0f, duration: 1f, heightCenter:0f, startPlaying: false, travelWithSpeed: true, originalTravelSpeed: speed, originalDuration: 0.5f);
+				FireBolt(initialLocation, targetLocation, boltEffect, startVerticalOffset: 0f, duration: 1f, height: 0f, useSpeed: true, speed: speed, minDuration: 0.5f);
 
 				// Timing is based on the y distance between consecutive tiles, starting from the
 				// source tile's row.
