@@ -1,29 +1,26 @@
-using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Pelsara.Mirage.Graphics
 {
     /// <summary>
-    /// The crystals of the Gift of the Wise effect, one child each.
+    /// The crystals of the Gift of the Wise effect.
     /// </summary>
     public class GiftOfTheWiseAbilityEffect : MonoBehaviour
     {
+        [SerializeField]
+        private GameObject[] crystals;
+
         /// <summary>
         /// Shows the first amount crystals, hides the rest, and returns the ones shown.
         /// </summary>
         public GameObject[] SetCrystalsActive(int amount)
         {
-            var crystals = new List<GameObject>();
-            for (int i = 0; i < transform.childCount; i++)
+            for (int i = 0; i < crystals.Length; i++)
             {
-                var crystal = transform.GetChild(i).gameObject;
-                crystal.SetActive(i < amount);
-                if (i < amount)
-                {
-                    crystals.Add(crystal);
-                }
+                crystals[i].SetActive(i < amount);
             }
-            return crystals.ToArray();
+            return crystals.Take(amount).ToArray();
         }
     }
 }

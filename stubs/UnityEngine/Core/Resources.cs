@@ -50,7 +50,7 @@ namespace UnityEngine
         public static Object Load(string path, Type systemTypeInstance)
         {
             if (cache.TryGetValue(path, out Object cached) && !Object.IsNull(cached))
-                return systemTypeInstance.IsInstanceOfType(cached) ? cached : null;
+                return As(cached, systemTypeInstance);
             bool text = systemTypeInstance == typeof(TextAsset);
             string file = FindFile(path, text || systemTypeInstance == typeof(Object));
             if (file == null) return null;
@@ -65,7 +65,9 @@ namespace UnityEngine
                     Type type = systemTypeInstance;
                     if (root.ValueKind == JsonValueKind.Object && root.TryGetProperty("$type", out JsonElement tn))
                         type = Serializer.FindType(tn.GetString()) ?? type;
-                    if (type == typeof(Object) || type.IsAbstract || !typeof(ScriptableObject).IsAssignableFrom(type))
+                    if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+                        asset = Prefab(root, Path.GetFileName(path));
+                    else if (type == typeof(Object) || type.IsAbstract || !typeof(ScriptableObject).IsAssignableFrom(type))
                     {
                         if (!typeof(ScriptableObject).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null && !typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject))
                             asset = (Object)Activator.CreateInstance(type);
@@ -85,12 +87,50 @@ namespace UnityEngine
                     }
                     asset.name = Path.GetFileName(path);
                     cache[path] = asset;
-                    if (!(asset is TextAsset) && !(asset is ScriptableObject)) JsonUtility.Read(root, asset);
+                    if (!(asset is TextAsset) && !(asset is ScriptableObject) && !(asset is GameObject)) JsonUtility.Read(root, asset);
                 }
             }
             asset.name = Path.GetFileName(path);
             cache[path] = asset;
-            return systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
+            return As(asset, systemTypeInstance);
+        }
+
+        // A prefab asset is a GameObject; asked for a component type, Unity gives that component of its root.
+        private static Object As(Object asset, Type type)
+        {
+            if (asset is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
+            return type.IsInstanceOfType(asset) ? asset : null;
+        }
+
+        // A prefab: {"children": [{"name": "...", ...}], "components": [{"$type": "...", <serialized fields>}]}.
+        // A component's reference "./A/B" names an object of the prefab by its path from the root.
+        [ThreadStatic] private static GameObject prefabRoot;
+
+        private static GameObject Prefab(JsonElement e, string name)
+        {
+            if (e.TryGetProperty("name", out JsonElement n)) name = n.GetString();
+            var go = new GameObject(name, true);
+            GameObject outer = prefabRoot;
+            prefabRoot = outer ?? go;
+            try
+            {
+                if (e.TryGetProperty("children", out JsonElement children))
+                    foreach (JsonElement c in children.EnumerateArray())
+                        Prefab(c, "GameObject").transform.SetParentRaw(go.transform);
+                if (e.TryGetProperty("components", out JsonElement components))
+                    foreach (JsonElement c in components.EnumerateArray())
+                        JsonUtility.Read(c, go.AddComponent(Serializer.FindType(c.GetProperty("$type").GetString())));
+            }
+            finally { prefabRoot = outer; }
+            return go;
+        }
+
+        internal static Object LoadReference(string path, Type type)
+        {
+            if (prefabRoot == null || !path.StartsWith("./")) return Load(path, type);
+            Transform found = prefabRoot.transform.Find(path.Substring(2));
+            if (found == null) return null;
+            return typeof(Component).IsAssignableFrom(type) ? found.GetComponent(type) : found.gameObject;
         }
 
         public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }
@@ -216,7 +256,7 @@ namespace UnityEngine
             }
             if (typeof(Object).IsAssignableFrom(t))
             {
-                if (e.ValueKind == JsonValueKind.String) return Resources.Load(e.GetString(), t);
+                if (e.ValueKind == JsonValueKind.String) return Resources.LoadReference(e.GetString(), t);
                 if (e.ValueKind == JsonValueKind.Object && e.TryGetProperty("instanceID", out JsonElement id))
                 {
                     Object o = PlayerLoop.FindById(id.GetInt32());
