@@ -10,8 +10,6 @@ using Pelsara.Framework.Routines;
 using Pelsara.Mirage.Graphics;
 using Pelsara.Mirage.Quest;
 using Pelsara.Mirage.Rewards;
-using Pelsara.Mirage.Rewards.Core;
-using Pelsara.Mirage.UI.Effects.Particles;
 using Pelsara.Mirage.UI.Visualizers;
 using Pelsara.Mirage.UI.Widgets.Buttons;
 using TMPro;

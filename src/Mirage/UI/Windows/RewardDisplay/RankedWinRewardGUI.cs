@@ -4,7 +4,6 @@ using DG.Tweening;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Localization;
 using Pelsara.Framework.Routines;
-using Pelsara.Mirage.Client.ConfigManagers;
 using Pelsara.Mirage.Configs.General;
 using Pelsara.Mirage.Rewards;
 using Pelsara.Mirage.UI.Widgets.Buttons;
