@@ -133,7 +133,7 @@ namespace Pelsara.Mirage.UI.Widgets.Ranking
 			
 			rankText.text = gaining ? rank.ToString() : nextRank.ToString();
 			selectedBar.gameObject.SetActive(true);
-			selectedBar.SetTrophies(trophyAmount - (gaining ? minTrophyCount : nextMinTrophyCount));
+			selectedBar.SetTrophies(trophyAmount - (gaining ? minTrophyCount : nextMinTrophyCount), maxTrophyCount);
 		}
 
 		private void GainRank()

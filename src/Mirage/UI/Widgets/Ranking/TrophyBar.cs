@@ -9,6 +9,8 @@ namespace Pelsara.Mirage.UI.Widgets.Ranking
 
     public class TrophyBar : MonoBehaviour, IOnWindowInitialized
     {
+        public int numberOfTrophies;
+
         private List<TrophyIndicator> trophyIndicators = new List<TrophyIndicator>();
 
         private int trophyCount;
