@@ -1,33 +1,42 @@
+using System;
+using System.Collections.Generic;
 using Pelsara.Framework.Enums;
 using Pelsara.Mirage.Events;
 using Pelsara.Mirage.IAP;
 using Pelsara.Mirage.Multiplayer;
+using Pelsara.Mirage.Multiplayer.Socket.MessageData;
 using Pelsara.Mirage.Seasonal;
 using Xunit;
 
-[Collection("PlayerLoop")]
-public class SeasonAndEventTests : SocketTestBase
+public class SeasonAndEventTests
 {
-    /// <summary>
-    /// The season is the one the server's general config names; the active event is the
-    /// configured one whose time spans now, linked to its shop category and its sprite.
-    /// </summary>
-    [Fact]
-    public void SeasonAndActiveEventFollowTheStartupData()
+    private static ulong Milliseconds(double hoursFromNow)
     {
-        Connect();
-        ServerStartupData data = null;
-        multiplayer.ListenOnce<StartupDataListener, ServerStartupData>(d => data = d, (code, message) => { });
-        multiplayer.RequestStartupData();
-        RunUntil(() => data != null);
+        return (ulong)DateTimeOffset.UtcNow.AddHours(hoursFromNow).ToUnixTimeMilliseconds();
+    }
 
+    [Fact]
+    public void TheSeasonIsTheOneTheGeneralConfigNames()
+    {
         var seasons = new SeasonService();
-        seasons.Initialize(data);
+        seasons.Initialize(new ServerStartupData { GeneralConfig = new Dictionary<string, string> { ["current-event-visuals"] = "Christmas" } });
         Assert.True(seasons.IsSeason(Enum<SeasonDataItem>.GetEnumItemByName("Christmas")));
         Assert.False(seasons.IsSeason(null));
+    }
 
+    /// <summary>
+    /// The active event is the one whose time spans now, with its shop category and the sprite of
+    /// its configured item.
+    /// </summary>
+    [Fact]
+    public void TheActiveEventIsTheOneWhoseTimeSpansNow()
+    {
         var events = new EventService();
-        events.Initialize(data);
+        events.Initialize(new ServerStartupData { EventConfig = new Dictionary<string, EventData>
+        {
+            ["ended"] = new EventData { start = Milliseconds(-48), end = Milliseconds(-24), shopLink = 1 },
+            ["spring-sale"] = new EventData { start = Milliseconds(-1), end = Milliseconds(1), shopLink = 2 }
+        } });
         Event active = events.GetActiveEvent();
         Assert.Equal(("spring-sale", ShopCategory.Packs), (active.Id, active.ShopCategory));
         Assert.NotNull(active.Sprite);

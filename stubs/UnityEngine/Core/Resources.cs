@@ -119,7 +119,12 @@ namespace UnityEngine
                         Prefab(c, "GameObject").transform.SetParentRaw(go.transform);
                 if (e.TryGetProperty("components", out JsonElement components))
                     foreach (JsonElement c in components.EnumerateArray())
-                        JsonUtility.Read(c, go.AddComponent(Serializer.FindType(c.GetProperty("$type").GetString())));
+                    {
+                        // A script that is not in the build is a missing script, as in Unity: the object loads without it.
+                        Type type = Serializer.FindType(c.GetProperty("$type").GetString());
+                        if (type == null) Debug.LogWarning("The referenced script (" + c.GetProperty("$type").GetString() + ") on " + name + " is missing!");
+                        else JsonUtility.Read(c, go.AddComponent(type));
+                    }
             }
             finally { prefabRoot = outer; }
             return go;
