@@ -4,7 +4,6 @@ using Pelsara.Framework.Audio;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Localization;
 using Pelsara.Mirage.Analytics;
-using Pelsara.Mirage.Configs.Topbar;
 using Pelsara.Mirage.Quest;
 using Pelsara.Mirage.Rewards;
 using TMPro;

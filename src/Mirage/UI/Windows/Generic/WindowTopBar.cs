@@ -8,7 +8,6 @@ using Pelsara.Mirage.Client.Data;
 using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.Multiplayer.Ranking;
 using Pelsara.Mirage.UI.Widgets.Popups;
-using Pelsara.Mirage.UI.Windows.Ranking;
 using Pelsara.Framework.Core.ServiceLocator;
 
 namespace Pelsara.Mirage.UI.Windows.Generic
