@@ -6,11 +6,14 @@ using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.SubPrefab;
 using Pelsara.Framework.TweakPanel;
 using Pelsara.Framework.UserInterface;
+using Pelsara.Mirage.GameActivities;
 using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.UI;
+using Pelsara.Mirage.UI.Visualizers;
 using Pelsara.Mirage.UI.Windows;
 using Pelsara.Obbetro;
 using Pelsara.Pangaea.Client;
+using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -24,6 +27,8 @@ namespace Pelsara.Mirage.SceneManagement
     /// </summary>
     public static partial class GameStart
     {
+        private static GameObject prefabs;
+
         [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.BeforeSceneLoad)]
         private static void RegisterScenes()
         {
@@ -35,6 +40,7 @@ namespace Pelsara.Mirage.SceneManagement
         {
             new GameObject("EventSystem", typeof(EventSystem));
             RegisterNetworkServices();
+            RegisterPlatformServices();
             Persistent(new GameObject("AudioManager", typeof(AudioManager)));
             if (Debug.isDebugBuild)
             {
@@ -46,7 +52,18 @@ namespace Pelsara.Mirage.SceneManagement
             AddWindow<InfoPopupWindow>(windows, "InfoPopupWindow", "InfoPopup", typeof(WidgetAnimationController));
             AddWindow<StatusWindow>(windows, "StatusWindow", "InfoPopup");
             AddWindow<UpdateMessageWindow>(windows, "UpdateMessageWindow", "Popup");
+            AccountVisualizer account = Prefab(AddWindow<AccountSelectionWindow>(windows, "AccountSelectionWindow", "Popup").GetComponentInChildren<AccountVisualizer>(true));
+            Texts(account, "uidLabel", "levelLabel", "rankLabel", "cardsLabel", "goldLabel", "gemsLabel", "fusionStonesLabel");
             OpenWindowManager(windows);
+        }
+
+        /// <summary>
+        /// The platform's implementations, as the build settings of each platform chose them.
+        /// </summary>
+        private static void RegisterPlatformServices()
+        {
+            bool android = Application.platform == RuntimePlatform.Android;
+            Service<IGameActivitiesProvider>.Register(android ? new AndroidGameActivitiesProvider() : (IGameActivitiesProvider)new EditorGameActivitiesProvider(), true);
         }
 
         /// <summary>
@@ -116,6 +133,40 @@ namespace Pelsara.Mirage.SceneManagement
             return component;
         }
 
+        /// <summary>
+        /// A list's row that a window clones (a prefab in the scene's data), kept under the
+        /// inactive holder of the scene's prefabs.
+        /// </summary>
+        private static T Prefab<T>(T row) where T : Component
+        {
+            row.transform.SetParent(PrefabHolder().transform, false);
+            return row;
+        }
+
+        private static GameObject PrefabHolder()
+        {
+            if (prefabs == null)
+            {
+                prefabs = new GameObject("Prefabs");
+                prefabs.SetActive(false);
+            }
+
+            return prefabs;
+        }
+
+        /// <summary>
+        /// The texts a widget's fields of the abstract TMP_Text name: a child of that name each.
+        /// </summary>
+        private static void Texts(Component widget, params string[] fields)
+        {
+            foreach (string field in fields)
+            {
+                GameObject text = new GameObject(field, typeof(RectTransform), typeof(TextMeshProUGUI));
+                text.transform.SetParent(widget.transform, false);
+                JsonUtility.FromJsonOverwrite("{\"" + field + "\": {\"instanceID\": " + text.GetComponent<TextMeshProUGUI>().GetInstanceID() + "}}", widget);
+            }
+        }
+
         private static void OpenWindowManager(GameObject manager)
         {
             MakePrefabs(manager);
@@ -129,8 +180,7 @@ namespace Pelsara.Mirage.SceneManagement
         /// </summary>
         private static void MakePrefabs(GameObject root)
         {
-            GameObject holder = new GameObject("Prefabs");
-            holder.SetActive(false);
+            GameObject holder = PrefabHolder();
             Dictionary<Type, Object> templates = new Dictionary<Type, Object>();
             Queue<SubPrefab> pending = new Queue<SubPrefab>(root.GetComponentsInChildren<SubPrefab>(true));
             while (pending.Count > 0)
