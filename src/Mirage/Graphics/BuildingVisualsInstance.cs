@@ -1,11 +1,9 @@
 using Pelsara.Framework.Animations;
 using Pelsara.Framework.Audio;
 using DG.Tweening;
-using Pelsara.Framework.Config;
 using Pelsara.Pooling;
 using Pelsara.Framework.Routines;
 using System.Collections;
-using Pelsara.Framework.Extensions;
 using Pelsara.Mirage.Client.Tasks;
 using Pelsara.Mirage.Pooling;
 using UnityEngine;

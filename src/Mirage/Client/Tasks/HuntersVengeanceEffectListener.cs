@@ -46,7 +46,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
         private IEnumerator ShowEffect(GenericAbilityEffectResult gameResult, System.Action onFinished)
         {
-            var gameController = gameControllerReference.Reference;
+            var gameController = visualsManager.Reference;
 
             // The spawn position and rotation depend on whether the acting player is local or
             // remote.
@@ -135,7 +135,7 @@ namespace Pelsara.Mirage.Client.Tasks
             // The random stretch keeps bolts in one wave from landing together.
             boltDuration *= Random.Range(0.67f, 1.5f);
 
-            FireBolt(boltStartPosition, endPosition, boltPrefab,  arcMaxHeight: 0.5f, arcEndHeight: 0.1f, startDelay: 0f, duration: boltDuration);
+            FireBolt(boltStartPosition, endPosition, boltPrefab,  startVerticalOffset: 0.5f, targetVerticalOffset: 0.1f, delay: 0f, duration: boltDuration);
 
             yield return new WaitForSeconds(boltDuration);
 
