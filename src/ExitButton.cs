@@ -11,6 +11,7 @@ public class ExitButton : MonoBehaviour
     /// </summary>
     private void Start() {
         button = GetComponent<Button>();
+        button.onClick.AddListener(OnButtonClick);
         gameObject.SetActive(false);
     }
 

@@ -388,7 +388,7 @@ namespace Pelsara.Mirage.Analytics
            // The ranked win reward is split into its own transaction made of soft currency only.
            UserDataUpdate userDataUpdateRankReward = new UserDataUpdate(new Dictionary<string, DataUpdate>
            {
-             { "soft", new DataUpdate(0, rankedReward[0].Amount, 0) }
+             { "soft", new DataUpdate(0, rankedReward[0].Amount, 0, false) }
            });
            transactionType = "Ranked Reward";
            EconomyTransaction(transactionType, context, "Battle Completion", userDataUpdateRankReward);
