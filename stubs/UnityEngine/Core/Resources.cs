@@ -119,7 +119,11 @@ namespace UnityEngine
                         Prefab(c, "GameObject").transform.SetParentRaw(go.transform);
                 if (e.TryGetProperty("components", out JsonElement components))
                     foreach (JsonElement c in components.EnumerateArray())
-                        JsonUtility.Read(c, go.AddComponent(Serializer.FindType(c.GetProperty("$type").GetString())));
+                    {
+                        // as Unity loads a prefab whose script is missing: without that component
+                        Type type = Serializer.FindType(c.GetProperty("$type").GetString());
+                        if (type != null) JsonUtility.Read(c, go.AddComponent(type));
+                    }
             }
             finally { prefabRoot = outer; }
             return go;
