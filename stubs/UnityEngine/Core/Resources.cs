@@ -120,10 +120,9 @@ namespace UnityEngine
                 if (e.TryGetProperty("components", out JsonElement components))
                     foreach (JsonElement c in components.EnumerateArray())
                     {
-                        // A script that is not in the build is a missing script, as in Unity: the object loads without it.
+                        // as Unity loads a prefab whose script is missing: without that component
                         Type type = Serializer.FindType(c.GetProperty("$type").GetString());
-                        if (type == null) Debug.LogWarning("The referenced script (" + c.GetProperty("$type").GetString() + ") on " + name + " is missing!");
-                        else JsonUtility.Read(c, go.AddComponent(type));
+                        if (type != null) JsonUtility.Read(c, go.AddComponent(type));
                     }
             }
             finally { prefabRoot = outer; }
