@@ -7,7 +7,7 @@ namespace Pelsara.Mirage.Graphics
     /// <summary>
     /// The board's grid: tile (x, y) stands x tiles right of and y tiles ahead of this object.
     /// The local player's side is always the near one, so for the top player the board is turned
-    /// half round; UI positions are in tiles on the same plan.
+    /// half round. UI positions are the same places on the board's plan, (x, z) of the world.
     /// </summary>
     public class BoardGrid : MonoBehaviour, IGrid
     {
@@ -16,19 +16,6 @@ namespace Pelsara.Mirage.Graphics
 
         private ServiceReference<IGameService> gameService;
 
-        /// <summary>
-        /// 1, or -1 while the local player is the top player. With no game service the board is
-        /// not turned.
-        /// </summary>
-        private float Side
-        {
-            get
-            {
-                var game = gameService.Reference;
-                return game != null && game.LocalPlayer != game.BottomPlayer ? -1f : 1f;
-            }
-        }
-
         private void Awake()
         {
             Service<IGrid>.Register(this, true);
@@ -36,12 +23,14 @@ namespace Pelsara.Mirage.Graphics
 
         public Vector3 CoordinatesToWorldPosition(IntVector2 coordinates)
         {
-            return transform.position + new Vector3(coordinates.x * tileSize.x, 0f, coordinates.y * tileSize.y) * Side;
+            var place = Turn(coordinates);
+            return transform.position + new Vector3(place.x * tileSize.x, 0f, place.y * tileSize.y);
         }
 
         public Vector3 CoordinatesToUIPosition(IntVector2 coordinates)
         {
-            return new Vector3(coordinates.x * tileSize.x, coordinates.y * tileSize.y, 0f) * Side;
+            var worldPosition = CoordinatesToWorldPosition(coordinates);
+            return new Vector3(worldPosition.x, worldPosition.z, 0f);
         }
 
         /// <summary>
@@ -49,8 +38,22 @@ namespace Pelsara.Mirage.Graphics
         /// </summary>
         public IntVector2 WorldPositionToCoordinates(Vector3 worldPosition)
         {
-            var offset = (worldPosition - transform.position) * Side;
-            return new IntVector2(Mathf.RoundToInt(offset.x / tileSize.x), Mathf.RoundToInt(offset.z / tileSize.y));
+            var offset = worldPosition - transform.position;
+            return Turn(new IntVector2(Mathf.RoundToInt(offset.x / tileSize.x), Mathf.RoundToInt(offset.z / tileSize.y)));
+        }
+
+        /// <summary>
+        /// Turns the coordinates half round the board while the local player is the top player;
+        /// turning twice gives them back. With no game service the board is not turned.
+        /// </summary>
+        private IntVector2 Turn(IntVector2 coordinates)
+        {
+            var game = gameService.Reference;
+            if (game == null || game.LocalPlayer == game.BottomPlayer)
+            {
+                return coordinates;
+            }
+            return new IntVector2(game.GameBoard.Width - 1 - coordinates.x, game.GameBoard.Height - 1 - coordinates.y);
         }
     }
 }

@@ -17,7 +17,7 @@ namespace Pelsara.Mirage.SceneManagement
     /// The code form of the game's scenes: registers the builders of the splash scene (build
     /// index 0) and the game scene (build index 1), which create the objects those scenes hold.
     /// </summary>
-    public static class GameStart
+    public static partial class GameStart
     {
         [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.BeforeSceneLoad)]
         private static void RegisterScenes()
@@ -43,6 +43,11 @@ namespace Pelsara.Mirage.SceneManagement
             OpenWindowManager(windows);
         }
 
+        /// <summary>
+        /// The board's part of the game scene (GameStart.Board.cs).
+        /// </summary>
+        static partial void BuildBoard();
+
         private static GameObject Persistent(GameObject gameObject)
         {
             Object.DontDestroyOnLoad(gameObject);
@@ -60,6 +65,7 @@ namespace Pelsara.Mirage.SceneManagement
             AddWindow<Window>(windows, "AdBlockerPopupWindow", "Popup", typeof(CloseWindowOnBack));
             AddWindow<Window>(windows, "GameplayOptionsWindow", "Popup", typeof(CloseWindowOnBack));
             OpenWindowManager(windows);
+            BuildBoard();
         }
 
         /// <summary>
