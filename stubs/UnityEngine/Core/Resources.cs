@@ -117,9 +117,11 @@ namespace UnityEngine
                 if (e.TryGetProperty("children", out JsonElement children))
                     foreach (JsonElement c in children.EnumerateArray())
                         Prefab(c, "GameObject").transform.SetParentRaw(go.transform);
+                // As in Unity, a component whose script is missing is left out.
                 if (e.TryGetProperty("components", out JsonElement components))
                     foreach (JsonElement c in components.EnumerateArray())
-                        JsonUtility.Read(c, go.AddComponent(Serializer.FindType(c.GetProperty("$type").GetString())));
+                        if (Serializer.FindType(c.GetProperty("$type").GetString()) is Type type)
+                            JsonUtility.Read(c, go.AddComponent(type));
             }
             finally { prefabRoot = outer; }
             return go;
