@@ -80,6 +80,11 @@ namespace Pelsara.Mirage.SceneManagement
 
         static partial void RegisterStartupDataServices();
 
+        /// <summary>
+        /// The board's part of the game scene (GameStart.Board.cs).
+        /// </summary>
+        static partial void BuildBoard();
+
         private static GameObject Persistent(GameObject gameObject)
         {
             Object.DontDestroyOnLoad(gameObject);
@@ -98,6 +103,7 @@ namespace Pelsara.Mirage.SceneManagement
             AddWindow<Window>(windows, "GameplayOptionsWindow", "Popup", typeof(CloseWindowOnBack));
             AddQuestAndRankingWindows(windows);
             OpenWindowManager(windows);
+            BuildBoard();
         }
 
         static partial void AddQuestAndRankingWindows(GameObject windows);

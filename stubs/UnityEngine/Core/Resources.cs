@@ -117,13 +117,11 @@ namespace UnityEngine
                 if (e.TryGetProperty("children", out JsonElement children))
                     foreach (JsonElement c in children.EnumerateArray())
                         Prefab(c, "GameObject").transform.SetParentRaw(go.transform);
+                // As in Unity, a component whose script is missing is left out.
                 if (e.TryGetProperty("components", out JsonElement components))
                     foreach (JsonElement c in components.EnumerateArray())
-                    {
-                        // as Unity loads a prefab whose script is missing: without that component
-                        Type type = Serializer.FindType(c.GetProperty("$type").GetString());
-                        if (type != null) JsonUtility.Read(c, go.AddComponent(type));
-                    }
+                        if (Serializer.FindType(c.GetProperty("$type").GetString()) is Type type)
+                            JsonUtility.Read(c, go.AddComponent(type));
             }
             finally { prefabRoot = outer; }
             return go;
