@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Pelsara.Framework.Core;
@@ -7,12 +6,10 @@ using Pelsara.Mirage.Analytics;
 using Pelsara.Mirage.Configs.Cards;
 using Pelsara.Mirage.IAP;
 using Pelsara.Mirage.Campaign;
-using Pelsara.Mirage.Polish.Decks;
 using Promises;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Client.Cards;
 using Pelsara.Mirage.Client.Data;
-using Pelsara.Mirage.Client.Ftue;
 using Pelsara.Mirage.Data;
 using Kongregate;
 

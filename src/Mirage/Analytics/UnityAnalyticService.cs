@@ -9,10 +9,8 @@ using Pelsara.Mirage.Campaign;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Client.Cards;
 using Pelsara.Mirage.Client.Data;
-using Pelsara.Mirage.Client.Ftue;
 using Pelsara.Mirage.Resources;
 using Pelsara.Mirage.Data;
-using Pelsara.Framework.Utils.Generic;
 
 namespace Pelsara.Mirage.Analytics
 {

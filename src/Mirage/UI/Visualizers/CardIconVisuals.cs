@@ -1,5 +1,4 @@
 using Pelsara.Framework.Core.ServiceLocator;
-using Pelsara.Framework.UI.Popup;
 using Pelsara.Mirage.Client.Board;
 using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Graphics;

@@ -6,7 +6,6 @@ using Pelsara.Mirage.Client.Data;
 using Pelsara.Mirage.Configs;
 using Pelsara.Mirage.Configs.Decks;
 using Pelsara.Mirage.Graphics;
-using Pelsara.Mirage.Graphics.Cards.Modifiers;
 using Pelsara.Mirage.UI.Widgets.Popups;
 using TMPro;
 using UnityEngine;

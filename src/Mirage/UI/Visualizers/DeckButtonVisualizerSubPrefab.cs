@@ -1,5 +1,4 @@
 using Pelsara.Framework.SubPrefab;
-using Pelsara.Mirage.Graphics.Cards.Modifiers;
 using UnityEngine;
 
 namespace Pelsara.Mirage.UI.Visualizers {

@@ -6,7 +6,6 @@ using Pelsara.Mirage.UI.Windows;
 using Pelsara.Mirage.UI.Widgets.Popups;
 using UnityEngine;
 using Pelsara.Framework.Core.ServiceLocator;
-using Pelsara.Framework.Core.Random;
 using UnityEngine.Serialization;
 using TMPro;
 using Pelsara.Framework.Localization;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Pelsara.Framework.Core.ServiceLocator;
-using Pelsara.Framework.Graphics.User_Interface.Text;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Configs.Cards;

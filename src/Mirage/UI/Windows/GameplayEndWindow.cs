@@ -3,7 +3,6 @@ using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.Audio;
 using Pelsara.Mirage.Configs.Cards;
-using Pelsara.Mirage.Cutscenes;
 using Pelsara.Mirage.GameFlow;
 using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.StateMachine.Game;

@@ -5,7 +5,6 @@ using Pelsara.Framework.Audio;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.Audio;
-using Pelsara.Mirage.Client.Client;
 using Pelsara.Mirage.Client.Data;
 using Pelsara.Mirage.GameFlow;
 using Pelsara.Mirage.StateMachine.Game;

@@ -4,8 +4,6 @@ using Pelsara.Framework.Routines;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.Cursor;
 using Pelsara.Mirage.UI.Cursor;
-using Pelsara.Mirage.UI.Windows.Common;
-using Pelsara.Mirage.UI.Windows.Main;
 using Promises;
 using UnityEngine;
 using UnityEngine.UI;

@@ -13,7 +13,6 @@ using Pelsara.Mirage.UI.Visualizers;
 using Pelsara.Mirage.Multiplayer;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Framework.Localization;
-using Pelsara.Mirage.Globalization;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Sharing;
 using TMPro;

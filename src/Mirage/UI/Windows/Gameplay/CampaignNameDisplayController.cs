@@ -1,7 +1,6 @@
 using UnityEngine;
 using Pelsara.Mirage.Client;
 using Pelsara.Framework.Core.ServiceLocator;
-using Pelsara.Mirage.Economy;
 using TMPro;
 using Pelsara.Mirage.Campaign;
 using Pelsara.Framework.UserInterface;

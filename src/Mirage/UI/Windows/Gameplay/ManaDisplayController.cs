@@ -2,7 +2,6 @@ using Pelsara.Framework.Audio;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.Client;
-using Pelsara.Mirage.Client.Extensions;
 using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.SceneManagement;
 using DG.Tweening;

@@ -7,7 +7,6 @@ using Pelsara.Mirage.UI.Visualizers;
 using Pelsara.Mirage.Campaign;
 using Pelsara.Mirage.Data;
 using Pelsara.Mirage.Client;
-using Pelsara.Mirage.Client.AI;
 using Pelsara.Mirage.Client.Board;
 using Pelsara.Mirage.Graphics;
 using Pelsara.Framework.Core.ServiceLocator;

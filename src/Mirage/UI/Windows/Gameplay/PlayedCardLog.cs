@@ -4,14 +4,12 @@ using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Client.Cards;
-using Pelsara.Mirage.Client.Enums;
 using Pelsara.Mirage.Client.Results;
 using Campaign = Pelsara.Mirage.Campaign;
 using Pelsara.Mirage.UI.Visualizers;
 using Pelsara.Mirage.UI.Windows.Options;
 using Pelsara.Mirage.Data;
 using DG.Tweening;
-using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,9 +1,7 @@
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.UserInterface;
-using Pelsara.Framework.UserInterface.Models;
 using Pelsara.Mirage.Analytics;
 using Pelsara.Mirage.Client;
-using Pelsara.Mirage.Models;
 using Pelsara.Mirage.Multiplayer;
 using Pelsara.Obbetro;
 using UnityEngine;
@@ -13,7 +11,6 @@ using System;
 using Pelsara.Mirage.UI.Widgets.Popups;
 using Pelsara.Framework.Localization;
 using Promises;
-using Scripts.Matchmaking;
 using Pelsara.Framework.Core;
 
 namespace Pelsara.Mirage.UI.Windows.Matchmaking

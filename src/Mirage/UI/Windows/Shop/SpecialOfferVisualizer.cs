@@ -1,9 +1,7 @@
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Localization;
 using Pelsara.Mirage.IAP;
-using Pelsara.Mirage.Recipes;
 using Pelsara.Mirage.Rewards;
-using Pelsara.Mirage.UI.Messages;
 using Pelsara.Mirage.UI.Visualizers;
 using Pelsara.Mirage.UI.Widgets.Popups;
 using Pelsara.UI.Widgets.Generic;

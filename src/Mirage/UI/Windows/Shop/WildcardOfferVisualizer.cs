@@ -1,11 +1,7 @@
 using Pelsara.Mirage.IAP;
-using Pelsara.Mirage.Cards;
-using Pelsara.Mirage.Reference;
-using Pelsara.Mirage.UI.Messages;
 using Pelsara.Mirage.UI.Visualizers;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.UserInterface;
-using Pelsara.Framework.Messaging;
 
 namespace Pelsara.Mirage.UI.Windows.Shop
 {
