@@ -12,6 +12,7 @@ using Pelsara.Mirage.Configs.Decks;
 using Pelsara.Mirage.Configs.Players;
 using Pelsara.Mirage.Configs.Units;
 using Pelsara.Mirage.Multiplayer;
+using MatchPlayer = Pelsara.Mirage.Client.Player;
 using Promises;
 using UnityEngine;
 using Xunit;
@@ -29,14 +30,14 @@ public class MatchModelTests
         public MatchState MatchState { get; set; }
         public Options Options => null;
         public GameBoard GameBoard => null;
-        public Player LocalPlayer => ClientModel<Player>.FromId("p1");
-        public Player RemotePlayer => ClientModel<Player>.FromId("p2");
-        public Player BottomPlayer => LocalPlayer;
-        public Player TopPlayer => RemotePlayer;
-        public Player ActivePlayer => null;
+        public MatchPlayer LocalPlayer => ClientModel<MatchPlayer>.FromId("p1");
+        public MatchPlayer RemotePlayer => ClientModel<MatchPlayer>.FromId("p2");
+        public MatchPlayer BottomPlayer => LocalPlayer;
+        public MatchPlayer TopPlayer => RemotePlayer;
+        public MatchPlayer ActivePlayer => null;
         public bool IsSinglePlayer => false;
         public string CurrentMatchId => null;
-        public Player GetPlayer(PlayerType playerType) => throw new NotSupportedException();
+        public MatchPlayer GetPlayer(PlayerType playerType) => throw new NotSupportedException();
         public bool IsPlayerActive(PlayerType playerType) => throw new NotSupportedException();
         public void StartSingleplayer() => throw new NotSupportedException();
         public void StartGame(MatchStartData matchStartData) => throw new NotSupportedException();
@@ -48,7 +49,7 @@ public class MatchModelTests
     }
 
     private readonly GameResultQueue queue;
-    private readonly Player local;
+    private readonly MatchPlayer local;
     private readonly Tile front;
     private readonly Tile back;
 
@@ -63,8 +64,8 @@ public class MatchModelTests
             new List<CardLevel> { new UnitLevel(null, 3) }, null));
         Service<ICardConfigManager>.Register(cardConfigs, true);
         queue = gameService.GameResultQueue;
-        local = new Player("p1", "Local", 3, 3, 1, 0, 0, Color.white);
-        new Player("p2", "Remote", 0, 3, 1, 0, 0, Color.white);
+        local = new MatchPlayer("p1", "Local", 3, 3, 1, 0, 0, Color.white);
+        new MatchPlayer("p2", "Remote", 0, 3, 1, 0, 0, Color.white);
         front = new Tile("x0-y1", new IntVector2(0, 1));
         back = new Tile("x0-y2", new IntVector2(0, 2));
     }
