@@ -25,6 +25,14 @@ namespace Pelsara.Framework.Animations
         }
 
         /// <summary>
+        /// Ends once the animator is in the state.
+        /// </summary>
+        public static Routine WaitForStateEnter(this Animator animator, string state)
+        {
+            return Routine.Start(WaitForStateEnterRoutine(animator, state));
+        }
+
+        /// <summary>
         /// Runs the action at once when the animator is ready, else as soon as it is.
         /// </summary>
         public static void OnInitialisation(this Animator animator, Action action)
@@ -41,6 +49,14 @@ namespace Pelsara.Framework.Animations
         {
             yield return null;
             while (animator.GetCurrentAnimatorStateInfo(0).IsName(state) && animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f)
+            {
+                yield return null;
+            }
+        }
+
+        private static IEnumerator WaitForStateEnterRoutine(Animator animator, string state)
+        {
+            while (!animator.GetCurrentAnimatorStateInfo(0).IsName(state))
             {
                 yield return null;
             }

@@ -42,7 +42,7 @@ namespace Pelsara.Mirage.Client
         /// These return promises, so callers should wait on them rather than treat the action as
         /// finished when the call returns.
         /// </summary>
-        IPromise PlayCard(Card card, Tile target);
+        IPromise PlayCard(Card card, Tile target = null);
         IPromise RecycleCard(Card card);
         IPromise EndTurn();
         IPromise ForfeitGame();

@@ -13,13 +13,20 @@ namespace Pelsara.Mirage.Rewards
     public class CardReward : Reward
     {
         private static ServiceReference<ICardConfigManager> cardConfigManager;
+        private static ServiceReference<ICardCollectionManager> cardCollectionManager;
 
         private string templateId;
         private CardTemplate cardTemplate;
+        private bool newCard;
 
         public override RewardType RewardType { get { return RewardType.Card; } }
 
         public string TemplateId { get { return templateId; } }
+
+        /// <summary>
+        /// The collection held no copy of the card when the reward was made.
+        /// </summary>
+        public bool NewCard { get { return newCard; } }
 
         public CardTemplate CardTemplate
         {
@@ -36,6 +43,7 @@ namespace Pelsara.Mirage.Rewards
         public CardReward(string cardId, int amount, bool hasAdUpgrade) : base(amount, hasAdUpgrade)
         {
             templateId = cardId;
+            newCard = cardCollectionManager.Reference != null && !cardCollectionManager.Reference.Contains(cardId);
         }
 
         public override GameObject GetVisuals()

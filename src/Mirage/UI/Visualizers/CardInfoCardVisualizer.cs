@@ -1,7 +1,5 @@
 using DG.Tweening;
 using Pelsara.Framework.Core.ServiceLocator;
-using Pelsara.Framework.Core.Utils;
-using Pelsara.Framework.Logger;
 using Pelsara.Framework.ResourceAssets.Types;
 using Pelsara.Framework.Routines;
 using Pelsara.Framework.SubPrefab;
@@ -9,10 +7,8 @@ using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Configs.Cards;
 using Pelsara.Mirage.Graphics;
 using Pelsara.Mirage.Resources;
-using Pelsara.Mirage.UI.Cards;
 using Pelsara.Mirage.UI.Widgets;
 using Pelsara.Mirage.UI.Widgets.Popups;
-using SFXCreator;
 using System;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,4 +1,3 @@
-using General.Common;
 using Pelsara.Mirage.Client.Cards;
 using Pelsara.Mirage.Configs.Decks;
 using Pelsara.Mirage.UI.Windows;

@@ -5,11 +5,8 @@ using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Client.Board;
 using Pelsara.Mirage.Client.Cards;
-using Pelsara.Mirage.Enums.Dungeons;
 using Pelsara.Mirage.Graphics;
-using Pelsara.Mirage.UI.Tooltips;
 using Pelsara.Mirage.UI.Visualizers;
-using Pelsara.Mirage.UI.Widgets.Decorators;
 using Pelsara.Mirage.UI.Windows.Gameplay;
 using UnityEngine;
 

@@ -45,7 +45,7 @@ namespace Pelsara.Mirage.UI.Windows
     public void Show(string title, string message, string buttonLabel, Action onConfirmCallback, Action onCancelCallback = null, bool animated = true, int goldCost = -1,
       int wildcardCost = -1)
     {
-      popupWindow.Instance.SetTitle(title);
+      popupWindow.Instance.SetTitle(title, false);
       // This listener is removed in Hide, so each Show adds exactly one close handler as long as
       // Show and Hide alternate.
       popupWindow.Instance.CloseButton.onClick.AddListener(OnClickClose);

@@ -1,4 +1,3 @@
-using Pelsara.Framework.Core.DataTypes;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Enums;
 using Pelsara.Framework.Localization;

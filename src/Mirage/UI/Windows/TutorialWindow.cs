@@ -9,7 +9,6 @@ using Pelsara.Mirage.UI.Visualizers;
 using Pelsara.Mirage.UI.Widgets.Generic;
 using Pelsara.Mirage.UI.Windows.Gameplay;
 using Pelsara.Mirage.UI.Windows.Tutorial;
-using Pelsara.Mirage.UI.Windows.TutorialPages;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Pelsara.Framework.Mem;
 using System;
 using UnityEngine;
 using UnityEngine.EventSystems;

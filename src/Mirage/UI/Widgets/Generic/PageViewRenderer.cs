@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Pelsara.Framework.Mem;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Pooling;
 using System;

@@ -198,7 +198,7 @@ namespace Pelsara.Mirage.UI.Widgets.Popups
             return copy;
         }
 
-        public InfoPopupData OverrideMessageFormatArguments(object[] args)
+        public InfoPopupData OverrideMessageFormatArguments(params object[] args)
         {
             var copy = isCopy ? this : Copy();
             copy.messageFormatArguments = args;

@@ -19,10 +19,11 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using System;
 using UnityEngine.Serialization;
+using Pelsara.Mirage.UI.Widgets.General;
 
 namespace Pelsara.Mirage.UI.Windows.Collection
 {
-	public class CardCollectionPanel<T> : CardCollectionPanel, IOnWindowInitialized, IOnWindowShow where T : AnimatedCollectionCardVisualizer
+	public class CardCollectionPanel<T> : CardCollectionPanel, IOnWindowInitialized, IOnWindowShow where T : CollectionCardVisualizer
 	{
 		private ServiceReference<ICardCollectionManager> cardCollectionManager = new ServiceReference<ICardCollectionManager>();
 		private ServiceReference<ICardConfigManager> cardConfigManager = new ServiceReference<ICardConfigManager>();

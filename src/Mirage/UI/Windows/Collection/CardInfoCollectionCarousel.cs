@@ -17,8 +17,8 @@ using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 using Card = Pelsara.Mirage.Client.Cards.Card;
-using CardData = Pelsara.Mirage.Client.Cards.CardData;
 using Pelsara.Mirage.Client;
+using Pelsara.Mirage.UI.Widgets.General;
 
 namespace Pelsara.Mirage.UI.Windows.Collection
 {

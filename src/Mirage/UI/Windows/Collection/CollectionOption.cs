@@ -1,5 +1,4 @@
 using System;
-using Pelsara.Mirage.Client.Decks;
 using Pelsara.Mirage.Configs.Cards;
 using Pelsara.Mirage.Configs.Decks;
 using UnityEngine;

@@ -4,7 +4,6 @@ using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Client.Cards;
-using Pelsara.Mirage.Client.Enums;
 using Pelsara.Mirage.UI.CardVisualization;
 using Pelsara.Mirage.UI.Visualizers;
 using DG.Tweening;

@@ -18,6 +18,7 @@ using Pelsara.Mirage.Multiplayer;
 using DG.Tweening;
 using System.Linq;
 using Pelsara.Mirage.Quest;
+using Pelsara.Mirage.UI.Widgets.Popups;
 
 namespace Pelsara.Mirage.UI.Windows.MainMenu
 {

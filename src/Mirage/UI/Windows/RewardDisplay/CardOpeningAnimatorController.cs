@@ -8,7 +8,6 @@ using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Configs.Cards;
 using Pelsara.Mirage.Configs.Decks;
-using Pelsara.Mirage.Configs.Player;
 using Pelsara.Mirage.Graphics;
 using TMPro;
 using UnityEngine;

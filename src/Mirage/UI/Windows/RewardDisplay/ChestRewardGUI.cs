@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Pelsara.Framework.Audio;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.Multiplayer.Ranking;
-using Pelsara.Mirage.UI.Windows.Battle;
 using UnityEngine;
 
 namespace Pelsara.Mirage.UI.Windows.RewardDisplay

@@ -4,7 +4,6 @@ using Pelsara.Framework.Audio;
 using Pelsara.Framework.Routines;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.Rewards;
-using Pelsara.Mirage.UI.Windows.Battle;
 using Promises;
 using TMPro;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using Pelsara.Framework.Attributes;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.UserInterface;
-using Pelsara.Mirage.Configs.UI.Popups;
 using Pelsara.Mirage.IAP;
 using Pelsara.Mirage.Shop;
 using Pelsara.Mirage.Timers;

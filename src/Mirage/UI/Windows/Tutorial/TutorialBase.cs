@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.Remoting.Contexts;
 using DG.Tweening;
 using Pelsara.Framework;
 using Pelsara.Framework.Core;
