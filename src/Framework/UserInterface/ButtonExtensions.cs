@@ -9,5 +9,16 @@ namespace Pelsara.Framework.UserInterface
         {
             button.onClick.AddListener(call);
         }
+
+        /// <summary>
+        /// A button a layout leaves out has no listeners to remove.
+        /// </summary>
+        public static void RemoveOnClickListeners(this Button button)
+        {
+            if (button != null)
+            {
+                button.onClick.RemoveAllListeners();
+            }
+        }
     }
 }
