@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Pelsara.Framework.UserInterface;
 
-namespace Pelsara.Mirage.UI.Widgets.General
+namespace Pelsara.Mirage.UI.Windows.Collection
 {
 
   /// <summary>

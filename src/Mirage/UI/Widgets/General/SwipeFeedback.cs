@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using PageSwipe = Pelsara.Mirage.UI.Widgets.General.PageSwipe;
+using PageSwipe = Pelsara.Mirage.UI.Windows.Collection.PageSwipe;
 using DG.Tweening;
 using Pelsara.Framework.Routines;
 
 
-namespace Pelsara.Mirage.UI.Widgets.General
+namespace Pelsara.Mirage.UI.Windows.Collection
 {
 
   /// <summary>
