@@ -79,8 +79,11 @@ namespace Pelsara.Mirage.SceneManagement
             AddWindow<Window>(windows, "CreditsWindow", "Popup", typeof(CloseWindowOnBack));
             AddWindow<Window>(windows, "AdBlockerPopupWindow", "Popup", typeof(CloseWindowOnBack));
             AddWindow<Window>(windows, "GameplayOptionsWindow", "Popup", typeof(CloseWindowOnBack));
+            AddCollectionWindows(windows);
             OpenWindowManager(windows);
         }
+
+        static partial void AddCollectionWindows(GameObject windows);
 
         /// <summary>
         /// The window manager's canvas, inactive until its windows are in place, as a scene is
