@@ -13,7 +13,7 @@ namespace Pelsara.Mirage.UI.Windows.Collection
   public class PageSwipe : MonoBehaviour, IOnWindowInitialized
   {
 
-    [SerializeField] private Generic.DragListener backgroundDragListener;
+    [SerializeField] private Widgets.Generic.DragListener backgroundDragListener;
     [SerializeField] private float swipeThreshold = 30;
     [SerializeField] private float dragDistanceTrigger = 90;
 
