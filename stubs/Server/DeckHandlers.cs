@@ -94,7 +94,6 @@ namespace Stubs.Server
                 pair.Value[1] = 0;
             }
             var rewards = Grant(account, new JsonObject { ["wildcard"] = stones }, null);
-            rewards["trophies"] = new JsonObject();
             connection.Emit(272, new JsonObject { ["rewards"] = rewards });
         }
 
