@@ -102,11 +102,14 @@ namespace Pelsara.Mirage.SceneManagement
             AddWindow<Window>(windows, "AdBlockerPopupWindow", "Popup", typeof(CloseWindowOnBack));
             AddWindow<Window>(windows, "GameplayOptionsWindow", "Popup", typeof(CloseWindowOnBack));
             AddQuestAndRankingWindows(windows);
+            AddCollectionWindows(windows);
             OpenWindowManager(windows);
             BuildBoard();
         }
 
         static partial void AddQuestAndRankingWindows(GameObject windows);
+
+        static partial void AddCollectionWindows(GameObject windows);
 
         /// <summary>
         /// The window manager's canvas, inactive until its windows are in place, as a scene is

@@ -6,39 +6,39 @@ using UnityEngine;
 namespace Pelsara.Mirage.UI.Windows
 {
     /// <summary>
-    /// Plays a card's fusion: halfway through, the card is ready to be replaced by its next level;
-    /// at the end the animation is done.
+    /// Times the fuse of a card: the card is ready to be replaced by its next level halfway, and
+    /// the fuse is done at the end.
     /// </summary>
     public class CardFuseAnimatorController : MonoBehaviour
     {
         [SerializeField]
-        private float fuseDuration = 1.5f;
+        private float fuseDuration = 1f;
 
         private CollectionCard card;
-        private Sequence fuseSequence;
+        private Sequence sequence;
 
-        public void Setup(CollectionCard card)
+        public void Setup(CollectionCard targetCard)
         {
-            this.card = card;
+            card = targetCard;
         }
 
         public void Restart()
         {
-            if (fuseSequence != null)
+            if (sequence != null)
             {
-                fuseSequence.Kill();
-                fuseSequence = null;
+                sequence.Kill();
+                sequence = null;
             }
         }
 
-        public void PlayFuseAnimation(Action onReady, Action onDone)
+        public void PlayFuseAnimation(Action onCardReadyToBeReplaced, Action onDone)
         {
             Restart();
-            fuseSequence = DOTween.Sequence();
-            fuseSequence.AppendInterval(fuseDuration * 0.5f);
-            fuseSequence.AppendCallback(() => onReady.Dispatch());
-            fuseSequence.AppendInterval(fuseDuration * 0.5f);
-            fuseSequence.AppendCallback(() => onDone.Dispatch());
+            sequence = DOTween.Sequence()
+                .AppendInterval(fuseDuration / 2f)
+                .AppendCallback(() => onCardReadyToBeReplaced.Dispatch())
+                .AppendInterval(fuseDuration / 2f)
+                .AppendCallback(() => onDone.Dispatch());
         }
     }
 }

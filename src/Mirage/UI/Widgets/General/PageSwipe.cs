@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Pelsara.Framework.UserInterface;
 
-namespace Pelsara.Mirage.UI.Widgets.General
+namespace Pelsara.Mirage.UI.Windows.Collection
 {
 
   /// <summary>
@@ -13,7 +13,7 @@ namespace Pelsara.Mirage.UI.Widgets.General
   public class PageSwipe : MonoBehaviour, IOnWindowInitialized
   {
 
-    [SerializeField] private Generic.DragListener backgroundDragListener;
+    [SerializeField] private Widgets.Generic.DragListener backgroundDragListener;
     [SerializeField] private float swipeThreshold = 30;
     [SerializeField] private float dragDistanceTrigger = 90;
 

@@ -19,7 +19,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using System;
 using UnityEngine.Serialization;
-using Pelsara.Mirage.UI.Widgets.General;
 
 namespace Pelsara.Mirage.UI.Windows.Collection
 {

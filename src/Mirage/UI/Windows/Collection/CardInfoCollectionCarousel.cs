@@ -18,7 +18,6 @@ using UnityEngine.EventSystems;
 
 using Card = Pelsara.Mirage.Client.Cards.Card;
 using Pelsara.Mirage.Client;
-using Pelsara.Mirage.UI.Widgets.General;
 
 namespace Pelsara.Mirage.UI.Windows.Collection
 {

@@ -5,10 +5,11 @@ using UnityEngine.EventSystems;
 namespace Pelsara.Mirage.UI.Windows.Collection
 {
     /// <summary>
-    /// A list of items, one child each: pressing an item selects it, releasing it in place clicks
-    /// it, and dragging it away picks it up. The item is the child under the pointer.
+    /// A strip of items laid out top to bottom over this rect: the item under the pointer is
+    /// selected, clicked, or picked up when a drag begins on it.
     /// </summary>
-    public class DragSelector : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBeginDragHandler
+    [RequireComponent(typeof(RectTransform))]
+    public class DragSelector : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerClickHandler, IBeginDragHandler, IDragHandler
     {
         [SerializeField]
         private Transform selectedPopupAnchor;
@@ -23,59 +24,93 @@ namespace Pelsara.Mirage.UI.Windows.Collection
 
         public Transform SelectedPopupAnchor { get { return selectedPopupAnchor; } }
 
-        public void SetNumberOfItems(int numberOfItems)
+        public void SetNumberOfItems(int amount)
         {
-            this.numberOfItems = numberOfItems;
+            numberOfItems = amount;
         }
 
+        /// <summary>
+        /// Forgets the selection without a deselect event, for a listener that has put the item
+        /// back itself.
+        /// </summary>
         public void ReleaseMouse()
         {
-            if (selectedIndex >= 0)
-            {
-                OnDeselectItemEvent.Dispatch(selectedIndex);
-                selectedIndex = -1;
-            }
+            selectedIndex = -1;
+        }
+
+        public void OnPointerEnter(PointerEventData eventData)
+        {
+            Select(IndexAt(eventData));
         }
 
         public void OnPointerDown(PointerEventData eventData)
         {
-            selectedIndex = ItemAt(eventData);
-            if (selectedIndex >= 0)
-            {
-                OnSelectItemEvent.Dispatch(selectedIndex);
-            }
+            Select(IndexAt(eventData));
         }
 
-        public void OnPointerUp(PointerEventData eventData)
+        public void OnPointerExit(PointerEventData eventData)
         {
-            if (selectedIndex >= 0 && !eventData.dragging)
+            Select(-1);
+        }
+
+        /// <summary>
+        /// A click's listener deselects the item itself.
+        /// </summary>
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            int index = IndexAt(eventData);
+            ReleaseMouse();
+            if (OnClickItemEvent != null)
             {
-                int index = selectedIndex;
-                ReleaseMouse();
-                OnClickItemEvent.Dispatch(eventData, index);
+                OnClickItemEvent(eventData, index);
             }
         }
 
+        /// <summary>
+        /// The selected item leaves the strip with the drag; the listener takes the drag over.
+        /// </summary>
         public void OnBeginDrag(PointerEventData eventData)
         {
-            if (selectedIndex >= 0)
+            int index = selectedIndex;
+            ReleaseMouse();
+            if (index >= 0 && OnItemPickedEvent != null)
             {
-                int index = selectedIndex;
-                selectedIndex = -1;
-                OnItemPickedEvent.Dispatch(eventData, index);
+                OnItemPickedEvent(eventData, index);
             }
         }
 
-        private int ItemAt(PointerEventData eventData)
+        public void OnDrag(PointerEventData eventData)
         {
-            Transform item = eventData.pointerEnter != null ? eventData.pointerEnter.transform : null;
-            while (item != null && item.parent != transform)
-            {
-                item = item.parent;
-            }
+        }
 
-            int index = item == null ? -1 : item.GetSiblingIndex();
-            return index < numberOfItems ? index : -1;
+        private void Select(int index)
+        {
+            if (index == selectedIndex)
+            {
+                return;
+            }
+            if (selectedIndex >= 0 && OnDeselectItemEvent != null)
+            {
+                OnDeselectItemEvent(selectedIndex);
+            }
+            selectedIndex = index;
+            if (selectedIndex >= 0 && OnSelectItemEvent != null)
+            {
+                OnSelectItemEvent(selectedIndex);
+            }
+        }
+
+        private int IndexAt(PointerEventData eventData)
+        {
+            RectTransform rectTransform = (RectTransform)transform;
+            Vector2 localPoint;
+            if (numberOfItems == 0 || !RectTransformUtility.ScreenPointToLocalPointInRectangle(rectTransform, eventData.position, eventData.pressEventCamera, out localPoint))
+            {
+                return -1;
+            }
+            Rect rect = rectTransform.rect;
+            int index = Mathf.FloorToInt((rect.yMax - localPoint.y) / rect.height * numberOfItems);
+            return index >= 0 && index < numberOfItems ? index : -1;
         }
     }
 }
