@@ -15,7 +15,7 @@ public class QuitTests
         // as the main menu's exit button and back key do (MainMenuWindow.OnBackButtonPressed)
         InfoPopupConfigItem.QuitGame.Data.OverrideButton1Callback(Application.Quit).Show();
         host.RunFrames(15);
-        Assert.Equal("InfoPopupWindow  [InfoPopupWindow]\nfocused: InfoPopupWindow\n", host.Execute("windows").Replace("\r", ""));
+        Assert.Equal("InfoPopupWindow  [InfoPopupWindow]\nSplashWindow  [SplashWindow]\nfocused: InfoPopupWindow\n", host.Execute("windows").Replace("\r", ""));
         Assert.False(Application.QuitRequested);
         host.Execute("click InfoPopupWindow/infoPopup/InfoPopup(Clone)/button1Alternate/TextButton(Clone)/button");
         Assert.True(Application.QuitRequested);

@@ -155,11 +155,11 @@ public class WindowManagerTests
         Assert.Contains("TextMeshProUGUI \"popup_ad_failure_message\"", popup);
         Assert.Contains("popup_ad_failure_title", popup);
         Assert.Contains("popup_ad_failure_button1", popup);
-        Assert.Equal("InfoPopupWindow  [InfoPopupWindow]\nfocused: InfoPopupWindow\n", host.Execute("windows").Replace("\r", ""));
+        Assert.Equal("InfoPopupWindow  [InfoPopupWindow]\nSplashWindow  [SplashWindow]\nfocused: InfoPopupWindow\n", host.Execute("windows").Replace("\r", ""));
 
         host.Execute("click InfoPopupWindow/infoPopup/InfoPopup(Clone)/button1Alternate/TextButton(Clone)/button");
         host.RunFrames(15);
-        Assert.Equal("focused: none\n", host.Execute("windows").Replace("\r", ""));
+        Assert.Equal("SplashWindow  [SplashWindow]\nfocused: SplashWindow\n", host.Execute("windows").Replace("\r", ""));
         host.RunFor(0.5);
         Assert.Contains("popup_connection_error_message", host.Execute("tree InfoPopupWindow"));
         host.Shutdown();

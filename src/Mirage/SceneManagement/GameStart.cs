@@ -7,6 +7,7 @@ using Pelsara.Framework.SubPrefab;
 using Pelsara.Framework.TweakPanel;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.GameActivities;
+using Pelsara.Mirage.IAP;
 using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.UI;
 using Pelsara.Mirage.UI.Visualizers;
@@ -54,8 +55,19 @@ namespace Pelsara.Mirage.SceneManagement
             AddWindow<UpdateMessageWindow>(windows, "UpdateMessageWindow", "Popup");
             AccountVisualizer account = Prefab(AddWindow<AccountSelectionWindow>(windows, "AccountSelectionWindow", "Popup").GetComponentInChildren<AccountVisualizer>(true));
             Texts(account, "uidLabel", "levelLabel", "rankLabel", "cardsLabel", "goldLabel", "gemsLabel", "fusionStonesLabel");
+            BuildLogin(windows);
             OpenWindowManager(windows);
         }
+
+        /// <summary>
+        /// The login chain's objects and windows (GameStart.Login.cs).
+        /// </summary>
+        static partial void BuildLogin(GameObject windows);
+
+        /// <summary>
+        /// The main menu and the windows the game flow opens (GameStart.Login.cs).
+        /// </summary>
+        static partial void BuildMainMenu(GameObject windows);
 
         /// <summary>
         /// The platform's implementations, as the build settings of each platform chose them.
@@ -64,7 +76,30 @@ namespace Pelsara.Mirage.SceneManagement
         {
             bool android = Application.platform == RuntimePlatform.Android;
             Service<IGameActivitiesProvider>.Register(android ? new AndroidGameActivitiesProvider() : (IGameActivitiesProvider)new EditorGameActivitiesProvider(), true);
+            IStoreService store = null;
+            switch (Application.platform)
+            {
+                case RuntimePlatform.Android:
+                case RuntimePlatform.IPhonePlayer:
+                    CreateAppStoreService(ref store);
+                    break;
+                case RuntimePlatform.WindowsPlayer:
+                case RuntimePlatform.OSXPlayer:
+                    store = new SteamStoreService();
+                    break;
+                case RuntimePlatform.WebGLPlayer:
+                    store = new WebGLStoreService(Persistent(new GameObject("WebGLStoreServiceHook")).AddComponent<WebGLStoreServiceHook>());
+                    break;
+            }
+
+            Service<IStoreService>.Register(store ?? new FakeStoreService(), true);
         }
+
+        /// <summary>
+        /// The app stores' service (GameStart.Store.cs); without it in the build, the editor's fake
+        /// store stands in.
+        /// </summary>
+        static partial void CreateAppStoreService(ref IStoreService store);
 
         /// <summary>
         /// The network clients, then the services fed by the startup data, which listen on the
@@ -103,6 +138,7 @@ namespace Pelsara.Mirage.SceneManagement
             AddWindow<Window>(windows, "GameplayOptionsWindow", "Popup", typeof(CloseWindowOnBack));
             AddQuestAndRankingWindows(windows);
             AddCollectionWindows(windows);
+            BuildMainMenu(windows);
             OpenWindowManager(windows);
             BuildBoard();
         }

@@ -70,7 +70,7 @@ namespace UnityEngine
         internal static bool IsSerializableClass(Type t)
         {
             return t.IsClass && !t.IsAbstract && t.IsSerializable && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)
-                && t != typeof(string) && !t.IsArray && !t.IsGenericTypeDefinition && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                && t != typeof(string) && !t.IsArray && !t.IsGenericTypeDefinition
                 && (t.Namespace == null || !t.Namespace.StartsWith("System"));
         }
 
