@@ -22,7 +22,7 @@ using UnityEngine.Serialization;
 
 namespace Pelsara.Mirage.UI.Windows.Collection
 {
-	public class CardCollectionPanel<T> : CardCollectionPanel, IOnWindowInitialized, IOnWindowShow where T : AnimatedCollectionCardVisualizer
+	public class CardCollectionPanel<T> : CardCollectionPanel, IOnWindowInitialized, IOnWindowShow where T : CollectionCardVisualizer
 	{
 		private ServiceReference<ICardCollectionManager> cardCollectionManager = new ServiceReference<ICardCollectionManager>();
 		private ServiceReference<ICardConfigManager> cardConfigManager = new ServiceReference<ICardConfigManager>();

@@ -17,7 +17,6 @@ using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 using Card = Pelsara.Mirage.Client.Cards.Card;
-using CardData = Pelsara.Mirage.Client.Cards.CardData;
 using Pelsara.Mirage.Client;
 
 namespace Pelsara.Mirage.UI.Windows.Collection
