@@ -81,6 +81,10 @@ namespace Stubs.Server
         /// </summary>
         public bool ObsoleteBuild;
         /// <summary>
+        /// The start (UTC) of a maintenance an hour long that the startup data announces.
+        /// </summary>
+        public DateTime? PlannedMaintenance;
+        /// <summary>
         /// Service users (by the name their token carries) who already have the accounts of
         /// data/linked.json, offered to choose from at their first service sign-in.
         /// </summary>
@@ -253,7 +257,8 @@ namespace Stubs.Server
 
         /// <summary>
         /// A service user seen for the first time is linked to the session's account, or, when a
-        /// linked user, to the accounts of data/linked.json. Linked accounts other than the
+        /// linked user, to the accounts of data/linked.json (started players of that level and
+        /// resources). Linked accounts other than the
         /// session's are offered first, the session's last.
         /// </summary>
         private JsonNode AuthenticateService(JsonNode body)
@@ -279,7 +284,10 @@ namespace Stubs.Server
             var accounts = new List<Account>();
             foreach (var data in JsonNode.Parse(File.ReadAllText(Path.Combine(DataDir, "linked.json")))["accounts"].AsArray())
             {
-                var account = new Account { Uid = (nextUid++).ToString(), Level = (int)data["level"], Cards = (int)data["cards"] };
+                var account = new Account { Uid = (nextUid++).ToString() };
+                StartAccount(account);
+                account.Level = (int)data["level"];
+                account.Gifts.Clear();
                 foreach (var pair in data["resources"].AsObject())
                     account.Resources[pair.Key] = (int)pair.Value;
                 accounts.Add(account);

@@ -71,30 +71,36 @@ namespace Stubs.Server
         {
             var account = connection.Account;
             if (!account.Started)
-            {
-                var starter = Data("starter.json");
-                var level = starter["level"].AsArray();
-                account.Level = (int)level[0];
-                account.Experience = (int)level[1];
-                account.BaseHP = (int)level[2];
-                account.Trophies = (int)starter["trophies"];
-                account.Rank = account.HighestRank = (int)starter["rank"];
-                foreach (var pair in starter["resources"].AsObject())
-                    account.Resources[pair.Key] = (int)pair.Value;
-                foreach (var card in starter["cards"].AsArray())
-                    account.Collection[(string)card] = new[] { 1, 0 };
-                account.Cards = account.Collection.Count;
-                var deck = starter["deck"].AsObject();
-                deck["deckId"] = "deck-1";
-                account.Decks.Add(deck);
-                account.Quests = starter["quests"].AsArray().Select(q => new QuestSlot { Id = (string)q }).ToList();
-                account.QuestReset = DateTime.UtcNow.AddHours((double)Data("config.json")["timers"]["questResetHours"]);
-                account.Campaign = starter["campaign"].AsObject();
-                account.Gifts = starter["gifts"].AsArray().ToList();
-                account.Started = true;
-            }
+                StartAccount(account);
             ResetQuestsIfDue(account);
             return account;
+        }
+
+        /// <summary>
+        /// A new account's state, from data/starter.json.
+        /// </summary>
+        public void StartAccount(Account account)
+        {
+            var starter = Data("starter.json");
+            var level = starter["level"].AsArray();
+            account.Level = (int)level[0];
+            account.Experience = (int)level[1];
+            account.BaseHP = (int)level[2];
+            account.Trophies = (int)starter["trophies"];
+            account.Rank = account.HighestRank = (int)starter["rank"];
+            foreach (var pair in starter["resources"].AsObject())
+                account.Resources[pair.Key] = (int)pair.Value;
+            foreach (var card in starter["cards"].AsArray())
+                account.Collection[(string)card] = new[] { 1, 0 };
+            account.Cards = account.Collection.Count;
+            var deck = starter["deck"].AsObject();
+            deck["deckId"] = "deck-1";
+            account.Decks.Add(deck);
+            account.Quests = starter["quests"].AsArray().Select(q => new QuestSlot { Id = (string)q }).ToList();
+            account.QuestReset = DateTime.UtcNow.AddHours((double)Data("config.json")["timers"]["questResetHours"]);
+            account.Campaign = starter["campaign"].AsObject();
+            account.Gifts = starter["gifts"].AsArray().ToList();
+            account.Started = true;
         }
 
         [Handles(40)]
@@ -194,6 +200,9 @@ namespace Stubs.Server
                 ["config"] = startupConfig,
                 ["user"] = user,
                 ["timers"] = Timers(account),
+                ["maintenance"] = PlannedMaintenance == null ? null : new JsonArray(
+                    new DateTimeOffset(PlannedMaintenance.Value).ToUnixTimeMilliseconds().ToString(),
+                    new DateTimeOffset(PlannedMaintenance.Value.AddHours(1)).ToUnixTimeMilliseconds().ToString()),
                 ["activeMatchId"] = null
             });
         }

@@ -7,7 +7,8 @@ namespace Stubs.Server
     /// Options: --port N (HTTP and websocket, default 4321), --ping-interval SECONDS (default 25),
     /// --data DIR (default the data folder beside the program), --linked NAME (that service user
     /// has the accounts of data/linked.json; repeatable), --maintenance (everything answers 503),
-    /// --obsolete-build (a session start is refused as from an obsolete build).
+    /// --obsolete-build (a session start is refused as from an obsolete build), --maintenance-in
+    /// MINUTES (the startup data announces an hour's maintenance starting then).
     /// </summary>
     public static class Program
     {
@@ -17,6 +18,7 @@ namespace Stubs.Server
             double pingInterval = 25;
             string data = null;
             bool maintenance = false, obsolete = false;
+            DateTime? planned = null;
             var linked = new System.Collections.Generic.List<string>();
             for (int i = 0; i < args.Length; i++)
             {
@@ -28,10 +30,11 @@ namespace Stubs.Server
                     case "--linked": linked.Add(args[++i]); break;
                     case "--maintenance": maintenance = true; break;
                     case "--obsolete-build": obsolete = true; break;
+                    case "--maintenance-in": planned = DateTime.UtcNow.AddMinutes(double.Parse(args[++i], System.Globalization.CultureInfo.InvariantCulture)); break;
                     default: throw new ArgumentException("Unknown option " + args[i]);
                 }
             }
-            var server = new GameServer(data) { PingInterval = TimeSpan.FromSeconds(pingInterval), Maintenance = maintenance, ObsoleteBuild = obsolete };
+            var server = new GameServer(data) { PingInterval = TimeSpan.FromSeconds(pingInterval), Maintenance = maintenance, ObsoleteBuild = obsolete, PlannedMaintenance = planned };
             server.LinkedUsers.UnionWith(linked);
             server.Start(port);
             Console.WriteLine("Server listening on http://127.0.0.1:{0}/ and ws://127.0.0.1:{0}/obbetro/", port);

@@ -22,6 +22,8 @@ using Pelsara.Mirage.UI.Windows.RewardDisplay;
 using Pelsara.Pangaea.Client;
 using Pelsara.Pangaea.Client.Remote;
 using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 namespace Pelsara.Mirage.SceneManagement
 {
@@ -44,8 +46,10 @@ namespace Pelsara.Mirage.SceneManagement
             GameObject loadingText = new GameObject("LoadingText", typeof(RectTransform));
             loadingText.transform.SetParent(splash.transform, false);
             KongServiceLogin login = splash.GetComponentInChildren<KongServiceLogin>(true);
+            Object.DestroyImmediate(login.transform.Find("loadingText").gameObject);
             JsonUtility.FromJsonOverwrite("{\"loadingText\": {\"instanceID\": " + loadingText.GetInstanceID() + "}}", login);
             login.gameObject.SetActive(false);
+            splash.GetComponentInChildren<EditorServiceLogin>(true).gameObject.SetActive(false);
             JsonUtility.FromJsonOverwrite("{\"enableEnvironmentSelect\": " + (Debug.isDebugBuild ? "true" : "false") + "}", splash);
             GameObject version = new GameObject("VersionInfo", typeof(RectTransform));
             version.transform.SetParent(splash.transform, false);
@@ -95,6 +99,9 @@ namespace Pelsara.Mirage.SceneManagement
 
             new GameObject("EventDataDisplay", typeof(RectTransform), typeof(EventDataDisplay)).transform.SetParent(menu.transform, false);
             Prefab(menu.transform.Find("questVisualizer")).gameObject.AddComponent<UI.Visualizers.QuestVisualizerSmall>();
+            Transform rank = menu.transform.Find("rankedRewards");
+            rank.Find("emptyStar").gameObject.AddComponent<Image>();
+            Prefab(rank.Find("rankedStarVisualizer")).gameObject.AddComponent<UI.Visualizers.RankedStarVisualizer>();
             AddWindow<ShopWindow>(windows, "ShopWindow", "Background", typeof(CloseWindowOnBack));
             AddWindow<TutorialWindow>(windows, "TutorialWindow", "Tutorial");
             AddWindow<RewardDisplayWindow>(windows, "RewardDisplayWindow", "Popup");
