@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 
 namespace Pelsara.Obbetro
 {
@@ -10,6 +11,16 @@ namespace Pelsara.Obbetro
     {
         public static event Action<int, string> ErrorEvent;
         public static event Action<bool, string> ConnectedEvent;
+
+        /// <summary>
+        /// Each run of the player starts with no listeners, as a fresh Unity player does.
+        /// </summary>
+        [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.SubsystemRegistration)]
+        private static void ResetOnLoad()
+        {
+            ErrorEvent = null;
+            ConnectedEvent = null;
+        }
 
         public static void RaiseError(int code, string message)
         {

@@ -12,6 +12,7 @@ using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.UI;
 using Pelsara.Mirage.UI.Visualizers;
 using Pelsara.Mirage.UI.Windows;
+using Pelsara.Mirage.UI.Windows.InfoPopup;
 using Pelsara.Obbetro;
 using Pelsara.Pangaea.Client;
 using TMPro;
@@ -129,7 +130,7 @@ namespace Pelsara.Mirage.SceneManagement
         private static void BuildGameScene()
         {
             GameObject windows = CreateWindowManager();
-            AddWindow<InfoPopupWindow>(windows, "InfoPopupWindow", "InfoPopup", typeof(WidgetAnimationController));
+            AddWindow<InfoPopupWindow>(windows, "InfoPopupWindow", "InfoPopup", typeof(WidgetAnimationController), typeof(NetworkErrorHandler));
             AddWindow<StatusWindow>(windows, "StatusWindow", "InfoPopup");
             AddWindow<Window>(windows, "CollectionWindow", "Background", typeof(CloseWindowOnBack));
             AddWindow<Window>(windows, "CampaignStageWindow", "Background", typeof(CloseWindowOnBack));
