@@ -17,6 +17,18 @@ namespace Pelsara.Pooling
         private static readonly Dictionary<Type, IPoolController> poolControllers = new Dictionary<Type, IPoolController>();
         private static bool poolControllersRegistered;
 
+        /// <summary>
+        /// Each run of the player starts with no pools and no controllers, as a fresh Unity player
+        /// does.
+        /// </summary>
+        [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.SubsystemRegistration)]
+        private static void ResetOnLoad()
+        {
+            pools.Clear();
+            poolControllers.Clear();
+            poolControllersRegistered = false;
+        }
+
         internal class Pool
         {
             private readonly GameObject prefab;

@@ -295,6 +295,7 @@ namespace Pelsara.Mirage.Graphics
         public void TriggerAbilityTrigger(Action onFinished = null)
         {
             if (OnAbilityTriggerActivated != null) OnAbilityTriggerActivated(onFinished);
+            else onFinished.Dispatch();
         }
 
         private void DispatchOnControllerChanged()
