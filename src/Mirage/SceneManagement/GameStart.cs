@@ -1,11 +1,19 @@
 using System;
 using System.Collections.Generic;
+using Obbetro;
 using Pelsara.Framework.Audio;
+using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.SubPrefab;
 using Pelsara.Framework.TweakPanel;
 using Pelsara.Framework.UserInterface;
+using Pelsara.Mirage.GameActivities;
+using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.UI;
+using Pelsara.Mirage.UI.Visualizers;
 using Pelsara.Mirage.UI.Windows;
+using Pelsara.Obbetro;
+using Pelsara.Pangaea.Client;
+using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -19,6 +27,8 @@ namespace Pelsara.Mirage.SceneManagement
     /// </summary>
     public static partial class GameStart
     {
+        private static GameObject prefabs;
+
         [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.BeforeSceneLoad)]
         private static void RegisterScenes()
         {
@@ -29,6 +39,8 @@ namespace Pelsara.Mirage.SceneManagement
         private static void BuildSplashScene()
         {
             new GameObject("EventSystem", typeof(EventSystem));
+            RegisterNetworkServices();
+            RegisterPlatformServices();
             Persistent(new GameObject("AudioManager", typeof(AudioManager)));
             if (Debug.isDebugBuild)
             {
@@ -40,8 +52,33 @@ namespace Pelsara.Mirage.SceneManagement
             AddWindow<InfoPopupWindow>(windows, "InfoPopupWindow", "InfoPopup", typeof(WidgetAnimationController));
             AddWindow<StatusWindow>(windows, "StatusWindow", "InfoPopup");
             AddWindow<UpdateMessageWindow>(windows, "UpdateMessageWindow", "Popup");
+            AccountVisualizer account = Prefab(AddWindow<AccountSelectionWindow>(windows, "AccountSelectionWindow", "Popup").GetComponentInChildren<AccountVisualizer>(true));
+            Texts(account, "uidLabel", "levelLabel", "rankLabel", "cardsLabel", "goldLabel", "gemsLabel", "fusionStonesLabel");
             OpenWindowManager(windows);
         }
+
+        /// <summary>
+        /// The platform's implementations, as the build settings of each platform chose them.
+        /// </summary>
+        private static void RegisterPlatformServices()
+        {
+            bool android = Application.platform == RuntimePlatform.Android;
+            Service<IGameActivitiesProvider>.Register(android ? new AndroidGameActivitiesProvider() : (IGameActivitiesProvider)new EditorGameActivitiesProvider(), true);
+        }
+
+        /// <summary>
+        /// The network clients, then the services fed by the startup data, which listen on the
+        /// socket as they register.
+        /// </summary>
+        private static void RegisterNetworkServices()
+        {
+            Service<IPangaeaClient>.Register(new PangaeaClient(), true);
+            Service<IObbetroClient>.Register(Persistent(new GameObject("ObbetroClient", typeof(ObbetroClient))).GetComponent<ObbetroClient>(), true);
+            Service<MultiplayerService>.Register(new MultiplayerService(), true);
+            RegisterStartupDataServices();
+        }
+
+        static partial void RegisterStartupDataServices();
 
         /// <summary>
         /// The board's part of the game scene (GameStart.Board.cs).
@@ -64,9 +101,12 @@ namespace Pelsara.Mirage.SceneManagement
             AddWindow<Window>(windows, "CreditsWindow", "Popup", typeof(CloseWindowOnBack));
             AddWindow<Window>(windows, "AdBlockerPopupWindow", "Popup", typeof(CloseWindowOnBack));
             AddWindow<Window>(windows, "GameplayOptionsWindow", "Popup", typeof(CloseWindowOnBack));
+            AddQuestAndRankingWindows(windows);
             OpenWindowManager(windows);
             BuildBoard();
         }
+
+        static partial void AddQuestAndRankingWindows(GameObject windows);
 
         /// <summary>
         /// The window manager's canvas, inactive until its windows are in place, as a scene is
@@ -102,6 +142,40 @@ namespace Pelsara.Mirage.SceneManagement
             return component;
         }
 
+        /// <summary>
+        /// A list's row that a window clones (a prefab in the scene's data), kept under the
+        /// inactive holder of the scene's prefabs.
+        /// </summary>
+        private static T Prefab<T>(T row) where T : Component
+        {
+            row.transform.SetParent(PrefabHolder().transform, false);
+            return row;
+        }
+
+        private static GameObject PrefabHolder()
+        {
+            if (prefabs == null)
+            {
+                prefabs = new GameObject("Prefabs");
+                prefabs.SetActive(false);
+            }
+
+            return prefabs;
+        }
+
+        /// <summary>
+        /// The texts a widget's fields of the abstract TMP_Text name: a child of that name each.
+        /// </summary>
+        private static void Texts(Component widget, params string[] fields)
+        {
+            foreach (string field in fields)
+            {
+                GameObject text = new GameObject(field, typeof(RectTransform), typeof(TextMeshProUGUI));
+                text.transform.SetParent(widget.transform, false);
+                JsonUtility.FromJsonOverwrite("{\"" + field + "\": {\"instanceID\": " + text.GetComponent<TextMeshProUGUI>().GetInstanceID() + "}}", widget);
+            }
+        }
+
         private static void OpenWindowManager(GameObject manager)
         {
             MakePrefabs(manager);
@@ -115,8 +189,7 @@ namespace Pelsara.Mirage.SceneManagement
         /// </summary>
         private static void MakePrefabs(GameObject root)
         {
-            GameObject holder = new GameObject("Prefabs");
-            holder.SetActive(false);
+            GameObject holder = PrefabHolder();
             Dictionary<Type, Object> templates = new Dictionary<Type, Object>();
             Queue<SubPrefab> pending = new Queue<SubPrefab>(root.GetComponentsInChildren<SubPrefab>(true));
             while (pending.Count > 0)

@@ -4,12 +4,10 @@ using UnityEngine.UI;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Framework.External;
 using Pelsara.Framework.Localization;
-using Pelsara.Mirage.Globalization;
 using Pelsara.Mirage.Client.Data;
 using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.Multiplayer.Ranking;
 using Pelsara.Mirage.UI.Widgets.Popups;
-using Pelsara.Mirage.UI.Windows.Ranking;
 using Pelsara.Framework.Core.ServiceLocator;
 
 namespace Pelsara.Mirage.UI.Windows.Generic

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using Pelsara.Mirage.Globalization;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Framework.External;
 using Pelsara.Framework.Localization;
@@ -78,6 +77,10 @@ namespace Pelsara.Mirage.UI.Windows.MainMenu
 			rankedButton.onClick.AddListener(OnRankedButtonClick);
 			infoButton.onClick.AddListener(OnRankRewardsClick);
 			campaignButton.onClick.AddListener(OnCampaignButtonClick);
+			friendsButton.onClick.AddListener(OnFriendsButtonClick);
+			deckButton.onClick.AddListener(OnDeckButtonClick);
+			questButton.onClick.AddListener(() => windowService.Reference.Open(WindowID.QuestWindow));
+			shopButton.onClick.AddListener(() => windowService.Reference.Open(WindowID.ShopWindow));
 
 			// These system buttons are optional per layout, so listeners are added only where they
 			// exist.
