@@ -1,0 +1,222 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Player;
+using Stubs.Server;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// J1-J6: the start on the player's frame loop against the server stand-in, driven by typed
+/// commands.
+/// </summary>
+[Collection("PlayerLoop")]
+public class LoginTests : IDisposable
+{
+    private const string Popup = "InfoPopupWindow/infoPopup/InfoPopup(Clone)/";
+    private const string PopupButton = Popup + "button1Alternate/TextButton(Clone)/button";
+    private readonly int port;
+    private readonly ConcurrentQueue<string> log = new ConcurrentQueue<string>();
+    private string data = NewDataPath();
+    private GameServer server = new GameServer();
+    private Host host;
+
+    public LoginTests()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        server.Start(port);
+        Application.logMessageReceived += OnLog;
+    }
+
+    public void Dispose()
+    {
+        Application.logMessageReceived -= OnLog;
+        host?.Shutdown();
+        server.Stop();
+        PlayerLoop.Reset();
+    }
+
+    private void OnLog(string condition, string stackTrace, LogType type)
+    {
+        log.Enqueue(condition);
+    }
+
+    private static string NewDataPath()
+    {
+        return Path.Combine(Path.GetTempPath(), "login-test-" + Guid.NewGuid().ToString("N"));
+    }
+
+    private void Boot(string user = null, bool debug = false)
+    {
+        host?.Shutdown();
+        host = new Host(new PlayerOptions { User = user, Debug = debug, DataPath = data, Server = "http://127.0.0.1:" + port });
+        host.Boot();
+    }
+
+    private void RestartServer()
+    {
+        server.Stop();
+        server = new GameServer();
+        server.Start(port);
+    }
+
+    private bool Shows(string path)
+    {
+        return host.RunUntil(() => Host.Find(path) != null, 20);
+    }
+
+    private static string Text(string path)
+    {
+        return Host.Find(path).GetComponent<TMP_Text>().text;
+    }
+
+    private bool Logged(string text)
+    {
+        return host.RunUntil(() => log.Any(l => l.Contains(text)), 20);
+    }
+
+    [Fact]
+    public void J1SignedInUserAndGuestReachTheMainMenu()
+    {
+        Boot("alice");
+        Assert.True(Shows("MainMenuWindow"));
+        Assert.Contains(log, l => l.Contains("Logging in to Obbetro..."));
+        Assert.Contains("MainMenuWindow  [MainMenuWindow]", host.Execute("windows"));
+        Assert.Equal("alice", Text("MainMenuWindow/userName"));
+        Assert.Equal("Starter deck", Text("MainMenuWindow/deckName"));
+        Assert.Equal("500", Text("MainMenuWindow/Currency-soft/amountText"));
+        Assert.Contains("TextMeshProUGUI \"Regular\"", host.Execute("tree MainMenuWindow/questLayoutGroup"));
+
+        data = NewDataPath();
+        Boot();
+        Assert.True(Shows("SplashWindow/kongServiceLogin/guestbutton"));
+        host.Execute("click SplashWindow/kongServiceLogin/guestbutton");
+        Assert.True(Shows(PopupButton));
+        host.Execute("click " + PopupButton);
+        Assert.True(Shows("MainMenuWindow"));
+        Assert.StartsWith("player-", Text("MainMenuWindow/userName"));
+    }
+
+    [Fact]
+    public void J2FailedLoginsShowTheirPopupsAndRetryRestartsTheChain()
+    {
+        server.Stop();
+        Boot("alice");
+        Assert.True(Shows(Popup + "messageText"));
+        Assert.Contains("701-0", Text(Popup + "messageText"));
+        server = new GameServer();
+        server.Start(port);
+        host.Execute("click " + PopupButton);
+        Assert.True(Shows("MainMenuWindow"));
+
+        server.Maintenance = true;
+        Boot("alice");
+        Assert.True(Shows(Popup + "messageText"));
+        Assert.Contains("popup_maintenance_message", Text(Popup + "messageText"));
+        Assert.Contains("503-0", Text(Popup + "messageText"));
+
+        server.Maintenance = false;
+        server.ObsoleteBuild = true;
+        Boot("alice");
+        Assert.True(Shows(Popup + "messageText"));
+        Assert.Contains("popup_obsolete_version_error_message", Text(Popup + "messageText"));
+        host.Execute("click " + PopupButton);
+        Assert.Contains("market://details?id=" + Application.identifier, Application.OpenedUrls);
+    }
+
+    [Fact]
+    public void J3StartupMessagesShowOnceWithTheirImageAndTheMaintenanceNotice()
+    {
+        Boot("alice");
+        Assert.True(Shows("MainMenuWindow"));
+
+        server.PlannedMaintenance = DateTime.UtcNow.AddMinutes(30);
+        Boot("alice");
+        Assert.True(Shows("UpdateMessageWindow/continueButton"));
+        Assert.Contains("Image sprite=", host.Execute("tree UpdateMessageWindow/image"));
+        host.Execute("click UpdateMessageWindow/continueButton");
+        Assert.True(Shows(Popup + "messageText"));
+        Assert.StartsWith("The servers are down for maintenance", Text(Popup + "messageText"));
+        host.Execute("click " + PopupButton);
+        Assert.True(Shows("MainMenuWindow"));
+
+        Boot("alice");
+        Assert.True(Shows(Popup + "messageText"));
+        Assert.Null(Host.Find("UpdateMessageWindow"));
+    }
+
+    [Fact]
+    public void J4TheGuestWarningShowsOnceAndALinkedUserChoosesAnAccount()
+    {
+        Boot();
+        Assert.True(Shows("SplashWindow/kongServiceLogin/guestbutton"));
+        host.Execute("click SplashWindow/kongServiceLogin/guestbutton");
+        Assert.True(Shows(PopupButton));
+        host.Execute("click " + PopupButton);
+        Assert.True(Shows("MainMenuWindow"));
+        Boot();
+        Assert.True(Shows("UpdateMessageWindow/continueButton"));
+        host.Execute("click UpdateMessageWindow/continueButton");
+        Assert.True(Shows("SplashWindow/kongServiceLogin/guestbutton"));
+        host.Execute("click SplashWindow/kongServiceLogin/guestbutton");
+        Assert.True(Shows("MainMenuWindow"));
+
+        server.LinkedUsers.Add("alice");
+        data = NewDataPath();
+        Boot("alice");
+        Assert.True(Shows("AccountSelectionWindow"));
+        Assert.Equal(3, Host.Find("AccountSelectionWindow/accountLayoutGroup").transform.childCount);
+        Assert.Equal("7", Text("AccountSelectionWindow/accountLayoutGroup/accountVisualizer(Clone)/levelLabel"));
+        host.Execute("click AccountSelectionWindow/accountLayoutGroup/accountVisualizer(Clone)/selectButton");
+        Assert.True(Shows("MainMenuWindow"));
+        Assert.Equal("7", Text("MainMenuWindow/levelLabel"));
+        Assert.Equal("1,250", Text("MainMenuWindow/Currency-soft/amountText"));
+    }
+
+    [Fact]
+    public void J5AHandshakeErrorRefreshesTheTokenAndASignOutReconnectsWithTheWarning()
+    {
+        server.LinkedUsers.Add("alice");
+        Boot("alice");
+        Assert.True(Shows("AccountSelectionWindow"));
+        host.Execute("click AccountSelectionWindow/accountLayoutGroup/accountVisualizer(Clone)/selectButton");
+        Assert.True(Shows("MainMenuWindow"));
+        RestartServer();
+        Assert.True(Logged("HANDSHAKE ERROR! Refreshing token"));
+        while (log.TryDequeue(out _))
+        {
+        }
+
+        Assert.True(Logged("Logging in to Obbetro..."));
+
+        KongregateAPI.SignIn(null);
+        Assert.True(host.RunUntil(() => Host.Find(Popup + "messageText") != null && Text(Popup + "messageText") == "You are signed out and play as a guest.", 20));
+        host.Execute("click " + PopupButton);
+        Assert.True(Shows("MainMenuWindow"));
+        Assert.StartsWith("player-", Text("MainMenuWindow/userName"));
+    }
+
+    [Fact]
+    public void J6TheDebugBuildSelectsTheEnvironmentResetsTheUserAndShowsTheVersion()
+    {
+        server.Stop();
+        Boot("alice", debug: true);
+        Assert.True(Shows(Popup + "messageText"));
+        Assert.Equal("v1.0.0.1: LOCAL", Text("SplashWindow/VersionInfo/version"));
+        Assert.Contains("local: Server stand-in on this machine", host.Execute("tree SplashWindow/environmentSelect/environmentSelect"));
+
+        server = new GameServer();
+        server.Start(port);
+        host.Execute("click SplashWindow/environmentSelect/resetUserButton");
+        Assert.Contains(log, l => l.Contains("REMOVED USER CREDENTIALS FOR ENVIRONMENT"));
+        host.Execute("click SplashWindow/environmentSelect/environmentSelectButton");
+        Assert.True(Shows("MainMenuWindow"));
+    }
+}
