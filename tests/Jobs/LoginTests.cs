@@ -1,87 +1,14 @@
 using System;
-using System.Collections.Concurrent;
-using System.IO;
-using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using Player;
 using Stubs.Server;
-using TMPro;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J1-J6: the start on the player's frame loop against the server stand-in, driven by typed
-/// commands.
+/// J1-J6: the login chain and its failures.
 /// </summary>
-[Collection("PlayerLoop")]
-public class LoginTests : IDisposable
+public class LoginTests : JobTestBase
 {
-    private const string Popup = "InfoPopupWindow/infoPopup/InfoPopup(Clone)/";
-    private const string PopupButton = Popup + "button1Alternate/TextButton(Clone)/button";
-    private readonly int port;
-    private readonly ConcurrentQueue<string> log = new ConcurrentQueue<string>();
-    private string data = NewDataPath();
-    private GameServer server = new GameServer();
-    private Host host;
-
-    public LoginTests()
-    {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        server.Start(port);
-        Application.logMessageReceived += OnLog;
-    }
-
-    public void Dispose()
-    {
-        Application.logMessageReceived -= OnLog;
-        host?.Shutdown();
-        server.Stop();
-        PlayerLoop.Reset();
-    }
-
-    private void OnLog(string condition, string stackTrace, LogType type)
-    {
-        log.Enqueue(condition);
-    }
-
-    private static string NewDataPath()
-    {
-        return Path.Combine(Path.GetTempPath(), "login-test-" + Guid.NewGuid().ToString("N"));
-    }
-
-    private void Boot(string user = null, bool debug = false)
-    {
-        host?.Shutdown();
-        host = new Host(new PlayerOptions { User = user, Debug = debug, DataPath = data, Server = "http://127.0.0.1:" + port });
-        host.Boot();
-    }
-
-    private void RestartServer()
-    {
-        server.Stop();
-        server = new GameServer();
-        server.Start(port);
-    }
-
-    private bool Shows(string path)
-    {
-        return host.RunUntil(() => Host.Find(path) != null, 20);
-    }
-
-    private static string Text(string path)
-    {
-        return Host.Find(path).GetComponent<TMP_Text>().text;
-    }
-
-    private bool Logged(string text)
-    {
-        return host.RunUntil(() => log.Any(l => l.Contains(text)), 20);
-    }
-
     [Fact]
     public void J1SignedInUserAndGuestReachTheMainMenu()
     {
