@@ -1,8 +1,7 @@
 namespace Pelsara.Sharing
 {
     /// <summary>
-    /// Lazily creates the share plugin on first access. Only the Android plugin is ever created
-    /// here, whatever the platform.
+    /// Lazily creates the share plugin of the platform on first access.
     /// </summary>
     public static class SharePlugin
     {
@@ -22,7 +21,12 @@ namespace Pelsara.Sharing
 
         static void CreateInstance()
         {
-            instance = new AndroidSharePlugin();
+            switch (UnityEngine.Application.platform)
+            {
+                case UnityEngine.RuntimePlatform.Android: instance = new AndroidSharePlugin(); break;
+                case UnityEngine.RuntimePlatform.IPhonePlayer: instance = new IosSharePlugin(); break;
+                default: instance = new NonSupportedSharePlugin(); break;
+            }
         }
     }
 }

@@ -140,6 +140,7 @@ namespace Pelsara.Mirage.SceneManagement
             AddQuestAndRankingWindows(windows);
             AddCollectionWindows(windows);
             BuildMainMenu(windows);
+            AddFriendsWindow(windows);
             OpenWindowManager(windows);
             BuildBoard();
         }
@@ -147,6 +148,8 @@ namespace Pelsara.Mirage.SceneManagement
         static partial void AddQuestAndRankingWindows(GameObject windows);
 
         static partial void AddCollectionWindows(GameObject windows);
+
+        static partial void AddFriendsWindow(GameObject windows);
 
         /// <summary>
         /// The window manager's canvas, inactive until its windows are in place, as a scene is

@@ -105,18 +105,37 @@ namespace UnityEngine
         public void Dispose() { }
     }
 
+    // A Java object of the Android bridge: it keeps the values put into it (builder calls return
+    // the object itself); the current activity logs the intents it is asked to start.
     public class AndroidJavaObject : IDisposable
     {
-        public AndroidJavaObject(string className, params object[] args) { }
-        public void Call(string methodName, params object[] args) { }
-        public T Call<T>(string methodName, params object[] args) { return default(T); }
+        private readonly string className;
+        private readonly List<string> values = new List<string>();
+        public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+        public void Call(string methodName, params object[] args)
+        {
+            if (methodName == "startActivity") Debug.Log("[Android] startActivity: " + args[0]);
+        }
+        public T Call<T>(string methodName, params object[] args)
+        {
+            values.Add(methodName + " " + string.Join(" ", args));
+            return this is T self ? self : default(T);
+        }
         public void CallStatic(string methodName, params object[] args) { }
-        public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
+        public T CallStatic<T>(string methodName, params object[] args) { return Bridge<T>(methodName + " " + string.Join(" ", args)); }
         public T Get<T>(string fieldName) { return default(T); }
         public void Set<T>(string fieldName, T val) { }
-        public T GetStatic<T>(string fieldName) { return default(T); }
+        public T GetStatic<T>(string fieldName) { return Bridge<T>(fieldName); }
         public void SetStatic<T>(string fieldName, T val) { }
         public void Dispose() { }
+        public override string ToString() { return className + " {" + string.Join(", ", values) + "}"; }
+
+        // A static field or method's value: its name for a string, a new object of that name for an object.
+        private static T Bridge<T>(string name)
+        {
+            object value = typeof(T) == typeof(string) ? name : typeof(T) == typeof(AndroidJavaObject) ? new AndroidJavaObject(name) : null;
+            return value is T result ? result : default(T);
+        }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

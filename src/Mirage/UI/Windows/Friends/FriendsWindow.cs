@@ -147,7 +147,7 @@ namespace Pelsara.Mirage.UI.Windows.Friends
 		{
 			// The localized text is expected to hold a {0} placeholder for the user ID.
 			var shareText = string.Format(localization.Reference.GetString("friends_id_shareid"), userdataService.Reference.UserData.UserID);
-			SharePlugin.Instance.Share(shareText, "User ID");
+			SharePlugin.Instance.Share(shareText, "User ID", null);
 		}
 
 		public void OnBackButtonPressed()
