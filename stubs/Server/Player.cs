@@ -203,7 +203,7 @@ namespace Stubs.Server
                 ["maintenance"] = PlannedMaintenance == null ? null : new JsonArray(
                     new DateTimeOffset(PlannedMaintenance.Value).ToUnixTimeMilliseconds().ToString(),
                     new DateTimeOffset(PlannedMaintenance.Value.AddHours(1)).ToUnixTimeMilliseconds().ToString()),
-                ["activeMatchId"] = null
+                ["activeMatchId"] = ActiveMatchId(account)
             });
         }
 
