@@ -96,7 +96,8 @@ namespace Stubs.Server
         private readonly Dictionary<string, Login> sessions = new Dictionary<string, Login>();
         private readonly Dictionary<string, List<Account>> services = new Dictionary<string, List<Account>>();
         private readonly Dictionary<string, PendingLink> pendingLinks = new Dictionary<string, PendingLink>();
-        private int nextUid = 100000;
+        // 100000 is the uid of the client's fixed test link (DeeplinkService): no account has it.
+        private int nextUid = 100001;
 
         public GameServer(string dataDir = null)
         {
@@ -385,6 +386,8 @@ namespace Stubs.Server
             await connection.Run();
             lock (connections)
                 connections.Remove(connection);
+            lock (StateLock)
+                Disconnected(account);
         }
     }
 }
