@@ -7,6 +7,9 @@ using System.Text;
 using System.Text.Json.Nodes;
 using System.Threading;
 using System.Threading.Tasks;
+using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Mirage.Client;
+using Pelsara.Mirage.StateMachine.Game;
 using Player;
 using Xunit;
 
@@ -53,6 +56,70 @@ public class FriendTests : JobTestBase
         Assert.True(host.RunUntil(() => Host.Find(Row + "nameLabel") == null, 5));
     }
 
+    [Fact]
+    public void J21AliceChallengesBobWhoRejectsThenAccepts()
+    {
+        SignAliceIn();
+        using var bob = new Peer(port, "bob");
+        bob.Send(130, new JsonObject { ["active"] = true });
+        host.Execute("click MainMenuWindow/friendsButton");
+        string alice = Text(Friends + "playerId");
+        bob.Send(133, new JsonObject { ["uid"] = alice });
+        host.Execute("click " + Friends + "mainContentButton");
+        Assert.True(Shows(Row + "acceptButton"));
+        host.Execute("click " + Row + "acceptButton");
+        Assert.True(Shows(Row + "challengeButton"));
+        Challenge("button1");
+        var challenge = bob.Next(340);
+        Assert.Equal((alice, "default"), ((string)challenge["from"], (string)challenge["mode"]));
+        bob.Send(141, new JsonObject { ["token"] = challenge["token"].DeepClone(), ["accept"] = false });
+        // the sent popup's cancel: the rejection spent its token
+        Assert.True(Shows(PopupButton));
+        host.Execute("click " + PopupButton);
+        Assert.True(host.RunUntil(() => Host.Find(Popup + "messageText") != null && Text(Popup + "messageText") == bob.Name + " did not take up the challenge.", 10));
+        host.Execute("click " + PopupButton);
+
+        Challenge("button2");
+        challenge = bob.Next(340);
+        Assert.Equal("lvl1", (string)challenge["mode"]);
+        Assert.True(Shows(PopupButton));
+        host.Execute("click " + PopupButton);
+        Assert.True((bool)bob.Next(341)["cancel"]);
+
+        Challenge("button1");
+        bob.Send(141, new JsonObject { ["token"] = bob.Next(340)["token"].DeepClone(), ["accept"] = true, ["deckId"] = "deck-1" });
+        Assert.Equal(alice, (string)bob.Next(260)["matchState"]["players"][1]["uid"]);
+        Assert.True(host.RunUntil(() => Service<GameStateMachine>.Instance.CurrentState is GameplayState, 10));
+        Assert.Equal(bob.Uid, Service<IGameService>.Instance.RemotePlayer.Id);
+    }
+
+    [Fact]
+    public void J22AFriendLinkDuringTheStartSendsItsRequestOnceThePlayerInfoArrives()
+    {
+        using var bob = new Peer(port, "bob");
+        Boot("alice");
+        host.RunFrames(1);
+        host.Execute("deeplink game://friends/" + bob.Uid);
+        // the code's own test link and this one
+        Assert.True(host.RunUntil(() => log.Count(l => l.Contains("[\"133\",1]")) == 2, 20));
+        Assert.Equal("2", (string)bob.Next(333)["status"][4]);
+        var lines = log.ToList();
+        int linked = lines.IndexOf("[DeeplinkService] Opened a link: game://friends/" + bob.Uid);
+        int playerInfo = lines.FindIndex(l => l.Contains("[\"245\""));
+        Assert.InRange(linked, 0, playerInfo);
+        Assert.True(playerInfo < lines.FindIndex(l => l.Contains("[\"133\",1]")));
+    }
+
+    /// <summary>
+    /// Alice challenges the friend of the list's row, in the mode of that button of the mode popup.
+    /// </summary>
+    private void Challenge(string mode)
+    {
+        host.Execute("click " + Row + "challengeButton");
+        Assert.True(Shows(Popup + "button2"));
+        host.Execute("click " + Popup + mode + "/TextButton(Clone)/button");
+    }
+
     /// <summary>
     /// Alice is past the welcome gift's popup, in the menu.
     /// </summary>
@@ -89,30 +156,40 @@ public class FriendTests : JobTestBase
 
         public string Name { get { return "player-" + Uid.Substring(Uid.Length - 4); } }
 
+        /// <summary>
+        /// Returns once the server has handled the message.
+        /// </summary>
         public void Send(int type, JsonNode payload)
         {
-            var packet = new JsonObject { ["id"] = Interlocked.Increment(ref nextId), ["type"] = 0, ["data"] = new JsonArray(type.ToString(), payload) };
+            int id = Interlocked.Increment(ref nextId);
+            var packet = new JsonObject { ["id"] = id, ["type"] = 0, ["data"] = new JsonArray(type.ToString(), payload) };
             socket.SendAsync(Encoding.UTF8.GetBytes(packet.ToJsonString()), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
+            Take(e => (string)e[0] == "200" && (int)e[1]["id"] == id);
+        }
+
+        public JsonNode Next(int code)
+        {
+            return Take(e => (string)e[0] == code.ToString())[1];
         }
 
         /// <summary>
-        /// The payload of the first event of that code not yet read, waited for up to 10 s.
+        /// The first event not yet read that matches, waited for up to 10 s.
         /// </summary>
-        public JsonNode Next(int code)
+        private JsonNode Take(Func<JsonNode, bool> match)
         {
             DateTime end = DateTime.Now.AddSeconds(10);
             lock (events)
             {
                 while (true)
                 {
-                    var found = events.FirstOrDefault(e => (string)e[0] == code.ToString());
+                    var found = events.FirstOrDefault(match);
                     if (found != null)
                     {
                         events.Remove(found);
-                        return found[1];
+                        return found;
                     }
                     if (DateTime.Now > end || !Monitor.Wait(events, end - DateTime.Now))
-                        throw new TimeoutException("No event " + code);
+                        throw new TimeoutException("No such event");
                 }
             }
         }
