@@ -69,6 +69,24 @@ public abstract class JobTestBase : IDisposable
         Assert.True(Shows("MainMenuWindow"));
     }
 
+    /// <summary>
+    /// Signed in, with the welcome gift's popup dismissed.
+    /// </summary>
+    protected void SignInPastGift(string user = "alice")
+    {
+        SignIn(user);
+        Assert.True(Shows(PopupButton));
+        host.Execute("click " + PopupButton);
+    }
+
+    /// <summary>
+    /// Whether the info popup comes to show that message (a closing popup may still be there).
+    /// </summary>
+    protected bool PopupSays(string message)
+    {
+        return host.RunUntil(() => Host.Find(Popup + "messageText") != null && Text(Popup + "messageText") == message, 20);
+    }
+
     protected void RestartServer()
     {
         server.Stop();

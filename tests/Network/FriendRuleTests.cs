@@ -1,0 +1,104 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Mirage.Deeplink;
+using Pelsara.Mirage.Friends;
+using Pelsara.Mirage.Multiplayer;
+using Pelsara.Mirage.StateMachine.Game;
+using Xunit;
+
+/// <summary>
+/// The rules of the friends service and the deeplink service, with alice signed in, following
+/// her friends as the main menu has her do, and other players online.
+/// </summary>
+public class FriendRuleTests : JobTestBase
+{
+    private const string Accept = Popup + "button1/TextButton(Clone)/button", Reject = Popup + "button2/TextButton(Clone)/button";
+
+    private static FriendsService Friends { get { return Service<FriendsService>.Instance; } }
+
+    private static string Alice { get { return Service<UserDataService>.Instance.UserData.UserID; } }
+
+    [Fact]
+    public void ARequestStaysARequestUntilTheServerAnswersWhileRefusalsAndCancelsLeaveAtOnce()
+    {
+        SignInFollowing();
+        using var bob = new Peer(port, "bob");
+        using var carol = new Peer(port, "carol");
+        bob.Send(133, new JsonObject { ["uid"] = Alice });
+        carol.Send(133, new JsonObject { ["uid"] = Alice });
+        Assert.True(host.RunUntil(() => Entry(bob.Uid) != null && Entry(carol.Uid) != null, 10));
+        Assert.Equal(FriendListStatus.Request, Entry(bob.Uid).ListStatus);
+
+        Friends.RespondToRequest(bob.Uid, true);
+        Assert.Equal(FriendListStatus.Request, Entry(bob.Uid).ListStatus);
+        Assert.True(host.RunUntil(() => Entry(bob.Uid).ListStatus == FriendListStatus.Accepted, 10));
+
+        Friends.RespondToRequest(carol.Uid, false);
+        Assert.Null(Entry(carol.Uid));
+        Assert.False((bool)carol.Next(334, host.Step)["accepted"]);
+
+        Service<MultiplayerService>.Instance.SendFriendRequest(carol.Uid);
+        Assert.True(host.RunUntil(() => Entry(carol.Uid)?.ListStatus == FriendListStatus.Pending, 10));
+        Friends.CancelFriendRequest(carol.Uid);
+        Friends.UnfriendFriend(bob.Uid);
+        Assert.Empty(Friends.Friends);
+        Assert.Equal(Alice, (string)carol.Next(337, host.Step)["from"]);
+        Assert.Equal(Alice, (string)bob.Next(337, host.Step)["from"]);
+    }
+
+    [Fact]
+    public void AReceivedChallengeIsAnsweredWithItsTokenAndAcceptingEntersTheMatch()
+    {
+        SignInFollowing();
+        using var bob = new Peer(port, "bob");
+        bob.Send(130, new JsonObject { ["active"] = true });
+        bob.Send(133, new JsonObject { ["uid"] = Alice });
+        Assert.True(host.RunUntil(() => Entry(bob.Uid) != null, 10));
+        Friends.RespondToRequest(bob.Uid, true);
+        Assert.True(host.RunUntil(() => Entry(bob.Uid).ListStatus == FriendListStatus.Accepted, 10));
+
+        bob.Send(140, new JsonObject { ["uid"] = Alice, ["deckId"] = "deck-1", ["mode"] = "lvl1" });
+        Assert.True(PopupSays(bob.Name + " challenges you to a match with level 1 cards."));
+        host.Execute("click " + Reject);
+        var answer = bob.Next(341, host.Step);
+        Assert.Equal((Alice, false), ((string)answer["from"], (bool)answer["cancel"]));
+
+        bob.Send(140, new JsonObject { ["uid"] = Alice, ["deckId"] = "deck-1", ["mode"] = "default" });
+        Assert.True(PopupSays(bob.Name + " challenges you to a match."));
+        host.Execute("click " + Accept);
+        Assert.Equal(Alice, (string)bob.Next(260, host.Step)["matchState"]["players"][1]["uid"]);
+        Assert.True(host.RunUntil(() => Service<GameStateMachine>.Instance.CurrentState is GameplayState, 10));
+    }
+
+    [Fact]
+    public void LinksBeforeThePlayerInfoWaitInTheirOrderAndLaterOnesGoAtOnce()
+    {
+        var links = new List<string>();
+        Boot("alice");
+        host.RunFrames(1);
+        Service<DeeplinkService>.Instance.ListenTo(Activity.DECKS, link => links.Add(link.Data));
+        host.Execute("deeplink game://decks/first");
+        host.Execute("deeplink game://decks/second");
+        Assert.Empty(links);
+        Assert.True(host.RunUntil(() => links.Count == 2, 20));
+        Assert.Equal(new[] { "first", "second" }, links);
+        host.Execute("deeplink game://decks/third");
+        Assert.Equal("third", links.Last());
+    }
+
+    /// <summary>
+    /// As the main menu does once the welcome gift is shown.
+    /// </summary>
+    private void SignInFollowing()
+    {
+        SignInPastGift();
+        Friends.SetFriendUpdatesEnabled(true);
+    }
+
+    private static IFriendData Entry(string uid)
+    {
+        return Friends.Friends.FirstOrDefault(f => f.UserId == uid);
+    }
+}
