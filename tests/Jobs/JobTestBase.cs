@@ -2,8 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using Player;
 using Stubs.Server;
 using TMPro;
@@ -27,11 +25,7 @@ public abstract class JobTestBase : IDisposable
 
     protected JobTestBase()
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        server.Start(port);
+        port = SocketTestBase.StartOnFreePort(server);
         Application.logMessageReceived += OnLog;
     }
 

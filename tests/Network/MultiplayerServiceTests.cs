@@ -26,6 +26,16 @@ public abstract class SocketTestBase : IDisposable
 
     protected SocketTestBase()
     {
+        StartOnFreePort(server);
+        Service<IObbetroClient>.Register(new GameObject("Obbetro").AddComponent<ObbetroClient>(), true);
+        Service<MultiplayerService>.Register(multiplayer, true);
+    }
+
+    /// <summary>
+    /// A fresh frame loop and the server stand-in on a free loopback port, which the clients ask.
+    /// </summary>
+    internal static int StartOnFreePort(GameServer server)
+    {
         PlayerLoop.Reset();
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
@@ -33,8 +43,7 @@ public abstract class SocketTestBase : IDisposable
         probe.Stop();
         server.Start(port);
         HostOptions.Server = "http://127.0.0.1:" + port;
-        Service<IObbetroClient>.Register(new GameObject("Obbetro").AddComponent<ObbetroClient>(), true);
-        Service<MultiplayerService>.Register(multiplayer, true);
+        return port;
     }
 
     /// <summary>
@@ -58,7 +67,7 @@ public abstract class SocketTestBase : IDisposable
         PlayerLoop.Reset();
     }
 
-    protected static void RunUntil(Func<bool> done)
+    internal static void RunUntil(Func<bool> done)
     {
         DateTime end = DateTime.Now.AddSeconds(10);
         while (!done() && DateTime.Now < end)

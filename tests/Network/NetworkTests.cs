@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using Obbetro;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Multiplayer.Socket.Messages;
@@ -15,6 +12,7 @@ using Promises;
 using Stubs.Server;
 using UnityEngine;
 using Xunit;
+using static SocketTestBase;
 
 [Collection("PlayerLoop")]
 public class NetworkTests : IDisposable
@@ -28,13 +26,7 @@ public class NetworkTests : IDisposable
 
     public NetworkTests()
     {
-        PlayerLoop.Reset();
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        server.Start(port);
-        HostOptions.Server = "http://127.0.0.1:" + port;
+        SocketTestBase.StartOnFreePort(server);
     }
 
     public void Dispose()
@@ -42,17 +34,6 @@ public class NetworkTests : IDisposable
         server.Stop();
         HostOptions.Server = null;
         PlayerLoop.Reset();
-    }
-
-    private static void RunUntil(Func<bool> done)
-    {
-        DateTime end = DateTime.Now.AddSeconds(10);
-        while (!done() && DateTime.Now < end)
-        {
-            PlayerLoop.RunFrame();
-            Thread.Sleep(5);
-        }
-        Assert.True(done());
     }
 
     private static T Await<T>(IPromise<T> promise)
