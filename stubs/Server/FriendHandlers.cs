@@ -22,8 +22,8 @@ namespace Stubs.Server
     /// Friends (130-137 → 330-337) and friend challenges (140-142 → 340/341) between the accounts
     /// online. A friend with a socket is InMatch (3) with a match going on, else Available (1)
     /// while the client follows its friends, else Unavailable (2); with none Offline (0). A player
-    /// who is not a friend shows Unknown (-1). Refusals: 1001 for an unknown uid or token, or a step the list status does not
-    /// allow.
+    /// who is not a friend shows Unknown (-1). Refusals: 1001 for an unknown uid or token, or a
+    /// step the list status does not allow.
     /// </summary>
     public partial class GameServer
     {
@@ -97,23 +97,26 @@ namespace Stubs.Server
             SendTo(asker, 334, new JsonObject { ["from"] = account.Uid, ["accepted"] = false });
         }
 
-        /// <summary>
-        /// A withdrawn request leaves the other player's list as an unfriending does (337).
-        /// </summary>
         [Handles(135)]
         private void FriendRequestCancel(Connection connection, JsonNode request)
         {
-            var account = Player(connection);
-            var other = Related(account, request, PENDING);
-            Unlink(account, other);
-            SendTo(other, 337, new JsonObject { ["from"] = account.Uid });
+            Drop(connection, request, PENDING);
         }
 
         [Handles(137)]
         private void FriendUnfriend(Connection connection, JsonNode request)
         {
+            Drop(connection, request, ACCEPTED);
+        }
+
+        /// <summary>
+        /// A withdrawn request or an unfriending: both lists drop the entry and the other player
+        /// hears it as an unfriending (337).
+        /// </summary>
+        private void Drop(Connection connection, JsonNode request, int listStatus)
+        {
             var account = Player(connection);
-            var other = Related(account, request, ACCEPTED);
+            var other = Related(account, request, listStatus);
             Unlink(account, other);
             SendTo(other, 337, new JsonObject { ["from"] = account.Uid });
         }
