@@ -226,10 +226,22 @@ namespace Stubs.Server
                 return connections.Where(c => c.Account == account).ToList();
         }
 
+        /// <summary>
+        /// A socket of the other player that is closing misses the event; the sender's request
+        /// goes on.
+        /// </summary>
         private void SendTo(Account account, int code, JsonNode payload)
         {
             foreach (var connection in Connections(account))
-                connection.Emit(code, payload.DeepClone());
+            {
+                try
+                {
+                    connection.Emit(code, payload.DeepClone());
+                }
+                catch (System.Net.WebSockets.WebSocketException)
+                {
+                }
+            }
         }
 
         private int Status(Account account)
