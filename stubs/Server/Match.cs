@@ -80,16 +80,15 @@ namespace Stubs.Server
         }
 
         /// <summary>
-        /// The player draws the first cards of the chosen deck (shuffled) and has the first turn.
+        /// The player draws the first cards of the chosen deck, in its order, and has the first turn.
         /// </summary>
         private void StartMatch(Connection connection, string deckId, string mode, string stageId, string opponent = null)
         {
             var account = Player(connection);
             var deck = account.Decks.FirstOrDefault(d => (string)d["deckId"] == deckId) ?? account.Decks.First();
             var match = new Match { Id = "match-" + Guid.NewGuid().ToString("N"), Player = account, Opponent = opponent ?? "cpu-" + account.Uid, Mode = mode, StageId = stageId, Mana = START_MANA, MaxMana = START_MANA };
-            var random = new Random();
             int n = 0;
-            foreach (var templateId in deck["cards"].AsArray().Select(c => (string)c).OrderBy(c => random.Next()))
+            foreach (var templateId in deck["cards"].AsArray().Select(c => (string)c))
                 match.Deck.Enqueue(new MatchCard { Id = "card-" + ++n, TemplateId = templateId, Level = account.Collection[templateId][0] });
             while (match.Hand.Count < HAND_SIZE && match.Deck.Count > 0)
                 match.Hand.Add(match.Deck.Dequeue());
