@@ -22,6 +22,9 @@ public class FriendTests : JobTestBase
         using var bob = new Peer(port, "bob");
         bob.Send(130, new JsonObject { ["active"] = true });
         host.Execute("click MainMenuWindow/friendsButton");
+        host.Execute("type " + Friends + "addContent/inputField 999999");
+        host.Execute("click " + Friends + "addContent/searchButton");
+        Assert.True(host.RunUntil(() => Text(Friends + "addContent/messageText") == "No player has that id.", 10));
         host.Execute("type " + Friends + "addContent/inputField " + bob.Uid);
         host.Execute("click " + Friends + "addContent/searchButton");
         Assert.True(host.RunUntil(() => Text(Friends + "addContent/friendNameLabel") == bob.Name, 10));
