@@ -97,6 +97,7 @@ namespace Stubs.Server
             deck["deckId"] = "deck-1";
             account.Decks.Add(deck);
             account.Quests = starter["quests"].AsArray().Select(q => new QuestSlot { Id = (string)q }).ToList();
+            ProgressQuests(account, StartingQuestProgress);
             account.QuestReset = DateTime.UtcNow.AddHours((double)Data("config.json")["timers"]["questResetHours"]);
             account.Campaign = starter["campaign"].AsObject();
             account.Gifts = starter["gifts"].AsArray().ToList();

@@ -99,6 +99,7 @@ namespace Pelsara.Mirage.SceneManagement
 
             new GameObject("EventDataDisplay", typeof(RectTransform), typeof(EventDataDisplay)).transform.SetParent(menu.transform, false);
             Prefab(menu.transform.Find("questVisualizer")).gameObject.AddComponent<UI.Visualizers.QuestVisualizerSmall>();
+            menu.transform.Find("questButton").gameObject.AddComponent<UI.Widgets.Generic.ShowOnQuestNotification>();
             Transform rank = menu.transform.Find("rankedRewards");
             rank.Find("emptyStar").gameObject.AddComponent<Image>();
             Prefab(rank.Find("rankedStarVisualizer")).gameObject.AddComponent<UI.Visualizers.RankedStarVisualizer>();

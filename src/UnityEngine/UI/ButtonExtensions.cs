@@ -1,7 +1,6 @@
 using UnityEngine.Events;
-using UnityEngine.UI;
 
-namespace Pelsara.Framework.UserInterface
+namespace UnityEngine.UI
 {
     public static class ButtonExtensions
     {
