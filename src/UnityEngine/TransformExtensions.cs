@@ -20,5 +20,21 @@ namespace UnityEngine
                 }
             }
         }
+
+        /// <summary>
+        /// Whether any child of the transform is active itself.
+        /// </summary>
+        public static bool HasActiveChildren(this Transform transform)
+        {
+            for (int i = 0; i < transform.childCount; i++)
+            {
+                if (transform.GetChild(i).gameObject.activeSelf)
+                {
+                    return true;
+                }
+            }
+
+            return false;
+        }
     }
 }

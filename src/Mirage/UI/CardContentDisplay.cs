@@ -9,7 +9,6 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Material = Pelsara.Mirage.Configs.Material;
 using Pelsara.Mirage.UI.Visualizers;
 using Pelsara.Mirage.IAP;
 using Pelsara.Mirage.Rewards;

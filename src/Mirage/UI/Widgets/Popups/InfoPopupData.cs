@@ -181,7 +181,7 @@ namespace Pelsara.Mirage.UI.Widgets.Popups
             return copy;
         }
 
-        public InfoPopupData OverrideTitleFormatArguments(object[] args)
+        public InfoPopupData OverrideTitleFormatArguments(params object[] args)
         {
             var copy = isCopy ? this : Copy();
             copy.titleFormatArguments = args;
@@ -239,7 +239,7 @@ namespace Pelsara.Mirage.UI.Widgets.Popups
             return copy;
         }
 
-        public InfoPopupData OverrideButton1LabelFormatArguments(object[] args)
+        public InfoPopupData OverrideButton1LabelFormatArguments(params object[] args)
         {
             var copy = isCopy ? this : Copy();
             if(copy.button1 != null)

@@ -1,10 +1,8 @@
 using DG.Tweening;
-using Pelsara.Framework.ConstantValueAttributes;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Localization;
 using Pelsara.Framework.Routines;
 using Pelsara.Framework.UserInterface;
-using Pelsara.Mirage.Configs.Audio;
 using Pelsara.Mirage.Exceptions;
 using Pelsara.Mirage.IAP;
 using Pelsara.Mirage.Resources;
