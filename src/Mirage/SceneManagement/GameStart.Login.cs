@@ -98,6 +98,7 @@ namespace Pelsara.Mirage.SceneManagement
             }
 
             new GameObject("EventDataDisplay", typeof(RectTransform), typeof(EventDataDisplay)).transform.SetParent(menu.transform, false);
+            AddSeasonalVisuals(menu);
             Prefab(menu.transform.Find("questVisualizer")).gameObject.AddComponent<UI.Visualizers.QuestVisualizerSmall>();
             menu.transform.Find("questButton").gameObject.AddComponent<UI.Widgets.Generic.ShowOnQuestNotification>();
             Transform rank = menu.transform.Find("rankedRewards");

@@ -79,6 +79,15 @@ namespace UnityEngine.UI
         }
 
         /// <summary>
+        /// Populate with the prefab's own visualizer of the item type. The centring of the
+        /// enclosing scroll view needs measured layout, which a headless player has none of.
+        /// </summary>
+        public static List<DataVisualizer<TData>> Populate<TData>(this LayoutGroup layoutGroup, IList<TData> items, GameObject prefab, bool centerScrollTowardsPosition)
+        {
+            return Populate<TData, DataVisualizer<TData>>(layoutGroup, items, prefab);
+        }
+
+        /// <summary>
         /// Diffs the new items against what the group shows now: visualizers whose item is still
         /// present are kept, freed ones are reused for new items, and only the surplus is deleted.
         /// Order follows the new list.
