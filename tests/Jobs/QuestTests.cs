@@ -1,0 +1,75 @@
+using System;
+using System.Globalization;
+using Player;
+using Xunit;
+
+/// <summary>
+/// J18 quests, J19 ranking, J27 seasonal visuals and timed events, from the start.
+/// </summary>
+public class QuestTests : JobTestBase
+{
+    private const string FirstQuest = "QuestWindow/questLayout/questVisualizer(Clone)/";
+
+    /// <summary>
+    /// A second start of the user: the welcome gift is taken, so the main menu has the focus.
+    /// </summary>
+    private void SignInAgain()
+    {
+        SignIn();
+        Boot("alice");
+        Assert.True(Shows("UpdateMessageWindow/continueButton"));
+        host.Execute("click UpdateMessageWindow/continueButton");
+        Assert.True(host.RunUntil(() => host.Execute("windows").Contains("focused: MainMenuWindow"), 20));
+    }
+
+    [Fact]
+    public void J18TheQuestWindowShowsProgressAndResetAndAFinishedQuestIsClaimed()
+    {
+        server.StartingQuestProgress["play-matches"] = 5;
+        SignIn();
+        Assert.True(Shows("MainMenuWindow/questButton/objectToShow"));
+        host.Execute("click MainMenuWindow/questButton");
+        Assert.True(Shows(FirstQuest + "claimButton"));
+        Assert.Equal(("Play 5 matches", "5 / 5"), (Text(FirstQuest + "description"), Text(FirstQuest + "progressText")));
+        Assert.Equal("100 Gold ", Text(FirstQuest + "rewardVisualizer/rewardTextField"));
+        Assert.Equal("New quests in 23 h", Text("QuestWindow/timerText"));
+        Assert.Contains("\"0 / 8\"", host.Execute("tree QuestWindow/questLayout"));
+
+        host.Execute("click " + FirstQuest + "claimButton");
+        Assert.True(host.RunUntil(() => Text(FirstQuest + "progressText") == "Claimed", 10));
+        Assert.Null(Host.Find(FirstQuest + "claimButton"));
+        Assert.Equal("600", Text("MainMenuWindow/Currency-soft/amountText"));
+        Assert.True(Shows("RewardDisplayWindow"));
+    }
+
+    [Fact]
+    public void J19TheRankRewardsWindowPagesThroughTheLeaguesWithTheSeasonTimer()
+    {
+        SignInAgain();
+        Assert.True(host.RunUntil(() => Text("MainMenuWindow/rankedRewards/rankText") == "5", 10));
+        host.Execute("click MainMenuWindow/infoButton");
+        Assert.True(Shows("RankRewardsPopupWindow/headerText"));
+        Assert.Equal(("Iron League", "Bronze"), (Text("RankRewardsPopupWindow/headerText"), Text("RankRewardsPopupWindow/prevButton/label")));
+        Assert.Null(Host.Find("RankRewardsPopupWindow/nextButton"));
+        Assert.Contains("\"20 Gold \"", host.Execute("tree RankRewardsPopupWindow/layoutGroup"));
+        // the season ends when the server's 28-day seasons (counted from 1970) turn
+        long season = (long)TimeSpan.FromDays(28).TotalMilliseconds, now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+        TimeSpan left = TimeSpan.FromMilliseconds((now / season + 1) * season - now);
+        string[] timer = Text("RankRewardsPopupWindow/timerDisplay/timerText").Split(':');
+        Assert.InRange(new TimeSpan(int.Parse(timer[0], CultureInfo.InvariantCulture), int.Parse(timer[1]), int.Parse(timer[2])), left - TimeSpan.FromSeconds(10), left);
+
+        host.Execute("click RankRewardsPopupWindow/prevButton");
+        Assert.Equal(("Bronze League", "Iron"), (Text("RankRewardsPopupWindow/headerText"), Text("RankRewardsPopupWindow/nextButton/label")));
+        Assert.Contains("\"30 Gold \"", host.Execute("tree RankRewardsPopupWindow/layoutGroup"));
+    }
+
+    [Fact]
+    public void J27TheSeasonDecoratesTheMenuAndTheEventBannerOpensItsShop()
+    {
+        SignInAgain();
+        Assert.True(Shows("MainMenuWindow/christmasDecoration/ChristmasDecoration(Clone)"));
+        Assert.StartsWith("71:59:", Text("MainMenuWindow/EventDataDisplay/timerDisplay/timerText"));
+        host.Execute("click MainMenuWindow/EventDataDisplay/button");
+        Assert.True(host.RunUntil(() => host.Execute("windows").Contains("focused: ShopWindow"), 10));
+    }
+}
