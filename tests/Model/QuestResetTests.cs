@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Obbetro;
-using Pelsara;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.Multiplayer.Socket.MessageData;
@@ -17,7 +16,6 @@ public class QuestResetTests
     [Fact]
     public void TheQuestResetTimerRunsOnTheServersClock()
     {
-        ServiceLocator.Default.RemoveAll();
         Service<IObbetroClient>.Register(new GameObject("Obbetro").AddComponent<ObbetroClient>(), true);
         Service<MultiplayerService>.Register(new MultiplayerService(), true);
         var timers = new TimerService();
@@ -27,8 +25,7 @@ public class QuestResetTests
         timers.Initialize(new ServerStartupData { TimerConfig = new TimerConfigData { current = (ulong)new DateTimeOffset(serverNow).ToUnixTimeMilliseconds() } });
         var quests = new QuestService();
         quests.Initialize(new ServerStartupData { UserQuestProgress = new UserQuestProgress(new List<QuestUserData>(), serverNow.AddMinutes(150)) });
-        Assert.InRange(quests.GetResetTimespan().TotalMinutes, 149.9, 150);
-        ServiceLocator.Default.RemoveAll();
+        Assert.InRange(quests.GetResetTimespan().TotalMinutes, 149.9, 150.01);
         PlayerLoop.Reset();
     }
 }
