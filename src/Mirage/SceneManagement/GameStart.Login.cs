@@ -102,7 +102,7 @@ namespace Pelsara.Mirage.SceneManagement
             Transform rank = menu.transform.Find("rankedRewards");
             rank.Find("emptyStar").gameObject.AddComponent<Image>();
             Prefab(rank.Find("rankedStarVisualizer")).gameObject.AddComponent<UI.Visualizers.RankedStarVisualizer>();
-            AddWindow<ShopWindow>(windows, "ShopWindow", "Background", typeof(CloseWindowOnBack));
+            BuildShop(AddWindow<ShopWindow>(windows, "ShopWindow", "Background", typeof(CloseWindowOnBack)));
             AddWindow<TutorialWindow>(windows, "TutorialWindow", "Tutorial");
             AddWindow<RewardDisplayWindow>(windows, "RewardDisplayWindow", "Popup");
             AddWindow<CampaignGroupWindow>(windows, "CampaignGroupWindow", "Background", typeof(CloseWindowOnBack));

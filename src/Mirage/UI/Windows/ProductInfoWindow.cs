@@ -21,8 +21,8 @@ namespace Pelsara.Mirage.UI.Windows
     public static void Show(IProduct product)
     {
       ProductInfoWindow window = ServiceLocator.Service<IWindowService>.Instance.GetWindow<ProductInfoWindow>();
-      window.OpenWithCard(product);
       window.Open();
+      window.OpenWithCard(product);
     }
 
     /// <summary>
@@ -37,8 +37,8 @@ namespace Pelsara.Mirage.UI.Windows
 
       rewardWrapper.Initialize(0);
 
-      window.OpenWithCard(rewardWrapper);
       window.Open();
+      window.OpenWithCard(rewardWrapper);
     }
 
     public void OpenWithCard(IProduct product)
