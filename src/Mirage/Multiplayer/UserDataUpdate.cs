@@ -109,7 +109,7 @@ namespace Pelsara.Mirage.Multiplayer
 
                     if (amount > 0)
                     {
-                        rewards.Add(new ResourceReward(resourceId, amount, false));
+                        rewards.Add(new ResourceReward(resourceId, amount, resourceChanges[resourceId].HasAdUpgrade));
                     }
                 }
             }

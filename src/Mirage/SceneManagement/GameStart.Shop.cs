@@ -49,6 +49,9 @@ namespace Pelsara.Mirage.SceneManagement
                 .GetComponentInChildren<CurrencyContentDisplay>(true);
             currency.transform.Find("goldDisplay").gameObject.AddComponent<TextMeshProUGUI>();
             currency.transform.Find("gemsDisplay").gameObject.AddComponent<TextMeshProUGUI>();
+            GameObject free = new GameObject("freeRewardButton", typeof(RectTransform));
+            free.transform.SetParent(shop.transform.parent.Find("MainMenuWindow"), false);
+            free.AddComponent<FreeRewardButton>();
             return shop;
         }
 

@@ -1,12 +1,14 @@
 using System;
 using Promises;
 using UnityEngine;
+using UnityEngine.Advertisements;
 
 namespace Pelsara.Mirage.Ads.RewardVideo
 {
     /// <summary>
-    /// Rewarded videos of a build without an ad network: none is ever available, so no ad offer
-    /// shows, and a request to show one fails with the reason.
+    /// Rewarded videos through Unity Ads, on mobile platforms only: a video plays when its
+    /// placement is ready, and the promise resolves when it was watched to the end; a skipped or
+    /// failed video, or one that cannot play, rejects with the reason, kept as LastFeedback.
     /// </summary>
     public class RewardedVideoManager : IRewardedVideoManager
     {
@@ -27,8 +29,24 @@ namespace Pelsara.Mirage.Ads.RewardVideo
 
         public bool IsAvailable(RewardedVideoAdPlacement placement, out AdUnavailabilityReason feedback)
         {
-            feedback = Application.isMobilePlatform ? AdUnavailabilityReason.NotAvailable : AdUnavailabilityReason.NotOnMobilePlatform;
-            return false;
+            if (!Application.isMobilePlatform)
+            {
+                feedback = AdUnavailabilityReason.NotOnMobilePlatform;
+            }
+            else if (Advertisement.isShowing)
+            {
+                feedback = AdUnavailabilityReason.AlreadyDisplayingRewardedVideo;
+            }
+            else if (!Advertisement.IsReady(PlacementId(placement)))
+            {
+                feedback = AdUnavailabilityReason.NotAvailable;
+            }
+            else
+            {
+                feedback = AdUnavailabilityReason.None;
+            }
+
+            return feedback == AdUnavailabilityReason.None;
         }
 
         public IPromise ShowRewardedVideo()
@@ -39,9 +57,49 @@ namespace Pelsara.Mirage.Ads.RewardVideo
         public IPromise ShowRewardedVideo(RewardedVideoAdPlacement placement)
         {
             AdUnavailabilityReason feedback;
-            IsAvailable(placement, out feedback);
+            if (!IsAvailable(placement, out feedback))
+            {
+                return Rejected(feedback);
+            }
+
+            Promise promise = new Promise();
+            Advertisement.Show(PlacementId(placement), new ShowOptions
+            {
+                resultCallback = result =>
+                {
+                    if (result == ShowResult.Finished)
+                    {
+                        LastFeedback = AdUnavailabilityReason.None.ToString();
+                        promise.Resolve();
+                    }
+                    else
+                    {
+                        promise.Reject(Failure(result == ShowResult.Skipped ? AdUnavailabilityReason.RewardedVideoClosedBeforeFinish : AdUnavailabilityReason.RewadedVideoShowFailed));
+                    }
+                }
+            });
+            if (OnRewardedVideoStarted != null)
+            {
+                OnRewardedVideoStarted();
+            }
+
+            return promise;
+        }
+
+        private static string PlacementId(RewardedVideoAdPlacement placement)
+        {
+            return placement == RewardedVideoAdPlacement.None ? "rewardedVideo" : placement.ToString();
+        }
+
+        private IPromise Rejected(AdUnavailabilityReason feedback)
+        {
+            return Promise.Rejected(Failure(feedback));
+        }
+
+        private Exception Failure(AdUnavailabilityReason feedback)
+        {
             LastFeedback = feedback.ToString();
-            return Promise.Rejected(new Exception(LastFeedback));
+            return new Exception(LastFeedback);
         }
     }
 }

@@ -88,6 +88,10 @@ namespace Pelsara.Mirage.UI.Windows
 
 		private void OnClickButton()
 		{
+			IRewardedVideoManager videos = Service<IRewardedVideoManager>.Instance;
+			videos.ShowRewardedVideo()
+				.Then(() => OnRewardedVideoCallback(true, AdUnavailabilityReason.None))
+				.Catch(exception => OnRewardedVideoCallback(false, (AdUnavailabilityReason)Enum.Parse(typeof(AdUnavailabilityReason), videos.LastFeedback)));
 		}
 
 		private void OnRewardReceived(UserDataUpdate obj)
