@@ -200,14 +200,16 @@ namespace Player
             string[] parts = path.Trim('/').Split('/');
             IEnumerable<GameObject> roots = PlayerLoop.RootObjects.Where(g => g.activeInHierarchy);
             IEnumerable<GameObject> all = roots.SelectMany(r => r.GetComponentsInChildren<Transform>(false)).Select(t => t.gameObject);
-            foreach (GameObject start in roots.Where(r => r.name == parts[0]).Concat(all.Where(g => g.name == parts[0])))
-            {
-                Transform t = start.transform;
-                for (int i = 1; i < parts.Length && t != null; i++)
-                    t = t.Cast<Transform>().FirstOrDefault(c => c.name == parts[i] && c.gameObject.activeInHierarchy);
-                if (t != null) return t.gameObject;
-            }
-            return null;
+            return roots.Where(r => r.name == parts[0]).Concat(all.Where(g => g.name == parts[0]))
+                .Select(start => Descend(start.transform, parts, 1)).FirstOrDefault(g => g != null);
+        }
+
+        // Among active children of one name (a list's rows), the first that leads on down the path.
+        private static GameObject Descend(Transform t, string[] parts, int i)
+        {
+            if (i == parts.Length) return t.gameObject;
+            return t.Cast<Transform>().Where(c => c.name == parts[i] && c.gameObject.activeInHierarchy)
+                .Select(c => Descend(c, parts, i + 1)).FirstOrDefault(g => g != null);
         }
     }
 }

@@ -8,7 +8,7 @@ using Xunit;
 /// </summary>
 public class QuestTests : JobTestBase
 {
-    private const string FirstQuest = "QuestWindow/questLayout/questVisualizer(Clone)/";
+    private const string Quests = "QuestWindow/questLayout/questVisualizer(Clone)/";
 
     /// <summary>
     /// A second start of the user: the welcome gift is taken, so the main menu has the focus.
@@ -23,23 +23,31 @@ public class QuestTests : JobTestBase
     }
 
     [Fact]
-    public void J18TheQuestWindowShowsProgressAndResetAndAFinishedQuestIsClaimed()
+    public void J18TheQuestWindowShowsProgressAndResetAndQuestsAreClaimedAndSwapped()
     {
         server.StartingQuestProgress["play-matches"] = 5;
-        SignIn();
+        SignInAgain();
         Assert.True(Shows("MainMenuWindow/questButton/objectToShow"));
         host.Execute("click MainMenuWindow/questButton");
-        Assert.True(Shows(FirstQuest + "claimButton"));
-        Assert.Equal(("Play 5 matches", "5 / 5"), (Text(FirstQuest + "description"), Text(FirstQuest + "progressText")));
-        Assert.Equal("100 Gold ", Text(FirstQuest + "rewardVisualizer/rewardTextField"));
+        Assert.True(Shows(Quests + "claimButton"));
+        Assert.Equal(("Play 5 matches", "5 / 5"), (Text(Quests + "description"), Text(Quests + "progressText")));
+        Assert.Equal("100 Gold ", Text(Quests + "rewardVisualizer/rewardTextField"));
         Assert.Equal("New quests in 23 h", Text("QuestWindow/timerText"));
         Assert.Contains("\"0 / 8\"", host.Execute("tree QuestWindow/questLayout"));
 
-        host.Execute("click " + FirstQuest + "claimButton");
-        Assert.True(host.RunUntil(() => Text(FirstQuest + "progressText") == "Claimed", 10));
-        Assert.Null(Host.Find(FirstQuest + "claimButton"));
+        host.Execute("click " + Quests + "claimButton");
+        Assert.True(host.RunUntil(() => Text(Quests + "progressText") == "Claimed", 10));
+        Assert.Null(Host.Find(Quests + "claimButton"));
         Assert.Equal("600", Text("MainMenuWindow/Currency-soft/amountText"));
         Assert.True(Shows("RewardDisplayWindow"));
+
+        // the next quest, Play 8 spells, is swapped for a video
+        host.Execute("click " + Quests + "cancelButton");
+        Assert.True(Shows(PopupButton));
+        Assert.Equal("Watch a video to swap this quest for another?", Text(Popup + "messageText"));
+        host.Execute("click " + PopupButton);
+        Assert.True(host.RunUntil(() => host.Execute("tree QuestWindow/questLayout").Contains("Win 3 matches"), 10));
+        Assert.DoesNotContain("Play 8 spells", host.Execute("tree QuestWindow/questLayout"));
     }
 
     [Fact]
