@@ -69,6 +69,10 @@ public class QuestTests : JobTestBase
         host.Execute("click RankRewardsPopupWindow/prevButton");
         Assert.Equal(("Bronze League", "Iron"), (Text("RankRewardsPopupWindow/headerText"), Text("RankRewardsPopupWindow/nextButton/label")));
         Assert.Contains("\"30 Gold \"", host.Execute("tree RankRewardsPopupWindow/layoutGroup"));
+        host.Execute("click RankRewardsPopupWindow/chestButton");
+        Assert.True(Shows("ProductInfoWindow/productVisualizer/title"));
+        Assert.Equal("Bronze League chest", Text("ProductInfoWindow/productVisualizer/title"));
+        Assert.StartsWith("100 ", Text("ProductInfoWindow/productVisualizer/currencyContent/goldDisplay"));
     }
 
     [Fact]
