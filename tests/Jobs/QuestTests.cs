@@ -38,8 +38,6 @@ public class QuestTests : JobTestBase
         host.Execute("click " + Quests + "claimButton");
         Assert.True(host.RunUntil(() => Text(Quests + "progressText") == "Claimed", 10));
         Assert.Null(Host.Find(Quests + "claimButton"));
-        Assert.Equal("600", Text("MainMenuWindow/Currency-soft/amountText"));
-        Assert.True(Shows("RewardDisplayWindow"));
 
         // the next quest, Play 8 spells, is swapped for a video
         host.Execute("click " + Quests + "cancelButton");
@@ -48,6 +46,11 @@ public class QuestTests : JobTestBase
         host.Execute("click " + PopupButton);
         Assert.True(host.RunUntil(() => host.Execute("tree QuestWindow/questLayout").Contains("Win 3 matches"), 10));
         Assert.DoesNotContain("Play 8 spells", host.Execute("tree QuestWindow/questLayout"));
+
+        host.Execute("click QuestWindow/backButton/TextButton(Clone)/button");
+        Assert.True(Shows("MainMenuWindow/questButton"));
+        Assert.Null(Host.Find("MainMenuWindow/questButton/objectToShow"));
+        Assert.Equal("600", Text("MainMenuWindow/Currency-soft/amountText"));
     }
 
     [Fact]

@@ -17,7 +17,7 @@ namespace Pelsara.Mirage.SceneManagement
         /// </summary>
         static partial void AddQuestAndRankingWindows(GameObject windows)
         {
-            QuestWindow quests = AddWindow<QuestWindow>(windows, "QuestWindow", "Popup");
+            QuestWindow quests = AddWindow<QuestWindow>(windows, "QuestWindow", "Background");
             QuestVisualizer quest = Prefab(quests.transform.Find("questVisualizer")).gameObject.AddComponent<QuestVisualizer>();
             JsonUtility.FromJsonOverwrite("{\"adPlacement\": 2}", quest);
 
