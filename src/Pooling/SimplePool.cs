@@ -131,7 +131,7 @@ namespace Pelsara.Pooling
         /// <summary>
         /// Keeps the prefab's own position and rotation.
         /// </summary>
-        public static GameObject Spawn(GameObject prefab)
+        public static GameObject Spawn(this GameObject prefab)
         {
             return GetPool(prefab).Spawn(prefab.transform.position, prefab.transform.rotation);
         }
@@ -169,7 +169,7 @@ namespace Pelsara.Pooling
         /// <summary>
         /// An object that no pool made is destroyed.
         /// </summary>
-        public static void Despawn(GameObject obj)
+        public static void Despawn(this GameObject obj)
         {
             PoolMember member = obj.GetComponent<PoolMember>();
             if (member == null)
