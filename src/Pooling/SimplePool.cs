@@ -7,9 +7,10 @@ using Object = UnityEngine.Object;
 namespace Pelsara.Pooling
 {
     /// <summary>
-    /// Keeps one pool a prefab: despawned objects are deactivated and handed out again by the next
-    /// spawn of that prefab. Typed spawns find the prefab through the pool controller registered
-    /// for the key's type.
+    /// Keeps one pool a prefab: despawned objects are deactivated, taken out of their parent (a
+    /// layout counts only the objects in use) and handed out again by the next spawn of that
+    /// prefab. Typed spawns find the prefab through the pool controller registered for the key's
+    /// type.
     /// </summary>
     public static class SimplePool
     {
@@ -72,6 +73,7 @@ namespace Pelsara.Pooling
                 }
 
                 obj.SetActive(false);
+                obj.transform.SetParent(null, false);
                 inactive.Push(obj);
             }
 

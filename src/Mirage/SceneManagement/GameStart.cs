@@ -225,7 +225,7 @@ namespace Pelsara.Mirage.SceneManagement
         /// <summary>
         /// A sub-prefab refers to a prefab, which a scene does not hold: each gets the template of
         /// its type (one a type, made whole, under an inactive holder) in place of the serializer's
-        /// placeholder child.
+        /// placeholder child; one the scene has given a prefab keeps it.
         /// </summary>
         private static void MakePrefabs(GameObject root)
         {
@@ -235,6 +235,12 @@ namespace Pelsara.Mirage.SceneManagement
             while (pending.Count > 0)
             {
                 SubPrefab subPrefab = pending.Dequeue();
+                GameObject placeholder = subPrefab.PrefabObject as GameObject ?? (subPrefab.PrefabObject as Component)?.gameObject;
+                if (placeholder != null && placeholder.transform.parent != subPrefab.transform)
+                {
+                    continue;
+                }
+
                 Type type = subPrefab.GetType();
                 while (!type.IsGenericType || type.GetGenericTypeDefinition() != typeof(SubPrefab<>))
                 {
@@ -253,8 +259,7 @@ namespace Pelsara.Mirage.SceneManagement
                     }
                 }
 
-                GameObject placeholder = subPrefab.PrefabObject as GameObject ?? (subPrefab.PrefabObject as Component)?.gameObject;
-                if (placeholder != null && placeholder.transform.parent == subPrefab.transform)
+                if (placeholder != null)
                 {
                     Object.DestroyImmediate(placeholder);
                 }
