@@ -118,9 +118,9 @@ namespace Pelsara.Mirage.UI.Windows
 			DeckEditWindow window = windowManager.GetWindow<DeckEditWindow>();
 
 			var focussedWindow = windowManager.FocussedWindow;
-			// Coming from the main menu, the currently edited deck is saved or discarded before
-			// the new one is loaded.
-			if (focussedWindow.ID == WindowID.MainMenuWindow)
+			// Coming from the main menu, the currently edited deck (if any) is saved or discarded
+			// before the new one is loaded.
+			if (focussedWindow.ID == WindowID.MainMenuWindow && window.selectedDeck != null)
 			{
 				window.SaveAndSwitchWindow(focussedWindow.ID);
 			}
