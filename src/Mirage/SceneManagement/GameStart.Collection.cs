@@ -2,6 +2,7 @@ using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Configs.Decks;
 using Pelsara.Mirage.Graphics;
 using Pelsara.Mirage.UI;
+using Pelsara.Mirage.UI.Cursor;
 using Pelsara.Mirage.UI.Visualizers;
 using Pelsara.Mirage.UI.Widgets.Buttons;
 using Pelsara.Mirage.UI.Windows;
@@ -23,8 +24,9 @@ namespace Pelsara.Mirage.SceneManagement
         /// <summary>
         /// The collection and deck windows of the game scene, laid out on the 1920x1080 screen as
         /// the deck editor's drop test reads it: the collection above, the deck below 40% of the
-        /// height. The collection window holds its collection panel, the deck creation window a
-        /// kingdom button for each kingdom a deck can take. A list's row is an inactive child.
+        /// height. The collection window holds its collection panel (six cards a page), its page
+        /// buttons and the convert button, the deck creation window a kingdom button for each
+        /// kingdom a deck can take. A list's row is an inactive child.
         /// </summary>
         static partial void AddCollectionWindows(GameObject windows)
         {
@@ -33,9 +35,25 @@ namespace Pelsara.Mirage.SceneManagement
                 Service<ResolutionService>.Register(Persistent(new GameObject("ResolutionService")).AddComponent<ResolutionService>(), true);
             }
 
-            CollectionPanel collection = Place(new GameObject("CollectionPanel", typeof(RectTransform)), windows.transform.Find("CollectionWindow"), 960, 600).AddComponent<CollectionPanel>();
+            if (Service<CursorService>.Instance == null)
+            {
+                Service<CursorService>.Register(new CursorService(), true);
+            }
+
+            Transform collectionWindow = windows.transform.Find("CollectionWindow");
+            CollectionPanel collection = Place(new GameObject("CollectionPanel", typeof(RectTransform)), collectionWindow, 960, 600).AddComponent<CollectionPanel>();
             Row<CollectionCardVisualizer>(collection, "prefabObject");
             JsonUtility.FromJsonOverwrite(CollectionOptions, collection);
+            JsonUtility.FromJsonOverwrite("{\"maxCardsPerPage\": 6, \"numberOfColumns\": 3}", collection);
+            foreach (string direction in new[] { "Next", "Previous" })
+            {
+                ChangePageOnClick pageButton = new GameObject(direction + "Page", typeof(RectTransform)).AddComponent<ChangePageOnClick>();
+                pageButton.transform.SetParent(collectionWindow, false);
+                JsonUtility.FromJsonOverwrite("{\"direction\": " + (direction == "Next" ? 0 : 1) + "}", pageButton);
+                Link(pageButton, "collectionPanel", collection);
+            }
+
+            new GameObject("ConvertCardsButton", typeof(RectTransform), typeof(ConvertCardsButton)).transform.SetParent(collectionWindow, false);
 
             CardInfoWindow cardInfo = AddWindow<CardInfoWindow>(windows, "CardInfoWindow", "Popup", typeof(CloseWindowOnBack));
             CardInfoCollectionCarousel carousel = cardInfo.GetComponentInChildren<CardInfoCollectionCarousel>(true);
