@@ -8,6 +8,7 @@ using Pelsara.Mirage.UI.Widgets.Buttons;
 using Pelsara.Mirage.UI.Windows;
 using Pelsara.Mirage.UI.Windows.Collection;
 using UnityEngine;
+using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 namespace Pelsara.Mirage.SceneManagement
@@ -61,6 +62,14 @@ namespace Pelsara.Mirage.SceneManagement
             UpgradeCardActionGUI upgrade = cardInfo.GetComponentInChildren<UpgradeCardActionGUI>(true);
             Link(upgrade, "cardInfoWindow", cardInfo);
             Link(upgrade, "carousel", carousel);
+            foreach (SingleCostDisplayGUI cost in upgrade.GetComponentsInChildren<SingleCostDisplayGUI>(true))
+            {
+                Texts(cost, "amountText");
+                Image icon = new GameObject("icon", typeof(RectTransform), typeof(Image)).GetComponent<Image>();
+                Link(cost, "icon", icon);
+                icon.transform.SetParent(cost.transform, false);
+            }
+            JsonUtility.FromJsonOverwrite("{\"currenctyType\": 1}", upgrade.transform.Find("popupCardActionCostGUI/wildcardCostDisplayGUI").GetComponent<SingleCostDisplayGUI>());
 
             ConvertCardsPopupWindow convert = AddWindow<ConvertCardsPopupWindow>(windows, "ConvertCardsPopup", "Popup");
             string rarities = "";
