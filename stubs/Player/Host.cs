@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
@@ -153,7 +154,7 @@ namespace Player
                 if (commands.TryGetValue(name, out MethodInfo m)) m.Invoke(null, new object[] { this, args });
                 else writer.WriteLine("Unknown command: " + name + " (known: " + string.Join(", ", commands.Keys.OrderBy(k => k)) + ")");
             }
-            catch (TargetInvocationException e) { writer.WriteLine("Error: " + (e.InnerException ?? e).Message); }
+            catch (TargetInvocationException e) { writer.WriteLine("Error: " + (e.InnerException ?? e)); }
             finally { Out = previous; }
             string text = writer.ToString();
             Out.Write(text);
@@ -195,6 +196,7 @@ namespace Player
         }
 
         // A path is GameObject names joined by '/', from a root or from any active object's name (a window).
+        // "name[n]" after the first part is the n-th (from 0) active child of that name, as in a list's rows.
         public static GameObject Find(string path)
         {
             string[] parts = path.Trim('/').Split('/');
@@ -204,7 +206,17 @@ namespace Player
             {
                 Transform t = start.transform;
                 for (int i = 1; i < parts.Length && t != null; i++)
-                    t = t.Cast<Transform>().FirstOrDefault(c => c.name == parts[i] && c.gameObject.activeInHierarchy);
+                {
+                    string name = parts[i];
+                    int index = 0;
+                    Match m = Regex.Match(name, @"^(.*)\[(\d+)\]$");
+                    if (m.Success)
+                    {
+                        name = m.Groups[1].Value;
+                        index = int.Parse(m.Groups[2].Value);
+                    }
+                    t = t.Cast<Transform>().Where(c => c.name == name && c.gameObject.activeInHierarchy).Skip(index).FirstOrDefault();
+                }
                 if (t != null) return t.gameObject;
             }
             return null;

@@ -15,6 +15,15 @@ namespace Stubs.Server
         private const int MAX_LEVEL = 5;
         private int nextDeckId = 100;
 
+        /// <summary>
+        /// The accounts made so far, in the order of their first sign-in (a test sets up their
+        /// state).
+        /// </summary>
+        public IEnumerable<Account> Accounts
+        {
+            get { return logins.Values.Select(l => l.Account); }
+        }
+
         [Handles(41)]
         private void DeckCreate(Connection connection, JsonNode request)
         {

@@ -77,6 +77,7 @@ namespace Pelsara.Mirage.SceneManagement
             {
                 ExcessCardsVisualizer excess = new GameObject(rarity, typeof(RectTransform)).AddComponent<ExcessCardsVisualizer>();
                 excess.transform.SetParent(convert.transform, false);
+                Texts(excess, "cardAmountLabel", "stoneAmountLabel");
                 rarities += (rarities.Length > 0 ? ", " : "") + "{\"instanceID\": " + excess.GetInstanceID() + "}";
             }
             JsonUtility.FromJsonOverwrite("{\"visualizers\": [" + rarities + "]}", convert);
