@@ -154,7 +154,7 @@ namespace Player
                 if (commands.TryGetValue(name, out MethodInfo m)) m.Invoke(null, new object[] { this, args });
                 else writer.WriteLine("Unknown command: " + name + " (known: " + string.Join(", ", commands.Keys.OrderBy(k => k)) + ")");
             }
-            catch (TargetInvocationException e) { writer.WriteLine("Error: " + (e.InnerException ?? e)); }
+            catch (TargetInvocationException e) { writer.WriteLine("Error: " + (e.InnerException ?? e).Message); }
             finally { Out = previous; }
             string text = writer.ToString();
             Out.Write(text);
