@@ -111,6 +111,12 @@ public class CollectionTests : JobTestBase
         OpenDeckEditor();
         host.Execute("drag " + Deck + "/dragSelector DeckEditWindow/cardsPanel");
         Assert.Equal("11 / 12", Amount());
+        // an incomplete deck is not saved: leaving asks to discard it, closing the question keeps it
+        host.Execute("click DeckEditWindow/cancelButton/TextButton(Clone)/button");
+        Assert.Contains("discard", Text(Popup + "messageText"));
+        host.Execute("click " + Popup + "popupWindow/PopupWindow(Clone)/closeButton");
+        Assert.True(Shows(Deck + "/cardAmountText"));
+        Assert.Equal("11 / 12", Amount());
         host.Execute("wait 1");
         host.Execute("drag " + EditCards + "[7]" + CardVisuals + " " + Deck);
         Assert.Equal("12 / 12", Amount());

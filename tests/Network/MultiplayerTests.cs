@@ -49,10 +49,10 @@ public class MultiplayerTests : SocketTestBase
     public void StartupDataIsParsedAndInitialisesTheServices()
     {
         ServerStartupData data = StartUp();
-        Assert.Equal(13, data.CardTemplates.Count);
-        Assert.Equal(12, data.UserCollection.Count);
+        Assert.Equal(16, data.CardTemplates.Count);
+        Assert.Equal(15, data.UserCollection.Count);
         Assert.Equal(12, data.UserDecks.Single().CardIds.Count);
-        Assert.Equal(("12", "4"), (data.GeneralConfig["deck-size"], data.GeneralConfig["card-exp-required-common-level-3"]));
+        Assert.Equal(("12", "8"), (data.GeneralConfig["deck-size"], data.GeneralConfig["card-exp-required-common-level-3"]));
         Assert.Null(data.MaintenanceWindow);
         Assert.Equal(multiplayer.ServerVersion, data.ServerVersion);
 
