@@ -57,9 +57,15 @@ public class CollectionTests : JobTestBase
         return Shown(card + CardVisuals + "/Name/cardName");
     }
 
-    private void Fuse()
+    /// <summary>
+    /// Asks to fuse the card and confirms the price: the missing copies in fusion stones (the
+    /// rarity's ratio each) and the coins of the card's level.
+    /// </summary>
+    private void Fuse(string stones, string coins)
     {
+        host.Execute("wait 1");
         host.Execute("click " + Upgrade + "actionButton");
+        Assert.Equal((stones, coins), (Text(Upgrade + "popupCardActionCostGUI/wildcardCostDisplayGUI/amountText"), Text(Upgrade + "popupCardActionCostGUI/goldCostDisplayGUI/amountText")));
         host.Execute("click " + Upgrade + "popupCardActionCostGUI/actionButton");
     }
 
@@ -82,10 +88,10 @@ public class CollectionTests : JobTestBase
         host.Execute("click " + Cards + "[2]" + CardVisuals);
         Assert.True(Shows(Upgrade + "fuseBarText"));
         Assert.Equal("0/2", Text(Upgrade + "fuseBarText"));
-        Fuse();
+        Fuse("4", "10");
         Assert.True(host.RunUntil(() => Shown(Upgrade + "fuseBarText") == "0/4", 10));
-        host.Execute("wait 2");
-        Fuse();
+        host.Execute("wait 1");
+        Fuse("8", "50");
         Assert.True(Shows(Popup + "messageText"));
         Assert.Equal("popup_insufficient_copies_message", Text(Popup + "messageText"));
         var account = server.Accounts.Single();

@@ -1,12 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using Pelsara.Mirage.Client.Cards;
 using Pelsara.Mirage.Configs.Cards;
 using Pelsara.Mirage.Configs.Decks;
-using Pelsara.Mirage.Configs.General;
 using Pelsara.Mirage.Configs.Units;
 using Pelsara.Mirage.Gameplay;
-using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.UI.Windows.Collection;
 using Xunit;
 
@@ -56,23 +53,5 @@ public class CollectionRuleTests
         deck.AddCard("Drone");
         Assert.Equal(new[] { "Archer" }, Ids(all.ToList().Filter(new ExcludeDeckFilter(deck), new OnlyShowKingdomFilter(Kingdom.None))));
     }
-
-    [Fact]
-    public void AFuseCostsTheMissingCopiesAndTheCoinsOfTheCardsLevel()
-    {
-        // the server's configuration (the first startup data sets it for the run)
-        GeneralConfig.Initialize(new ServerStartupData { GeneralConfig = new Dictionary<string, string>
-        {
-            ["card-exp-required-common-level-1"] = "2", ["card-currency-required-common-level-1"] = "10",
-            ["card-exp-required-common-level-2"] = "4", ["card-fusion-ratio-common"] = "2", ["card-conversion"] = "1,2,5,10"
-        } });
-        CollectionCard card = Drone.GetCollectionCard(1);
-        card.CurrentExperience = 1;
-        Assert.Equal(2, card.TargetExperience);
-        Assert.Equal(0.5f, card.ExperienceProgress);
-        Assert.Equal((2, 10), (GeneralConfig.GetFuseRatio(card.Rarity), GeneralConfig.GetLevelupCost(card.Rarity, card.Level)));
-        card.Level = 2;
-        Assert.Equal(4, card.TargetExperience);
-        Assert.Equal(new[] { 1, 2, 5, 10 }, new[] { Rarity.Common, Rarity.Rare, Rarity.Epic, Rarity.Legendary }.Select(GeneralConfig.GetRarityConversionRate));
-    }
 }
+
