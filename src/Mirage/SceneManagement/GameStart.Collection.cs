@@ -16,7 +16,8 @@ namespace Pelsara.Mirage.SceneManagement
     public static partial class GameStart
     {
         /// <summary>
-        /// The collection filters' kingdoms and sort orders (CardElement Cost, Name, Type, Speed, Power, Level).
+        /// The collection filters' kingdoms (neutral cards have none) and sort orders (CardElement
+        /// Cost, Name, Type, Speed, Power, Level).
         /// </summary>
         private const string CollectionOptions = "{\"filterOptions\": [{\"key\": \"kingdom_neutral\", \"filter\": -1}, {\"key\": \"kingdom_swarm\", \"filter\": 1}, "
             + "{\"key\": \"kingdom_preservation\", \"filter\": 2}, {\"key\": \"kingdom_besiege\", \"filter\": 3}, {\"key\": \"kingdom_counter\", \"filter\": 4}], "
