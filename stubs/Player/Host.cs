@@ -196,30 +196,26 @@ namespace Player
         }
 
         // A path is GameObject names joined by '/', from a root or from any active object's name (a window).
-        // "name[n]" after the first part is the n-th (from 0) active child of that name, as in a list's rows.
         public static GameObject Find(string path)
         {
             string[] parts = path.Trim('/').Split('/');
             IEnumerable<GameObject> roots = PlayerLoop.RootObjects.Where(g => g.activeInHierarchy);
             IEnumerable<GameObject> all = roots.SelectMany(r => r.GetComponentsInChildren<Transform>(false)).Select(t => t.gameObject);
-            foreach (GameObject start in roots.Where(r => r.name == parts[0]).Concat(all.Where(g => g.name == parts[0])))
-            {
-                Transform t = start.transform;
-                for (int i = 1; i < parts.Length && t != null; i++)
-                {
-                    string name = parts[i];
-                    int index = 0;
-                    Match m = Regex.Match(name, @"^(.*)\[(\d+)\]$");
-                    if (m.Success)
-                    {
-                        name = m.Groups[1].Value;
-                        index = int.Parse(m.Groups[2].Value);
-                    }
-                    t = t.Cast<Transform>().Where(c => c.name == name && c.gameObject.activeInHierarchy).Skip(index).FirstOrDefault();
-                }
-                if (t != null) return t.gameObject;
-            }
-            return null;
+            return roots.Where(r => r.name == parts[0]).Concat(all.Where(g => g.name == parts[0]))
+                .Select(start => Descend(start.transform, parts, 1)).FirstOrDefault(g => g != null);
+        }
+
+        // Among active children of one name (a list's rows), the first that leads on down the path;
+        // "name[n]" takes the n-th (from 0) of them only.
+        private static GameObject Descend(Transform t, string[] parts, int i)
+        {
+            if (i == parts.Length) return t.gameObject;
+            string name = parts[i];
+            Match m = Regex.Match(name, @"^(.*)\[(\d+)\]$");
+            if (m.Success) name = m.Groups[1].Value;
+            var rows = t.Cast<Transform>().Where(c => c.name == name && c.gameObject.activeInHierarchy);
+            if (m.Success) rows = rows.Skip(int.Parse(m.Groups[2].Value)).Take(1);
+            return rows.Select(c => Descend(c, parts, i + 1)).FirstOrDefault(g => g != null);
         }
     }
 }
