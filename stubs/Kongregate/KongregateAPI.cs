@@ -1,4 +1,4 @@
-// Stands in for the Kongregate SDK: signs in the player's --user (none: guest), reports ready, and logs the panels it is asked to open (each closes after the frame's updates).
+// Stands in for the Kongregate SDK: signs in the player's --user (none: guest), reports ready, logs the panels it is asked to open (each closes after the frame's updates) and records analytics events with the common properties.
 using System;
 using System.Collections.Generic;
 using Kongregate;
@@ -9,10 +9,20 @@ public class KongregateAPI
     private static KongregateAPI instance;
     private readonly KongregateServices services = new KongregateServices();
     private readonly KongregateMobile mobile = new KongregateMobile();
+    private readonly KongregateAnalytics analytics = new KongregateAnalytics();
+
+    /// <summary>
+    /// The analytics events sent, each with the common properties and its own fields.
+    /// </summary>
+    public static readonly List<KeyValuePair<string, IDictionary<string, object>>> AnalyticsEvents = new List<KeyValuePair<string, IDictionary<string, object>>>();
 
     static KongregateAPI()
     {
-        PlayerLoop.OnReset += () => instance = null;
+        PlayerLoop.OnReset += () =>
+        {
+            instance = null;
+            AnalyticsEvents.Clear();
+        };
         PlayerLoop.AfterUpdate += () => KongregateManager.Update(instance != null);
     }
 
@@ -23,6 +33,7 @@ public class KongregateAPI
 
     public IServices Services { get { return services; } }
     public IMobile Mobile { get { return mobile; } }
+    public IAnalytics Analytics { get { return analytics; } }
 
     /// <summary>
     /// What the player does in the Kongregate panel: signs in as user, or out with null; the SDK
@@ -32,6 +43,14 @@ public class KongregateAPI
     {
         GetAPI().services.User = user;
         KongregateManager.RaiseGameAuthChanged();
+    }
+
+    /// <summary>
+    /// A message of the Kongregate panel (e.g. a cross-promotion award), as the SDK delivers it.
+    /// </summary>
+    public static void PanelMessage(string eventName, string payload)
+    {
+        KongregateManager.RaisePanelMessage(eventName, payload);
     }
 
     private class KongregateServices : IServices
@@ -69,6 +88,27 @@ public class KongregateAPI
 
         public string GetOpenURL() { return ""; }
     }
+
+    private class KongregateAnalytics : IAnalytics
+    {
+        private Func<Dictionary<string, object>> commonProps;
+
+        public void SetCommonPropsCallback(Func<Dictionary<string, object>> callback) { commonProps = callback; }
+
+        public void AddEvent(string name, Dictionary<string, object> fields)
+        {
+            Dictionary<string, object> properties = commonProps != null ? new Dictionary<string, object>(commonProps()) : new Dictionary<string, object>();
+            foreach (KeyValuePair<string, object> field in fields) properties[field.Key] = field.Value;
+            lock (AnalyticsEvents) AnalyticsEvents.Add(new KeyValuePair<string, IDictionary<string, object>>(name, properties));
+            Debug.Log("[Kongregate] analytics: " + name);
+        }
+
+        public void StartPurchase(string productId, int quantity, Dictionary<string, object> fields)
+        {
+            fields = new Dictionary<string, object>(fields) { ["product_id"] = productId, ["quantity"] = quantity };
+            AddEvent("purchase_start", fields);
+        }
+    }
 }
 
 namespace Kongregate
@@ -89,6 +129,13 @@ namespace Kongregate
         string GetOpenURL();
     }
 
+    public interface IAnalytics
+    {
+        void SetCommonPropsCallback(Func<Dictionary<string, object>> callback);
+        void AddEvent(string name, Dictionary<string, object> fields);
+        void StartPurchase(string productId, int quantity, Dictionary<string, object> fields);
+    }
+
     /// <summary>
     /// The SDK's events. Each listener of eventReady is told once, on the frame the API exists.
     /// </summary>
@@ -105,6 +152,7 @@ namespace Kongregate
                 closePanel = false;
                 eventGameAuthChanged = null;
                 eventClosePanel = null;
+                eventPanelMessage = null;
             };
         }
 
@@ -116,6 +164,12 @@ namespace Kongregate
 
         public static event Action eventGameAuthChanged;
         public static event Action eventClosePanel;
+        public static event Action<string, string> eventPanelMessage;
+
+        internal static void RaisePanelMessage(string eventName, string payload)
+        {
+            eventPanelMessage?.Invoke(eventName, payload);
+        }
 
         internal static void RaiseGameAuthChanged()
         {

@@ -24,7 +24,7 @@ namespace Pelsara.Mirage.Analytics
   /// Shared event building for the analytics backends; subclasses supply only how an event is
   /// delivered through AddEvent.
   /// </summary>
-  public abstract class AnalyticsServiceBase : IAnalyticsService
+  public abstract class AnalyticsServiceBase : IAnalyticsService, Pelsara.Framework.Core.ServiceLocator.IOnRegister
   {
     protected abstract void AddEvent(string eventType, Dictionary<string, object> fields);
 
@@ -79,6 +79,11 @@ namespace Pelsara.Mirage.Analytics
 
     protected virtual void Initialize()
     {
+    }
+
+    void Pelsara.Framework.Core.ServiceLocator.IOnRegister.OnRegister()
+    {
+      Initialize();
     }
 
     /*

@@ -12,6 +12,7 @@ using Pelsara.Mirage.Client.Cards;
 using Pelsara.Mirage.Client.Data;
 using Pelsara.Mirage.Data;
 using Kongregate;
+using Product = UnityEngine.Purchasing.Product;
 
 namespace Pelsara.Mirage.Analytics
 {

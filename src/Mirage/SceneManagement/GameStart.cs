@@ -57,6 +57,7 @@ namespace Pelsara.Mirage.SceneManagement
             AccountVisualizer account = Prefab(AddWindow<AccountSelectionWindow>(windows, "AccountSelectionWindow", "Popup").GetComponentInChildren<AccountVisualizer>(true));
             Texts(account, "uidLabel", "levelLabel", "rankLabel", "cardsLabel", "goldLabel", "gemsLabel", "fusionStonesLabel");
             BuildLogin(windows);
+            RegisterOptionsServices();
             OpenWindowManager(windows);
         }
 
@@ -136,7 +137,7 @@ namespace Pelsara.Mirage.SceneManagement
             AddWindow<Window>(windows, "CampaignStageWindow", "Background", typeof(CloseWindowOnBack));
             AddWindow<Window>(windows, "CreditsWindow", "Popup", typeof(CloseWindowOnBack));
             AddWindow<Window>(windows, "AdBlockerPopupWindow", "Popup", typeof(CloseWindowOnBack));
-            AddWindow<Window>(windows, "GameplayOptionsWindow", "Popup", typeof(CloseWindowOnBack));
+            AddOptionsWindows(windows);
             AddQuestAndRankingWindows(windows);
             AddCollectionWindows(windows);
             BuildMainMenu(windows);
@@ -145,6 +146,13 @@ namespace Pelsara.Mirage.SceneManagement
         }
 
         static partial void AddQuestAndRankingWindows(GameObject windows);
+
+        /// <summary>
+        /// The options, feedback and achievements part (GameStart.Options.cs), and its services.
+        /// </summary>
+        static partial void AddOptionsWindows(GameObject windows);
+
+        static partial void RegisterOptionsServices();
 
         static partial void AddCollectionWindows(GameObject windows);
 

@@ -1,7 +1,5 @@
-using Kongregate.Mobile;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Localization;
-using Pelsara.Framework.SceneManagement.Service;
 using Pelsara.Framework.TweakPanel;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.Client.Data;
