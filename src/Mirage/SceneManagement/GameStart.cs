@@ -46,7 +46,7 @@ namespace Pelsara.Mirage.SceneManagement
             Persistent(new GameObject("AudioManager", typeof(AudioManager)));
             if (Debug.isDebugBuild)
             {
-                new GameObject("CommandTester", typeof(CommandTester));
+                Persistent(new GameObject("CommandTester", typeof(CommandTester)));
                 Persistent(new GameObject("TweakPanel", typeof(TweakPanelService)));
             }
 
