@@ -1,3 +1,4 @@
+using Player;
 using UnityEngine;
 using Xunit;
 
@@ -47,5 +48,8 @@ public class OptionsTests : JobTestBase
         host.Execute("click OptionsWindow/supportButton");
         Assert.Contains("https://support.example/hc/en-us", Application.OpenedUrls);
         Assert.Contains("musicVolumeSlider  [Slider", host.Execute("tree OptionsWindow"));
+        host.Execute("click OptionsWindow/backButton/TextButton(Clone)/button");
+        Assert.True(host.RunUntil(() => Host.Find("OptionsWindow") == null, 5));
+        Assert.Contains("MainMenuWindow", host.Execute("windows"));
     }
 }

@@ -33,4 +33,13 @@ public class AnalyticsTests : JobTestBase
         Assert.Equal("nav_actions", custom.Key);
         Assert.Equal(new[] { "nav_element_name", "origin", "result", "sub_nav_element_name" }, custom.Value.Keys.OrderBy(k => k));
     }
+
+    [Fact]
+    public void APromotionAwardFromTheKongregatePanelOpensItsInstallLink()
+    {
+        SignIn();
+        KongregateAPI.PanelMessage("KONG_API_EVENT_OTHER", "{}");
+        KongregateAPI.PanelMessage("KONG_API_EVENT_PROMO_AWARD", "{\"promoId\": \"p1\", \"installUrl\": \"https://promo.example/install\"}");
+        Assert.Equal("https://promo.example/install", Application.OpenedUrls.Single());
+    }
 }

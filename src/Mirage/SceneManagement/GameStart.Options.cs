@@ -32,7 +32,8 @@ namespace Pelsara.Mirage.SceneManagement
 
         /// <summary>
         /// The game scene's options windows (each ID has the portrait OptionsWindow and the
-        /// landscape OptionsAdvancedWindow; the window manager keeps the one of its orientation),
+        /// landscape OptionsAdvancedWindow; the window manager keeps the one of its orientation;
+        /// the landscape menu options fill the screen and go back to the main menu),
         /// the feedback window, the cross promotion, the achievements and, in a debug build, the
         /// cheats of the tweak panel.
         /// </summary>
@@ -40,11 +41,12 @@ namespace Pelsara.Mirage.SceneManagement
         {
             foreach (string id in new[] { "OptionsWindow", "GameplayOptionsWindow" })
             {
-                string data = "{\"isGameplayOptions\": " + (id != "OptionsWindow" ? "true" : "false") + ", \"buildserverConfig\": \"BuildServerConfig\", \"orientationID\": \"Enums/OrientationIDs/";
+                bool inMatch = id != "OptionsWindow";
+                string data = "{\"isGameplayOptions\": " + (inMatch ? "true" : "false") + ", \"goToMainMenu\": " + (inMatch ? "false" : "true") + ", \"buildserverConfig\": \"BuildServerConfig\", \"orientationID\": \"Enums/OrientationIDs/";
                 OptionsWindow portrait = AddWindow<OptionsWindow>(windows, id, "Popup");
                 JsonUtility.FromJsonOverwrite(data + "Portrait\"}", portrait);
-                OptionsAdvancedWindow landscape = AddWindow<OptionsAdvancedWindow>(windows, id, "Popup");
-                JsonUtility.FromJsonOverwrite(data + "Landscape\", \"goToMainMenu\": false}", landscape);
+                OptionsAdvancedWindow landscape = AddWindow<OptionsAdvancedWindow>(windows, id, inMatch ? "Popup" : "Background");
+                JsonUtility.FromJsonOverwrite(data + "Landscape\"}", landscape);
                 AddOptionsWidgets(portrait, id, typeof(LocalizationDropdown), typeof(QualityDropdown));
                 AddOptionsWidgets(landscape, id, typeof(LocalizationDropdown), typeof(QualityDropdown), typeof(ResolutionDropdown), typeof(FrameRateDropdown));
             }
