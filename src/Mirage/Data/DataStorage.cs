@@ -21,6 +21,7 @@ namespace Pelsara.Mirage.Data
 		protected static void Initialize(string dataStorageKey)
 		{
 			key = dataStorageKey;
+			storage = null;
 			JsonWrapper.FromJson(PlayerPrefs.GetString(key), ref storage);
 			if (storage == null)
 			{
