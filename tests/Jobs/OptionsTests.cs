@@ -44,6 +44,8 @@ public class OptionsTests : JobTestBase
         Assert.True(Shows("MainMenuWindow"));
         host.Execute("click MainMenuWindow/settingsButton");
         Assert.True(Shows("OptionsWindow/ResolutionDropdown/dropdown"));
+        Assert.Equal("1920 x 1080", Text("OptionsWindow/ResolutionDropdown/currentLabel"));
+        Assert.Equal("30 FPS", Text("OptionsWindow/FrameRateDropdown/currentLabel"));
         Assert.Contains("OptionsAdvancedWindow", host.Execute("windows"));
         host.Execute("click OptionsWindow/supportButton");
         Assert.Contains("https://support.example/hc/en-us", Application.OpenedUrls);
