@@ -9,7 +9,7 @@ using Xunit;
 /// The analytics sink follows the platform; the Kongregate sink gives each event the common
 /// properties, read from the stored analytics data when the event is sent.
 /// </summary>
-public class AnalyticsTests : JobTestBase
+public class AnalyticsServiceTests : JobTestBase
 {
     [Fact]
     public void KongregateEventsCarryTheCommonPropertiesAndUnityEventsOnlyTheirOwn()
