@@ -17,6 +17,7 @@ namespace Pelsara.Mirage.SceneManagement
         private static ShopWindow BuildShop(ShopWindow shop)
         {
             ShopCategoryTabsPanel tabs = shop.GetComponentInChildren<ShopCategoryTabsPanel>(true);
+            JsonUtility.FromJsonOverwrite("{\"useTicks\": false}", tabs.PageView);
             Prefab(tabs.GetComponentInChildren<ShopCategoryPageTab>(true));
 
             ShopCategoryMain main = ShopPage<ShopCategoryMain>("ShopCategoryMain");
