@@ -24,10 +24,7 @@ public class CheatTests : JobTestBase
         Assert.Equal(4, Service<UserDataService>.Instance.UserData.Rank);
         Assert.True(host.RunUntil(() => log.Count(l => l.Contains("\"type\":1080,\"code\":0")) == 4, 10));
 
-        Boot("alice", true);
-        Assert.True(Shows("UpdateMessageWindow/continueButton"));
-        host.Execute("click UpdateMessageWindow/continueButton");
-        Assert.True(Shows("MainMenuWindow"));
+        StartAgain("alice", true);
         Assert.Equal(4, Service<UserDataService>.Instance.UserData.Rank);
         Assert.Equal(50, Service<UserDataService>.Instance.UserData.TrophyCount);
     }

@@ -42,10 +42,7 @@ public class FeedbackTests : JobTestBase
     {
         SignIn();
         PlayerPrefs.SetString("FEEDBACK_DATA_JSON", new FeedbackData { askForFeedback = true }.ToJson());
-        Boot("alice");
-        Assert.True(Shows("UpdateMessageWindow/continueButton"));
-        host.Execute("click UpdateMessageWindow/continueButton");
-        Assert.True(Shows("MainMenuWindow"));
+        StartAgain();
         // a match in place of the menu, its win, then the game flow's way back to the menu
         Service<IWindowService>.Instance.Close(WindowID.MainMenuWindow);
         Service<GameStateMachine>.Instance.GetTransition<WinGameTransition>().FireInOldState();

@@ -63,6 +63,18 @@ public abstract class JobTestBase : IDisposable
         Assert.True(Shows("MainMenuWindow"));
     }
 
+    /// <summary>
+    /// The same user's start again on this device, past the startup message a second session
+    /// shows, up to the main menu.
+    /// </summary>
+    protected void StartAgain(string user = "alice", bool debug = false)
+    {
+        Boot(user, debug);
+        Assert.True(Shows("UpdateMessageWindow/continueButton"));
+        host.Execute("click UpdateMessageWindow/continueButton");
+        Assert.True(Shows("MainMenuWindow"));
+    }
+
     protected void RestartServer()
     {
         server.Stop();

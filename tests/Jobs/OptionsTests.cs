@@ -23,10 +23,7 @@ public class OptionsTests : JobTestBase
         host.Execute("click OptionsWindow/creditsButton");
         Assert.True(Shows("CreditsWindow"));
 
-        Boot("alice");
-        Assert.True(Shows("UpdateMessageWindow/continueButton"));
-        host.Execute("click UpdateMessageWindow/continueButton");
-        Assert.True(Shows("MainMenuWindow"));
+        StartAgain();
         host.Execute("click MainMenuWindow/settingsButton");
         Assert.True(Shows("OptionsWindow/userIDText"));
         string tree = host.Execute("tree OptionsWindow");
