@@ -226,7 +226,8 @@ namespace Obbetro
         }
 
 		/// <summary>
-		/// This leaves ws null, so Init must run again before the next Connect.
+		/// This leaves ws null, so Init must run again before the next Connect. The next socket's
+		/// connect is seen as a change, so it raises CONNECT however soon it connects.
 		/// </summary>
 		public virtual void Disconnect()
 		{
@@ -237,6 +238,7 @@ namespace Obbetro
 					ws.Close();
 				ws = null;
 			}
+			wsConnected = false;
 			KillThreads();
 			reconnect = false;
 		}

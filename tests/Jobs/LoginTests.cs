@@ -1,7 +1,9 @@
 using System;
+using Obbetro;
 using Player;
 using Stubs.Server;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 /// <summary>
@@ -115,13 +117,12 @@ public class LoginTests : JobTestBase
         Assert.True(Shows("AccountSelectionWindow"));
         host.Execute("click AccountSelectionWindow/accountLayoutGroup/accountVisualizer(Clone)/selectButton");
         Assert.True(Shows("MainMenuWindow"));
+        log.Clear();
         RestartServer();
         Assert.True(Logged("HANDSHAKE ERROR! Refreshing token"));
-        while (log.TryDequeue(out _))
-        {
-        }
-
+        log.Clear();
         Assert.True(Logged("Logging in to Obbetro..."));
+        Assert.True(host.RunUntil(() => Object.FindObjectOfType<ObbetroClient>().IsConnected, 20));
 
         KongregateAPI.SignIn(null);
         Assert.True(host.RunUntil(() => Host.Find(Popup + "messageText") != null && Text(Popup + "messageText") == "You are signed out and play as a guest.", 20));
