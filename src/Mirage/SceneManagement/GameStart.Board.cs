@@ -28,6 +28,9 @@ namespace Pelsara.Mirage.SceneManagement
             GameObject camera = new GameObject("InGameCamera", typeof(UnityEngine.Camera), typeof(CameraEffects), typeof(IngameCameraController));
             JsonUtility.FromJsonOverwrite("{\"type\": \"InGame\", \"camera\": {\"instanceID\": " + camera.GetComponent<UnityEngine.Camera>().GetInstanceID() + "}}",
                 camera.AddComponent<CameraObject>());
+            // It looks down on the board from above its middle, the local player's side at the bottom.
+            camera.transform.position = new Vector3(2.5f, 10f, 3f);
+            camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
 
             // The first column stands at x 1: a base numbers its gates by the world x less one.
             GameObject board = new GameObject("Board", typeof(BoardGrid), typeof(TileVisualsController));

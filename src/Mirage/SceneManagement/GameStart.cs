@@ -136,13 +136,19 @@ namespace Pelsara.Mirage.SceneManagement
             AddWindow<Window>(windows, "CampaignStageWindow", "Background", typeof(CloseWindowOnBack));
             AddWindow<Window>(windows, "CreditsWindow", "Popup", typeof(CloseWindowOnBack));
             AddWindow<Window>(windows, "AdBlockerPopupWindow", "Popup", typeof(CloseWindowOnBack));
-            AddWindow<Window>(windows, "GameplayOptionsWindow", "Popup", typeof(CloseWindowOnBack));
+            AddWindow<IngameMenuWindow>(windows, "GameplayOptionsWindow", "Popup", typeof(CloseWindowOnBack));
             AddQuestAndRankingWindows(windows);
             AddCollectionWindows(windows);
             BuildMainMenu(windows);
+            BuildMatch(windows);
             OpenWindowManager(windows);
             BuildBoard();
         }
+
+        /// <summary>
+        /// The match's windows (GameStart.Match.cs).
+        /// </summary>
+        static partial void BuildMatch(GameObject windows);
 
         static partial void AddQuestAndRankingWindows(GameObject windows);
 

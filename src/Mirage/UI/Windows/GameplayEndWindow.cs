@@ -51,7 +51,7 @@ namespace Pelsara.Mirage.UI.Windows
 		{
 			// Relies on OnGetMatchRewards having run. The button is then disabled so the rewards
 			// are shown once per showing of the window.
-			progressReward.Show();
+			progressReward.Show().Then(OnRewardsDisplayed);
 			continueButton.interactable = false;
 		}
 
@@ -59,7 +59,7 @@ namespace Pelsara.Mirage.UI.Windows
 		{
 			UserDataUpdate update = matchEndData.UserDataUpdate;
 
-			progressReward = new ProgressReward(update, OnRewardsDisplayed);
+			progressReward = new ProgressReward(update);
 			progressReward.SetReturnToPreviousScreen(false);
 		}
 
