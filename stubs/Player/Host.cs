@@ -204,7 +204,12 @@ namespace Player
             {
                 Transform t = start.transform;
                 for (int i = 1; i < parts.Length && t != null; i++)
-                    t = t.Cast<Transform>().FirstOrDefault(c => c.name == parts[i] && c.gameObject.activeInHierarchy);
+                {
+                    // "name[n]": the n-th (from 0) active child of that name.
+                    var index = System.Text.RegularExpressions.Regex.Match(parts[i], @"^(.*)\[(\d+)\]$");
+                    string name = index.Success ? index.Groups[1].Value : parts[i];
+                    t = t.Cast<Transform>().Where(c => c.name == name && c.gameObject.activeInHierarchy).Skip(index.Success ? int.Parse(index.Groups[2].Value) : 0).FirstOrDefault();
+                }
                 if (t != null) return t.gameObject;
             }
             return null;

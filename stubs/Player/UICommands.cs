@@ -95,9 +95,20 @@ namespace Player
         {
             var left = Chain(source);
             var entered = Chain(target);
+            // Over a world object, the UI's drop areas that cover the point come first, as the UI is hit before the world.
+            if (!(target.transform is RectTransform))
+                entered.InsertRange(0, PlayerLoop.RootObjects.SelectMany(r => r.GetComponentsInChildren<RectTransform>(false))
+                    .Where(r => r.GetComponent<IDropHandler>() != null && Covers(r, data.position)).SelectMany(r => Chain(r.gameObject)).Distinct().ToList());
             foreach (GameObject g in left.Except(entered)) ExecuteEvents.Execute<IPointerExitHandler>(g, data, (h, d) => h.OnPointerExit((PointerEventData)d));
             data.pointerEnter = target;
             foreach (GameObject g in entered.Except(left)) ExecuteEvents.Execute<IPointerEnterHandler>(g, data, (h, d) => h.OnPointerEnter((PointerEventData)d));
+        }
+
+        private static bool Covers(RectTransform rect, Vector2 point)
+        {
+            var corners = new Vector3[4];
+            rect.GetWorldCorners(corners);
+            return point.x >= corners[0].x && point.x <= corners[2].x && point.y >= corners[0].y && point.y <= corners[2].y;
         }
 
         private static List<GameObject> Chain(GameObject go)

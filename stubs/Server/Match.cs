@@ -80,16 +80,15 @@ namespace Stubs.Server
         }
 
         /// <summary>
-        /// The player draws the first cards of the chosen deck (shuffled) and has the first turn.
+        /// The player draws the first cards of the chosen deck, in its order, and has the first turn.
         /// </summary>
         private void StartMatch(Connection connection, string deckId, string mode, string stageId)
         {
             var account = Player(connection);
             var deck = account.Decks.FirstOrDefault(d => (string)d["deckId"] == deckId) ?? account.Decks.First();
             var match = new Match { Id = "match-" + Guid.NewGuid().ToString("N"), Player = account, Opponent = "cpu-" + account.Uid, Mode = mode, StageId = stageId, Mana = START_MANA, MaxMana = START_MANA };
-            var random = new Random();
             int n = 0;
-            foreach (var templateId in deck["cards"].AsArray().Select(c => (string)c).OrderBy(c => random.Next()))
+            foreach (var templateId in deck["cards"].AsArray().Select(c => (string)c))
                 match.Deck.Enqueue(new MatchCard { Id = "card-" + ++n, TemplateId = templateId, Level = account.Collection[templateId][0] });
             while (match.Hand.Count < HAND_SIZE && match.Deck.Count > 0)
                 match.Hand.Add(match.Deck.Dequeue());
@@ -218,7 +217,7 @@ namespace Stubs.Server
 
         /// <summary>
         /// Cheats in a match: "mana" fills the mana to mana-max, "draw" draws a card, "recycle"
-        /// offers every card for recycling again, "clear" removes the units and buildings from the
+        /// recycles the whole hand, "clear" removes the units and buildings from the
         /// board.
         /// </summary>
         [Handles(1076)]
@@ -238,6 +237,14 @@ namespace Stubs.Server
                     Draw(match, results, match.Hand.Count + 1);
                     break;
                 case "recycle":
+                    foreach (var card in match.Hand.ToList())
+                    {
+                        match.Hand.Remove(card);
+                        match.Deck.Enqueue(card);
+                        results.Add(Result("CardRecycledResult", "cardId", card.Id));
+                        results.Add(Result("CardDiscardedResult", "playerId", uid, "cardId", card.Id));
+                    }
+                    Draw(match, results);
                     break;
                 case "clear":
                     foreach (var piece in match.Pieces.Where(p => (string)p["tId"] != "base").ToList())

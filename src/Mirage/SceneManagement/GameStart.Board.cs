@@ -28,7 +28,9 @@ namespace Pelsara.Mirage.SceneManagement
             GameObject camera = new GameObject("InGameCamera", typeof(UnityEngine.Camera), typeof(CameraEffects), typeof(IngameCameraController));
             JsonUtility.FromJsonOverwrite("{\"type\": \"InGame\", \"camera\": {\"instanceID\": " + camera.GetComponent<UnityEngine.Camera>().GetInstanceID() + "}}",
                 camera.AddComponent<CameraObject>());
-            // It looks down on the board from above its middle, the local player's side at the bottom.
+            // The scene's main camera looks down on the board from above its middle, the local
+            // player's side at the bottom.
+            camera.tag = "MainCamera";
             camera.transform.position = new Vector3(2.5f, 10f, 3f);
             camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
 

@@ -35,7 +35,7 @@ namespace Pelsara.Mirage.SceneManagement
             Child(gameplay, "PlayedCardLog").AddComponent<PlayedCardLog>();
             JsonUtility.FromJsonOverwrite("{\"playerType\": \"LocalPlayer\"}", Child(gameplay, "LocalName").AddComponent<PlayerNameDisplayController>());
             JsonUtility.FromJsonOverwrite("{\"playerType\": \"RemotePlayer\"}", Child(gameplay, "RemoteName").AddComponent<PlayerNameDisplayController>());
-            Child(gameplay, "Emotes").AddComponent<EmoteController>();
+            Prefab(Child(gameplay, "Emotes").AddComponent<EmoteController>().transform.Find("emoteDisplayItemPrefab")).gameObject.AddComponent<EmoteVisualizer>();
             AddWindow<DetailedCardPopupWindow>(windows, "DetailedCardPopupWindow", "Popup");
 
             string ends = "";
