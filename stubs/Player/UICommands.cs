@@ -59,8 +59,8 @@ namespace Player
                 host.Out.WriteLine("Usage: drag <path> <path>");
                 return;
             }
-            GameObject source = Find(host, paths[0]), target = Find(host, paths[1]);
-            if (source == null || target == null) return;
+            GameObject source = Find(host, paths[0]), target = Host.Find(paths[1]) ?? source;
+            if (source == null) return;
             Vector2 from = ScreenPoint(source), to = ScreenPoint(target);
             var data = Pointer(from);
             Input.mousePosition = from;
@@ -73,6 +73,13 @@ namespace Player
             data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(source);
             data.dragging = true;
             ExecuteEvents.Execute<IBeginDragHandler>(data.pointerDrag, data, (h, d) => h.OnBeginDrag((PointerEventData)d));
+            // A drop area may show only once the drag has begun.
+            if (target == source)
+            {
+                target = Find(host, paths[1]) ?? source;
+                to = ScreenPoint(target);
+                data.delta = (to - from) / steps;
+            }
             for (int i = 1; i <= steps; i++)
             {
                 data.position = from + data.delta * i;

@@ -21,7 +21,7 @@ namespace Pelsara.Mirage.SceneManagement
             MatchmakingWindow matchmaking = AddWindow<MatchmakingWindow>(windows, "MatchmakingWindow", "Background");
             JsonUtility.FromJsonOverwrite("{\"messageKey\": \"matchmaking_searching\"}", Child(matchmaking, "Header").AddComponent<Header>());
 
-            GameplayWindow gameplay = AddWindow<GameplayWindow>(windows, "GameplayWindow", "Background");
+            GameplayWindow gameplay = AddWindow<GameplayWindow>(windows, "GameplayWindow", "DefaultOverlay");
             Child(gameplay, "GameplayMessages").AddComponent<GameplayMessageService>();
             CardDragPointer pointer = Child(gameplay, "PlayerCards").AddComponent<PlayerCardVisualsController>().CardDragPointer;
             pointer.transform.SetParent(gameplay.transform, false);
@@ -76,6 +76,7 @@ namespace Pelsara.Mirage.SceneManagement
             }
 
             JsonUtility.FromJsonOverwrite("{\"rewardGuis\": [" + ids + "]}", display);
+            Prefab(display.transform.Find("Quest/visualizer")).gameObject.AddComponent<CanvasGroup>();
         }
 
         private static GameObject Child(Component parent, string name)
