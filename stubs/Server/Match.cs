@@ -57,19 +57,36 @@ namespace Stubs.Server
         private const int BOARD_WIDTH = 4, BOARD_HEIGHT = 7, HAND_SIZE = 4, START_MANA = 3, UNKNOWN_MATCH = 3110;
         private const int DEFAULT = 0, CONCEDED = 1;
 
+        /// <summary>
+        /// How long matchmaking takes to find the stand-in opponent.
+        /// </summary>
+        public TimeSpan MatchmakingTime = TimeSpan.FromSeconds(1);
+
+        private readonly HashSet<Connection> searching = new HashSet<Connection>();
+
+        /// <summary>
+        /// The search is confirmed (250); the opponent is found after MatchmakingTime unless the
+        /// search is cancelled first.
+        /// </summary>
         [Handles(50)]
         private void StartMatchmaking(Connection connection, JsonNode request)
         {
             connection.Emit(250, new JsonObject());
-            StartMatch(connection, (string)request["deckId"], (string)request["mode"], null);
+            searching.Add(connection);
+            System.Threading.Tasks.Task.Delay(MatchmakingTime).ContinueWith(_ =>
+            {
+                lock (StateLock)
+                {
+                    if (searching.Remove(connection))
+                        StartMatch(connection, (string)request["deckId"], (string)request["mode"], null);
+                }
+            });
         }
 
-        /// <summary>
-        /// The opponent is found at once, so a cancel only confirms.
-        /// </summary>
         [Handles(51)]
         private void CancelMatchmaking(Connection connection, JsonNode request)
         {
+            searching.Remove(connection);
             connection.Emit(251, new JsonObject());
         }
 

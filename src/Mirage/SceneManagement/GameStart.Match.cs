@@ -20,6 +20,7 @@ namespace Pelsara.Mirage.SceneManagement
         {
             MatchmakingWindow matchmaking = AddWindow<MatchmakingWindow>(windows, "MatchmakingWindow", "Background");
             JsonUtility.FromJsonOverwrite("{\"messageKey\": \"matchmaking_searching\"}", Child(matchmaking, "Header").AddComponent<Header>());
+            Child(matchmaking, "CardLore").AddComponent<MatchmakingCardLoreVisualizer>();
 
             GameplayWindow gameplay = AddWindow<GameplayWindow>(windows, "GameplayWindow", "DefaultOverlay");
             Child(gameplay, "GameplayMessages").AddComponent<GameplayMessageService>();

@@ -182,7 +182,7 @@ namespace Pelsara.Mirage.UI.Widgets.Ranking
                 var overallTrophies = userDataService.Reference.UserData.TrophyCount;
                 var isHigherRank = rankingService.Reference.GetLeagueForTrophyCount(overallTrophies).Value > league;
 
-                emptyStar.GetComponentInChildren<Image>().color = leagueVisuals.RankColor;
+                emptyStar.GetComponentInChildren<Image>(true).color = leagueVisuals.RankColor;
 
                 // Of these three, at most one is shown: the rank number while in progress, the
                 // completed star once full, or the empty star for a passed league. A full rank in

@@ -114,6 +114,7 @@ namespace Pelsara.Mirage.UI.Windows.Matchmaking
             cancelStartMatchListenerCallback.Dispatch();
             Debug.LogFormat("<color=#ff8000>{0}</color>", "MATCHMAKING WAS CANCELLED");
             analyticsService.Reference.CancelMatchmaking();
+            StatusWindow.Hide();
             windowService.Reference.Open(WindowID.MainMenuWindow);
         }
 

@@ -1,0 +1,152 @@
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Mirage.Client;
+using Pelsara.Mirage.Multiplayer;
+using Pelsara.Mirage.Multiplayer.Socket.Messages;
+using Player;
+using Stubs.Server;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// J7-J10: ranked matchmaking, playing a match, its end with rewards, and an unfinished match at
+/// the next login.
+/// </summary>
+public class MatchTests : JobTestBase
+{
+    private const string Hand = "GameplayWindow/PlayerCards/handVisualsController/";
+    private const string Card = Hand + "handAnchor/CardVisuals(Clone)";
+
+    /// <summary>
+    /// Each run starts without the match models of an earlier run. The accounts start without
+    /// the welcome gift, whose pack display is the rewards job's.
+    /// </summary>
+    public MatchTests()
+    {
+        ClientModel.ClearAll();
+        string source = server.DataDir, copy = NewDataPath();
+        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+        {
+            string target = Path.Combine(copy, Path.GetRelativePath(source, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            File.Copy(file, target);
+        }
+        JsonNode starter = JsonNode.Parse(File.ReadAllText(Path.Combine(copy, "starter.json")));
+        starter["gifts"] = new JsonArray();
+        File.WriteAllText(Path.Combine(copy, "starter.json"), starter.ToJsonString());
+        server.Stop();
+        server = new GameServer(copy);
+        server.Start(port);
+    }
+
+    private static bool HandActive()
+    {
+        return Host.Find(Hand + "canvasGroup")?.GetComponent<CanvasGroup>().alpha == 1f;
+    }
+
+    private void StartRanked()
+    {
+        ClickRanked();
+        Assert.True(host.RunUntil(() => HandActive(), 20));
+    }
+
+    /// <summary>
+    /// The menu's match buttons work once the rewards waiting at its opening are shown.
+    /// </summary>
+    private void ClickRanked()
+    {
+        Assert.True(host.RunUntil(() => Host.Find("MainMenuWindow/rankedButton")?.GetComponent<UnityEngine.UI.Button>().interactable == true, 20));
+        host.Execute("click MainMenuWindow/rankedButton");
+    }
+
+    /// <summary>
+    /// Taps the reward display's screens (victory or defeat, coins, rank, quests) until the menu
+    /// is back.
+    /// </summary>
+    private void ContinueToMenu()
+    {
+        Assert.True(host.RunUntil(() =>
+        {
+            GameObject next = new[] { "Victory", "Defeat", "RankedWin", "Rank", "Gold", "Quest" }.Select(n => Host.Find("RewardDisplayWindow/" + n + "/continueButton")).FirstOrDefault(g => g != null);
+            if (next != null)
+                host.Execute("click RewardDisplayWindow/" + next.transform.parent.name + "/continueButton");
+            return host.Execute("windows").Contains("focused: MainMenuWindow");
+        }, 40));
+    }
+
+    [Fact]
+    public void J7RankedFindsAMatchAndCancelReturnsToTheMenu()
+    {
+        SignIn();
+        ClickRanked();
+        Assert.True(Shows("MatchmakingWindow/CardLore"));
+        host.Execute("click MatchmakingWindow/cancelButton");
+        Assert.True(Logged("MATCHMAKING WAS CANCELLED"));
+        Assert.Contains("focused: MainMenuWindow", host.Execute("windows"));
+
+        StartRanked();
+        Assert.Equal("cpu", Text("GameplayWindow/RemoteName/textLabel"));
+        Assert.Equal(4, Host.Find(Hand + "handAnchor").transform.childCount);
+    }
+
+    [Fact]
+    public void J8ACardDraggedOntoATileStandsThereAndTheTurnComesBack()
+    {
+        SignIn();
+        StartRanked();
+        host.Execute("drag " + Card + " Board/fieldAnchor/TileVisuals(Clone)[5]");
+        Assert.True(Shows("Board/UnitVisuals(Clone)/strengthIndicator/prefab(Clone)"));
+        Assert.Equal("2", Text("GameplayWindow/Mana/manaLabel"));
+        Assert.True(host.RunUntil(() => HandActive(), 20));
+
+        var recycled = Service<IGameService>.Instance.LocalPlayer.Hand[0];
+        host.Execute("drag " + Card + " GameplayWindow/PlayerCards/binController/dropbox");
+        Assert.True(host.RunUntil(() => !Service<IGameService>.Instance.LocalPlayer.Hand.Contains(recycled) && Service<IGameService>.Instance.LocalPlayer.Hand.Count == 3, 10));
+        Assert.True(host.RunUntil(() => HandActive(), 20));
+        host.Execute("click GameplayWindow/DoneButton/button");
+        Assert.True(host.RunUntil(() => Text("GameplayWindow/Mana/manaLabel") == "4", 20));
+        Assert.Equal(4, Host.Find(Hand + "handAnchor").transform.childCount);
+    }
+
+    [Fact]
+    public void J9ConcedeShowsTheDefeatAndTheWinCheatTheVictoryWithItsRewards()
+    {
+        SignIn();
+        StartRanked();
+        host.Execute("click GameplayWindow/concedeButton/TextButton(Clone)/button");
+        Assert.True(Shows(PopupButton));
+        host.Execute("click " + PopupButton);
+        Assert.True(Shows("RewardDisplayWindow/Defeat/continueButton"));
+        Assert.Contains("RankedDefeatWindow", host.Execute("windows"));
+        ContinueToMenu();
+
+        StartRanked();
+        // What the tweak panel's win cheat sends in a debug build.
+        Service<MultiplayerService>.Instance.SendCheatMessage(new MessageSendWinGame(Service<IGameService>.Instance.CurrentMatchId));
+        Assert.True(Shows("RewardDisplayWindow/Victory/continueButton"));
+        ContinueToMenu();
+        Assert.Equal("560", Text("MainMenuWindow/Currency-soft/amountText"));
+    }
+
+    [Fact]
+    public void J10AnUnfinishedMatchIsOfferedAtTheNextLoginToResumeOrForfeit()
+    {
+        SignIn();
+        StartRanked();
+        Boot("alice");
+        Assert.True(Shows("UpdateMessageWindow/continueButton"));
+        host.Execute("click UpdateMessageWindow/continueButton");
+        Assert.True(Shows(Popup + "button1/TextButton(Clone)/button"));
+        host.Execute("click " + Popup + "button1/TextButton(Clone)/button");
+        Assert.True(host.RunUntil(() => HandActive(), 20));
+        Assert.Equal(4, Host.Find(Hand + "handAnchor").transform.childCount);
+
+        Boot("alice");
+        Assert.True(Shows(Popup + "button2/TextButton(Clone)/button"));
+        host.Execute("click " + Popup + "button2/TextButton(Clone)/button");
+        Assert.True(Shows("RewardDisplayWindow/Defeat/continueButton"));
+        ContinueToMenu();
+    }
+}
