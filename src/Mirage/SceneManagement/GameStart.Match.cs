@@ -1,4 +1,7 @@
 using System.Linq;
+using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Mirage.Analytics;
+using Pelsara.Mirage.Audio;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.UI.Windows;
 using Pelsara.Mirage.UI.Windows.Gameplay;
@@ -18,6 +21,18 @@ namespace Pelsara.Mirage.SceneManagement
         /// </summary>
         static partial void BuildMatch(GameObject windows)
         {
+            // A match reports to the analytics sink and plays music; the options' part of the
+            // start registers both, Unity's sink and the music manager stand in without it.
+            if (Service<IAnalyticsService>.Instance == null)
+            {
+                Service<IAnalyticsService>.Register(new UnityAnalyticService(), true);
+            }
+
+            if (Service<IMusicService>.Instance == null)
+            {
+                Service<IMusicService>.Register(Persistent(new GameObject("MusicManager")).AddComponent<MusicManager>(), true);
+            }
+
             MatchmakingWindow matchmaking = AddWindow<MatchmakingWindow>(windows, "MatchmakingWindow", "Background");
             JsonUtility.FromJsonOverwrite("{\"messageKey\": \"matchmaking_searching\"}", Child(matchmaking, "Header").AddComponent<Header>());
             Child(matchmaking, "CardLore").AddComponent<MatchmakingCardLoreVisualizer>();
