@@ -1,6 +1,5 @@
 using System;
 using Pelsara.Framework.Core.ServiceLocator;
-using Pelsara.Mirage.Exceptions;
 using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.Multiplayer.Socket.Messages;
 using Pelsara.Obbetro;
@@ -10,7 +9,7 @@ using Xunit;
 public class MatchMessageTests : SocketTestBase
 {
     [Fact]
-    public void AMatchStartTimesTheActivePlayersTurnAndAnActionOnAnotherMatchIsRefused()
+    public void AMatchStartTimesTheTurnOfThePlayerWhoStarts()
     {
         Connect();
         DateTime turnEnds = default(DateTime);
@@ -20,8 +19,5 @@ public class MatchMessageTests : SocketTestBase
         RunUntil(() => activePlayer != null);
         Assert.False(activePlayer.StartsWith("cpu-"));
         Assert.InRange((turnEnds - DateTime.UtcNow).TotalSeconds, 55, 61);
-
-        var refused = (NetworkErrorException)Rejection(multiplayer.HandleGameplayAction(new MessageSendEndTurn("another-match"), DateTime.Now.AddSeconds(5)));
-        Assert.Equal(NetworkErrorType.MIRAGE_GAMEPLAY_UNKNOWN_MATCH, refused.errorType);
     }
 }

@@ -134,7 +134,7 @@ public class MultiplayerServiceTests : SocketTestBase
 
         Connect();
         var refused = (NetworkErrorException)Rejection(multiplayer.HandleGameplayAction(new MessageSendEndTurn("m1"), DateTime.Now.AddSeconds(5)));
-        Assert.Equal(NetworkErrorType.MESSAGE_UNKNOWN, refused.errorType);
+        Assert.Equal(NetworkErrorType.MIRAGE_GAMEPLAY_UNKNOWN_MATCH, refused.errorType);
     }
 
     [Fact]
