@@ -48,7 +48,7 @@ namespace Pelsara.Mirage.SceneManagement
             Child(gameplay, "DoneButton").AddComponent<DoneButtonController>();
             JsonUtility.FromJsonOverwrite("{\"playerType\": \"LocalPlayer\"}", Child(gameplay, "Mana").AddComponent<ManaDisplayController>());
             JsonUtility.FromJsonOverwrite("{\"playerType\": \"RemotePlayer\"}", Child(gameplay, "OpponentCard").AddComponent<OpponentCardDisplayController>());
-            Child(gameplay, "PlayedCardLog").AddComponent<PlayedCardLog>();
+            Prefab(Child(gameplay, "PlayedCardLog").AddComponent<PlayedCardLog>().transform.Find("logPrefab"));
             JsonUtility.FromJsonOverwrite("{\"playerType\": \"LocalPlayer\"}", Child(gameplay, "LocalName").AddComponent<PlayerNameDisplayController>());
             JsonUtility.FromJsonOverwrite("{\"playerType\": \"RemotePlayer\"}", Child(gameplay, "RemoteName").AddComponent<PlayerNameDisplayController>());
             Prefab(Child(gameplay, "Emotes").AddComponent<EmoteController>().transform.Find("emoteDisplayItemPrefab")).gameObject.AddComponent<EmoteVisualizer>();
