@@ -98,11 +98,13 @@ namespace Pelsara.Mirage.SceneManagement
             }
 
             new GameObject("EventDataDisplay", typeof(RectTransform), typeof(EventDataDisplay)).transform.SetParent(menu.transform, false);
+            AddSeasonalVisuals(menu);
             Prefab(menu.transform.Find("questVisualizer")).gameObject.AddComponent<UI.Visualizers.QuestVisualizerSmall>();
+            menu.transform.Find("questButton").gameObject.AddComponent<UI.Widgets.Generic.ShowOnQuestNotification>();
             Transform rank = menu.transform.Find("rankedRewards");
             rank.Find("emptyStar").gameObject.AddComponent<Image>();
             Prefab(rank.Find("rankedStarVisualizer")).gameObject.AddComponent<UI.Visualizers.RankedStarVisualizer>();
-            AddWindow<ShopWindow>(windows, "ShopWindow", "Background", typeof(CloseWindowOnBack));
+            BuildShop(AddWindow<ShopWindow>(windows, "ShopWindow", "Background", typeof(CloseWindowOnBack)));
             AddWindow<TutorialWindow>(windows, "TutorialWindow", "Tutorial");
             AddWindow<RewardDisplayWindow>(windows, "RewardDisplayWindow", "Popup");
             AddWindow<CampaignGroupWindow>(windows, "CampaignGroupWindow", "Background", typeof(CloseWindowOnBack));
