@@ -17,6 +17,8 @@ namespace Pelsara.Mirage.SceneManagement
         private static ShopWindow BuildShop(ShopWindow shop)
         {
             ShopCategoryTabsPanel tabs = shop.GetComponentInChildren<ShopCategoryTabsPanel>(true);
+            // Its pages come from prefabs, which make no page ticks.
+            JsonUtility.FromJsonOverwrite("{\"useTicks\": false}", tabs.PageView);
             Prefab(tabs.GetComponentInChildren<ShopCategoryPageTab>(true));
 
             ShopCategoryMain main = ShopPage<ShopCategoryMain>("ShopCategoryMain");
