@@ -7,9 +7,10 @@ using Object = UnityEngine.Object;
 namespace Pelsara.Pooling
 {
     /// <summary>
-    /// Keeps one pool a prefab: despawned objects are deactivated and handed out again by the next
-    /// spawn of that prefab. Typed spawns find the prefab through the pool controller registered
-    /// for the key's type.
+    /// Keeps one pool a prefab: despawned objects are deactivated, taken out of their parent (a
+    /// layout counts only the objects in use) and handed out again by the next spawn of that
+    /// prefab. Typed spawns find the prefab through the pool controller registered for the key's
+    /// type.
     /// </summary>
     public static class SimplePool
     {
@@ -72,6 +73,7 @@ namespace Pelsara.Pooling
                 }
 
                 obj.SetActive(false);
+                obj.transform.SetParent(null, false);
                 inactive.Push(obj);
             }
 
@@ -131,7 +133,7 @@ namespace Pelsara.Pooling
         /// <summary>
         /// Keeps the prefab's own position and rotation.
         /// </summary>
-        public static GameObject Spawn(GameObject prefab)
+        public static GameObject Spawn(this GameObject prefab)
         {
             return GetPool(prefab).Spawn(prefab.transform.position, prefab.transform.rotation);
         }
@@ -169,7 +171,7 @@ namespace Pelsara.Pooling
         /// <summary>
         /// An object that no pool made is destroyed.
         /// </summary>
-        public static void Despawn(GameObject obj)
+        public static void Despawn(this GameObject obj)
         {
             PoolMember member = obj.GetComponent<PoolMember>();
             if (member == null)

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
@@ -205,14 +206,15 @@ namespace Player
         }
 
         // Among active children of one name (a list's rows), the first that leads on down the path;
-        // "name[n]" takes the n-th (from 0) of them.
+        // "name[n]" takes the n-th (from 0) of them only.
         private static GameObject Descend(Transform t, string[] parts, int i)
         {
             if (i == parts.Length) return t.gameObject;
-            var index = System.Text.RegularExpressions.Regex.Match(parts[i], @"^(.*)\[(\d+)\]$");
-            string name = index.Success ? index.Groups[1].Value : parts[i];
+            string name = parts[i];
+            Match m = Regex.Match(name, @"^(.*)\[(\d+)\]$");
+            if (m.Success) name = m.Groups[1].Value;
             var rows = t.Cast<Transform>().Where(c => c.name == name && c.gameObject.activeInHierarchy);
-            if (index.Success) rows = rows.Skip(int.Parse(index.Groups[2].Value)).Take(1);
+            if (m.Success) rows = rows.Skip(int.Parse(m.Groups[2].Value)).Take(1);
             return rows.Select(c => Descend(c, parts, i + 1)).FirstOrDefault(g => g != null);
         }
     }
