@@ -59,8 +59,8 @@ namespace Player
                 host.Out.WriteLine("Usage: drag <path> <path>");
                 return;
             }
-            GameObject source = Find(host, paths[0]), target = Find(host, paths[1]);
-            if (source == null || target == null) return;
+            GameObject source = Find(host, paths[0]), target = Host.Find(paths[1]) ?? source;
+            if (source == null) return;
             Vector2 from = ScreenPoint(source), to = ScreenPoint(target);
             var data = Pointer(from);
             Input.mousePosition = from;
@@ -73,6 +73,13 @@ namespace Player
             data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(source);
             data.dragging = true;
             ExecuteEvents.Execute<IBeginDragHandler>(data.pointerDrag, data, (h, d) => h.OnBeginDrag((PointerEventData)d));
+            // A drop area may show only once the drag has begun.
+            if (target == source)
+            {
+                target = Find(host, paths[1]) ?? source;
+                to = ScreenPoint(target);
+                data.delta = (to - from) / steps;
+            }
             for (int i = 1; i <= steps; i++)
             {
                 data.position = from + data.delta * i;
@@ -95,9 +102,20 @@ namespace Player
         {
             var left = Chain(source);
             var entered = Chain(target);
+            // Over a world object, the UI's drop areas that cover the point come first, as the UI is hit before the world.
+            if (!(target.transform is RectTransform))
+                entered.InsertRange(0, PlayerLoop.RootObjects.SelectMany(r => r.GetComponentsInChildren<RectTransform>(false))
+                    .Where(r => r.GetComponent<IDropHandler>() != null && Covers(r, data.position)).SelectMany(r => Chain(r.gameObject)).Distinct().ToList());
             foreach (GameObject g in left.Except(entered)) ExecuteEvents.Execute<IPointerExitHandler>(g, data, (h, d) => h.OnPointerExit((PointerEventData)d));
             data.pointerEnter = target;
             foreach (GameObject g in entered.Except(left)) ExecuteEvents.Execute<IPointerEnterHandler>(g, data, (h, d) => h.OnPointerEnter((PointerEventData)d));
+        }
+
+        private static bool Covers(RectTransform rect, Vector2 point)
+        {
+            var corners = new Vector3[4];
+            rect.GetWorldCorners(corners);
+            return point.x >= corners[0].x && point.x <= corners[2].x && point.y >= corners[0].y && point.y <= corners[2].y;
         }
 
         private static List<GameObject> Chain(GameObject go)
