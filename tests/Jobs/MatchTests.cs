@@ -4,7 +4,6 @@ using System.Text.Json.Nodes;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Multiplayer;
-using Pelsara.Mirage.Multiplayer.Socket.Messages;
 using Player;
 using Stubs.Server;
 using UnityEngine;
@@ -113,7 +112,7 @@ public class MatchTests : JobTestBase
     [Fact]
     public void J9ConcedeShowsTheDefeatAndTheWinCheatTheVictoryWithItsRewards()
     {
-        SignIn();
+        SignIn(debug: true);
         StartRanked();
         host.Execute("click GameplayWindow/concedeButton/TextButton(Clone)/button");
         Assert.True(Shows(PopupButton));
@@ -123,8 +122,7 @@ public class MatchTests : JobTestBase
         ContinueToMenu();
 
         StartRanked();
-        // What the tweak panel's win cheat sends in a debug build.
-        Service<MultiplayerService>.Instance.SendCheatMessage(new MessageSendWinGame(Service<IGameService>.Instance.CurrentMatchId));
+        host.Execute("click TweakPanel/Cheats/GameplayCheats/WinGame");
         Assert.True(Shows("RewardDisplayWindow/Victory/continueButton"));
         ContinueToMenu();
         Assert.Equal("560", Text("MainMenuWindow/Currency-soft/amountText"));

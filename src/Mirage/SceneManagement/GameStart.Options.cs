@@ -96,13 +96,7 @@ namespace Pelsara.Mirage.SceneManagement
         private static Component Child(GameObject parent, string name, System.Type component)
         {
             Transform child = parent.transform.Find(name);
-            if (child == null)
-            {
-                child = new GameObject(name, typeof(RectTransform)).transform;
-                child.SetParent(parent.transform, false);
-            }
-
-            return child.gameObject.AddComponent(component);
+            return (child != null ? child.gameObject : Child(parent.transform, name)).AddComponent(component);
         }
     }
 }
