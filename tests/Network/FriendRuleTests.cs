@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Deeplink;
 using Pelsara.Mirage.Friends;
 using Pelsara.Mirage.Multiplayer;
@@ -15,6 +16,14 @@ using Xunit;
 public class FriendRuleTests : JobTestBase
 {
     private const string Accept = Popup + "button1/TextButton(Clone)/button", Reject = Popup + "button2/TextButton(Clone)/button";
+
+    /// <summary>
+    /// Each run starts without the match models of an earlier run.
+    /// </summary>
+    public FriendRuleTests()
+    {
+        ClientModel.ClearAll();
+    }
 
     private static FriendsService Friends { get { return Service<FriendsService>.Instance; } }
 
