@@ -28,6 +28,12 @@ namespace Stubs.Server
         private const int MIRAGE_STORE_RECEIPT_INVALID = 3220;
         private const int FREE_REWARD_HOURS = 8;
 
+        /// <summary>When the timed offers' hours start (default: the server's start).</summary>
+        public DateTime? OffersFrom;
+
+        /// <summary>Buying with coins or gems (100) gets no reply while set.</summary>
+        public bool HoldPurchases;
+
         /// <summary>
         /// 109 {store, currencyCode} → 309: the price and link of each shop product that the
         /// store sells in that currency.
@@ -59,7 +65,7 @@ namespace Stubs.Server
                 if (product.Value["hours"] == null)
                     continue;
                 var row = product.Value.DeepClone();
-                row["ttl"] = Milliseconds(startedAt.AddHours((double)product.Value["hours"]));
+                row["ttl"] = Milliseconds((OffersFrom ?? startedAt).AddHours((double)product.Value["hours"]));
                 limited[product.Key] = row;
             }
             connection.Emit(308, new JsonObject
@@ -89,6 +95,8 @@ namespace Stubs.Server
         private void ShopBuy(Connection connection, JsonNode request)
         {
             var account = Player(connection);
+            if (HoldPurchases)
+                return;
             string id = (string)request?["packageId"];
             var product = id == null ? null : Data("config.json")["shop"][id];
             if (product == null || (int)product["type"] != 0)
