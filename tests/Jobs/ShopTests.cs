@@ -120,4 +120,52 @@ public class ShopTests : JobTestBase
         Assert.Null(Host.Find("RewardDisplayWindow/Gold/upgradeButton"));
         Assert.Equal(1, PlayerPrefs.GetInt("FAKE_REWARD", 0));
     }
+
+    [Fact]
+    public void EachStoreFormatsItsPrices()
+    {
+        OpenShop(RuntimePlatform.WindowsPlayer);
+        Assert.Equal("$ 0.99", Text(Gems + "buyButton/moneyField"));
+        Assert.Equal("$ 4.99", Text(Pages + "ShopCategoryCurrency-hard(Clone)/bestOfferLayoutGroup/bestOfferVisualizerPrefab(Clone)/buyButton/moneyField"));
+
+        RestartServer();
+        data = NewDataPath();
+        OpenShop(RuntimePlatform.WindowsEditor);
+        Assert.Equal("K 99", Text(Gems + "buyButton/moneyField"));
+    }
+
+    [Fact]
+    public void ATimedOfferWithUnderTenSecondsLeftIsDropped()
+    {
+        server.OffersFrom = DateTime.UtcNow.AddHours(-48).AddSeconds(5);
+        OpenShop();
+        Assert.Null(Host.Find(Offer));
+        Assert.Null(Host.Find(Pages + "ShopCategoryMain(Clone)/limitedOfferLayoutGroup"));
+    }
+
+    [Fact]
+    public void AnUnansweredPurchaseTimesOutAfterFiveSeconds()
+    {
+        server.HoldPurchases = true;
+        OpenShop();
+        host.Execute("click " + Coins + "buyButton/button");
+        Confirm();
+        Assert.True(Shows("StatusWindow"));
+        Assert.False(host.RunUntil(() => Host.Find("StatusWindow") == null, 4));
+        Assert.True(host.RunUntil(() => Host.Find("StatusWindow") == null, 3));
+        Assert.Equal(30, Amount("hard"));
+    }
+
+    [Fact]
+    public void APaidPurchaseStaysPendingUntilTheServerConfirmsItsReceipt()
+    {
+        OpenShop();
+        UnityPurchasing.PayNext();
+        host.Execute("click " + Gems + "buyButton/button");
+        Assert.True(Logged("Purchasing product asychronously: 'gems_small'"));
+        Assert.True(UnityPurchasing.Controller.products.WithID("gems_small").Pending || Amount("hard") == 130);
+        Assert.True(host.RunUntil(() => Amount("hard") == 130, 5));
+        Assert.False(UnityPurchasing.Controller.products.WithID("gems_small").Pending);
+        Assert.True(Shows("RewardDisplayWindow/Gem"));
+    }
 }
