@@ -18,7 +18,8 @@ namespace Stubs.Server
     /// The shop (config.json "shop": products by id, as the startup data sends them, plus the
     /// server's "prices" per store and currency and, for a timed offer, its "hours"): prices (109),
     /// user products and daily offers (108), buying with coins or gems (100), daily offers (101),
-    /// store receipts (105), the ad-watched bonus (220) and the free reward (1070).
+    /// store receipts (105), Steam purchase requests (103), the ad-watched bonus (220) and the
+    /// free reward (1070).
     /// </summary>
     public partial class GameServer
     {
@@ -26,6 +27,7 @@ namespace Stubs.Server
         private const int MIRAGE_ALREADY_PURCHASED = 3202;
         private const int MIRAGE_PURCHASE_LIMIT = 3204;
         private const int MIRAGE_STORE_RECEIPT_INVALID = 3220;
+        private const int STEAM_UNKNOWN_PRODUCT = 4000;
         private const int FREE_REWARD_HOURS = 8;
 
         /// <summary>When the timed offers' hours start (default: the server's start).</summary>
@@ -160,6 +162,22 @@ namespace Stubs.Server
                 throw new ServerError(400, MIRAGE_STORE_RECEIPT_INVALID, "Receipt not paid: " + transaction);
             var links = product["prices"].AsObject().SelectMany(s => s.Value.AsObject().Select(c => (JsonNode)(string)c.Value["link"])).ToArray();
             connection.Emit(305, new JsonObject { ["products"] = new JsonArray(links), ["rewards"] = GrantProduct(account, product["rewards"]) });
+        }
+
+        /// <summary>
+        /// 103 {productId, productName, language, currency} → 303 {}: a Steam purchase is started
+        /// (the user's authorization in the Steam overlay never comes here); an unknown product
+        /// is refused with 4000.
+        /// </summary>
+        [Handles(103)]
+        private void SteamPurchaseRequest(Connection connection, JsonNode request)
+        {
+            Player(connection);
+            string id = (string)request?["productId"];
+            var product = id == null ? null : Data("config.json")["shop"][id];
+            if (product?["prices"]?["steam"] == null)
+                throw new ServerError(400, STEAM_UNKNOWN_PRODUCT, "Steam does not sell " + id);
+            connection.Emit(303, new JsonObject());
         }
 
         /// <summary>
