@@ -81,6 +81,8 @@ public class ShopTests : JobTestBase
         Assert.True(host.RunUntil(() => Host.Find(Popup + "messageText") != null && Text(Popup + "messageText") == "You need 70 more gems.", 5));
         Confirm();
         Assert.True(host.RunUntil(() => Host.Find("ShopWindow").GetComponent<ShopWindow>().ActiveTabIndex == 3, 5));
+        host.Execute("click ShopWindow/backButton/TextButton(Clone)/button");
+        Assert.True(Shows("MainMenuWindow/shopButton/objectToShow"));
     }
 
     [Fact]

@@ -12,7 +12,9 @@ namespace Pelsara.Mirage.SceneManagement
     {
         /// <summary>
         /// The shop window's scene data: one page prefab per category (main, packs, coins, gems),
-        /// the tab prefab, and the product rows, each with its buy button showing the price.
+        /// the tab prefab, and the product rows, each with its buy button showing the price; the
+        /// product info window; on the main menu the shop button's new-offer badge and the free
+        /// reward button.
         /// </summary>
         private static ShopWindow BuildShop(ShopWindow shop)
         {
@@ -49,8 +51,10 @@ namespace Pelsara.Mirage.SceneManagement
                 .GetComponentInChildren<CurrencyContentDisplay>(true);
             currency.transform.Find("goldDisplay").gameObject.AddComponent<TextMeshProUGUI>();
             currency.transform.Find("gemsDisplay").gameObject.AddComponent<TextMeshProUGUI>();
+            Transform menu = shop.transform.parent.Find("MainMenuWindow");
+            menu.Find("shopButton").gameObject.AddComponent<UI.Widgets.Generic.ShowOnShopOffer>();
             GameObject free = new GameObject("freeRewardButton", typeof(RectTransform));
-            free.transform.SetParent(shop.transform.parent.Find("MainMenuWindow"), false);
+            free.transform.SetParent(menu, false);
             free.AddComponent<FreeRewardButton>();
             return shop;
         }
