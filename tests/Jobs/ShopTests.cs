@@ -1,13 +1,11 @@
 using System;
-using System.Linq;
 using Pelsara.Framework.Core.ServiceLocator;
-using Player;
 using Pelsara.Mirage.Resources;
 using Pelsara.Mirage.UI.Windows;
+using Player;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.Purchasing;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -119,6 +117,11 @@ public class ShopTests : JobTestBase
         Assert.True(Shows("UpdateMessageWindow/continueButton"));
         host.Execute("click UpdateMessageWindow/continueButton");
         Assert.True(Shows("MainMenuWindow/freeRewardButton/button"));
+        Advertisement.NextResult = ShowResult.Skipped;
+        host.Execute("click MainMenuWindow/freeRewardButton/button");
+        Assert.True(Logged("OnRewardedVideoCallback :: False -> RewardedVideoClosedBeforeFinish"));
+        Assert.Equal(500, Amount("soft"));
+        Advertisement.NextResult = ShowResult.Finished;
         host.Execute("click MainMenuWindow/freeRewardButton/button");
         Assert.True(Logged("[Ads] Video rewardedVideo: Finished"));
         Assert.True(Shows("RewardDisplayWindow/Gold/upgradeButton/TextButton(Clone)/button"));
