@@ -5,6 +5,10 @@ using System.Text.Json.Nodes;
 
 namespace Stubs.Server
 {
+    /// <summary>
+    /// The account's shop state: timed offers bought, daily offers, store transactions granted,
+    /// when the free reward was last claimed and whether a watched ad may still add its bonus.
+    /// </summary>
     public partial class Account
     {
         public List<string> Consumed = new List<string>();
@@ -79,7 +83,7 @@ namespace Stubs.Server
         }
 
         /// <summary>
-        /// The day's offers: the first card of the collection for coins and fusion stones for
+        /// The daily offers: the first card of the collection for coins and fusion stones for
         /// coins; a bought offer is marked maxReached.
         /// </summary>
         private JsonArray Offers(Account account)
@@ -118,8 +122,8 @@ namespace Stubs.Server
         }
 
         /// <summary>
-        /// 101 {offerIndex} → 301: a daily offer, once a day: a copy of its card, or 25 fusion
-        /// stones for the wildcard offer.
+        /// 101 {offerIndex} → 301: a daily offer, each bought once: a copy of its card, or 25
+        /// fusion stones for the wildcard offer.
         /// </summary>
         [Handles(101)]
         private void ShopBuyCard(Connection connection, JsonNode request)
