@@ -46,7 +46,6 @@ namespace Pelsara.Mirage.SceneManagement
             }
 
             JsonUtility.FromJsonOverwrite("{\"pagePrefabPerCategory\": [" + pages + "]}", tabs);
-            Tmp15(shop);
             CurrencyContentDisplay currency = AddWindow<ProductInfoWindow>(shop.transform.parent.gameObject, "ProductInfoWindow", "Popup", typeof(CloseWindowOnBack))
                 .GetComponentInChildren<CurrencyContentDisplay>(true);
             currency.transform.Find("goldDisplay").gameObject.AddComponent<TextMeshProUGUI>();
@@ -58,8 +57,6 @@ namespace Pelsara.Mirage.SceneManagement
             free.AddComponent<FreeRewardButton>();
             return shop;
         }
-
-        static partial void Tmp15(ShopWindow shop);
 
         private static T ShopPage<T>(string name) where T : Component
         {
