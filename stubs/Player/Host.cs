@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
@@ -204,12 +205,17 @@ namespace Player
                 .Select(start => Descend(start.transform, parts, 1)).FirstOrDefault(g => g != null);
         }
 
-        // Among active children of one name (a list's rows), the first that leads on down the path.
+        // Among active children of one name (a list's rows), the first that leads on down the path;
+        // "name[n]" takes the n-th (from 0) of them only.
         private static GameObject Descend(Transform t, string[] parts, int i)
         {
             if (i == parts.Length) return t.gameObject;
-            return t.Cast<Transform>().Where(c => c.name == parts[i] && c.gameObject.activeInHierarchy)
-                .Select(c => Descend(c, parts, i + 1)).FirstOrDefault(g => g != null);
+            string name = parts[i];
+            Match m = Regex.Match(name, @"^(.*)\[(\d+)\]$");
+            if (m.Success) name = m.Groups[1].Value;
+            var rows = t.Cast<Transform>().Where(c => c.name == name && c.gameObject.activeInHierarchy);
+            if (m.Success) rows = rows.Skip(int.Parse(m.Groups[2].Value)).Take(1);
+            return rows.Select(c => Descend(c, parts, i + 1)).FirstOrDefault(g => g != null);
         }
     }
 }
