@@ -138,12 +138,19 @@ namespace Pelsara.Mirage.SceneManagement
             AddWindow<Window>(windows, "CreditsWindow", "Popup", typeof(CloseWindowOnBack));
             AddWindow<Window>(windows, "AdBlockerPopupWindow", "Popup", typeof(CloseWindowOnBack));
             AddOptionsWindows(windows);
+            AddWindow<IngameMenuWindow>(windows, "IngameMenuWindow", "Popup", typeof(CloseWindowOnBack));
             AddQuestAndRankingWindows(windows);
             AddCollectionWindows(windows);
             BuildMainMenu(windows);
+            BuildMatch(windows);
             OpenWindowManager(windows);
             BuildBoard();
         }
+
+        /// <summary>
+        /// The match's windows (GameStart.Match.cs).
+        /// </summary>
+        static partial void BuildMatch(GameObject windows);
 
         static partial void AddQuestAndRankingWindows(GameObject windows);
 
