@@ -45,7 +45,7 @@ public class ShopTests : JobTestBase
         host.Execute("click " + PopupButton);
     }
 
-    [Fact(Skip = "needs the reward display's screens and the gameplay window in the start (the match's part)")]
+    [Fact]
     public void J15ShopShowsCategoriesPricesAndTimersAndBuysWithCoinsOrGems()
     {
         OpenShop();
@@ -95,7 +95,7 @@ public class ShopTests : JobTestBase
         Assert.DoesNotContain(log, l => l.Contains("\"105\""));
     }
 
-    [Fact(Skip = "needs the reward display's screens and the gameplay window in the start (the match's part)")]
+    [Fact]
     public void J17GiftsFreeRewardAndAdBonusAreGrantedOnce()
     {
         Boot("alice");
@@ -161,7 +161,7 @@ public class ShopTests : JobTestBase
         Assert.Equal(30, Amount("hard"));
     }
 
-    [Fact(Skip = "needs the reward display's screens and the gameplay window in the start (the match's part)")]
+    [Fact]
     public void APaidPurchaseStaysPendingUntilTheServerConfirmsItsReceipt()
     {
         OpenShop();
