@@ -93,6 +93,14 @@ public class ShopTests : JobTestBase
         Assert.Equal("The store did not complete the payment.", Text(Popup + "messageText"));
         Assert.Equal(30, Amount("hard"));
         Assert.DoesNotContain(log, l => l.Contains("\"105\""));
+
+        RestartServer();
+        data = NewDataPath();
+        OpenShop(RuntimePlatform.WindowsPlayer);
+        host.Execute("click " + Gems + "buyButton/button");
+        Assert.True(Logged("\"303\""));
+        Assert.True(Shows("StatusWindow"));
+        Assert.Equal(30, Amount("hard"));
     }
 
     [Fact]
