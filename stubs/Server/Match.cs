@@ -297,6 +297,8 @@ namespace Stubs.Server
                 account.Trophies = Math.Max(0, account.Trophies + (won ? 1 : -1));
                 account.Rank = account.HighestRank = RankOf(account.Trophies);
             }
+            if (match.Mode == "campaign" && won)
+                CompleteStage(account, match.StageId, resources);
             AddProgress(match, "play-matches", 1);
             if (won)
                 AddProgress(match, "win-matches", 1);
@@ -444,7 +446,7 @@ namespace Stubs.Server
                 },
                 ["players"] = new JsonArray(
                     MatchPlayer(account.Uid, "player-" + account.Uid.Substring(account.Uid.Length - 4), account, (int)deck["kingdom"], true, hand, match),
-                    MatchPlayer(match.Opponent, "cpu", account, 0, false, new JsonArray(), match))
+                    MatchPlayer(match.Opponent, OpponentName(match), account, 0, false, new JsonArray(), match))
             };
         }
 

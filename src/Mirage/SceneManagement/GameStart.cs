@@ -133,18 +133,23 @@ namespace Pelsara.Mirage.SceneManagement
             AddWindow<InfoPopupWindow>(windows, "InfoPopupWindow", "InfoPopup", typeof(WidgetAnimationController), typeof(NetworkErrorHandler));
             AddWindow<StatusWindow>(windows, "StatusWindow", "InfoPopup");
             AddWindow<Window>(windows, "CollectionWindow", "Background", typeof(CloseWindowOnBack));
-            AddWindow<Window>(windows, "CampaignStageWindow", "Background", typeof(CloseWindowOnBack));
             AddWindow<Window>(windows, "CreditsWindow", "Popup", typeof(CloseWindowOnBack));
             AddWindow<Window>(windows, "AdBlockerPopupWindow", "Popup", typeof(CloseWindowOnBack));
             AddWindow<Window>(windows, "GameplayOptionsWindow", "Popup", typeof(CloseWindowOnBack));
             AddQuestAndRankingWindows(windows);
             AddCollectionWindows(windows);
             BuildMainMenu(windows);
+            BuildCampaign(windows);
             OpenWindowManager(windows);
             BuildBoard();
         }
 
         static partial void AddQuestAndRankingWindows(GameObject windows);
+
+        /// <summary>
+        /// The campaign windows and the tutorials (GameStart.Campaign.cs).
+        /// </summary>
+        static partial void BuildCampaign(GameObject windows);
 
         static partial void AddCollectionWindows(GameObject windows);
 
