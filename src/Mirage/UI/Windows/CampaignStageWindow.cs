@@ -9,7 +9,7 @@ namespace Pelsara.Mirage.UI.Windows
 {
     /// <summary>
     /// The stages of the selected campaign group, one button each, opened above the group window;
-    /// a click on an unlocked stage plays it.
+    /// a click on an unlocked stage closes the list and plays that stage.
     /// </summary>
     public class CampaignStageWindow : Window, IOnWindowShow, IOnWindowHide
     {
@@ -38,9 +38,16 @@ namespace Pelsara.Mirage.UI.Windows
                 stageButton.Initialize(group.Stages[i]);
                 stageButton.Display();
                 stageButton.TransitionIn(staggerAnimation * i);
-                stageButton.OnCampaignButtonClickEvent += stage => campaignService.Reference.PlayStage(group, stage);
+                stageButton.OnCampaignButtonClickEvent += stage => OnStageClicked(group, stage);
                 stageButtons.Add(stageButton);
             }
+        }
+
+        private void OnStageClicked(CampaignGroup group, CampaignStage stage)
+        {
+            // Closed first, so the list does not stay above the match it starts.
+            Close();
+            campaignService.Reference.PlayStage(group, stage);
         }
 
         public void OnWindowHide()
