@@ -102,7 +102,7 @@ namespace UnityEngine
             return type.IsInstanceOfType(asset) ? asset : null;
         }
 
-        // A prefab: {"children": [{"name": "...", ...}], "components": [{"$type": "...", <serialized fields>}]}.
+        // A prefab: {"children": [{"name": "...", ...}], "components": [{"$type": "...", <serialized fields>}]}; "active": false leaves an object inactive.
         // A component's reference "./A/B" names an object of the prefab by its path from the root.
         [ThreadStatic] private static GameObject prefabRoot;
 
@@ -110,6 +110,7 @@ namespace UnityEngine
         {
             if (e.TryGetProperty("name", out JsonElement n)) name = n.GetString();
             var go = new GameObject(name, true);
+            if (e.TryGetProperty("active", out JsonElement active)) go.activeSelfValue = active.GetBoolean();
             GameObject outer = prefabRoot;
             prefabRoot = outer ?? go;
             try
