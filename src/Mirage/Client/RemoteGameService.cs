@@ -105,7 +105,8 @@ namespace Pelsara.Mirage.Client {
             isSinglePlayer = true;
             // The listener is registered before the request is sent so the start reply cannot
             // arrive unseen.
-            multiplayerService.Reference.ListenOnce<MatchStartListener, MatchStartData>().Then((matchStartData) => {
+            var matchStart = multiplayerService.Reference.ListenOnce<MatchStartListener, MatchStartData>();
+            matchStart.Then((matchStartData) => {
                 startingSingplePlayer = false; 
                 StartGame(matchStartData);
                 return new Promises.Promise();
@@ -114,7 +115,7 @@ namespace Pelsara.Mirage.Client {
                 Debug.LogError("Error starting singleplayer: " + ex.ToString());
             });
 
-            StatusWindow.Show(new Promises.Promise());
+            StatusWindow.Show(matchStart);
             multiplayerService.Reference.SendStartSingleplayer();
         }
 

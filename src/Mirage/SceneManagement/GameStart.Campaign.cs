@@ -3,7 +3,9 @@ using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Camera;
 using Pelsara.Mirage.UI;
 using Pelsara.Mirage.UI.Visualizers;
+using Pelsara.Mirage.UI.Utilities;
 using Pelsara.Mirage.UI.Windows;
+using Pelsara.Mirage.UI.Windows.Gameplay;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -19,8 +21,9 @@ namespace Pelsara.Mirage.SceneManagement
 
         /// <summary>
         /// The campaign's part of the game scene: the background controller the menus set, the
-        /// group window's buttons, the stage window above it with its stage button template, and
-        /// the tutorial overlay's tutorials (prefabs in Resources/Prefabs/Tutorials).
+        /// group window's buttons, the stage window above it with its stage button template, the
+        /// campaign's name in a campaign match, and the tutorial overlay's tutorials (prefabs in
+        /// Resources/Prefabs/Tutorials).
         /// </summary>
         static partial void BuildCampaign(GameObject windows)
         {
@@ -48,6 +51,10 @@ namespace Pelsara.Mirage.SceneManagement
             CampaignButtonVisualizer stageButton = Prefab(new GameObject("CampaignButton", typeof(RectTransform)).AddComponent<CampaignButtonVisualizer>());
             JsonUtility.FromJsonOverwrite("{\"localizationPrefix\": \"campaign_stage_\"}", stageButton);
             JsonUtility.FromJsonOverwrite("{\"stageButtonPrefab\": {\"instanceID\": " + stageButton.GetInstanceID() + "}}", stageWindow);
+
+            GameObject campaignName = Child(windows.GetComponentInChildren<GameplayWindow>(true), "CampaignName");
+            campaignName.AddComponent<CampaignNameDisplayController>();
+            JsonUtility.FromJsonOverwrite("{\"displayInMode\": \"Campaign\"}", campaignName.AddComponent<GameModeLimiter>());
 
             TutorialWindow tutorialWindow = windows.GetComponentInChildren<TutorialWindow>(true);
             JsonUtility.FromJsonOverwrite("{\"campaignStageTutorials\": {\"collection\": [{\"portraitVersion\": \"Prefabs/Tutorials/Stage1Tutorial\"}, "
