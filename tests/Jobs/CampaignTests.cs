@@ -1,0 +1,92 @@
+using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Mirage.Multiplayer.Ranking;
+using Player;
+using Xunit;
+
+/// <summary>
+/// J11, J12: the campaign's groups and stages, and the tutorials.
+/// </summary>
+public class CampaignTests : JobTestBase
+{
+    private const string Stages = "CampaignStageWindow/stageParent/";
+    private const string Tutorials = "TutorialWindow/tutorialRoot/";
+    private const string Continue = "TutorialWindow/continueButton";
+
+    public CampaignTests()
+    {
+        // a player without the welcome gift, so the menu's campaign button is free at once
+        var gameInfo = server.Handlers[45];
+        server.Handlers[45] = (connection, request) =>
+        {
+            server.Player(connection).Gifts.Clear();
+            gameInfo(connection, request);
+        };
+    }
+
+    [Fact]
+    public void J11AStageOfAGroupStartsAndItsWinIsRecordedAndOpensTheNextStage()
+    {
+        SignIn(debug: true);
+        host.Execute("click MainMenuWindow/campaignButton");
+        host.Execute("click CampaignGroupWindow/campaignGroup/swarm");
+        Assert.True(Shows(Stages + "swarm-2/locked"));
+        Assert.Equal("The bog", Text(Stages + "swarm-1/nameText"));
+        Assert.Equal("200 Gold", Text(Stages + "swarm-1/rewardVisualizer/rewardTextField"));
+        host.Execute("click " + Stages + "swarm-1/button");
+        Assert.True(Shows("GameplayWindow/CampaignName"));
+        Assert.Equal("Swarm", Text("GameplayWindow/CampaignName/textLabel"));
+
+        host.Execute("click TweakPanel/Cheats/GameplayCheats/WinGame");
+        Assert.True(Shows("CampaignVictoryWindow"));
+
+        // the next session's startup data holds the progress
+        Boot("alice", true);
+        Assert.True(Shows("MainMenuWindow"));
+        host.Execute("click MainMenuWindow/campaignButton");
+        host.Execute("click CampaignGroupWindow/campaignGroup/swarm");
+        Assert.True(Shows(Stages + "swarm-1/checkmark"));
+        Assert.True(Shows(Stages + "swarm-2/highlight"));
+        Assert.Equal("20 Gold", Text(Stages + "swarm-1/rewardVisualizer/rewardTextField"));
+    }
+
+    [Fact]
+    public void J12TheSeasonCampaignAndStageTutorialsShowTheirStepsTapByTap()
+    {
+        SignIn();
+        // the season changed since the last session
+        Service<IRankingService>.Instance.CheatStoredSeasonReset();
+        Boot("alice");
+        Assert.True(Shows(Tutorials + "SeasonTutorial(Clone)/newSeasonStep/balloon/TextBalloon(Clone)/descriptionText"));
+        Assert.Equal("A new season has begun: your trophies were reset.", Text(Tutorials + "SeasonTutorial(Clone)/newSeasonStep/balloon/TextBalloon(Clone)/descriptionText"));
+        Tap();
+        Assert.True(host.RunUntil(() => Host.Find(Tutorials + "SeasonTutorial(Clone)") == null, 5));
+
+        host.Execute("click MainMenuWindow/campaignButton");
+        Assert.Equal("Pick a campaign to see its stages.", Step("CampaignTutorial(Clone)/groupsStep"));
+        Tap();
+        Assert.Equal("Win a stage to unlock the next one.", Step("CampaignTutorial(Clone)/stagesStep"));
+        Tap();
+        Assert.True(host.RunUntil(() => Host.Find(Tutorials + "CampaignTutorial(Clone)") == null, 5));
+
+        host.Execute("click CampaignGroupWindow/campaignGroup/tutorial");
+        host.Execute("click " + Stages + "training-1/button");
+        Assert.Equal("Destroy the enemy base to win.", Step("Stage1Tutorial(Clone)/baseGroup"));
+        Tap();
+        Assert.Equal("You may place units up to your front line.", Step("Stage1Tutorial(Clone)/frontLineGroup"));
+        Tap();
+        Assert.True(Shows("TutorialWindow/balloon/TextBalloon(Clone)/titleText"));
+        Assert.Equal("Place a unit", Text("TutorialWindow/balloon/TextBalloon(Clone)/titleText"));
+    }
+
+    private string Step(string step)
+    {
+        Assert.True(Shows(Tutorials + step + "/text"));
+        return Text(Tutorials + step + "/text");
+    }
+
+    private void Tap()
+    {
+        Assert.True(Shows(Continue));
+        host.Execute("click " + Continue);
+    }
+}
