@@ -1,6 +1,7 @@
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Multiplayer.Ranking;
 using Player;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -27,7 +28,7 @@ public class CampaignTests : JobTestBase
     public void J11AStageOfAGroupStartsAndItsWinIsRecordedAndOpensTheNextStage()
     {
         SignIn(debug: true);
-        host.Execute("click MainMenuWindow/campaignButton");
+        OpenCampaign();
         host.Execute("click CampaignGroupWindow/campaignGroup/swarm");
         Assert.True(Shows(Stages + "swarm-2/locked"));
         Assert.Equal("The bog", Text(Stages + "swarm-1/nameText"));
@@ -40,9 +41,8 @@ public class CampaignTests : JobTestBase
         Assert.True(Shows("CampaignVictoryWindow"));
 
         // the next session's startup data holds the progress
-        Boot("alice", true);
-        Assert.True(Shows("MainMenuWindow"));
-        host.Execute("click MainMenuWindow/campaignButton");
+        SignInAgain(true);
+        OpenCampaign();
         host.Execute("click CampaignGroupWindow/campaignGroup/swarm");
         Assert.True(Shows(Stages + "swarm-1/checkmark"));
         Assert.True(Shows(Stages + "swarm-2/highlight"));
@@ -55,13 +55,12 @@ public class CampaignTests : JobTestBase
         SignIn();
         // the season changed since the last session
         Service<IRankingService>.Instance.CheatStoredSeasonReset();
-        Boot("alice");
-        Assert.True(Shows(Tutorials + "SeasonTutorial(Clone)/newSeasonStep/balloon/TextBalloon(Clone)/descriptionText"));
-        Assert.Equal("A new season has begun: your trophies were reset.", Text(Tutorials + "SeasonTutorial(Clone)/newSeasonStep/balloon/TextBalloon(Clone)/descriptionText"));
+        SignInAgain(false);
+        Assert.Equal("A new season has begun: your trophies were reset.", Step("SeasonTutorial(Clone)/newSeasonStep"));
         Tap();
         Assert.True(host.RunUntil(() => Host.Find(Tutorials + "SeasonTutorial(Clone)") == null, 5));
 
-        host.Execute("click MainMenuWindow/campaignButton");
+        OpenCampaign();
         Assert.Equal("Pick a campaign to see its stages.", Step("CampaignTutorial(Clone)/groupsStep"));
         Tap();
         Assert.Equal("Win a stage to unlock the next one.", Step("CampaignTutorial(Clone)/stagesStep"));
@@ -76,6 +75,26 @@ public class CampaignTests : JobTestBase
         Tap();
         Assert.True(Shows("TutorialWindow/balloon/TextBalloon(Clone)/titleText"));
         Assert.Equal("Place a unit", Text("TutorialWindow/balloon/TextBalloon(Clone)/titleText"));
+    }
+
+    /// <summary>
+    /// The second session of the device, which shows the startup message first.
+    /// </summary>
+    private void SignInAgain(bool debug)
+    {
+        Boot("alice", debug);
+        Assert.True(Shows("UpdateMessageWindow/continueButton"));
+        host.Execute("click UpdateMessageWindow/continueButton");
+        Assert.True(Shows("MainMenuWindow"));
+    }
+
+    /// <summary>
+    /// The menu's campaign button, once the menu has shown its rewards and turned it on.
+    /// </summary>
+    private void OpenCampaign()
+    {
+        Assert.True(host.RunUntil(() => Host.Find("MainMenuWindow/campaignButton").GetComponent<Button>().interactable, 10));
+        host.Execute("click MainMenuWindow/campaignButton");
     }
 
     private string Step(string step)
