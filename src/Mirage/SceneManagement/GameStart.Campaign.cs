@@ -57,7 +57,9 @@ namespace Pelsara.Mirage.SceneManagement
             JsonUtility.FromJsonOverwrite("{\"displayInMode\": \"Campaign\"}", campaignName.AddComponent<GameModeLimiter>());
 
             TutorialWindow tutorialWindow = windows.GetComponentInChildren<TutorialWindow>(true);
-            JsonUtility.FromJsonOverwrite("{\"campaignStageTutorials\": {\"collection\": [{\"portraitVersion\": \"Prefabs/Tutorials/Stage1Tutorial\"}, "
+            // An overlay: the window under it keeps the focus (the stage tutorials check the
+            // gameplay window has it).
+            JsonUtility.FromJsonOverwrite("{\"canHaveFocus\": false, \"campaignStageTutorials\": {\"collection\": [{\"portraitVersion\": \"Prefabs/Tutorials/Stage1Tutorial\"}, "
                 + "{\"portraitVersion\": \"Prefabs/Tutorials/Stage2Tutorial\"}]}, "
                 + "\"windowTutorials\": {\"collection\": [{\"portraitVersion\": \"Prefabs/Tutorials/CampaignTutorial\"}]}, "
                 + "\"specificTutorials\": {\"collection\": [{\"portraitVersion\": \"Prefabs/Tutorials/SeasonTutorial\"}]}}", tutorialWindow);
