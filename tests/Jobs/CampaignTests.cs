@@ -66,6 +66,11 @@ public class CampaignTests : JobTestBase
         Assert.Equal("Win a stage to unlock the next one.", Step("CampaignTutorial(Clone)/stagesStep"));
         Tap();
         Assert.True(host.RunUntil(() => Host.Find(Tutorials + "CampaignTutorial(Clone)") == null, 5));
+        // once on a device
+        host.Execute("key Escape");
+        OpenCampaign();
+        host.RunFrames(30);
+        Assert.Null(Host.Find(Tutorials + "CampaignTutorial(Clone)"));
 
         host.Execute("click CampaignGroupWindow/campaignGroup/tutorial");
         host.Execute("click " + Stages + "training-1/button");
