@@ -67,6 +67,7 @@ public class CampaignTests : JobTestBase
         Tap();
         Assert.True(host.RunUntil(() => Host.Find(Tutorials + "CampaignTutorial(Clone)") == null, 5));
         // once on a device
+        host.Execute("wait 1");
         host.Execute("key Escape");
         OpenCampaign();
         host.RunFrames(30);
