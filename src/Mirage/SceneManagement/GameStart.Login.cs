@@ -105,7 +105,7 @@ namespace Pelsara.Mirage.SceneManagement
             AddWindow<ShopWindow>(windows, "ShopWindow", "Background", typeof(CloseWindowOnBack));
             AddWindow<TutorialWindow>(windows, "TutorialWindow", "Tutorial");
             AddWindow<RewardDisplayWindow>(windows, "RewardDisplayWindow", "Popup");
-            AddWindow<CampaignGroupWindow>(windows, "CampaignGroupWindow", "Background", typeof(CloseWindowOnBack));
+            AddWindow<CampaignGroupWindow>(windows, "CampaignGroupWindow", "Background");
         }
     }
 }
