@@ -21,7 +21,7 @@ namespace Pelsara.Mirage.SceneManagement
             MatchmakingWindow matchmaking = AddWindow<MatchmakingWindow>(windows, "MatchmakingWindow", "Background");
             JsonUtility.FromJsonOverwrite("{\"messageKey\": \"matchmaking_searching\"}", Child(matchmaking, "Header").AddComponent<Header>());
 
-            GameplayWindow gameplay = AddWindow<GameplayWindow>(windows, "GameplayWindow", "Background");
+            GameplayWindow gameplay = AddWindow<GameplayWindow>(windows, "GameplayWindow", "DefaultOverlay");
             Child(gameplay, "GameplayMessages").AddComponent<GameplayMessageService>();
             CardDragPointer pointer = Child(gameplay, "PlayerCards").AddComponent<PlayerCardVisualsController>().CardDragPointer;
             pointer.transform.SetParent(gameplay.transform, false);
@@ -35,7 +35,7 @@ namespace Pelsara.Mirage.SceneManagement
             Child(gameplay, "PlayedCardLog").AddComponent<PlayedCardLog>();
             JsonUtility.FromJsonOverwrite("{\"playerType\": \"LocalPlayer\"}", Child(gameplay, "LocalName").AddComponent<PlayerNameDisplayController>());
             JsonUtility.FromJsonOverwrite("{\"playerType\": \"RemotePlayer\"}", Child(gameplay, "RemoteName").AddComponent<PlayerNameDisplayController>());
-            Child(gameplay, "Emotes").AddComponent<EmoteController>();
+            Prefab(Child(gameplay, "Emotes").AddComponent<EmoteController>().transform.Find("emoteDisplayItemPrefab")).gameObject.AddComponent<EmoteVisualizer>();
             AddWindow<DetailedCardPopupWindow>(windows, "DetailedCardPopupWindow", "Popup");
 
             string ends = "";
@@ -76,6 +76,7 @@ namespace Pelsara.Mirage.SceneManagement
             }
 
             JsonUtility.FromJsonOverwrite("{\"rewardGuis\": [" + ids + "]}", display);
+            Prefab(display.transform.Find("Quest/visualizer")).gameObject.AddComponent<CanvasGroup>();
         }
 
         private static GameObject Child(Component parent, string name)
