@@ -200,19 +200,20 @@ namespace Player
             string[] parts = path.Trim('/').Split('/');
             IEnumerable<GameObject> roots = PlayerLoop.RootObjects.Where(g => g.activeInHierarchy);
             IEnumerable<GameObject> all = roots.SelectMany(r => r.GetComponentsInChildren<Transform>(false)).Select(t => t.gameObject);
-            foreach (GameObject start in roots.Where(r => r.name == parts[0]).Concat(all.Where(g => g.name == parts[0])))
-            {
-                Transform t = start.transform;
-                for (int i = 1; i < parts.Length && t != null; i++)
-                {
-                    // "name[n]": the n-th (from 0) active child of that name.
-                    var index = System.Text.RegularExpressions.Regex.Match(parts[i], @"^(.*)\[(\d+)\]$");
-                    string name = index.Success ? index.Groups[1].Value : parts[i];
-                    t = t.Cast<Transform>().Where(c => c.name == name && c.gameObject.activeInHierarchy).Skip(index.Success ? int.Parse(index.Groups[2].Value) : 0).FirstOrDefault();
-                }
-                if (t != null) return t.gameObject;
-            }
-            return null;
+            return roots.Where(r => r.name == parts[0]).Concat(all.Where(g => g.name == parts[0]))
+                .Select(start => Descend(start.transform, parts, 1)).FirstOrDefault(g => g != null);
+        }
+
+        // Among active children of one name (a list's rows), the first that leads on down the path;
+        // "name[n]" takes only the n-th (from 0) active child of that name.
+        private static GameObject Descend(Transform t, string[] parts, int i)
+        {
+            if (i == parts.Length) return t.gameObject;
+            var index = System.Text.RegularExpressions.Regex.Match(parts[i], @"^(.*)\[(\d+)\]$");
+            string name = index.Success ? index.Groups[1].Value : parts[i];
+            var children = t.Cast<Transform>().Where(c => c.name == name && c.gameObject.activeInHierarchy);
+            if (index.Success) children = children.Skip(int.Parse(index.Groups[2].Value)).Take(1);
+            return children.Select(c => Descend(c, parts, i + 1)).FirstOrDefault(g => g != null);
         }
     }
 }

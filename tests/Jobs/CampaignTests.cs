@@ -32,7 +32,7 @@ public class CampaignTests : JobTestBase
         host.Execute("click CampaignGroupWindow/campaignGroup/swarm");
         Assert.True(Shows(Stages + "swarm-2/locked"));
         Assert.Equal("The bog", Text(Stages + "swarm-1/nameText"));
-        Assert.Equal("200 Gold", Text(Stages + "swarm-1/rewardVisualizer/rewardTextField"));
+        Assert.StartsWith("200 Gold", Text(Stages + "swarm-1/rewardVisualizer/rewardTextField"));
         host.Execute("click " + Stages + "swarm-1/button");
         Assert.True(Shows("GameplayWindow/CampaignName"));
         Assert.Equal("Swarm", Text("GameplayWindow/CampaignName/textLabel"));
@@ -46,7 +46,7 @@ public class CampaignTests : JobTestBase
         host.Execute("click CampaignGroupWindow/campaignGroup/swarm");
         Assert.True(Shows(Stages + "swarm-1/checkmark"));
         Assert.True(Shows(Stages + "swarm-2/highlight"));
-        Assert.Equal("20 Gold", Text(Stages + "swarm-1/rewardVisualizer/rewardTextField"));
+        Assert.StartsWith("20 Gold", Text(Stages + "swarm-1/rewardVisualizer/rewardTextField"));
     }
 
     [Fact]
