@@ -46,7 +46,7 @@ namespace Pelsara.Mirage.SceneManagement
             Persistent(new GameObject("AudioManager", typeof(AudioManager)));
             if (Debug.isDebugBuild)
             {
-                new GameObject("CommandTester", typeof(CommandTester));
+                Persistent(new GameObject("CommandTester", typeof(CommandTester)));
                 Persistent(new GameObject("TweakPanel", typeof(TweakPanelService)));
             }
 
@@ -57,6 +57,7 @@ namespace Pelsara.Mirage.SceneManagement
             AccountVisualizer account = Prefab(AddWindow<AccountSelectionWindow>(windows, "AccountSelectionWindow", "Popup").GetComponentInChildren<AccountVisualizer>(true));
             Texts(account, "uidLabel", "levelLabel", "rankLabel", "cardsLabel", "goldLabel", "gemsLabel", "fusionStonesLabel");
             BuildLogin(windows);
+            RegisterOptionsServices();
             OpenWindowManager(windows);
         }
 
@@ -135,7 +136,7 @@ namespace Pelsara.Mirage.SceneManagement
             AddWindow<Window>(windows, "CollectionWindow", "Background", typeof(CloseWindowOnBack));
             AddWindow<Window>(windows, "CreditsWindow", "Popup", typeof(CloseWindowOnBack));
             AddWindow<Window>(windows, "AdBlockerPopupWindow", "Popup", typeof(CloseWindowOnBack));
-            AddWindow<IngameMenuWindow>(windows, "GameplayOptionsWindow", "Popup", typeof(CloseWindowOnBack));
+            AddOptionsWindows(windows);
             AddQuestAndRankingWindows(windows);
             AddCollectionWindows(windows);
             BuildMainMenu(windows);
@@ -156,6 +157,13 @@ namespace Pelsara.Mirage.SceneManagement
         /// The campaign windows and the tutorials (GameStart.Campaign.cs).
         /// </summary>
         static partial void BuildCampaign(GameObject windows);
+
+        /// <summary>
+        /// The options, feedback and achievements part (GameStart.Options.cs), and its services.
+        /// </summary>
+        static partial void AddOptionsWindows(GameObject windows);
+
+        static partial void RegisterOptionsServices();
 
         static partial void AddCollectionWindows(GameObject windows);
 
@@ -236,7 +244,7 @@ namespace Pelsara.Mirage.SceneManagement
         /// <summary>
         /// A sub-prefab refers to a prefab, which a scene does not hold: each gets the template of
         /// its type (one a type, made whole, under an inactive holder) in place of the serializer's
-        /// placeholder child.
+        /// placeholder child; one the scene has given a prefab keeps it.
         /// </summary>
         private static void MakePrefabs(GameObject root)
         {
@@ -246,6 +254,12 @@ namespace Pelsara.Mirage.SceneManagement
             while (pending.Count > 0)
             {
                 SubPrefab subPrefab = pending.Dequeue();
+                GameObject placeholder = subPrefab.PrefabObject as GameObject ?? (subPrefab.PrefabObject as Component)?.gameObject;
+                if (placeholder != null && placeholder.transform.parent != subPrefab.transform)
+                {
+                    continue;
+                }
+
                 Type type = subPrefab.GetType();
                 while (!type.IsGenericType || type.GetGenericTypeDefinition() != typeof(SubPrefab<>))
                 {
@@ -264,8 +278,7 @@ namespace Pelsara.Mirage.SceneManagement
                     }
                 }
 
-                GameObject placeholder = subPrefab.PrefabObject as GameObject ?? (subPrefab.PrefabObject as Component)?.gameObject;
-                if (placeholder != null && placeholder.transform.parent == subPrefab.transform)
+                if (placeholder != null)
                 {
                     Object.DestroyImmediate(placeholder);
                 }
