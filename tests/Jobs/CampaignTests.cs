@@ -41,7 +41,7 @@ public class CampaignTests : JobTestBase
         Assert.True(Shows("CampaignVictoryWindow"));
 
         // the next session's startup data holds the progress
-        SignInAgain(true);
+        StartAgain(debug: true);
         OpenCampaign();
         host.Execute("click CampaignGroupWindow/campaignGroup/swarm");
         Assert.True(Shows(Stages + "swarm-1/checkmark"));
@@ -55,7 +55,7 @@ public class CampaignTests : JobTestBase
         SignIn();
         // the season changed since the last session
         Service<IRankingService>.Instance.CheatStoredSeasonReset();
-        SignInAgain(false);
+        StartAgain();
         Assert.Equal("A new season has begun: your trophies were reset.", Step("SeasonTutorial(Clone)/newSeasonStep"));
         Tap();
         Assert.True(host.RunUntil(() => Host.Find(Tutorials + "SeasonTutorial(Clone)") == null, 5));
@@ -81,17 +81,6 @@ public class CampaignTests : JobTestBase
         Tap();
         Assert.True(Shows("TutorialWindow/balloon/TextBalloon(Clone)/titleText"));
         Assert.Equal("Place a unit", Text("TutorialWindow/balloon/TextBalloon(Clone)/titleText"));
-    }
-
-    /// <summary>
-    /// The second session of the device, which shows the startup message first.
-    /// </summary>
-    private void SignInAgain(bool debug)
-    {
-        Boot("alice", debug);
-        Assert.True(Shows("UpdateMessageWindow/continueButton"));
-        host.Execute("click UpdateMessageWindow/continueButton");
-        Assert.True(Shows("MainMenuWindow"));
     }
 
     /// <summary>
