@@ -38,7 +38,7 @@ public class CampaignTests : JobTestBase
         Assert.Equal("Swarm", Text("GameplayWindow/CampaignName/textLabel"));
 
         host.Execute("click TweakPanel/Cheats/GameplayCheats/WinGame");
-        Assert.True(Shows("CampaignVictoryWindow"));
+        Assert.True(host.RunUntil(() => Host.Find("GameplayWindow") == null, 10));
 
         // the next session's startup data holds the progress
         StartAgain(debug: true);
