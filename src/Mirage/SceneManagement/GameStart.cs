@@ -137,6 +137,7 @@ namespace Pelsara.Mirage.SceneManagement
             AddWindow<Window>(windows, "CreditsWindow", "Popup", typeof(CloseWindowOnBack));
             AddWindow<Window>(windows, "AdBlockerPopupWindow", "Popup", typeof(CloseWindowOnBack));
             AddOptionsWindows(windows);
+            AddWindow<IngameMenuWindow>(windows, "IngameMenuWindow", "Popup", typeof(CloseWindowOnBack));
             AddQuestAndRankingWindows(windows);
             AddCollectionWindows(windows);
             BuildMainMenu(windows);
