@@ -5,6 +5,10 @@ using System.Text.Json.Nodes;
 
 namespace Stubs.Server
 {
+    /// <summary>
+    /// The account's shop state: timed offers bought, daily offers, store transactions granted,
+    /// when the free reward was last claimed and whether a watched ad may still add its bonus.
+    /// </summary>
     public partial class Account
     {
         public List<string> Consumed = new List<string>();
@@ -18,7 +22,8 @@ namespace Stubs.Server
     /// The shop (config.json "shop": products by id, as the startup data sends them, plus the
     /// server's "prices" per store and currency and, for a timed offer, its "hours"): prices (109),
     /// user products and daily offers (108), buying with coins or gems (100), daily offers (101),
-    /// store receipts (105), the ad-watched bonus (220) and the free reward (1070).
+    /// store receipts (105), Steam purchase requests (103), the ad-watched bonus (220) and the
+    /// free reward (1070).
     /// </summary>
     public partial class GameServer
     {
@@ -26,7 +31,14 @@ namespace Stubs.Server
         private const int MIRAGE_ALREADY_PURCHASED = 3202;
         private const int MIRAGE_PURCHASE_LIMIT = 3204;
         private const int MIRAGE_STORE_RECEIPT_INVALID = 3220;
+        private const int STEAM_UNKNOWN_PRODUCT = 4000;
         private const int FREE_REWARD_HOURS = 8;
+
+        /// <summary>When the timed offers' hours start (default: the server's start).</summary>
+        public DateTime? OffersFrom;
+
+        /// <summary>Buying with coins or gems (100) gets no reply while set.</summary>
+        public bool HoldPurchases;
 
         /// <summary>
         /// 109 {store, currencyCode} → 309: the price and link of each shop product that the
@@ -59,7 +71,7 @@ namespace Stubs.Server
                 if (product.Value["hours"] == null)
                     continue;
                 var row = product.Value.DeepClone();
-                row["ttl"] = Milliseconds(startedAt.AddHours((double)product.Value["hours"]));
+                row["ttl"] = Milliseconds((OffersFrom ?? startedAt).AddHours((double)product.Value["hours"]));
                 limited[product.Key] = row;
             }
             connection.Emit(308, new JsonObject
@@ -71,7 +83,7 @@ namespace Stubs.Server
         }
 
         /// <summary>
-        /// The day's offers: the first card of the collection for coins and fusion stones for
+        /// The daily offers: the first card of the collection for coins and fusion stones for
         /// coins; a bought offer is marked maxReached.
         /// </summary>
         private JsonArray Offers(Account account)
@@ -89,6 +101,8 @@ namespace Stubs.Server
         private void ShopBuy(Connection connection, JsonNode request)
         {
             var account = Player(connection);
+            if (HoldPurchases)
+                return;
             string id = (string)request?["packageId"];
             var product = id == null ? null : Data("config.json")["shop"][id];
             if (product == null || (int)product["type"] != 0)
@@ -108,8 +122,8 @@ namespace Stubs.Server
         }
 
         /// <summary>
-        /// 101 {offerIndex} → 301: a daily offer, once a day: a copy of its card, or 25 fusion
-        /// stones for the wildcard offer.
+        /// 101 {offerIndex} → 301: a daily offer, each bought once: a copy of its card, or 25
+        /// fusion stones for the wildcard offer.
         /// </summary>
         [Handles(101)]
         private void ShopBuyCard(Connection connection, JsonNode request)
@@ -152,6 +166,22 @@ namespace Stubs.Server
                 throw new ServerError(400, MIRAGE_STORE_RECEIPT_INVALID, "Receipt not paid: " + transaction);
             var links = product["prices"].AsObject().SelectMany(s => s.Value.AsObject().Select(c => (JsonNode)(string)c.Value["link"])).ToArray();
             connection.Emit(305, new JsonObject { ["products"] = new JsonArray(links), ["rewards"] = GrantProduct(account, product["rewards"]) });
+        }
+
+        /// <summary>
+        /// 103 {productId, productName, language, currency} → 303 {}: a Steam purchase is started
+        /// (the user's authorization in the Steam overlay never comes here); an unknown product
+        /// is refused with 4000.
+        /// </summary>
+        [Handles(103)]
+        private void SteamPurchaseRequest(Connection connection, JsonNode request)
+        {
+            Player(connection);
+            string id = (string)request?["productId"];
+            var product = id == null ? null : Data("config.json")["shop"][id];
+            if (product?["prices"]?["steam"] == null)
+                throw new ServerError(400, STEAM_UNKNOWN_PRODUCT, "Steam does not sell " + id);
+            connection.Emit(303, new JsonObject());
         }
 
         /// <summary>

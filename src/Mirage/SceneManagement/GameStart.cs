@@ -134,7 +134,6 @@ namespace Pelsara.Mirage.SceneManagement
             AddWindow<InfoPopupWindow>(windows, "InfoPopupWindow", "InfoPopup", typeof(WidgetAnimationController), typeof(NetworkErrorHandler));
             AddWindow<StatusWindow>(windows, "StatusWindow", "InfoPopup");
             AddWindow<Window>(windows, "CollectionWindow", "Background", typeof(CloseWindowOnBack));
-            AddWindow<Window>(windows, "CampaignStageWindow", "Background", typeof(CloseWindowOnBack));
             AddWindow<Window>(windows, "CreditsWindow", "Popup", typeof(CloseWindowOnBack));
             AddWindow<Window>(windows, "AdBlockerPopupWindow", "Popup", typeof(CloseWindowOnBack));
             AddOptionsWindows(windows);
@@ -143,6 +142,7 @@ namespace Pelsara.Mirage.SceneManagement
             AddCollectionWindows(windows);
             BuildMainMenu(windows);
             BuildMatch(windows);
+            BuildCampaign(windows);
             AddFriendsWindow(windows);
             OpenWindowManager(windows);
             BuildBoard();
@@ -154,6 +154,11 @@ namespace Pelsara.Mirage.SceneManagement
         static partial void BuildMatch(GameObject windows);
 
         static partial void AddQuestAndRankingWindows(GameObject windows);
+
+        /// <summary>
+        /// The campaign windows and the tutorials (GameStart.Campaign.cs).
+        /// </summary>
+        static partial void BuildCampaign(GameObject windows);
 
         /// <summary>
         /// The options, feedback and achievements part (GameStart.Options.cs), and its services.

@@ -1,0 +1,106 @@
+using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Mirage.Multiplayer.Ranking;
+using Player;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// J11, J12: the campaign's groups and stages, and the tutorials.
+/// </summary>
+public class CampaignTests : JobTestBase
+{
+    private const string Stages = "CampaignStageWindow/stageParent/";
+    private const string Tutorials = "TutorialWindow/tutorialRoot/";
+    private const string Continue = "TutorialWindow/continueButton";
+
+    public CampaignTests()
+    {
+        // a player without the welcome gift, so the menu's campaign button is free at once
+        var gameInfo = server.Handlers[45];
+        server.Handlers[45] = (connection, request) =>
+        {
+            server.Player(connection).Gifts.Clear();
+            gameInfo(connection, request);
+        };
+    }
+
+    [Fact]
+    public void J11AStageOfAGroupStartsAndItsWinIsRecordedAndOpensTheNextStage()
+    {
+        SignIn(debug: true);
+        OpenCampaign();
+        host.Execute("click CampaignGroupWindow/campaignGroup/swarm");
+        Assert.True(Shows(Stages + "swarm-2/locked"));
+        Assert.Equal("The bog", Text(Stages + "swarm-1/nameText"));
+        Assert.StartsWith("200 Gold", Text(Stages + "swarm-1/rewardVisualizer/rewardTextField"));
+        host.Execute("click " + Stages + "swarm-1/button");
+        Assert.True(Shows("GameplayWindow/CampaignName"));
+        Assert.Equal("Swarm", Text("GameplayWindow/CampaignName/textLabel"));
+
+        host.Execute("click TweakPanel/Cheats/GameplayCheats/WinGame");
+        Assert.True(host.RunUntil(() => Host.Find("GameplayWindow") == null, 10));
+
+        // the next session's startup data holds the progress
+        StartAgain(debug: true);
+        OpenCampaign();
+        host.Execute("click CampaignGroupWindow/campaignGroup/swarm");
+        Assert.True(Shows(Stages + "swarm-1/checkmark"));
+        Assert.True(Shows(Stages + "swarm-2/highlight"));
+        Assert.StartsWith("20 Gold", Text(Stages + "swarm-1/rewardVisualizer/rewardTextField"));
+    }
+
+    [Fact]
+    public void J12TheSeasonCampaignAndStageTutorialsShowTheirStepsTapByTap()
+    {
+        SignIn();
+        // the season changed since the last session
+        Service<IRankingService>.Instance.CheatStoredSeasonReset();
+        StartAgain();
+        Assert.Equal("A new season has begun: your trophies were reset.", Step("SeasonTutorial(Clone)/newSeasonStep"));
+        Tap();
+        Assert.True(host.RunUntil(() => Host.Find(Tutorials + "SeasonTutorial(Clone)") == null, 5));
+
+        OpenCampaign();
+        Assert.Equal("Pick a campaign to see its stages.", Step("CampaignTutorial(Clone)/groupsStep"));
+        Tap();
+        Assert.Equal("Win a stage to unlock the next one.", Step("CampaignTutorial(Clone)/stagesStep"));
+        Tap();
+        Assert.True(host.RunUntil(() => Host.Find(Tutorials + "CampaignTutorial(Clone)") == null, 5));
+        // once on a device
+        host.Execute("wait 1");
+        host.Execute("key Escape");
+        OpenCampaign();
+        host.RunFrames(30);
+        Assert.Null(Host.Find(Tutorials + "CampaignTutorial(Clone)"));
+
+        host.Execute("click CampaignGroupWindow/campaignGroup/tutorial");
+        host.Execute("click " + Stages + "training-1/button");
+        Assert.Equal("Destroy the enemy base to win.", Step("Stage1Tutorial(Clone)/baseGroup"));
+        Tap();
+        Assert.Equal("You may place units up to your front line.", Step("Stage1Tutorial(Clone)/frontLineGroup"));
+        Tap();
+        Assert.True(Shows("TutorialWindow/balloon/TextBalloon(Clone)/titleText"));
+        Assert.Equal("Place a unit", Text("TutorialWindow/balloon/TextBalloon(Clone)/titleText"));
+    }
+
+    /// <summary>
+    /// The menu's campaign button, once the menu has shown its rewards and turned it on.
+    /// </summary>
+    private void OpenCampaign()
+    {
+        Assert.True(host.RunUntil(() => Host.Find("MainMenuWindow/campaignButton").GetComponent<Button>().interactable, 10));
+        host.Execute("click MainMenuWindow/campaignButton");
+    }
+
+    private string Step(string step)
+    {
+        Assert.True(Shows(Tutorials + step + "/text"));
+        return Text(Tutorials + step + "/text");
+    }
+
+    private void Tap()
+    {
+        Assert.True(Shows(Continue));
+        host.Execute("click " + Continue);
+    }
+}
