@@ -78,6 +78,10 @@ namespace Pelsara.Mirage.SceneManagement
             }
 
             JsonUtility.FromJsonOverwrite("{\"rewardGuis\": [" + ids + "]}", display);
+            // The pack screen's sound per rarity and its card's highlight per rarity.
+            PackRewardGUI pack = display.GetComponentInChildren<PackRewardGUI>(true);
+            JsonUtility.FromJsonOverwrite("{\"raritySounds\": [{}, {}, {}, {}]}", pack);
+            JsonUtility.FromJsonOverwrite("{\"rarityVisuals\": [{\"Rarity\": \"Common\"}, {\"Rarity\": \"Rare\"}, {\"Rarity\": \"Epic\"}, {\"Rarity\": \"Legendary\"}]}", pack.transform.Find("cardOpeningAnimator").GetComponent<CardOpeningAnimatorController>());
             Prefab(display.transform.Find("Quest/visualizer")).gameObject.AddComponent<CanvasGroup>();
         }
 
