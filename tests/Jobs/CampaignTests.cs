@@ -13,21 +13,10 @@ public class CampaignTests : JobTestBase
     private const string Tutorials = "TutorialWindow/tutorialRoot/";
     private const string Continue = "TutorialWindow/continueButton";
 
-    public CampaignTests()
-    {
-        // a player without the welcome gift, so the menu's campaign button is free at once
-        var gameInfo = server.Handlers[45];
-        server.Handlers[45] = (connection, request) =>
-        {
-            server.Player(connection).Gifts.Clear();
-            gameInfo(connection, request);
-        };
-    }
-
     [Fact]
     public void J11AStageOfAGroupStartsAndItsWinIsRecordedAndOpensTheNextStage()
     {
-        SignIn(debug: true);
+        SignInPastGift(debug: true);
         OpenCampaign();
         host.Execute("click CampaignGroupWindow/campaignGroup/swarm");
         Assert.True(Shows(Stages + "swarm-2/locked"));

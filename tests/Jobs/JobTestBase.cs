@@ -64,13 +64,33 @@ public abstract class JobTestBase : IDisposable
     }
 
     /// <summary>
-    /// Signed in, with the welcome gift's popup dismissed.
+    /// A new account's start: the welcome gift opened and its rewards (the pack's cards, the
+    /// gems) tapped through until the reward display closes.
     /// </summary>
-    protected void SignInPastGift(string user = "alice")
+    protected void SignInPastGift(string user = "alice", bool debug = false)
     {
-        SignIn(user);
+        SignIn(user, debug);
         Assert.True(Shows(PopupButton));
         host.Execute("click " + PopupButton);
+        Assert.True(host.RunUntil(() => host.Execute("windows").Contains("focused: RewardDisplayWindow"), 20));
+        ContinueToMenu();
+        // the menu turns its match buttons on once the gifts are shown
+        Assert.True(host.RunUntil(() => Host.Find("MainMenuWindow/rankedButton").GetComponent<UnityEngine.UI.Button>().interactable, 10));
+    }
+
+    /// <summary>
+    /// Taps the reward display's screens (a pack and its cards, gems, victory or defeat, coins,
+    /// rank, quests) until the menu is back.
+    /// </summary>
+    protected void ContinueToMenu()
+    {
+        Assert.True(host.RunUntil(() =>
+        {
+            GameObject next = new[] { "CardPack", "Gem", "Victory", "Defeat", "RankedWin", "Rank", "Gold", "Quest" }.Select(n => Host.Find("RewardDisplayWindow/" + n + "/continueButton")).FirstOrDefault(g => g != null);
+            if (next != null)
+                host.Execute("click RewardDisplayWindow/" + next.transform.parent.name + "/continueButton");
+            return host.Execute("windows").Contains("focused: MainMenuWindow");
+        }, 40));
     }
 
     /// <summary>

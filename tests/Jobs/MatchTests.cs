@@ -1,11 +1,7 @@
-using System.IO;
-using System.Linq;
-using System.Text.Json.Nodes;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Multiplayer;
 using Player;
-using Stubs.Server;
 using UnityEngine;
 using Xunit;
 
@@ -19,25 +15,11 @@ public class MatchTests : JobTestBase
     private const string Card = Hand + "handAnchor/CardVisuals(Clone)";
 
     /// <summary>
-    /// Each run starts without the match models of an earlier run. The accounts start without
-    /// the welcome gift, whose pack display is the rewards job's.
+    /// Each run starts without the match models of an earlier run.
     /// </summary>
     public MatchTests()
     {
         ClientModel.ClearAll();
-        string source = server.DataDir, copy = NewDataPath();
-        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-        {
-            string target = Path.Combine(copy, Path.GetRelativePath(source, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.Copy(file, target);
-        }
-        JsonNode starter = JsonNode.Parse(File.ReadAllText(Path.Combine(copy, "starter.json")));
-        starter["gifts"] = new JsonArray();
-        File.WriteAllText(Path.Combine(copy, "starter.json"), starter.ToJsonString());
-        server.Stop();
-        server = new GameServer(copy);
-        server.Start(port);
     }
 
     private static bool HandActive()
@@ -60,25 +42,10 @@ public class MatchTests : JobTestBase
         host.Execute("click MainMenuWindow/rankedButton");
     }
 
-    /// <summary>
-    /// Taps the reward display's screens (victory or defeat, coins, rank, quests) until the menu
-    /// is back.
-    /// </summary>
-    private void ContinueToMenu()
-    {
-        Assert.True(host.RunUntil(() =>
-        {
-            GameObject next = new[] { "Victory", "Defeat", "RankedWin", "Rank", "Gold", "Quest" }.Select(n => Host.Find("RewardDisplayWindow/" + n + "/continueButton")).FirstOrDefault(g => g != null);
-            if (next != null)
-                host.Execute("click RewardDisplayWindow/" + next.transform.parent.name + "/continueButton");
-            return host.Execute("windows").Contains("focused: MainMenuWindow");
-        }, 40));
-    }
-
     [Fact]
     public void J7RankedFindsAMatchAndCancelReturnsToTheMenu()
     {
-        SignIn();
+        SignInPastGift();
         ClickRanked();
         Assert.True(Shows("MatchmakingWindow/CardLore"));
         host.Execute("click MatchmakingWindow/cancelButton");
@@ -93,7 +60,7 @@ public class MatchTests : JobTestBase
     [Fact]
     public void J8ACardDraggedOntoATileStandsThereAndTheTurnComesBack()
     {
-        SignIn();
+        SignInPastGift();
         StartRanked();
         host.Execute("drag " + Card + " Board/fieldAnchor/TileVisuals(Clone)[5]");
         Assert.True(Shows("Board/UnitVisuals(Clone)/strengthIndicator/prefab(Clone)"));
@@ -112,7 +79,7 @@ public class MatchTests : JobTestBase
     [Fact]
     public void J9ConcedeShowsTheDefeatAndTheWinCheatTheVictoryWithItsRewards()
     {
-        SignIn(debug: true);
+        SignInPastGift(debug: true);
         StartRanked();
         host.Execute("click GameplayWindow/concedeButton/TextButton(Clone)/button");
         Assert.True(Shows(PopupButton));
@@ -131,7 +98,7 @@ public class MatchTests : JobTestBase
     [Fact]
     public void J10AnUnfinishedMatchIsOfferedAtTheNextLoginToResumeOrForfeit()
     {
-        SignIn();
+        SignInPastGift();
         StartRanked();
         Boot("alice");
         Assert.True(Shows("UpdateMessageWindow/continueButton"));

@@ -112,6 +112,9 @@ public class ShopTests : JobTestBase
         host.Execute("click " + PopupButton);
         Assert.True(Shows("RewardDisplayWindow"));
         Assert.Equal(30, Amount("hard"));
+        host.Execute("click RewardDisplayWindow/CardPack/continueButton");
+        Assert.True(Shows("cardOpeningAnimator/cardVisualRooTransform/CardVisuals(Clone)/Name/cardName"));
+        Assert.Equal("Old Drake", Text("cardOpeningAnimator/cardVisualRooTransform/CardVisuals(Clone)/Name/cardName"));
 
         Boot("alice");
         Assert.True(Shows("UpdateMessageWindow/continueButton"));
