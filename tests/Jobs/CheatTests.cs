@@ -1,20 +1,33 @@
 using System.Linq;
 using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Multiplayer;
 using Xunit;
 
 /// <summary>
-/// J28: the tweak panel's cheats in a debug build.
+/// J28: the tweak panel's cheats in a debug build: in a match, then the rank.
 /// </summary>
 public class CheatTests : JobTestBase
 {
     private const string Ranking = "TweakPanel/Cheats/RankingCheats/";
 
+    public CheatTests()
+    {
+        ClientModel.ClearAll();
+    }
+
     [Fact]
     public void J28RankCheatsSetRaiseAndLowerTheRankOnTheServer()
     {
-        SignIn(debug: true);
-        Assert.NotNull(Player.Host.Find("TweakPanel/Cheats/GameplayCheats/GainMana"));
+        SignInPastGift(debug: true);
+        StartRanked();
+        host.Execute("click TweakPanel/Cheats/GameplayCheats/GainMana");
+        Assert.True(host.RunUntil(() => Text("GameplayWindow/Mana/manaLabel") == "10", 10));
+        host.Execute("click TweakPanel/Cheats/GameplayCheats/FillHandWithCards");
+        Assert.True(host.RunUntil(() => Player.Host.Find(Hand + "handAnchor").transform.childCount > 4, 10));
+        host.Execute("click TweakPanel/Cheats/GameplayCheats/WinGame");
+        ContinueToMenu();
+
         host.Execute("select " + Ranking + "rank 1");
         host.Execute("click " + Ranking + "SetRank");
         Assert.Equal(5, Service<UserDataService>.Instance.UserData.Rank);

@@ -78,6 +78,32 @@ public abstract class JobTestBase : IDisposable
         Assert.True(host.RunUntil(() => Host.Find("MainMenuWindow/rankedButton").GetComponent<UnityEngine.UI.Button>().interactable, 10));
     }
 
+    protected const string Hand = "GameplayWindow/PlayerCards/handVisualsController/";
+    protected const string Card = Hand + "handAnchor/CardVisuals(Clone)";
+
+    protected static bool HandActive()
+    {
+        return Host.Find(Hand + "canvasGroup")?.GetComponent<CanvasGroup>().alpha == 1f;
+    }
+
+    /// <summary>
+    /// Ranked from the menu, up to the player's first turn.
+    /// </summary>
+    protected void StartRanked()
+    {
+        ClickRanked();
+        Assert.True(host.RunUntil(() => HandActive(), 20));
+    }
+
+    /// <summary>
+    /// The menu's match buttons work once the rewards waiting at its opening are shown.
+    /// </summary>
+    protected void ClickRanked()
+    {
+        Assert.True(host.RunUntil(() => Host.Find("MainMenuWindow/rankedButton")?.GetComponent<UnityEngine.UI.Button>().interactable == true, 20));
+        host.Execute("click MainMenuWindow/rankedButton");
+    }
+
     /// <summary>
     /// Taps the reward display's screens (a pack and its cards, gems, victory or defeat, coins,
     /// rank, quests) until the menu is back.

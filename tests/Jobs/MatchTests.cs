@@ -11,35 +11,12 @@ using Xunit;
 /// </summary>
 public class MatchTests : JobTestBase
 {
-    private const string Hand = "GameplayWindow/PlayerCards/handVisualsController/";
-    private const string Card = Hand + "handAnchor/CardVisuals(Clone)";
-
     /// <summary>
     /// Each run starts without the match models of an earlier run.
     /// </summary>
     public MatchTests()
     {
         ClientModel.ClearAll();
-    }
-
-    private static bool HandActive()
-    {
-        return Host.Find(Hand + "canvasGroup")?.GetComponent<CanvasGroup>().alpha == 1f;
-    }
-
-    private void StartRanked()
-    {
-        ClickRanked();
-        Assert.True(host.RunUntil(() => HandActive(), 20));
-    }
-
-    /// <summary>
-    /// The menu's match buttons work once the rewards waiting at its opening are shown.
-    /// </summary>
-    private void ClickRanked()
-    {
-        Assert.True(host.RunUntil(() => Host.Find("MainMenuWindow/rankedButton")?.GetComponent<UnityEngine.UI.Button>().interactable == true, 20));
-        host.Execute("click MainMenuWindow/rankedButton");
     }
 
     [Fact]
