@@ -326,13 +326,7 @@ namespace Stubs.Server
             AddProgress(match, "play-matches", 1);
             if (won)
                 AddProgress(match, "win-matches", 1);
-            var quests = Data("config.json")["quests"];
-            foreach (var quest in account.Quests)
-            {
-                int progress;
-                if (match.Progress.TryGetValue((string)quests[quest.Id]["objective"], out progress))
-                    quest.Progress += progress;
-            }
+            var questProgress = ProgressQuests(account, match.Progress);
 
             var rewards = Grant(account, (JsonObject)resources.DeepClone(), null);
             rewards["rankReward"] = rankReward;
@@ -355,7 +349,7 @@ namespace Stubs.Server
                     ["reason"] = reason,
                     ["rewards"] = rewards,
                     ["players"] = players,
-                    ["quests"] = new JsonArray(account.Quests.Select(q => (JsonNode)q.Progress).ToArray())
+                    ["quests"] = questProgress
                 }
             });
         }
