@@ -1,6 +1,5 @@
 using System.Linq;
 using Pelsara.Framework.Core.ServiceLocator;
-using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Multiplayer;
 using Xunit;
 
@@ -10,11 +9,6 @@ using Xunit;
 public class CheatTests : JobTestBase
 {
     private const string Ranking = "TweakPanel/Cheats/RankingCheats/";
-
-    public CheatTests()
-    {
-        ClientModel.ClearAll();
-    }
 
     [Fact]
     public void J28RankCheatsSetRaiseAndLowerTheRankOnTheServer()

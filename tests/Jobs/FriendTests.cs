@@ -15,14 +15,6 @@ public class FriendTests : JobTestBase
     private const string Friends = "FriendsWindow/";
     private const string Row = Friends + "mainContent/friendsLayoutGroup/friendsVisualizer(Clone)/";
 
-    /// <summary>
-    /// Each run starts without the match models of an earlier run.
-    /// </summary>
-    public FriendTests()
-    {
-        ClientModel.ClearAll();
-    }
-
     [Fact]
     public void J20AliceFindsBobAddsHimAndSeesHimOnlineThenUnfriends()
     {

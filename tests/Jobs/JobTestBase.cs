@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
+using Pelsara.Mirage.Client;
 using Player;
 using Stubs.Server;
 using TMPro;
@@ -23,8 +24,12 @@ public abstract class JobTestBase : IDisposable
     protected GameServer server = new GameServer();
     protected Host host;
 
+    /// <summary>
+    /// Each test starts without the match models of an earlier one (they are static).
+    /// </summary>
     protected JobTestBase()
     {
+        ClientModel.ClearAll();
         port = SocketTestBase.StartOnFreePort(server);
         Application.logMessageReceived += OnLog;
     }

@@ -11,14 +11,6 @@ using Xunit;
 /// </summary>
 public class MatchTests : JobTestBase
 {
-    /// <summary>
-    /// Each run starts without the match models of an earlier run.
-    /// </summary>
-    public MatchTests()
-    {
-        ClientModel.ClearAll();
-    }
-
     [Fact]
     public void J7RankedFindsAMatchAndCancelReturnsToTheMenu()
     {
