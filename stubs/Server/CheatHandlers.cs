@@ -93,7 +93,7 @@ namespace Stubs.Server
         private void SetTrophies(Account account, int trophies)
         {
             account.Trophies = trophies;
-            account.Rank = Data("config.json")["ranks"].AsArray().Where(r => (int)r[1] <= trophies).Min(r => (int)r[0]);
+            account.Rank = RankOf(trophies);
             account.HighestRank = System.Math.Min(account.HighestRank, account.Rank);
         }
     }

@@ -318,8 +318,7 @@ namespace Stubs.Server
                     rankReward = int.Parse((string)general["ranked-play-coin-reward-amount"]) + (firstWin ? int.Parse((string)general["first-win-currency"]) : 0);
                     resources["soft"] = rankReward;
                 }
-                account.Trophies = Math.Max(0, account.Trophies + (won ? 1 : -1));
-                account.Rank = account.HighestRank = RankOf(account.Trophies);
+                SetTrophies(account, Math.Max(0, account.Trophies + (won ? 1 : -1)));
             }
             if (match.Mode == "campaign" && won)
                 CompleteStage(account, match.StageId, resources);
