@@ -17,7 +17,7 @@ public class LocalizationTests : IDisposable
 {
     private static readonly Dictionary<string, string> files = new Dictionary<string, string>
     {
-        { "en", "{\"gameplay_level\": \"Level {0}\", \"shop_buy\": \"Buy\"}" },
+        { "en", "{\"gameplay_level\": \"Level {0}\", \"shop_buy\": \"Buy\", \"U001-NAME\": \"Militia\"}" },
         { "de", "{\"gameplay_level\": \"Stufe {0}\", \"shop_buy\": \"Kaufen\"}" },
     };
 
@@ -70,6 +70,14 @@ public class LocalizationTests : IDisposable
         Assert.Equal("Level 7", string.Format(service.GetString("gameplay_level"), 7));
         Assert.Equal("none", service.GetString("missing", "none"));
         Assert.Equal("missing", service.GetString("missing"));
+    }
+
+    [Fact]
+    public void ACardNameIsFoundInEitherSpelling()
+    {
+        var service = Start();
+        Assert.Equal("Militia", service.GetString("U001-NAME"));
+        Assert.Equal("Militia", service.GetString("u001-name"));
     }
 
     [Fact]

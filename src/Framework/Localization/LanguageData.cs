@@ -1,14 +1,15 @@
+using System;
 using System.Collections.Generic;
 using FullSerializer;
 
 namespace Pelsara.Framework.Localization
 {
     /// <summary>
-    /// The strings of one language, read from a JSON object of key and string.
+    /// The strings of one language, read from a JSON object of key and string; a key is found whatever its case.
     /// </summary>
     public class LanguageData
     {
-        private readonly Dictionary<string, string> strings = new Dictionary<string, string>();
+        private readonly Dictionary<string, string> strings = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
         public LanguageData(string json)
         {

@@ -31,7 +31,7 @@ namespace Pelsara.Mirage.SceneManagement
             field.SetParent(gameplay.transform, false);
             field.sizeDelta = new Vector2(Screen.width, Screen.height);
             field.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
-            Child(gameplay, "DoneButton").AddComponent<DoneButtonController>();
+            JsonUtility.FromJsonOverwrite("{\"yourTurnLocalizationKey\": \"gameplay_your_turn\", \"enemyTurnLocalizationKey\": \"gameplay_enemy_turn\", \"endTurnLocalizationKey\": \"gameplay_end_turn\"}", Child(gameplay, "DoneButton").AddComponent<DoneButtonController>());
             JsonUtility.FromJsonOverwrite("{\"playerType\": \"LocalPlayer\"}", Child(gameplay, "Mana").AddComponent<ManaDisplayController>());
             JsonUtility.FromJsonOverwrite("{\"playerType\": \"RemotePlayer\"}", Child(gameplay, "OpponentCard").AddComponent<OpponentCardDisplayController>());
             Prefab(Child(gameplay, "PlayedCardLog").AddComponent<PlayedCardLog>().transform.Find("logPrefab"));
