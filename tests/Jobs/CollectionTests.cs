@@ -93,7 +93,7 @@ public class CollectionTests : JobTestBase
         host.Execute("wait 1");
         Fuse("8", "50");
         Assert.True(Shows(Popup + "messageText"));
-        Assert.Equal("popup_insufficient_copies_message", Text(Popup + "messageText"));
+        Assert.Equal("You need more copies of this card to upgrade it.", Text(Popup + "messageText"));
         var account = server.Accounts.Single();
         Assert.Equal(new[] { 2, 0 }, account.Collection["u009"]);
         Assert.Equal(6, account.Resources["wildcard"]);
@@ -155,7 +155,7 @@ public class CollectionTests : JobTestBase
         host.Execute("click DeckEditWindow/selectDeckButton");
         Assert.True(Shows("DeckManagementWindow/deckLayoutGroup/deckDisplayController(Clone)[1]"));
         host.Execute("click DeckManagementWindow/deckLayoutGroup/deckDisplayController(Clone)[0]/removeButton");
-        Assert.Equal("popup_remove_deck_confirmation_message", Text(Popup + "messageText"));
+        Assert.Equal("Remove this deck?", Text(Popup + "messageText"));
         host.Execute("click " + PopupButton);
         Assert.True(host.RunUntil(() => server.Accounts.Single().Decks.Count == 1, 5));
         Assert.Equal("Swarm deck", (string)server.Accounts.Single().Decks[0]["name"]);
