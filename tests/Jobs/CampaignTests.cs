@@ -1,3 +1,4 @@
+using System.Linq;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Multiplayer.Ranking;
 using Player;
@@ -70,6 +71,20 @@ public class CampaignTests : JobTestBase
         Tap();
         Assert.True(Shows("TutorialWindow/balloon/TextBalloon(Clone)/titleText"));
         Assert.Equal("Place a unit", Text("TutorialWindow/balloon/TextBalloon(Clone)/titleText"));
+    }
+
+    [Fact]
+    public void J11AnUnfinishedTutorialCampaignOpensItsGroupAtStartWithoutErrors()
+    {
+        SignIn();
+        // the tutorial campaign unfinished, its first stage done: the login opens its group
+        server.Accounts.Single().Campaign["training-2"] = 1;
+        Boot("alice");
+        Assert.True(Shows("UpdateMessageWindow/continueButton"));
+        host.Execute("click UpdateMessageWindow/continueButton");
+        Assert.True(Shows(Stages + "training-2/highlight"));
+        host.Shutdown();
+        Assert.DoesNotContain(log, l => l.Contains("Exception"));
     }
 
     /// <summary>

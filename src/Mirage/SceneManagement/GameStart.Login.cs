@@ -83,12 +83,11 @@ namespace Pelsara.Mirage.SceneManagement
         }
 
         /// <summary>
-        /// The game scene's start of its objects, and the main menu with the windows the game flow
-        /// opens from it: the shop, the tutorial overlay, the reward display and the campaign.
+        /// The main menu with the windows the game flow opens from it: the shop, the tutorial
+        /// overlay, the reward display and the campaign.
         /// </summary>
         static partial void BuildMainMenu(GameObject windows)
         {
-            new GameObject("GameSceneActivationCheck", typeof(GameSceneActivationCheck));
             MainMenuWindow menu = AddWindow<MainMenuWindow>(windows, "MainMenuWindow", "Background", typeof(UserDataDisplay));
             foreach (string resource in new[] { "soft", "hard", "wildcard" })
             {

@@ -146,6 +146,9 @@ namespace Pelsara.Mirage.SceneManagement
             AddFriendsWindow(windows);
             OpenWindowManager(windows);
             BuildBoard();
+            // The start of the scene's objects comes last, after their own starts (the campaign
+            // window it may open sets the background controller's skybox).
+            new GameObject("GameSceneActivationCheck", typeof(GameSceneActivationCheck));
         }
 
         /// <summary>
