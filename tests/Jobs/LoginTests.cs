@@ -132,6 +132,17 @@ public class LoginTests : JobTestBase
     }
 
     [Fact]
+    public void J5ASignInChangeToALinkedUserChoosesAnAccountInTheGameScene()
+    {
+        server.LinkedUsers.Add("bob");
+        SignIn();
+        KongregateAPI.SignIn("bob");
+        Assert.True(Shows("AccountSelectionWindow"));
+        host.Execute("click AccountSelectionWindow/accountLayoutGroup/accountVisualizer(Clone)/selectButton");
+        Assert.True(host.RunUntil(() => Host.Find("MainMenuWindow/levelLabel") != null && Text("MainMenuWindow/levelLabel") == "7", 20));
+    }
+
+    [Fact]
     public void J6TheDebugBuildSelectsTheEnvironmentResetsTheUserAndShowsTheVersion()
     {
         server.Stop();

@@ -54,11 +54,19 @@ namespace Pelsara.Mirage.SceneManagement
             AddWindow<InfoPopupWindow>(windows, "InfoPopupWindow", "InfoPopup", typeof(WidgetAnimationController));
             AddWindow<StatusWindow>(windows, "StatusWindow", "InfoPopup");
             AddWindow<UpdateMessageWindow>(windows, "UpdateMessageWindow", "Popup");
-            AccountVisualizer account = Prefab(AddWindow<AccountSelectionWindow>(windows, "AccountSelectionWindow", "Popup").GetComponentInChildren<AccountVisualizer>(true));
-            Texts(account, "uidLabel", "levelLabel", "rankLabel", "cardsLabel", "goldLabel", "gemsLabel", "fusionStonesLabel");
+            AddAccountSelectionWindow(windows);
             BuildLogin(windows);
             RegisterOptionsServices();
             OpenWindowManager(windows);
+        }
+
+        /// <summary>
+        /// The choice among linked accounts, which a sign-in in either scene may open.
+        /// </summary>
+        private static void AddAccountSelectionWindow(GameObject windows)
+        {
+            AccountVisualizer account = Prefab(AddWindow<AccountSelectionWindow>(windows, "AccountSelectionWindow", "Popup").GetComponentInChildren<AccountVisualizer>(true));
+            Texts(account, "uidLabel", "levelLabel", "rankLabel", "cardsLabel", "goldLabel", "gemsLabel", "fusionStonesLabel");
         }
 
         /// <summary>
@@ -133,6 +141,7 @@ namespace Pelsara.Mirage.SceneManagement
             GameObject windows = CreateWindowManager();
             AddWindow<InfoPopupWindow>(windows, "InfoPopupWindow", "InfoPopup", typeof(WidgetAnimationController), typeof(NetworkErrorHandler));
             AddWindow<StatusWindow>(windows, "StatusWindow", "InfoPopup");
+            AddAccountSelectionWindow(windows);
             AddWindow<Window>(windows, "CollectionWindow", "Background", typeof(CloseWindowOnBack));
             AddWindow<Window>(windows, "CreditsWindow", "Popup", typeof(CloseWindowOnBack));
             AddWindow<Window>(windows, "AdBlockerPopupWindow", "Popup", typeof(CloseWindowOnBack));
