@@ -38,7 +38,11 @@ namespace Pelsara.Mirage.SceneManagement
             JsonUtility.FromJsonOverwrite("{\"playerType\": \"LocalPlayer\"}", Child(gameplay, "LocalName").AddComponent<PlayerNameDisplayController>());
             JsonUtility.FromJsonOverwrite("{\"playerType\": \"RemotePlayer\"}", Child(gameplay, "RemoteName").AddComponent<PlayerNameDisplayController>());
             Prefab(Child(gameplay, "Emotes").AddComponent<EmoteController>().transform.Find("emoteDisplayItemPrefab")).gameObject.AddComponent<EmoteVisualizer>();
-            AddWindow<DetailedCardPopupWindow>(windows, "DetailedCardPopupWindow", "Popup");
+            // The card popup closes on a tap on its background; a card shown from a tile first
+            // plays on the grid's card animation.
+            AddWindow<DetailedCardPopupWindow>(windows, "DetailedCardPopupWindow", "Popup").transform.Find("background").gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(DetailedCardPopupWindow.Hide);
+            JsonUtility.FromJsonOverwrite("{\"playCardTrigger\": \"playCard\", \"showCardTrigger\": \"showCard\", \"resetTrigger\": \"reset\", \"playCardEndState\": \"playCardEnd\", \"showCardState\": \"showCard\"}",
+                Child(gameplay, "AnimateCardOnGrid").AddComponent<AnimateCardOnGrid>());
 
             string ends = "";
             foreach (string mode in new[] { "Casual", "Ranked", "Campaign", "Casual", "Casual" })
