@@ -98,7 +98,10 @@ namespace Pelsara.Mirage.SceneManagement
 
             new GameObject("EventDataDisplay", typeof(RectTransform), typeof(EventDataDisplay)).transform.SetParent(menu.transform, false);
             AddSeasonalVisuals(menu);
-            Prefab(menu.transform.Find("questVisualizer")).gameObject.AddComponent<UI.Visualizers.QuestVisualizerSmall>();
+            Transform quest = Prefab(menu.transform.Find("questVisualizer"));
+            quest.gameObject.AddComponent<UI.Visualizers.QuestVisualizerSmall>();
+            quest.Find("progressText").SetParent(quest.Find("progressRoot"), false);
+            quest.Find("targetText").SetParent(quest.Find("progressRoot"), false);
             menu.transform.Find("questButton").gameObject.AddComponent<UI.Widgets.Generic.ShowOnQuestNotification>();
             Transform rank = menu.transform.Find("rankedRewards");
             rank.Find("emptyStar").gameObject.AddComponent<Image>();
