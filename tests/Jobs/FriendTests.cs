@@ -28,7 +28,7 @@ public class FriendTests : JobTestBase
         host.Execute("type " + Friends + "addContent/inputField " + bob.Uid);
         host.Execute("click " + Friends + "addContent/searchButton");
         Assert.True(host.RunUntil(() => Text(Friends + "addContent/friendNameLabel") == bob.Name, 10));
-        host.Execute("click " + Friends + "addContent/addButton");
+        host.Execute("click " + Friends + "addContent/friendVisualizer/addButton");
         string alice = (string)bob.Next(333, host.Step)["from"];
         Assert.Equal(Text(Friends + "playerId"), alice);
 

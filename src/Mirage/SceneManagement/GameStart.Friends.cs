@@ -20,7 +20,9 @@ namespace Pelsara.Mirage.SceneManagement
             friends.transform.Find("playerId").gameObject.AddComponent<CopyFriendIdButton>();
             friends.transform.Find("friendsLayoutGroup").SetParent(friends.transform.Find("mainContent"), false);
             Texts(Prefab(friends.GetComponentInChildren<FriendVisualizer>(true)), "nameLabel", "levelLabel", "statusLabel");
-            Texts(friends.transform.Find("addContent").gameObject.AddComponent<FriendSearch>(), "friendNameLabel");
+            FriendSearch search = friends.transform.Find("addContent").gameObject.AddComponent<FriendSearch>();
+            Texts(search, "friendNameLabel");
+            search.transform.Find("addButton").SetParent(search.transform.Find("friendVisualizer"), false);
             GameObject friendsButton = windows.transform.Find("MainMenuWindow/friendsButton").gameObject;
             friendsButton.AddComponent<ShowOnlineFriends>();
             friendsButton.AddComponent<ShowOnInvites>();
