@@ -83,12 +83,11 @@ namespace Pelsara.Mirage.SceneManagement
         }
 
         /// <summary>
-        /// The game scene's start of its objects, and the main menu with the windows the game flow
-        /// opens from it: the shop, the tutorial overlay, the reward display and the campaign.
+        /// The main menu with the windows the game flow opens from it: the shop, the tutorial
+        /// overlay, the reward display and the campaign.
         /// </summary>
         static partial void BuildMainMenu(GameObject windows)
         {
-            new GameObject("GameSceneActivationCheck", typeof(GameSceneActivationCheck));
             MainMenuWindow menu = AddWindow<MainMenuWindow>(windows, "MainMenuWindow", "Background", typeof(UserDataDisplay));
             foreach (string resource in new[] { "soft", "hard", "wildcard" })
             {
@@ -99,7 +98,10 @@ namespace Pelsara.Mirage.SceneManagement
 
             new GameObject("EventDataDisplay", typeof(RectTransform), typeof(EventDataDisplay)).transform.SetParent(menu.transform, false);
             AddSeasonalVisuals(menu);
-            Prefab(menu.transform.Find("questVisualizer")).gameObject.AddComponent<UI.Visualizers.QuestVisualizerSmall>();
+            Transform quest = Prefab(menu.transform.Find("questVisualizer"));
+            quest.gameObject.AddComponent<UI.Visualizers.QuestVisualizerSmall>();
+            quest.Find("progressText").SetParent(quest.Find("progressRoot"), false);
+            quest.Find("targetText").SetParent(quest.Find("progressRoot"), false);
             menu.transform.Find("questButton").gameObject.AddComponent<UI.Widgets.Generic.ShowOnQuestNotification>();
             Transform rank = menu.transform.Find("rankedRewards");
             rank.Find("emptyStar").gameObject.AddComponent<Image>();
