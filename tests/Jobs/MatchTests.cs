@@ -69,13 +69,16 @@ public class MatchTests : JobTestBase
     {
         SignInPastGift();
         StartRanked();
+        host.Execute("drag " + Card + " Board/fieldAnchor/TileVisuals(Clone)[5]");
+        Assert.True(host.RunUntil(() => Text("GameplayWindow/Mana/manaLabel") == "2", 20));
         Boot("alice");
         Assert.True(Shows("UpdateMessageWindow/continueButton"));
         host.Execute("click UpdateMessageWindow/continueButton");
         Assert.True(Shows(Popup + "button1/TextButton(Clone)/button"));
         host.Execute("click " + Popup + "button1/TextButton(Clone)/button");
         Assert.True(host.RunUntil(() => HandActive(), 20));
-        Assert.Equal(4, Host.Find(Hand + "handAnchor").transform.childCount);
+        Assert.Equal(3, Host.Find(Hand + "handAnchor").transform.childCount);
+        Assert.True(Shows("Board/UnitVisuals(Clone)/strengthIndicator/prefab(Clone)"));
 
         Boot("alice");
         Assert.True(Shows(Popup + "button2/TextButton(Clone)/button"));

@@ -16,8 +16,8 @@ namespace Pelsara.Mirage.Graphics
     /// <summary>
     /// The scene service that makes, finds and releases the visuals of tiles, pieces, bases,
     /// cards and the drag target. Unit, hero and building visuals are made on first request, which
-    /// a spawn result makes, and released when the piece dies or the game ends. Card visuals are
-    /// pooled; a persistent one stays with its card until released.
+    /// a spawn result or a resume makes, and released when the piece dies or the game ends. Card
+    /// visuals are pooled; a persistent one stays with its card until released.
     /// </summary>
     public class VisualsManager : MonoBehaviour, ITileGraphicsLocator, ICardGraphicsLocator, IUnitVisualsLocator
     {
@@ -72,6 +72,7 @@ namespace Pelsara.Mirage.Graphics
             gameResultQueue.AddResultListener<UnitSpawned>(OnUnitSpawned);
             gameResultQueue.AddResultListener<HeroSpawned>(OnHeroSpawned);
             gameResultQueue.AddResultListener<BuildingSpawned>(OnBuildingSpawned);
+            gameResultQueue.AddResultListener<GameResumed>(OnGameResumed);
         }
 
         /// <summary>
@@ -83,10 +84,26 @@ namespace Pelsara.Mirage.Graphics
             gameResultQueue.RemoveResultListener<UnitSpawned>(OnUnitSpawned);
             gameResultQueue.RemoveResultListener<HeroSpawned>(OnHeroSpawned);
             gameResultQueue.RemoveResultListener<BuildingSpawned>(OnBuildingSpawned);
+            gameResultQueue.RemoveResultListener<GameResumed>(OnGameResumed);
 
             foreach (var unit in unitVisuals.Keys.ToArray()) ReleaseUnitVisuals(unit);
             foreach (var hero in heroVisuals.Keys.ToArray()) ReleaseHeroVisual(hero);
             foreach (var building in buildingVisuals.Keys.ToArray()) ReleaseBuildingBisuals(building);
+        }
+
+        /// <summary>
+        /// A resumed match's pieces stand on the board already, with no spawn result to draw them.
+        /// </summary>
+        private void OnGameResumed(GameResumed gameResult)
+        {
+            var board = gameService.Reference.GameBoard;
+            for (var i = 0; i < board.Count; i++)
+            {
+                var tile = board[i];
+                if (tile.Unit != null) GetUnitVisuals(tile.Unit).OnSpawn(GetPosition(tile), GetRotation(tile.Unit), null);
+                if (tile.Hero != null) GetHeroVisuals(tile.Hero).OnSpawn(GetPosition(tile), GetRotation(tile.Hero), null);
+                if (tile.Building != null) GetBuildingVisuals(tile.Building).OnSpawn(GetPosition(tile), GetRotation(tile.Building), null);
+            }
         }
 
         private void OnUnitSpawned(UnitSpawned gameResult, Action onFinished)
