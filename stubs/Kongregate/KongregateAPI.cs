@@ -1,4 +1,4 @@
-// Stands in for the Kongregate SDK: signs in the player's --user (none: guest), reports ready, logs the panels it is asked to open (each closes after the frame's updates) and records analytics events with the common properties.
+// Stands in for the Kongregate SDK: signs in the player's --user (none: guest), reports ready, logs the panels it is asked to open (each open until the player closes it) and records analytics events with the common properties.
 using System;
 using System.Collections.Generic;
 using Kongregate;
@@ -42,7 +42,21 @@ public class KongregateAPI
     public static void SignIn(string user)
     {
         GetAPI().services.User = user;
+        Debug.Log("[Kongregate] " + (user == null ? "signed out" : "signed in: " + user));
         KongregateManager.RaiseGameAuthChanged();
+    }
+
+    /// <summary>
+    /// Whether a panel is open: the player signs in or out there, and closes it.
+    /// </summary>
+    public static bool PanelOpen { get { return KongregateManager.PanelOpen; } }
+
+    /// <summary>
+    /// The player closes the open panel; the SDK tells of it after the frame's updates.
+    /// </summary>
+    public static void ClosePanel()
+    {
+        KongregateManager.ClosePanelAfterUpdate();
     }
 
     /// <summary>
@@ -81,7 +95,7 @@ public class KongregateAPI
         public void OpenKongregateWindow(string target)
         {
             Debug.Log("[Kongregate] panel opened: " + target);
-            KongregateManager.ClosePanelAfterUpdate();
+            KongregateManager.PanelOpen = true;
         }
 
         public void ButtonSetNativeRendering(bool nativeRendering) { }
@@ -143,6 +157,7 @@ namespace Kongregate
     {
         private static readonly List<Action> readyListeners = new List<Action>();
         private static bool closePanel;
+        internal static bool PanelOpen;
 
         static KongregateManager()
         {
@@ -150,6 +165,7 @@ namespace Kongregate
             {
                 readyListeners.Clear();
                 closePanel = false;
+                PanelOpen = false;
                 eventGameAuthChanged = null;
                 eventClosePanel = null;
                 eventPanelMessage = null;
@@ -192,6 +208,8 @@ namespace Kongregate
             if (closePanel)
             {
                 closePanel = false;
+                PanelOpen = false;
+                Debug.Log("[Kongregate] panel closed");
                 eventClosePanel?.Invoke();
             }
         }

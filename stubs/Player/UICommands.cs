@@ -1,4 +1,4 @@
-// The player's typed commands that act on what the game shows: windows, click, drag, type, select, key, deeplink.
+// The player's typed commands that act on what the game shows: windows, click, drag, type, select, key, deeplink, kongregate.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -193,6 +193,19 @@ namespace Player
                 .Where(c => c.GetType().Name == "UnityDeeplinks").ToList();
             foreach (MonoBehaviour r in receivers) r.SendMessage("onDeeplink", args, SendMessageOptions.DontRequireReceiver);
             host.Out.WriteLine(receivers.Count > 0 ? "deeplink delivered: " + args : "No deeplink receiver");
+            host.RunFrames(1);
+        }
+
+        // In the open Kongregate panel: sign in as a user, sign out (a change the SDK tells of), or close the panel.
+        [Command("kongregate")]
+        public static void Kongregate(Host host, string args)
+        {
+            string[] words = args.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+            if (!KongregateAPI.PanelOpen) host.Out.WriteLine("No Kongregate panel open");
+            else if (words.Length == 2 && words[0] == "signin") KongregateAPI.SignIn(words[1]);
+            else if (args == "signout") KongregateAPI.SignIn(null);
+            else if (args == "close") KongregateAPI.ClosePanel();
+            else host.Out.WriteLine("Usage: kongregate signin <name> | signout | close");
             host.RunFrames(1);
         }
 
