@@ -129,6 +129,13 @@ public class CollectionTests : JobTestBase
         host.Execute("type DeckEditWindow/nameField Red deck");
         host.Execute("click DeckEditWindow/cancelButton/TextButton(Clone)/button");
         Assert.True(host.RunUntil(() => Shown("MainMenuWindow/deckName") == "Red deck", 5));
+        // a discard after the saved rename keeps the new name
+        OpenDeckEditor();
+        host.Execute("drag " + Deck + "/dragSelector DeckEditWindow/cardsPanel");
+        host.Execute("click DeckEditWindow/cancelButton/TextButton(Clone)/button");
+        host.Execute("click " + PopupButton);
+        Assert.True(Shows("MainMenuWindow/deckName"));
+        Assert.Equal("Red deck", Text("MainMenuWindow/deckName"));
 
         Restart();
         Assert.Equal("Red deck", Text("MainMenuWindow/deckName"));

@@ -227,6 +227,7 @@ namespace Pelsara.Mirage.UI.Windows
 					{
 						selectedDeck.Name = oldDeckName;				
 					}
+					oldDeckName = "";
 					selectedDeck = null;
 					windowService.Reference.Open(to);
 				};
@@ -247,6 +248,7 @@ namespace Pelsara.Mirage.UI.Windows
 					gameData.Reference.SelectedDeckID = id;
 					windowService.Reference.Open(to);
 					selectedDeck = null;
+					oldDeckName = "";
 					Service<QuestService>.Instance.RefreshQuests();
 				});
 			}
