@@ -6,10 +6,12 @@ using Pelsara.Mirage.UI.Visualizers;
 using Pelsara.Mirage.UI.Windows;
 using System;
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Pelsara.Mirage.UI.Widgets.Popups;
 using Pelsara.Mirage.Multiplayer.Socket.MessageData;
+using Pelsara.Mirage.Multiplayer.Socket.Messages;
 using Promises;
 
 namespace Pelsara.Mirage.UI.Visualizers
@@ -61,6 +63,7 @@ namespace Pelsara.Mirage.UI.Visualizers
         private Framework.Core.ServiceLocator.ServiceReference<Framework.Localization.ILocalizationService> localization;
         private Framework.Core.ServiceLocator.ServiceReference<IAnalyticsService> analyticsService;
         private Framework.Core.ServiceLocator.ServiceReference<Ads.RewardVideo.IRewardedVideoManager> videoAdManager;
+        private Framework.Core.ServiceLocator.ServiceReference<Multiplayer.MultiplayerService> multiplayerService;
 
         protected override void OnCreate()
         {
@@ -197,6 +200,8 @@ namespace Pelsara.Mirage.UI.Visualizers
 
         private void OnProgressCheatClick()
         {
+            multiplayerService.Reference.SendCheatMessage(new MessageSendQuestProgress(questService.Reference.QuestData.ToList().IndexOf(Item)));
+            questService.Reference.RefreshQuests();
         }
 
         private void OnWatchAd()
