@@ -4,11 +4,12 @@ using Pelsara.Mirage.Multiplayer;
 using Xunit;
 
 /// <summary>
-/// J28: the tweak panel's cheats in a debug build: in a match, then the rank.
+/// J28: the tweak panel's cheats in a debug build: in a match, then the rank, then a quest's progress.
 /// </summary>
 public class CheatTests : JobTestBase
 {
     private const string Ranking = "TweakPanel/Cheats/RankingCheats/";
+    private const string Quest = "QuestWindow/questLayout/questVisualizer(Clone)/";
 
     [Fact]
     public void J28RankCheatsSetRaiseAndLowerTheRankOnTheServer()
@@ -34,5 +35,11 @@ public class CheatTests : JobTestBase
         StartAgain("alice", true);
         Assert.Equal(4, Service<UserDataService>.Instance.UserData.Rank);
         Assert.Equal(50, Service<UserDataService>.Instance.UserData.TrophyCount);
+
+        // the quest window's cheat: one step on its quest
+        host.Execute("click MainMenuWindow/questButton");
+        Assert.True(Shows(Quest + "progressCheatButton"));
+        host.Execute("click " + Quest + "progressCheatButton");
+        Assert.True(host.RunUntil(() => Text(Quest + "progressText") == "2 / 5", 10));
     }
 }
