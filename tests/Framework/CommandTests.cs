@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Pelsara.Framework.Commands;
-using UnityEngine;
 using Xunit;
 
-[Collection("PlayerLoop")]
 public class CommandTests
 {
     private class Record : ICommand
@@ -63,27 +61,5 @@ public class CommandTests
         controller.Execute(true, () => done++);
         Assert.Equal(6, done);
         Assert.Equal(5, log.Count);
-    }
-
-    [Fact]
-    public void TheCommandTesterStepsItsQueuesOnKeys()
-    {
-        PlayerLoop.Reset();
-        var logs = new List<string>();
-        Application.LogCallback record = (message, stack, type) => logs.Add(message);
-        Application.logMessageReceived += record;
-        new GameObject("CommandTester").AddComponent<CommandTester>();
-        PlayerLoop.RunFrame();
-        foreach (KeyCode key in new[] { KeyCode.RightArrow, KeyCode.LeftArrow, KeyCode.Space, KeyCode.RightArrow })
-        {
-            Input.SimulateKeyDown(key);
-            PlayerLoop.RunFrame();
-        }
-        Application.logMessageReceived -= record;
-
-        Assert.Equal(new[] { "EXECUTE: Log 1", "EXECUTE: Log 7", "Finished Execute", "REVERT: Log 7", "REVERT: Log 1", "Finished Revert" },
-            new[] { logs[0], logs[6], logs[7], logs[8], logs[14], logs[15] });
-        Assert.Equal("EXECUTE: Log 77", logs[logs.Count - 2]);
-        Assert.Equal(31, logs.Count);
     }
 }

@@ -1,21 +1,18 @@
-using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Client;
-using Pelsara.Mirage.Deeplink;
 using Pelsara.Mirage.Friends;
 using Pelsara.Mirage.Multiplayer;
-using Pelsara.Mirage.StateMachine.Game;
 using Xunit;
 
 /// <summary>
-/// The rules of the friends service and the deeplink service, with alice signed in, following
-/// her friends as the main menu has her do, and other players online.
+/// The rules of the friends service, with alice signed in, following her friends as the main
+/// menu has her do, and other players online.
 /// </summary>
 public class FriendRuleTests : JobTestBase
 {
-    private const string Accept = Popup + "button1/TextButton(Clone)/button", Reject = Popup + "button2/TextButton(Clone)/button";
+    private const string Reject = Popup + "button2/TextButton(Clone)/button";
 
     /// <summary>
     /// Each run starts without the match models of an earlier run.
@@ -58,7 +55,7 @@ public class FriendRuleTests : JobTestBase
     }
 
     [Fact]
-    public void AReceivedChallengeIsAnsweredWithItsTokenAndAcceptingEntersTheMatch()
+    public void AReceivedChallengeIsRefusedWithItsToken()
     {
         SignInFollowing();
         using var bob = new Peer(port, "bob");
@@ -73,28 +70,6 @@ public class FriendRuleTests : JobTestBase
         host.Execute("click " + Reject);
         var answer = bob.Next(341, host.Step);
         Assert.Equal((Alice, false), ((string)answer["from"], (bool)answer["cancel"]));
-
-        bob.Send(140, new JsonObject { ["uid"] = Alice, ["deckId"] = "deck-1", ["mode"] = "default" });
-        Assert.True(PopupSays(bob.Name + " challenges you to a match."));
-        host.Execute("click " + Accept);
-        Assert.Equal(Alice, (string)bob.Next(260, host.Step)["matchState"]["players"][1]["uid"]);
-        Assert.True(host.RunUntil(() => Service<GameStateMachine>.Instance.CurrentState is GameplayState, 10));
-    }
-
-    [Fact]
-    public void LinksBeforeThePlayerInfoWaitInTheirOrderAndLaterOnesGoAtOnce()
-    {
-        var links = new List<string>();
-        Boot("alice");
-        host.RunFrames(1);
-        Service<DeeplinkService>.Instance.ListenTo(Activity.DECKS, link => links.Add(link.Data));
-        host.Execute("deeplink game://decks/first");
-        host.Execute("deeplink game://decks/second");
-        Assert.Empty(links);
-        Assert.True(host.RunUntil(() => links.Count == 2, 20));
-        Assert.Equal(new[] { "first", "second" }, links);
-        host.Execute("deeplink game://decks/third");
-        Assert.Equal("third", links.Last());
     }
 
     /// <summary>

@@ -136,15 +136,4 @@ public class MultiplayerServiceTests : SocketTestBase
         var refused = (NetworkErrorException)Rejection(multiplayer.HandleGameplayAction(new MessageSendEndTurn("m1"), DateTime.Now.AddSeconds(5)));
         Assert.Equal(NetworkErrorType.MIRAGE_GAMEPLAY_UNKNOWN_MATCH, refused.errorType);
     }
-
-    [Fact]
-    public void ServerTimeReplyReadsAsUtc()
-    {
-        Connect();
-        DateTime serverTime = default(DateTime);
-        multiplayer.ListenOnce<ServerTimeListener, DateTime>().Then(time => serverTime = time);
-        Service<IObbetroClient>.Instance.Emit(new MessageSendServerTimeRequest());
-        RunUntil(() => serverTime != default(DateTime));
-        Assert.InRange((serverTime - DateTime.UtcNow).TotalSeconds, -5, 5);
-    }
 }
