@@ -60,7 +60,7 @@ namespace Stubs.Server
         }
 
         /// <summary>
-        /// 1078 {index}: one step of progress on the quest at that index.
+        /// 1078 {index}: one step of progress on the quest at that index, answered with the quests (316).
         /// </summary>
         [Handles(1078)]
         private void CheatQuestProgress(Connection connection, JsonNode request)
@@ -70,6 +70,7 @@ namespace Stubs.Server
             if (index < 0 || index >= quests.Count)
                 throw new ServerError(400, INVALID_PARAMETERS, "No quest at index " + index);
             quests[index].Progress++;
+            QuestRefresh(connection, null);
         }
 
         /// <summary>

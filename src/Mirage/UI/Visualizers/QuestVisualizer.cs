@@ -201,7 +201,6 @@ namespace Pelsara.Mirage.UI.Visualizers
         private void OnProgressCheatClick()
         {
             multiplayerService.Reference.SendCheatMessage(new MessageSendQuestProgress(questService.Reference.QuestData.ToList().IndexOf(Item)));
-            questService.Reference.RefreshQuests();
         }
 
         private void OnWatchAd()
