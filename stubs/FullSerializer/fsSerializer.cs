@@ -33,6 +33,15 @@ namespace FullSerializer
 
         public fsResult TryDeserialize(fsData data, Type storageType, ref object result)
         {
+            fsData typeName, content;
+            if (data.IsDictionary && data.AsDictionary.TryGetValue("$type", out typeName))
+            {
+                var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName.AsString)).FirstOrDefault(t => t != null);
+                if (type != null && storageType.IsAssignableFrom(type))
+                    storageType = type;
+                if (data.AsDictionary.TryGetValue("$content", out content))
+                    data = content;
+            }
             var converter = GetConverter(storageType);
             if (converter != null)
             {
@@ -65,6 +74,13 @@ namespace FullSerializer
                 if (!data.IsString)
                     return Mismatch(data, storageType);
                 result = data.AsString;
+                return fsResult.Success;
+            }
+            if (storageType == typeof(DateTime))
+            {
+                if (!data.IsString)
+                    return Mismatch(data, storageType);
+                result = DateTime.Parse(data.AsString, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
                 return fsResult.Success;
             }
             if (storageType == typeof(bool))
@@ -185,26 +201,29 @@ namespace FullSerializer
             if (instance is string) data = new fsData((string)instance);
             else if (instance is bool) data = new fsData((bool)instance);
             else if (instance is Enum) data = new fsData(instance.ToString());
+            else if (instance is DateTime) data = new fsData(((DateTime)instance).ToString("o", CultureInfo.InvariantCulture));
             else if (instance is float || instance is double || instance is decimal) data = new fsData(Convert.ToDouble(instance, CultureInfo.InvariantCulture));
             else if (instance.GetType().IsPrimitive) data = new fsData(Convert.ToInt64(instance, CultureInfo.InvariantCulture));
             else if (instance is IDictionary)
             {
                 data = fsData.CreateDictionary();
                 var dict = (IDictionary)instance;
+                var dictionaryType = GetGeneric(instance.GetType(), typeof(IDictionary<,>));
                 foreach (DictionaryEntry entry in dict)
                 {
                     fsData item;
-                    TrySerialize(typeof(object), entry.Value, out item);
+                    TrySerialize(dictionaryType != null ? dictionaryType.GetGenericArguments()[1] : typeof(object), entry.Value, out item);
                     data.AsDictionary[Convert.ToString(entry.Key, CultureInfo.InvariantCulture)] = item;
                 }
             }
             else if (instance is IEnumerable)
             {
                 data = fsData.CreateList();
+                var listType = GetGeneric(instance.GetType(), typeof(IEnumerable<>));
                 foreach (var element in (IEnumerable)instance)
                 {
                     fsData item;
-                    TrySerialize(typeof(object), element, out item);
+                    TrySerialize(listType != null ? listType.GetGenericArguments()[0] : typeof(object), element, out item);
                     data.AsList.Add(item);
                 }
             }
@@ -216,9 +235,15 @@ namespace FullSerializer
                     var field = member as FieldInfo;
                     object value = field != null ? field.GetValue(instance) : ((PropertyInfo)member).GetValue(instance);
                     fsData item;
-                    TrySerialize(typeof(object), value, out item);
+                    TrySerialize(field != null ? field.FieldType : ((PropertyInfo)member).PropertyType, value, out item);
                     data.AsDictionary[member.Name] = item;
                 }
+            }
+            if (storageType == typeof(object))
+            {
+                if (!data.IsDictionary)
+                    data = new fsData(new Dictionary<string, fsData> { { "$content", data } });
+                data.AsDictionary["$type"] = new fsData(instance.GetType().FullName);
             }
             return fsResult.Success;
         }

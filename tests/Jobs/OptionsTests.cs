@@ -17,7 +17,7 @@ public class OptionsTests : JobTestBase
         Assert.Equal("English", Text("OptionsWindow/LocalizationDropdown/currentLabel"));
         host.Execute("click OptionsWindow/musicToggle");
         host.Execute("click OptionsWindow/sixtyFpsToggle");
-        host.Execute("select OptionsWindow/QualityDropdown/dropdown 0");
+        host.Execute("select OptionsWindow/QualityDropdown/dropdown 1");
         host.Execute("click OptionsWindow/eulaButton");
         Assert.True(Logged("[Kongregate] panel opened: terms"));
         host.Execute("click OptionsWindow/creditsButton");
@@ -30,7 +30,7 @@ public class OptionsTests : JobTestBase
         Assert.Contains("musicToggle  [Toggle toggle off]", tree);
         Assert.Contains("soundsFXToggle  [Toggle toggle on]", tree);
         Assert.Contains("sixtyFpsToggle  [Toggle toggle on]", tree);
-        Assert.Equal("Low", Text("OptionsWindow/QualityDropdown/currentLabel"));
+        Assert.Equal("Medium", Text("OptionsWindow/QualityDropdown/currentLabel"));
         Assert.Equal(60, Application.targetFrameRate);
     }
 
