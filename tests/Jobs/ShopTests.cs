@@ -79,6 +79,7 @@ public class ShopTests : JobTestBase
         Assert.True(host.RunUntil(() => Host.Find(Popup + "messageText") != null && Text(Popup + "messageText") == "You need 70 more gems.", 5));
         Confirm();
         Assert.True(host.RunUntil(() => Host.Find("ShopWindow").GetComponent<ShopWindow>().ActiveTabIndex == 3, 5));
+        Assert.True(Shows(Gems + "buyButton/moneyField"));
         host.Execute("click ShopWindow/backButton/TextButton(Clone)/button");
         Assert.True(Shows("MainMenuWindow/shopButton/objectToShow"));
     }

@@ -127,7 +127,7 @@ namespace Pelsara.Framework.UserInterface
 		}
 
 		/// <summary>
-		/// Opening an open window brings it to the top of its layer.
+		/// Opening an open window hides and shows it again (so it reloads), on top of its layer.
 		/// </summary>
 		public IWindow Open(IWindow window)
 		{
@@ -144,7 +144,13 @@ namespace Pelsara.Framework.UserInterface
 
 			if (openWindows.Remove(target))
 			{
-				openWindows.Add(target);
+				target.Hide(true);
+				if (focussedWindow == target)
+				{
+					focussedWindow = null;
+				}
+
+				ShowWindow(target);
 			}
 			else
 			{
