@@ -6,8 +6,9 @@ using Pelsara.Mirage.Multiplayer;
 namespace Pelsara.Mirage.Timers
 {
     /// <summary>
-    /// Keeps the server's clock and the local player's turn timer. Server times are UTC as the
-    /// server counts them; the clock follows the server's by the offset seen at the last sync.
+    /// Keeps the server's clock and the local player's turn timer. Server times are in the local
+    /// clock's time (FromUnixTimestamp); the clock follows the server's by the offset seen at the
+    /// last sync.
     /// </summary>
     public class TimerService : IOnRegister
     {
@@ -24,7 +25,7 @@ namespace Pelsara.Mirage.Timers
 
         public DateTime CurrentServerTime
         {
-            get { return DateTime.UtcNow + serverOffset; }
+            get { return DateTime.Now + serverOffset; }
         }
 
         /// <summary>
@@ -55,7 +56,7 @@ namespace Pelsara.Mirage.Timers
         }
 
         /// <summary>
-        /// The moment of the local clock (UTC) at which the server's clock shows serverTime.
+        /// The moment of the local clock at which the server's clock shows serverTime.
         /// </summary>
         public DateTime ToLocalTime(DateTime serverTime)
         {
@@ -64,7 +65,7 @@ namespace Pelsara.Mirage.Timers
 
         private void SyncServerTime(DateTime serverTime)
         {
-            serverOffset = serverTime - DateTime.UtcNow;
+            serverOffset = serverTime - DateTime.Now;
         }
 
         /// <summary>
