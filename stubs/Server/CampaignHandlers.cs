@@ -1,3 +1,4 @@
+// Game server stand-in: the account's campaign progress and a won stage opening the next.
 using System.Linq;
 using System.Text.Json.Nodes;
 

@@ -1,3 +1,4 @@
+// Game server stand-in: the debug build's cheats outside a match (1071-1081), applied to the account.
 using System.Linq;
 using System.Text.Json.Nodes;
 

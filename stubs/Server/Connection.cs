@@ -1,3 +1,4 @@
+// Game server stand-in: one Obbetro socket, its handshake, pings and emitter packets with their acks.
 using System;
 using System.Collections.Generic;
 using System.Net.WebSockets;

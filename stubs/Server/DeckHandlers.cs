@@ -1,3 +1,4 @@
+// Game server stand-in: deck create, update and delete, card fuse and convert.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+// Game server stand-in: the friend list, friend statuses and friend challenges between the accounts online.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+// Game server stand-in: the HTTP listener with the Pangaea account routes and the Obbetro socket upgrade; accounts in memory.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,3 +1,4 @@
+// Game server stand-in: matches against the stand-in opponent, from matchmaking to resume and results.
 using System;
 using System.Collections.Generic;
 using System.Linq;

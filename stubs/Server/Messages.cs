@@ -1,3 +1,4 @@
+// Game server stand-in: the socket message of the server's time (20).
 using System;
 using System.Text.Json.Nodes;
 

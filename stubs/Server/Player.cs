@@ -1,3 +1,4 @@
+// Game server stand-in: the player's game state, startup data, game info, gifts and quests.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,3 +1,4 @@
+// Game server stand-in: the entry point, reading the options and running the server until stopped.
 using System;
 using System.Threading;
 

@@ -1,3 +1,4 @@
+// Game server stand-in: the quests' progress (114) and the progress a match's end makes.
 using System;
 using System.Collections.Generic;
 using System.Linq;

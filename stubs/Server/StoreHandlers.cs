@@ -1,3 +1,4 @@
+// Game server stand-in: the shop's offers, purchases with coins or gems, store receipts, the ad bonus and the free reward.
 using System;
 using System.Collections.Generic;
 using System.Linq;
