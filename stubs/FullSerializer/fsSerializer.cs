@@ -78,9 +78,10 @@ namespace FullSerializer
             }
             if (storageType == typeof(DateTime))
             {
-                if (!data.IsString)
+                DateTime date;
+                if (!data.IsString || !DateTime.TryParse(data.AsString, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out date))
                     return Mismatch(data, storageType);
-                result = DateTime.Parse(data.AsString, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
+                result = date;
                 return fsResult.Success;
             }
             if (storageType == typeof(bool))
