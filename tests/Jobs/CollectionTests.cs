@@ -14,16 +14,6 @@ public class CollectionTests : JobTestBase
     private const string Upgrade = "CardInfoWindow/upgradeCardAction/";
     private const string Deck = "DeckEditWindow/constructDeckPanel";
 
-    /// <summary>
-    /// A new account's start: the welcome gift (a card) is shown and closed.
-    /// </summary>
-    private void SignInNew()
-    {
-        SignIn();
-        Assert.True(Shows(Popup + "popupWindow/PopupWindow(Clone)/closeButton"));
-        host.Execute("click " + Popup + "popupWindow/PopupWindow(Clone)/closeButton");
-    }
-
     private void OpenDeckEditor()
     {
         host.Execute("click MainMenuWindow/deckButton");
@@ -72,7 +62,7 @@ public class CollectionTests : JobTestBase
     [Fact]
     public void J13CollectionPagesFiltersSortsFusesAndConverts()
     {
-        SignInNew();
+        SignInPastGift();
         OpenDeckEditor();
         host.Execute("click DeckEditWindow/collectionButton/TextButton(Clone)/button");
         Assert.True(Shows(Cards + CardVisuals));
@@ -113,7 +103,7 @@ public class CollectionTests : JobTestBase
     [Fact]
     public void J14DeckEditorDragsRenamesSavesCreatesAndDeletes()
     {
-        SignInNew();
+        SignInPastGift();
         OpenDeckEditor();
         host.Execute("drag " + Deck + "/dragSelector DeckEditWindow/cardsPanel");
         Assert.Equal("11 / 12", Amount());

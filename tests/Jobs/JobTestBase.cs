@@ -62,9 +62,9 @@ public abstract class JobTestBase : IDisposable
     /// <summary>
     /// A signed-in user's start up to the main menu.
     /// </summary>
-    protected void SignIn(string user = "alice", bool debug = false)
+    protected void SignIn(string user = "alice", bool debug = false, RuntimePlatform platform = RuntimePlatform.Android)
     {
-        Boot(user, debug);
+        Boot(user, debug, platform);
         Assert.True(Shows("MainMenuWindow"));
     }
 
@@ -72,9 +72,9 @@ public abstract class JobTestBase : IDisposable
     /// A new account's start: the welcome gift opened and its rewards (the pack's cards, the
     /// gems) tapped through until the reward display closes.
     /// </summary>
-    protected void SignInPastGift(string user = "alice", bool debug = false)
+    protected void SignInPastGift(string user = "alice", bool debug = false, RuntimePlatform platform = RuntimePlatform.Android)
     {
-        SignIn(user, debug);
+        SignIn(user, debug, platform);
         Assert.True(Shows(PopupButton));
         host.Execute("click " + PopupButton);
         Assert.True(host.RunUntil(() => host.Execute("windows").Contains("focused: RewardDisplayWindow"), 20));

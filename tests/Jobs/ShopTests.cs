@@ -19,16 +19,13 @@ public class ShopTests : JobTestBase
     private const string BigCoins = Pages + "ShopCategoryCurrency-soft(Clone)/bestOfferLayoutGroup/bestOfferVisualizerPrefab(Clone)/";
     private const string Gems = Pages + "ShopCategoryCurrency-hard(Clone)/layoutGroup/visualizerPrefab(Clone)/";
     private const string CardOffer = Pages + "ShopCategoryCards(Clone)/cardOfferLayoutGroup/cardOffer0/";
-    private const string GiftClose = Popup + "popupWindow/PopupWindow(Clone)/closeButton";
 
     /// <summary>
-    /// The signed-in start up to the open shop, the welcome gift's popup put aside.
+    /// The signed-in start up to the open shop, past the welcome gift.
     /// </summary>
     private void OpenShop(RuntimePlatform platform = RuntimePlatform.Android)
     {
-        Boot("alice", false, platform);
-        Assert.True(Shows(GiftClose));
-        host.Execute("click " + GiftClose);
+        SignInPastGift("alice", false, platform);
         host.Execute("click MainMenuWindow/shopButton");
         Assert.True(Shows(Gems + "buyButton/moneyField"));
     }

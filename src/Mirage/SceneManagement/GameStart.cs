@@ -61,11 +61,12 @@ namespace Pelsara.Mirage.SceneManagement
         }
 
         /// <summary>
-        /// The choice among linked accounts, which a sign-in in either scene may open.
+        /// The choice among linked accounts, which a sign-in in either scene may open (above the
+        /// status window of a reconnect).
         /// </summary>
         private static void AddAccountSelectionWindow(GameObject windows)
         {
-            AccountVisualizer account = Prefab(AddWindow<AccountSelectionWindow>(windows, "AccountSelectionWindow", "Popup").GetComponentInChildren<AccountVisualizer>(true));
+            AccountVisualizer account = Prefab(AddWindow<AccountSelectionWindow>(windows, "AccountSelectionWindow", "InfoPopup").GetComponentInChildren<AccountVisualizer>(true));
             Texts(account, "uidLabel", "levelLabel", "rankLabel", "cardsLabel", "goldLabel", "gemsLabel", "fusionStonesLabel");
         }
 
