@@ -463,7 +463,7 @@ namespace Stubs.Server
                     ["pieces"] = new JsonArray(match.Pieces.Select(p => p.DeepClone()).ToArray())
                 },
                 ["players"] = new JsonArray(
-                    MatchPlayer(account.Uid, "player-" + account.Uid.Substring(account.Uid.Length - 4), account, (int)deck["kingdom"], true, hand, match),
+                    MatchPlayer(account.Uid, account.Name, account, (int)deck["kingdom"], true, hand, match),
                     MatchPlayer(match.Opponent, OpponentName(match), account, 0, false, new JsonArray(), match))
             };
         }

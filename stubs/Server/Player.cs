@@ -181,7 +181,7 @@ namespace Stubs.Server
                 {
                     ["level"] = new JsonArray(account.Level, account.Experience, account.BaseHP),
                     ["uid"] = account.Uid,
-                    ["name"] = "player-" + account.Uid.Substring(account.Uid.Length - 4)
+                    ["name"] = account.Name
                 },
                 ["cards"] = new JsonArray(account.Collection.Select(c => (JsonNode)new JsonObject { ["cardId"] = c.Key, ["level"] = c.Value[0], ["exp"] = c.Value[1] }).ToArray()),
                 ["decks"] = new JsonArray(account.Decks.Select(d => d.DeepClone()).ToArray()),

@@ -105,7 +105,7 @@ namespace Stubs.Server
             if (HoldPurchases)
                 return;
             string id = (string)request?["packageId"];
-            var product = id == null ? null : Data("config.json")["shop"][id];
+            var product = ShopProduct(id);
             if (product == null || (int)product["type"] != 0)
                 throw new ServerError(400, MIRAGE_NO_PRODUCT, "No shop product " + id);
             if (account.Consumed.Contains(id))
@@ -160,7 +160,7 @@ namespace Stubs.Server
             var account = Player(connection);
             string id = (string)request?["productId"];
             string transaction = (string)request?["transactionId"];
-            var product = id == null ? null : Data("config.json")["shop"][id];
+            var product = ShopProduct(id);
             if (product == null || (int)product["type"] != 1)
                 throw new ServerError(400, MIRAGE_NO_PRODUCT, "No store product " + id);
             if ((string)request["store"] == "fake" || string.IsNullOrEmpty(transaction) || transaction == "Empty" || !account.Receipts.Add(transaction))
@@ -179,10 +179,15 @@ namespace Stubs.Server
         {
             Player(connection);
             string id = (string)request?["productId"];
-            var product = id == null ? null : Data("config.json")["shop"][id];
+            var product = ShopProduct(id);
             if (product?["prices"]?["steam"] == null)
                 throw new ServerError(400, STEAM_UNKNOWN_PRODUCT, "Steam does not sell " + id);
             connection.Emit(303, new JsonObject());
+        }
+
+        private JsonNode ShopProduct(string id)
+        {
+            return id == null ? null : Data("config.json")["shop"][id];
         }
 
         /// <summary>

@@ -54,9 +54,7 @@ namespace Pelsara.Mirage.SceneManagement
             currency.transform.Find("gemsDisplay").gameObject.AddComponent<TextMeshProUGUI>();
             Transform menu = shop.transform.parent.Find("MainMenuWindow");
             menu.Find("shopButton").gameObject.AddComponent<UI.Widgets.Generic.ShowOnShopOffer>();
-            GameObject free = new GameObject("freeRewardButton", typeof(RectTransform));
-            free.transform.SetParent(menu, false);
-            free.AddComponent<FreeRewardButton>();
+            Child(menu, "freeRewardButton").AddComponent<FreeRewardButton>();
             return shop;
         }
 
