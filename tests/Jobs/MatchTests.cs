@@ -34,6 +34,14 @@ public class MatchTests : JobTestBase
         host.Execute("drag " + Card + " Board/fieldAnchor/TileVisuals(Clone)[5]");
         Assert.True(Shows("Board/UnitVisuals(Clone)/strengthIndicator/prefab(Clone)"));
         Assert.Equal("2", Text("GameplayWindow/Mana/manaLabel"));
+        // the played card's log entry shows it in the card popup, which its background closes
+        for (int i = 0; i < 2; i++)
+        {
+            host.Execute("click GameplayWindow/PlayedCardLog/logPrefab(Clone)");
+            Assert.Contains("focused: DetailedCardPopupWindow", host.Execute("windows"));
+            host.Execute("click DetailedCardPopupWindow/background");
+            Assert.Contains("focused: GameplayWindow", host.Execute("windows"));
+        }
         Assert.True(host.RunUntil(() => HandActive(), 20));
 
         var recycled = Service<IGameService>.Instance.LocalPlayer.Hand[0];

@@ -189,7 +189,7 @@ namespace Pelsara.Framework.Routines
             End(false);
         }
 
-        public void Kill()
+        internal void KillRunning()
         {
             if (Running)
             {
@@ -298,6 +298,20 @@ namespace Pelsara.Framework.Routines
                 {
                     unpauseCount++;
                 }
+            }
+        }
+    }
+
+    public static class RoutineExtensions
+    {
+        /// <summary>
+        /// Kills the routine if it runs; a caller may hold no routine, and killing none does nothing.
+        /// </summary>
+        public static void Kill(this Routine routine)
+        {
+            if (routine != null)
+            {
+                routine.KillRunning();
             }
         }
     }

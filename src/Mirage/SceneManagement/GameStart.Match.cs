@@ -37,7 +37,11 @@ namespace Pelsara.Mirage.SceneManagement
             Prefab(Child(gameplay, "PlayedCardLog").AddComponent<PlayedCardLog>().transform.Find("logPrefab"));
             JsonUtility.FromJsonOverwrite("{\"playerType\": \"LocalPlayer\"}", Child(gameplay, "LocalName").AddComponent<PlayerNameDisplayController>());
             JsonUtility.FromJsonOverwrite("{\"playerType\": \"RemotePlayer\"}", Child(gameplay, "RemoteName").AddComponent<PlayerNameDisplayController>());
-            Prefab(Child(gameplay, "Emotes").AddComponent<EmoteController>().transform.Find("emoteDisplayItemPrefab")).gameObject.AddComponent<EmoteVisualizer>();
+            Transform emotes = Child(gameplay, "Emotes").AddComponent<EmoteController>().transform;
+            Prefab(emotes.Find("emoteDisplayItemPrefab")).gameObject.AddComponent<EmoteVisualizer>();
+            // The picker's emotes and mute toggle stand inside its window, which closes.
+            emotes.Find("emoteLayoutGroup").SetParent(emotes.Find("windowCanvasGroup"), false);
+            emotes.Find("muteToggle").SetParent(emotes.Find("windowCanvasGroup"), false);
             // The card popup closes on a tap on its background; a card shown from a tile first
             // plays on the grid's card animation.
             AddWindow<DetailedCardPopupWindow>(windows, "DetailedCardPopupWindow", "Popup").transform.Find("background").gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(DetailedCardPopupWindow.Hide);
