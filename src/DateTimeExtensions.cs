@@ -27,7 +27,7 @@ public static class DateTimeExtensions
 	/// </summary>
 	public static ulong ToUnixTimestamp(this DateTime time)
 	{
-		TimeSpan timeSinceUnixEpoch = time - new DateTime(1970, 1, 1, 0, 0, 0, 0).ToLocalTime();
+		TimeSpan timeSinceUnixEpoch = (time.Kind == DateTimeKind.Local ? time.ToUniversalTime() : time) - new DateTime(1970, 1, 1, 0, 0, 0, 0);
 		return (ulong)timeSinceUnixEpoch.TotalMilliseconds;
 	}
 }
