@@ -147,9 +147,8 @@ namespace Pelsara.Framework.UserInterface
 		/// </summary>
 		public void Initialize()
 		{
-			// With dynamicChildContent set, nothing here runs, so the animation controller, canvas
-			// sort order and listeners are not set up; interface lookups then happen on every
-			// dispatch.
+			// With dynamicChildContent set, interface implementations are not cached here; interface
+			// lookups then happen on every dispatch.
 			if (!dynamicChildContent)
 			{
 				onInitializeInterfaceImplementation = LoadInterfaceImplementations<IOnWindowInitialized>();
@@ -159,12 +158,12 @@ namespace Pelsara.Framework.UserInterface
 				onHiddenInterfaceImplementation = LoadInterfaceImplementations<IOnWindowHidden>();
 				onFocusInterfaceImplementation = LoadInterfaceImplementations<IOnWindowFocus>();
 				onUnfocusInterfaceImplementation = LoadInterfaceImplementations<IOnWindowUnfocus>();	
-			
-				animationController = GetComponent<WidgetAnimationController>();
-			
-				SetCanvasSortOrder();
-				RegisterListeners();
 			}
+			
+			animationController = GetComponent<WidgetAnimationController>();
+			
+			SetCanvasSortOrder();
+			RegisterListeners();
 		}
 		
 		/// <summary>
@@ -316,6 +315,8 @@ namespace Pelsara.Framework.UserInterface
 			{
 				return;	
 			}
+			
+			windowStateInternal = WindowStateInternal.Hiding;
 			
 			DispatchOnHideEvent();
 			
