@@ -9,7 +9,7 @@ namespace Pelsara.Mirage.Ads.RewardVideo
 		RewardedVideoClosedBeforeFinish,
 		RewadedVideoShowFailed,
 		AlreadyDisplayingRewardedVideo,
-		PlacementCapped = 3,
+		PlacementCapped,
 		NotAvailable,
 		NoInternet,
 		NotOnMobilePlatform
