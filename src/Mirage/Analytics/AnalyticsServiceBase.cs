@@ -195,8 +195,8 @@ namespace Pelsara.Mirage.Analytics
         case GameType.Ranked:
           // Only ranked matches report a matchmaking time; every other mode sends 0.
           matchmakingTime = (int)((DateTime.Now - DataStorage<AnalyticsDataKey>.GetData<DateTime>(AnalyticsDataKey.TimeMatchmakingStarted)).TotalSeconds);
-          // is_pvp is true only when the opponent id is "cpu-" followed by the local player id.
-          isPvp = opponentID == "cpu-" + matchState.LocalPlayer.Id;
+          // is_pvp is false only when the opponent id is "cpu-" followed by the local player id.
+          isPvp = opponentID != "cpu-" + matchState.LocalPlayer.Id;
 
           break;
         case GameType.Trials:
@@ -274,7 +274,7 @@ namespace Pelsara.Mirage.Analytics
 
       switch(gameDataService.GameType) {
         case GameType.Ranked:
-           isPvp = opponentId == "cpu-" + matchState.LocalPlayer.Id;
+           isPvp = opponentId != "cpu-" + matchState.LocalPlayer.Id;
           break;
         case GameType.Trials:
           break;
