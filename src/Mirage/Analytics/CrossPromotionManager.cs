@@ -21,9 +21,14 @@ namespace Pelsara.Mirage.Analytics
     private PromoAwardData promoAwardData = null;
 
     public void OnGameSceneStart() {
-      // The handler is added each time the scene starts and is never removed here, so a repeated
-      // start delivers each event more than once.
+      // The handler is removed before it is added each time the scene starts, so a repeated
+      // start delivers each event once.
+      KongregateManager.eventPanelMessage -= OnKongregateEvent;
       KongregateManager.eventPanelMessage += OnKongregateEvent;
+    }
+
+    private void OnDestroy() {
+      KongregateManager.eventPanelMessage -= OnKongregateEvent;
     }
 
     private void OnKongregateEvent(string eventName, string payload) {
