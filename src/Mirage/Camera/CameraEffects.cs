@@ -11,6 +11,7 @@ namespace Pelsara.Mirage.Camera
     public class CameraEffects : MonoBehaviour
     {
         private DG.Tweening.Tweener activeTween;
+        private Vector3 restPosition;
 
         private void Awake()
         {
@@ -28,6 +29,7 @@ namespace Pelsara.Mirage.Camera
         public DG.Tweening.Tweener Shake(float duration, Vector3 strength, int vibrato = 15, float randomness = 40f, bool snapping = false, bool fadeOut = true)
         {
             KillActiveTween();
+            restPosition = transform.localPosition;
 
             activeTween = transform.DOShakePosition(duration, strength, vibrato, randomness, snapping, fadeOut)
                                    .OnComplete(MoveToRestPosition);
@@ -41,7 +43,11 @@ namespace Pelsara.Mirage.Camera
 
         private void KillActiveTween()
         {
-            activeTween?.Kill();
+            if (activeTween != null && activeTween.IsActive())
+            {
+                activeTween.Kill();
+                transform.localPosition = restPosition;
+            }
         }
     }
 }
