@@ -122,6 +122,10 @@ namespace Pelsara.Mirage.Client
                 newDeck.AddCard(collectionCards[i].CardTemplate.Id);
                 if (newDeck.Count == deckSize) { break; }
             }
+            if (newDeck.Count < deckSize) {
+                failCallback.Dispatch();
+                return;
+            }
             // A deck built only from neutral cards is given the Swarm kingdom.
             if (newDeck.Kingdom == Kingdom.Neutral) { newDeck.Kingdom = Kingdom.Swarm; }
 
