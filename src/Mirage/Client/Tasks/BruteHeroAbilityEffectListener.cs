@@ -78,6 +78,11 @@ namespace Pelsara.Mirage.Client.Tasks
             // offset below.
             positions.Shuffle();
 
+            if (positions.Count == 0)
+            {
+                heroPawn.EndAbilityLoop(new int[] { 2 });
+            }
+
             for (int i = 0; i < positions.Count; i++)
             {
                 var toPosition = positions[i];
