@@ -42,6 +42,10 @@ namespace Pelsara.Mirage.Client.Tasks
         /// unsubscribe twice.
         /// </summary>
         private bool isReset;
+        /// <summary>
+        /// Set when a reset arrives during a trigger, so the effect is removed once the trigger ends.
+        /// </summary>
+        private bool isResetRequested;
 
         protected UnitVisuals unitVisuals;
         protected HeroVisuals heroVisuals;
@@ -232,12 +236,13 @@ namespace Pelsara.Mirage.Client.Tasks
 
                                                                                            // Looping effects respawn after each trigger; others
                                                                                            // are removed.
-                                                                                           if (IsLooping)
+                                                                                           if (IsLooping && !isResetRequested)
                                                                                            {
                                                                                                LoopEffect();
                                                                                            }
                                                                                            else
                                                                                            {
+                                                                                               isResetRequested = false;
                                                                                                ResetEffect();
                                                                                            }
                                                                                        });
@@ -246,8 +251,14 @@ namespace Pelsara.Mirage.Client.Tasks
 
         private void ResetEffect()
         {
-            if (effect == null || isEffectActive || isReset)
+            if (effect == null || isReset)
             {
+                return;
+            }
+
+            if (isEffectActive)
+            {
+                isResetRequested = true;
                 return;
             }
 
