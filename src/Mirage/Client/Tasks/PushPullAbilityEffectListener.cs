@@ -45,7 +45,7 @@ namespace Pelsara.Mirage.Client.Tasks
             // at least as long.
             for (int i = index; i < gameResult.SourceTiles.Length; i++)
             {
-                if (gameResult.AffectedTiles[i].TileObject == null || usedTileObjects.Contains(gameResult.AffectedTiles[i].TileObject))
+                if (gameResult.AffectedTiles[i].TileObject != null && !usedTileObjects.Contains(gameResult.AffectedTiles[i].TileObject))
                 {
                     dependentEffects.Add(PushEffect(gameResult.SourceTiles[i], gameResult.AffectedTiles[i], VisualEffectsPoolDataItem.PushGraphics, pushEffectDuration, pushEffectDuration));
                     usedTileObjects.Add(gameResult.AffectedTiles[i].TileObject);
