@@ -53,12 +53,12 @@ namespace Pelsara.Mirage.Client.Tasks
         private IEnumerator ShowEffect(GenericAbilityEffectResult gameResult, Action onFinished)
         {
             IAbilityEffectData damageEffectData = gameResult[AbilityEffectType.Damage];
-            // Takes the first present of push, pull and move; if all three are null, First throws,
-            // which the caller's check only prevents when damage alone has no tiles.
-            IAbilityEffectData effectData = new []{ gameResult[AbilityEffectType.Push], gameResult[AbilityEffectType.Pull], gameResult[AbilityEffectType.Move] }.First(d => d != null);
+            // Takes the first present of push, pull and move; if all three are null, effectData is
+            // null and no tile moves.
+            IAbilityEffectData effectData = new []{ gameResult[AbilityEffectType.Push], gameResult[AbilityEffectType.Pull], gameResult[AbilityEffectType.Move] }.FirstOrDefault(d => d != null);
             Dictionary<Tile, Tile> tilePairs = new Dictionary<Tile, Tile>();
 
-            switch (effectData.EffectType)
+            switch (effectData?.EffectType)
             {
                 case AbilityEffectType.Move:
                     // Move data stores tiles in pairs, old then new, so an odd count would index
