@@ -56,11 +56,11 @@ namespace Pelsara.Mirage.Client.Tasks
             {
                 case UnitType.INSTIGATOR:
                     label.characterSize = instigatorCharacterSize;
-                    label.color = instigatorColor;
+                    startColor = instigatorColor;
                     break;
                 case UnitType.AFFECTED:
                     label.characterSize = affectedCharacterSize;
-                    label.color = affectedColor;
+                    startColor = affectedColor;
                     break;
             }
 
