@@ -67,9 +67,9 @@ namespace Pelsara.Mirage.Client.Tasks
 
 			yield return new WaitForSeconds(animationStartupTime);
 
-			// moveEffectData is dereferenced here before the null check below. That check only
-			// guards the move itself.
-			HeroVisuals hero = aog.Reference.GetHeroVisuals(moveEffectData.FirstSourceTile.Hero);
+			// Without move data the hero stays on the result's source tile, whose ability animation
+			// played above.
+			HeroVisuals hero = aog.Reference.GetHeroVisuals((moveEffectData != null ? moveEffectData.FirstSourceTile : gameResult.SourceTile).Hero);
 
 			// Index 1 is the destination; index 0 is taken to be the starting tile.
 			if (moveEffectData != null && moveEffectData.AffectedTiles.Count > 1)
