@@ -19,7 +19,7 @@ namespace Pelsara.Mirage.Configs.Decks
 		/// </summary>
 		public static Kingdom GetKingdomOfPlayer(this Player player)
 		{
-			return ClientModel<Card>.GetAll().FindAll(c => c.Owner == player).Select(c => c.Kingdom).FirstOrDefault(k => k != Kingdom.None);
+			return ClientModel<Card>.GetAll().FindAll(c => c.Owner == player).Select(c => c.Kingdom).Where(k => k != Kingdom.None).DefaultIfEmpty(Kingdom.None).First();
 		}
 	}
 }
