@@ -96,8 +96,7 @@ public class FriendTests : JobTestBase
         Boot("alice");
         host.RunFrames(1);
         host.Execute("deeplink game://friends/" + bob.Uid);
-        // the code's own test link and this one
-        Assert.True(host.RunUntil(() => log.Count(l => l.Contains("[\"133\",1]")) == 2, 20));
+        Assert.True(host.RunUntil(() => log.Count(l => l.Contains("[\"133\",1]")) == 1, 20));
         Assert.Equal("2", (string)bob.Next(333, host.Step)["status"][4]);
         var lines = log.ToList();
         int linked = lines.IndexOf("[DeeplinkService] Opened a link: game://friends/" + bob.Uid);

@@ -21,7 +21,9 @@ namespace Pelsara.Mirage.Deeplink {
 		private void Start() {
 			Service<MultiplayerService>.Instance.ListenOnce<ReceivePlayerGameInfoListener, PlayerGameInfoData>().Then(_ => OnInitialized());
 			deeplinks.DeepLinkLaunched += ParseDeeplink;
+#if DEEPLINK_TEST
 			ParseDeeplink("stormbound://friends/100000");
+#endif
 		}
 
 		/// <summary>
