@@ -63,8 +63,8 @@ namespace Pelsara.Mirage.Friends
 
 			if (a.ListStatus == b.ListStatus)
 			{
-				if (a.AvailabilityStatus == FriendAvaiabilityStatus.Offline) { return 1; }
-				if (b.AvailabilityStatus == FriendAvaiabilityStatus.Offline) { return -1; }
+				if (a.AvailabilityStatus == FriendAvaiabilityStatus.Offline && b.AvailabilityStatus != FriendAvaiabilityStatus.Offline) { return 1; }
+				if (b.AvailabilityStatus == FriendAvaiabilityStatus.Offline && a.AvailabilityStatus != FriendAvaiabilityStatus.Offline) { return -1; }
 
 				return a.Name.CompareTo(b.Name);
 			}
