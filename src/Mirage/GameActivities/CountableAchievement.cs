@@ -22,7 +22,7 @@ namespace Pelsara.Mirage.GameActivities
 
 			if(this.Data.Count == 0 && this.Data.percentCompleted > 0)
 			{
-			  var count = (int)(targetValue / Data.percentCompleted);
+			  var count = (int)(targetValue * Data.percentCompleted);
 				if(count > this.Data.Count)
 				{
 					this.Data.Count = count; 
