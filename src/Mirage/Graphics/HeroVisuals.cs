@@ -193,7 +193,7 @@ namespace Pelsara.Mirage.Graphics
             var remainingAbilityEffectResults = gameService.Reference.GameResultQueue.RemainingGameResults.OfType<GenericAbilityEffectResult>();
             if (remainingAbilityEffectResults.Any(r => r.Source == Item) && !ignoreAbilities)
             {
-                Routine.Start(WaitForDestroyRoutine(onFinished));
+                Routine.Start(WaitForDestroyRoutine());
                 // In the deferred case onFinished is dispatched at once, so the result queue moves
                 // on and can deliver the pending ability results the routine is waiting for.
                 onFinished.Dispatch();
