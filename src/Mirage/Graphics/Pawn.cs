@@ -132,10 +132,10 @@ namespace Pelsara.Mirage.Graphics
 
             animator.SetTrigger(moveAnimationTrigger);
 
-            if (movementSequence == null)
-                movementSequence = DOTween.Sequence();
-            else
+            if (movementSequence != null)
                 yield return movementSequence.WaitForCompletion();
+
+            movementSequence = DOTween.Sequence();
 
             var delta = targetPosition - transform.position;
             var deltaTarget = delta.normalized;
