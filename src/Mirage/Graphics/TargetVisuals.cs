@@ -107,7 +107,7 @@ namespace Pelsara.Mirage.Graphics
 				this.transform.DOMove(worldPosition, 0.07f);
 			}
 			this.animator.SetBool(this.isValidOption, valid);
-			this.animator.SetBool(this.shownBool, !valid);
+			this.animator.SetBool(this.shownBool, true);
 
 			// The old preview is cleared each call so only the current tile's preview remains.
 			this.DestroyCurrentVisualizer();
