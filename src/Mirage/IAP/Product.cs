@@ -144,9 +144,8 @@ namespace Pelsara.Mirage.IAP
             {
                 CardRewards.Add(new CardReward( data.rewards.cards[i], 1, false));
             }
-            // Card rewards are kept in CardRewards but not added to Rewards; resource rewards are
-            // added to Rewards a second time here.
-            this.Rewards.AddRange(ResourceRewards.ToList().Cast<Reward>());
+            // Card rewards are kept in CardRewards and also added to Rewards.
+            this.Rewards.AddRange(CardRewards.Cast<Reward>());
 
             // Rerunning LocalizeText on language change keeps Title and Description in the current
             // language.
