@@ -67,7 +67,7 @@ namespace Pelsara.Mirage.IAP
 		protected override IPromise ProcessPriceData(Dictionary<string, ProductData> priceData)
 		{
 			// Unity IAP is set up only once. A later call waits on the first setup.
-			if (unityIapServiceInitializePromise != null)
+			if (unityIapServiceInitializePromise != null && unityIapServiceInitializePromise.CurState != PromiseState.Rejected)
 			{
 				return unityIapServiceInitializePromise.Timeout(5, 3);
 			}
