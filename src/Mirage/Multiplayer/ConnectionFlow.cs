@@ -160,6 +160,7 @@ namespace Pelsara.Mirage.Multiplayer
                     if (exc is RequestException)
                     {
                         promise.Reject(exc);
+                        return;
                     }
                     
                     _ = ServiceLocator.Service<ILocalizationService>.Instance;
