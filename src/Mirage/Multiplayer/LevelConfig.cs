@@ -79,7 +79,10 @@ namespace Pelsara.Mirage.Multiplayer
             }
 
             // Add level 0
-            this.levels.Add(0, new Level(0, 1, 1, 10));
+            if (!this.levels.ContainsKey(0))
+            {
+                this.levels.Add(0, new Level(0, 1, 1, 10));
+            }
         }
 
         /// <summary>
