@@ -9,7 +9,7 @@ namespace Pelsara.Mirage.Multiplayer
         private bool didWin;
         private string reason;
         private List<PlayerData> playerData;
-        private List<QuestUpdate> questUpdates;
+        private List<QuestUpdate> questUpdates = new List<QuestUpdate>();
 
         public UserDataUpdate UserDataUpdate { get { return userDataUpdate; } }
         public bool DidWin { get { return didWin; } }
