@@ -19,9 +19,9 @@ namespace Pelsara.Mirage
 
         public int Range(int min, int max)
         {
-            // Adding one makes max reachable: Range(1, 6) draws from [1, 7), which truncates to 1
+            // Adding one makes max reachable: Range(1, 6) draws from [1, 7), which rounds down to 1
             // through 6.
-            return (int)Range((double)min, max + 1);
+            return (int)Math.Floor(Range((double)min, max + 1));
         }
 
         public float Range(float min, float max)
