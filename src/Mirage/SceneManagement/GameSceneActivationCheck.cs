@@ -38,6 +38,7 @@ namespace Pelsara.Mirage.SceneManagement
             List<IOnGameSceneStart> gameSceneElements = new List<IOnGameSceneStart>();
             for (int i = 0; i < rootObjects.Length; ++i)
             {
+                if (!rootObjects[i].scene.IsValid()) continue;
                 gameSceneElements.AddRange(rootObjects[i].GetComponents<IOnGameSceneStart>());
             }
 

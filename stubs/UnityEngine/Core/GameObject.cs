@@ -45,6 +45,9 @@ namespace UnityEngine
 
         public bool activeSelf { get { return activeSelfValue; } }
 
+        /// <summary>The scene the object stands in; a prefab's is not valid.</summary>
+        public SceneManagement.Scene scene { get { return new SceneManagement.Scene { handle = isPrefab ? 0 : sceneHandle }; } }
+
         [Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
         public bool activeInHierarchy
