@@ -108,11 +108,12 @@ namespace Pelsara.Mirage.StateMachine
         }
 
         /// <summary>
-        /// Re-enters the initial state without exiting the current one, and the old state's
-        /// IsCurrentState stays true.
+        /// Exits the current state, clears its IsCurrentState, then re-enters the initial state.
         /// </summary>
         public void Reset()
         {
+            currentState.Exit();
+            currentState.IsCurrentState = false;
             SetInitialState();
         }
 
