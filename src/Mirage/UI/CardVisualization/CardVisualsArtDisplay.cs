@@ -36,9 +36,9 @@ namespace Pelsara.Mirage.UI.CardVisualization
             if (Item == null)
                 return;
 
-            // Black is the tint for available graphics; the image colour darkens the art rather
-            // than leaving it untinted.
-            cardArtImage.color = cardVisuals.AvailableGraphics ? Color.black : unavailableColor;
+            // White is the tint for available graphics; the image colour leaves the art untinted
+            // rather than darkening it.
+            cardArtImage.color = cardVisuals.AvailableGraphics ? Color.white : unavailableColor;
         }
 
         protected override void OnDisplay()
@@ -48,7 +48,7 @@ namespace Pelsara.Mirage.UI.CardVisualization
 
         private void LoadArt()
         {
-            if (Item == null)
+            if (Item == null || cardVisuals == null)
                 return;
 
             ResourceSprite sprite = null;
