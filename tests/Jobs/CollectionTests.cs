@@ -66,13 +66,13 @@ public class CollectionTests : JobTestBase
         OpenDeckEditor();
         host.Execute("click DeckEditWindow/collectionButton/TextButton(Clone)/button");
         Assert.True(Shows(Cards + CardVisuals));
-        Assert.True(host.RunUntil(() => CardName(Cards + "[0]") == "Militia", 5));
+        Assert.True(host.RunUntil(() => CardName(Cards + "[0]") == "MILITIA", 5));
         host.Execute("click CollectionWindow/NextPage");
-        Assert.True(host.RunUntil(() => CardName(Cards + "[0]") == "Captain", 5));
+        Assert.True(host.RunUntil(() => CardName(Cards + "[0]") == "CAPTAIN", 5));
         host.Execute("select CollectionWindow/CollectionPanel/sortDropdown 1");
-        Assert.True(host.RunUntil(() => CardName(Cards + "[0]") == "Captain" && CardName(Cards + "[5]") == "Rally", 5));
+        Assert.True(host.RunUntil(() => CardName(Cards + "[0]") == "CAPTAIN" && CardName(Cards + "[5]") == "RALLY", 5));
         host.Execute("select CollectionWindow/CollectionPanel/filterDropdown 1");
-        Assert.True(host.RunUntil(() => CardName(Cards + "[0]") == "Carrion Beetle", 5));
+        Assert.True(host.RunUntil(() => CardName(Cards + "[0]") == "CARRION BEETLE", 5));
         host.Execute("wait 1");
 
         host.Execute("click " + Cards + "[2]" + CardVisuals);

@@ -112,7 +112,7 @@ public class ShopTests : JobTestBase
         Assert.Equal(30, Amount("hard"));
         host.Execute("click RewardDisplayWindow/CardPack/continueButton");
         Assert.True(Shows("cardOpeningAnimator/cardVisualRooTransform/CardVisuals(Clone)/Name/cardName"));
-        Assert.Equal("Old Drake", Text("cardOpeningAnimator/cardVisualRooTransform/CardVisuals(Clone)/Name/cardName"));
+        Assert.Equal("OLD DRAKE", Text("cardOpeningAnimator/cardVisualRooTransform/CardVisuals(Clone)/Name/cardName"));
 
         Boot("alice");
         Assert.True(Shows("UpdateMessageWindow/continueButton"));

@@ -20,9 +20,8 @@ namespace Pelsara.Mirage.UI.CardVisualization
 
         protected override void OnDisplay()
         {
-            // The key is built as "<key>-name" and upper-cased before lookup, so localization keys
-            // must be stored upper-case.
-            cardName.text = localization.Reference.GetString(string.Format("{0}-name", Item.LocalizationKey).ToUpper());
+            // The key is built as "<key>-name" and the looked-up name is upper-cased for display.
+            cardName.text = localization.Reference.GetString(string.Format("{0}-name", Item.LocalizationKey)).ToUpper();
         }
     }
 }
