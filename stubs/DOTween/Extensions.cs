@@ -24,8 +24,8 @@ namespace DG.Tweening
 
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
 
-        /// <summary>Jumps the target to the given end value now and tweens it back to its current value.</summary>
-        public static T From<T>(this T t) where T : Tweener { t.SetFrom(); return t; }
+        /// <summary>Jumps the target to the given end value (added to the current one when relative) now and tweens it back to its current value.</summary>
+        public static T From<T>(this T t, bool isRelative = false) where T : Tweener { t.SetFrom(isRelative); return t; }
 
         public static Sequence Append(this Sequence s, Tween t) { s.Insert(s.duration, t, null); return s; }
 

@@ -134,7 +134,7 @@ namespace DG.Tweening
     {
         internal bool started, isFrom;
 
-        internal abstract void SetFrom();
+        internal abstract void SetFrom(bool isRelative);
     }
 
     /// <summary>A timeline of nested tweens, callbacks and intervals.</summary>
@@ -250,10 +250,10 @@ namespace DG.Tweening.Core
             this.lerp = lerp;
         }
 
-        internal override void SetFrom()
+        internal override void SetFrom(bool isRelative)
         {
             isFrom = true;
-            startValue = endValue;
+            startValue = isRelative ? (T)((dynamic)getter() + endValue) : endValue;
             endValue = getter();
             setter(startValue);
         }

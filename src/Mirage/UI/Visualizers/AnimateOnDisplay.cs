@@ -13,14 +13,14 @@ namespace Pelsara.Mirage.UI.Visualizers
         public void Create() {}
 
         /// <summary>
-        /// Each display moves the transform from relativePositionFrom to its current local
-        /// position, using the configured ease.
+        /// Each display moves the transform from its current local position offset by
+        /// relativePositionFrom back to that position, using the configured ease.
         /// </summary>
         public void Display()
         {
             transformToAnimate
                 .DOLocalMove(relativePositionFrom, duration)
-                .From()
+                .From(true)
                 .SetEase(easeType);
         }
 
