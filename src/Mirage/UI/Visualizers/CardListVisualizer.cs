@@ -100,9 +100,9 @@ namespace Pelsara.Mirage.UI.Visualizers
 		/// </summary>
 		protected override void OnReset()
 		{
-			while(visualsParent.childCount > 0)
+			for (int c = visualsParent.childCount - 1; c >= 0; c--)
 			{
-				Destroy(visualsParent.GetChild(0).gameObject);
+				Destroy(visualsParent.GetChild(c).gameObject);
 			}
 
 			for (int i = 0; i < visualsPerRarity.Length; i++) {
