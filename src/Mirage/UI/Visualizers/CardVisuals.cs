@@ -111,6 +111,13 @@ namespace Pelsara.Mirage.UI.Visualizers
         /// </summary>
         protected override void OnReset()
         {
+            // Runs when the card goes back to the pool (VisualsManager.ReleaseCardVisuals), so a
+            // running AnimateTo cannot move or fade the card after it is handed out again.
+            if (animateToParentTween != null)
+            {
+                animateToParentTween.Kill();
+                animateToParentTween = null;
+            }
             availableGraphics = true;
             SetAlpha(1);
             SetInteractable(true);
