@@ -109,8 +109,11 @@ namespace Pelsara.Mirage.UI.Visualizers
 			UpdateCurrentStatus();
 		}
 
+		private int animateOutToken;
+
 		protected override void OnAnimateIn()
 		{
+			animateOutToken++;
 			cardVisuals.gameObject.SetActive(true);
 			cardVisuals.SetAlpha(1f, 0.3f);
 		}
@@ -118,9 +121,16 @@ namespace Pelsara.Mirage.UI.Visualizers
 		protected override void OnAnimateOut()
 		{
 			cardVisuals.SetAlpha(0f, 0.3f);
+			int token = ++animateOutToken;
 			// Deactivates the visuals after the 0.3 s fade, so the fade can be seen before the
 			// object hides.
-			Routine.WaitForSeconds(0.3f, () => cardVisuals.gameObject.SetActive(false));
+			Routine.WaitForSeconds(0.3f, () =>
+			{
+				if (token == animateOutToken)
+				{
+					cardVisuals.gameObject.SetActive(false);
+				}
+			});
 		}
 
 		private void UpdateCurrentStatus()
