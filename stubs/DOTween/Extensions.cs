@@ -48,7 +48,7 @@ namespace DG.Tweening
 
         public static void Kill(this Tween t, bool complete = false) { t.Kill(complete); }
 
-        public static void Complete(this Tween t) { t?.Complete(); }
+        public static void Complete(this Tween t, bool withCallbacks = false) { t?.Complete(withCallbacks); }
 
         public static void Restart(this Tween t, bool includeDelay = true)
         {

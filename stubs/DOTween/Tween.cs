@@ -20,7 +20,7 @@ namespace DG.Tweening
         internal float delay, delayElapsed, duration, elapsed;
         internal int loops = 1, completedLoops;
         internal Ease ease = Ease.OutQuad;
-        internal bool autoKill = true, independentUpdate, isPlaying = true, isComplete;
+        internal bool autoKill = true, independentUpdate, isPlaying = true, isComplete, skipCallbacks;
         internal object target;
         internal Sequence parent;
         internal TweenCallback onComplete, onUpdate;
@@ -85,17 +85,20 @@ namespace DG.Tweening
         internal virtual void Kill(bool complete)
         {
             if (!active) return;
-            if (complete) Complete();
+            if (complete) Complete(true);
             active = false;
             isPlaying = false;
             DOTween.Remove(this);
         }
 
-        internal void Complete()
+        /// <summary>Jumps to the end; a sequence's own callbacks run only when withCallbacks is set.</summary>
+        internal void Complete(bool withCallbacks)
         {
             if (!active || loops < 0) return;
             delayElapsed = delay;
+            skipCallbacks = !withCallbacks;
             Goto(FullDuration);
+            skipCallbacks = false;
         }
 
         internal static float Evaluate(Ease ease, float t)
@@ -184,7 +187,7 @@ namespace DG.Tweening
             {
                 if (item.callback != null)
                 {
-                    if (lastTime < item.time && item.time <= time) item.callback();
+                    if (lastTime < item.time && item.time <= time && !skipCallbacks) item.callback();
                 }
                 else if (item.tween != null)
                 {

@@ -91,7 +91,7 @@ namespace Pelsara.Mirage.UI.Visualizers
             {
                 // Complete jumps the sequence to its end, running every pending text update at
                 // once.
-                sequence.Complete();
+                sequence.Complete(true);
             }
         }
 
