@@ -137,6 +137,14 @@ namespace Pelsara.Mirage.UI.Widgets.Buttons
 				var offer = Item as DailyOffer;
 				var resource = Service<IResourceService>.Instance.GetResource(offer.Resource);
 
+				// Hides the whole button when an offer that is still for sale has an unknown resource.
+				gameObject.SetActive(offer.MaxReached || resource != null);
+
+				if (!gameObject.activeSelf)
+				{
+					return;
+				}
+
 				// A daily offer that reached its limit is shown as sold out and cannot be pressed.
 				if (offer.MaxReached)
 				{
