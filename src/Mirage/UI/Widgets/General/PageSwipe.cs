@@ -74,7 +74,7 @@ namespace Pelsara.Mirage.UI.Windows.Collection
       // Divided by the canvas scale so that dragDistanceTrigger is measured in canvas units, not
       // screen pixels.
       dragDistance += (eventData.delta.x / canvas.scaleFactor);
-      dragMomentumQueue.Enqueue(eventData.delta.x * Time.deltaTime);
+      dragMomentumQueue.Enqueue(eventData.delta.x);
 
       // Only the last three deltas are kept, so the flick speed reflects the end of the gesture.
       if (dragMomentumQueue.Count > 3) dragMomentumQueue.Dequeue();
@@ -111,7 +111,7 @@ namespace Pelsara.Mirage.UI.Windows.Collection
         newIndex = ClampIndex(selectedPage + ((avgDelta > 0) ? -1 : 1));
       }
 
-      if (newIndex != selectedPage) SelectPage(newIndex);
+      SelectPage(newIndex);
       dragging = false;
     }
 

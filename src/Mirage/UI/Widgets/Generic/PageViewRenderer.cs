@@ -179,7 +179,7 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
             pos.x -= (eventData.delta.x / canvas.scaleFactor);
             uiCamera.transform.localPosition = pos;
 
-            dragMomentumQueue.Enqueue(eventData.delta.x * Time.deltaTime);
+            dragMomentumQueue.Enqueue(eventData.delta.x);
             // Only the last three drag samples are kept, so momentum reflects the end of the
             // swipe.
             if(dragMomentumQueue.Count > 3)
