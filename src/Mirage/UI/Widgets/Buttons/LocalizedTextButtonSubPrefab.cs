@@ -17,11 +17,18 @@ namespace Pelsara.Mirage.UI.Widgets.Buttons
             // Skipped in the editor outside play mode, where the services are not running.
             if(!UnityEngine.Application.isPlaying)
                 return;
-            // Never unsubscribed in the code shown, so the handler stays attached to the service
-            // after this object is gone.
+            // Removed again in OnDestroy.
             localization.Reference.OnLanguageChangeEvent += OnLanguageChanged;
             OnLanguageChanged(localization.Reference);
             Instance.SetImage(sprite);
+        }
+
+        private void OnDestroy()
+        {
+            if (localization.CachedReference != null)
+            {
+                localization.CachedReference.OnLanguageChangeEvent -= OnLanguageChanged;
+            }
         }
 
         private void OnLanguageChanged(ILocalizationService localization)

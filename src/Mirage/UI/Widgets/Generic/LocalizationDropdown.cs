@@ -33,6 +33,11 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
             this.languages = localization.Reference.GetLanguages();
         }
 
+        private void OnDestroy()
+        {
+            localization.Reference.OnLanguageChangeEvent -= OnLanguageChanged;
+        }
+
         public void OnWindowShow()
         {
             dropdown.Hide();

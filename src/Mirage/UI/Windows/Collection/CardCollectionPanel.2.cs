@@ -145,6 +145,10 @@ namespace Pelsara.Mirage.UI.Windows.Collection
 			{
 				resolutionService.CachedReference.ResolutionChanged -= OnResolutionChanged;
 			}
+			if (localization.CachedReference != null)
+			{
+				localization.CachedReference.OnLanguageChangeEvent -= LocalizeFilters;
+			}
 		}
 
 		private void OnResolutionChanged ()
