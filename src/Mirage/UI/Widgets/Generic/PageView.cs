@@ -51,8 +51,7 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
 
             if(useTicks)
             {
-                // The subscription is never removed here, so calling Initialize again on the same
-                // renderer would add the handler twice.
+                // Removed again in Cleanup before the renderer goes back to the pool.
                 pageViewRenderer.OnSelectedPageChanged += UpdatePageTicks;
             }
         }
@@ -60,7 +59,12 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
         private void UpdatePageTicks(int index)
         {
             // Clamped so a selection event that arrives before the ticks exist does not index out
-            // of range. With zero ticks the range is 0 to -1, so the index can still be invalid.
+            // of range. With zero ticks there is nothing to mark, so the marker is hidden.
+            if(pageTicks.Count == 0)
+            {
+                activePageTick.gameObject.SetActive(false);
+                return;
+            }
             index = Mathf.Clamp(index, 0, pageTicks.Count - 1);
             activePageTick.gameObject.SetActive(true);
             activePageTick.SetParent(pageTicks[index].transform, false);
@@ -118,6 +122,7 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
             // The current page is hidden before the renderer is despawned. Despawning runs
             // OnDespawn, which destroys all pages.
             pageViewRenderer.CurrentPage.Hide();
+            pageViewRenderer.OnSelectedPageChanged -= UpdatePageTicks;
             Pelsara.Pooling.SimplePool.Despawn(pageViewRenderer.gameObject);
             pageViewRenderer = null;
         }
