@@ -31,6 +31,11 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
             { "High", "options_quality_high" }
         };
 
+        /// <summary>
+        /// Unity quality index for each option position.
+        /// </summary>
+        private List<int> optionQualityIndexes = new List<int>();
+
         private ServiceReference<UserDataService> userDataService;
 
         public void Start()
@@ -48,6 +53,7 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
         private void OnDestroy()
         {
             dropdown.onValueChanged.RemoveAllListeners();
+            localization.Reference.OnLanguageChangeEvent -= OnLanguageChanged;
         }
 
         public void OnWindowInitialized(Pelsara.Framework.UserInterface.Window window)
@@ -65,20 +71,21 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
         private void RepopulateOptions()
         {
             dropdown.ClearOptions();
+            optionQualityIndexes.Clear();
 
             for(int i = 0; i < QualitySettings.names.Length; i++)
             {
-                // Skipped names shift the option positions, so option positions match quality
-                // indexes only when every level name is in the map.
+                // Skipped names shift the option positions, so each option's quality index is
+                // recorded separately.
                 if(this.qualityLevelToLocalizationKey.ContainsKey(QualitySettings.names[i]))
                 {
                     var key = this.qualityLevelToLocalizationKey[QualitySettings.names[i]];
                     dropdown.options.Add(new TMPro.TMP_Dropdown.OptionData(localization.Reference.GetString(key)));
+                    optionQualityIndexes.Add(i);
                     if(i == QualitySettings.GetQualityLevel())
                     {
-                        // The Unity quality index is used as the option position. This holds only
-                        // when no level was skipped.
-                        dropdown.value = i;
+                        // The option just added is selected.
+                        dropdown.value = dropdown.options.Count - 1;
                     }
                 }
             }
@@ -108,9 +115,9 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
 
         private void OnQualityLevelPicked(int index)
         {
-            // The option index is saved as the quality level and then applied through the same
-            // load path used at startup.
-            Data.DataStorage<OptionsDataKey>.SetData(OptionsDataKey.QualityLevel, index);
+            // The quality index of the picked option is saved as the quality level and then applied
+            // through the same load path used at startup.
+            Data.DataStorage<OptionsDataKey>.SetData(OptionsDataKey.QualityLevel, optionQualityIndexes[index]);
             dropdown.value = index;
             UpdateQualityAccordingToSaveData();
             UpdateDisplayedValue();
