@@ -160,7 +160,7 @@ namespace Pelsara.Mirage.UI.Widgets.Popups
             {
                 this.OnButton2Click();
             }
-            else if (displayedData.Button1 != null && button1.Instance.gameObject.activeInHierarchy)
+            else if (displayedData.Button1 != null && (button1.Instance.gameObject.activeInHierarchy || button1Alternate.Instance.gameObject.activeInHierarchy))
             {
                 this.OnButton1Click();
             }
