@@ -119,14 +119,14 @@ namespace Pelsara.Mirage.UI.Widgets.Popups
             this.message = message;
 
             this.button1 = button1;
-            // This is true only when button1 is null, so passing a ButtonData turns the button off
-            // and passing none turns it on. Callers should set the flag explicitly with
+            // This is true only when button1 is supplied, so passing a ButtonData turns the button on
+            // and passing none turns it off. Callers should set the flag explicitly with
             // OverrideButton1Enabled if they depend on it.
-            this.enableButton1 = button1 == null;
+            this.enableButton1 = button1 != null;
 
             this.button2 = button2;
-            // Same inverted rule as button1: a supplied button2 leaves enableButton2 false.
-            this.enableButton2 = button2 == null;
+            // Same rule as button1: a supplied button2 sets enableButton2 true.
+            this.enableButton2 = button2 != null;
 
             this.showCloseButton = showCloseButton;
         }
