@@ -99,10 +99,12 @@ namespace Pelsara.Mirage.UI.Widgets.Ranking
                 trophyBar.transform.GetChild(i).gameObject.SetActive(trophyCount > i);
                 trophyBar.transform.GetChild(i).GetChild(0).gameObject.SetActive(trophiesGained > i);
 
-                // This has no null guard, unlike the portrait above, so leagueVisuals must be
-                // non-null when the bar is reached.
-                trophyBar.transform.GetChild(i).GetComponent<Image>().color = leagueVisuals.RankColor;
-                trophyBar.transform.GetChild(i).GetChild(0).GetComponent<Image>().color = leagueVisuals.RankColor;
+                // Like the portrait above, colours are only applied when league visuals exist.
+                if(leagueVisuals != null)
+                {
+                    trophyBar.transform.GetChild(i).GetComponent<Image>().color = leagueVisuals.RankColor;
+                    trophyBar.transform.GetChild(i).GetChild(0).GetComponent<Image>().color = leagueVisuals.RankColor;
+                }
             }
         }
     }

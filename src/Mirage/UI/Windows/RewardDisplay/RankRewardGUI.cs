@@ -163,8 +163,11 @@ namespace Pelsara.Mirage.UI.Windows.RewardDisplay
                 rankSequence.Clear();
             }
             rankText.text = (gaining ? rankingService.Reference.ConvertTrophiesToLeagueRank(minTrophiesForRank).ToString() : rankingService.Reference.ConvertTrophiesToLeagueRank(minTrophiesForNextRank).ToString());
-            rankIcon.sprite = leagueVisuals.RankPortrait;
-            trophyBar.SetColor(leagueVisuals.RankColor);
+            if (leagueVisuals != null)
+            {
+                rankIcon.sprite = leagueVisuals.RankPortrait;
+                trophyBar.SetColor(leagueVisuals.RankColor);
+            }
             // Trophies already counted into the current rank, capped at the bar size, e.g. 37
             // trophies with a rank minimum of 35 fills 2 slots.
             int currentTrophies = trophyAmount - (gaining ? minTrophiesForRank : minTrophiesForNextRank);
