@@ -42,6 +42,7 @@ namespace Pelsara.Mirage.UI.Widgets.Ranking
         {
             this.activeTrophies = activeTrophies;
             this.trophyCount = trophyCount;
+            trophyIndicators[0].gameObject.SetActive(trophyCount > 0);
 
             if(trophyCount > trophyIndicators.Count)
             {
@@ -59,9 +60,9 @@ namespace Pelsara.Mirage.UI.Widgets.Ranking
             }
             else if(trophyCount < trophyIndicators.Count)
             {
-                // Extra indicators are removed from the front. The template at index 0 can be
-                // destroyed, but only while more than the requested count remain.
-                while(trophyCount < trophyIndicators.Count)
+                // Extra indicators are removed from the front. The last one is kept, hidden when the
+                // count is zero, as the template for later clones.
+                while(trophyCount < trophyIndicators.Count && trophyIndicators.Count > 1)
                 {
                     var trophyindicator = trophyIndicators[0];
                     trophyIndicators.RemoveAt(0);
