@@ -195,6 +195,8 @@ namespace Pelsara.Mirage.UI.Visualizers
             cardVisuals.SetAvailableGraphics(false);
             cardVisuals.AnimateTo(0.2f, null, default(Vector3?), default(Vector3?), true, CardVisuals.Size.None, 1f, Ease.OutQuad, false).OnComplete(() => { background.gameObject.SetActive(false); });
 
+            // Stops a pending HideBanner fade, whose callback would hide the sign again.
+            inDeckSign.DOKill();
             inDeckSign.gameObject.SetActive(true);
             inDeckSign.alpha = 0f;
             inDeckSign.DOFade(1f, .2f);

@@ -99,14 +99,14 @@ namespace Pelsara.Mirage.UI.Windows
         }
 
         /// <summary>
-        /// Each branch acts only on a change of state, so repeated calls with the same value start
-        /// no extra fades.
+        /// Each branch acts only on a change of state or a running fade, so repeated calls on a
+        /// settled panel start no extra fades.
         /// </summary>
         protected void ToggleActivation(bool shouldBeDisplayed)
         {
             if (shouldBeDisplayed)
             {
-                if (!gameObject.activeSelf)
+                if (!gameObject.activeSelf || canasGroup.DOKill() > 0)
                 {
                     gameObject.SetActive(true);
                     canasGroup.DOFade(1, 0.5f);
@@ -117,7 +117,7 @@ namespace Pelsara.Mirage.UI.Windows
                 if (gameObject.activeSelf)
                 {
                     // The object stays active until the half-second fade ends; calling with true
-                    // before then sees it still active and starts no fade-in.
+                    // before then stops this fade and fades back in.
                     canasGroup.DOFade(0, 0.5f)
                         .OnComplete(() => gameObject.SetActive(false));
                 }
@@ -130,6 +130,7 @@ namespace Pelsara.Mirage.UI.Windows
         /// </summary>
         protected virtual void Clear()
         {
+            canasGroup.DOKill();
             canasGroup.alpha = 0f;
             gameObject.SetActive(false);
         }
