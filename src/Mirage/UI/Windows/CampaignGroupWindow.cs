@@ -52,6 +52,7 @@ namespace Pelsara.Mirage.UI.Windows
 
         private bool showStageInstantly = false;
         private bool hasBeenOpened = false;
+        private bool groupListenersAdded = false;
 
         /// <summary>
         /// Kept in a static field so Show can reach this window without a reference; Show fails
@@ -110,13 +111,17 @@ namespace Pelsara.Mirage.UI.Windows
                 windowOpenSequence.Insert(disappearTime, campaignButtonCanvasGroups[index].DOFade(1, 0.5f).SetEase(Ease.OutQuint));
                 windowOpenSequence.Insert(disappearTime, button.transform.DOMove(button.transform.position + Vector3.up * -2f, 0.54f).SetEase(Ease.OutQuint).From());
                 
-                // Click listeners are added on each call, so a second scene start gives each
-                // button a second handler.
-                button.onClick.AddListener(() =>
+                // Click listeners are added on the first call only, so each button keeps a
+                // single handler.
+                if (!groupListenersAdded)
                 {
-                    OnGroupButtonClicked(group, button);
-                });
+                    button.onClick.AddListener(() =>
+                    {
+                        OnGroupButtonClicked(group, button);
+                    });
+                }
             }
+            groupListenersAdded = true;
 
             // Built paused; OnWindowFocus starts it with Restart.
             windowOpenSequence.Pause();
