@@ -485,8 +485,7 @@ namespace Pelsara.Mirage.UI.Windows.Collection
 			{
 				OnCardDisplayRemoved(visualizers[cardIndex]);
 			}
-			// Slots beyond the page's card count are left untouched, keeping whatever state they
-			// already had.
+			// Slots beyond the page's card count are reset and hidden.
 			for (int cardIndex = visualizers.Count - 1; cardIndex >= 0; cardIndex--)
 			{
 				T animatedCollectionCardVisualizer = visualizers[cardIndex];
@@ -498,6 +497,11 @@ namespace Pelsara.Mirage.UI.Windows.Collection
 					animatedCollectionCardVisualizer.Initialize(collectionCard);
 					animatedCollectionCardVisualizer.Display();
 					OnCardDisplayCreated(animatedCollectionCardVisualizer);
+				}
+				else
+				{
+					animatedCollectionCardVisualizer.Reset();
+					animatedCollectionCardVisualizer.gameObject.SetActive(false);
 				}
 			}
 		}
@@ -601,7 +605,7 @@ namespace Pelsara.Mirage.UI.Windows.Collection
 		public void ApplyFilter (params Filter[] filters)
 		{
 			this.filters = filters;
-			SoftDisplay();
+			Display();
 		}
 
 		private void OnCardDisplayCreated (T collectionVisualizer)
