@@ -310,7 +310,7 @@ namespace Pelsara.Mirage.UI.Windows.Collection
             swipeFeedback.SetPages(pages, Index);
 
             // Animates from -1 so the first show always runs the entry animation.
-            AnimatePageIn(-1, StartIndex);
+            AnimatePageIn(-1, Index);
         }
 
         /// <summary>
