@@ -226,7 +226,7 @@ namespace Pelsara.Mirage.UI.Windows.Collection
 			// forward.
 			AnimatePageIn(-1, StartPage);
 			
-			pageSwipe.SetAmountOfPages(pages.Count);
+			pageSwipe.SetAmountOfPages(this.pages.Count);
 			pageSwipe.SetPage(StartPage, true);
 			
 			List<SwipeFeedback.PageInfo> pages = this.pages.Select(list =>
