@@ -123,6 +123,7 @@ namespace Pelsara.Mirage.UI.Windows
 			{
 				friendData = null;
 				UpdateFriendVisualizer();
+				addButton.interactable = false;
 				UpdateMessage("friends_search_not_found");
 			});
 			string text = inputField.Instance.GetText();
@@ -137,6 +138,7 @@ namespace Pelsara.Mirage.UI.Windows
 			friendsService.Reference.AddFriend(friendData);
 			UpdateMessage("friends_friend_added");
 			friendData = null;
+			addButton.interactable = false;
 			UpdateFriendVisualizer();
 		}
 
