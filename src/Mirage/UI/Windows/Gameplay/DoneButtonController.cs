@@ -208,11 +208,13 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay
 		private void OnTurnTimerStarted()
 		{
 			playerHasTime = true;
+			UpdateButtonState();
 		}
 
 		private void OnTurnTimerExtended()
 		{
 			playerHasTime = true;
+			UpdateButtonState();
 		}
 
 		/// <summary>

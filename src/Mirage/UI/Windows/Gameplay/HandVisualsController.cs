@@ -102,6 +102,7 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay
             gameService.Reference.OnLocalPlayerEndTurnEvent += OnLocalPlayerEndTurn;
 
             timerService.Reference.LocalPlayerTimerEnded += OnLocalPlayerTimerEnded;
+            timerService.Reference.LocalPlayerTimerStarted += OnLocalPlayerTimerExtended;
             timerService.Reference.LocalPlayerTimerExtended += OnLocalPlayerTimerExtended;
 
             GameResultQueue results = gameService.Reference.GameResultQueue;
@@ -125,6 +126,7 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay
 			gameService.Reference.OnLocalPlayerEndTurnEvent -= OnLocalPlayerEndTurn;
 
             timerService.Reference.LocalPlayerTimerEnded -= OnLocalPlayerTimerEnded;
+            timerService.Reference.LocalPlayerTimerStarted -= OnLocalPlayerTimerExtended;
             timerService.Reference.LocalPlayerTimerExtended -= OnLocalPlayerTimerExtended;
 
 			Cleanup();
@@ -185,6 +187,10 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay
         private void OnLocalPlayerTimerExtended()
         {
             playerHasTime = true;
+            if (playersTurn && !isHandActive && !gameService.Reference.GameResultQueue.IsPlaying)
+            {
+                ActivateHand();
+            }
         }
 
         private void ActivateHand()
