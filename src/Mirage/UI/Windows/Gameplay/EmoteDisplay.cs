@@ -64,13 +64,16 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay
                 animator.Play(emote.StateName);
             });
             TweenSettingsExtensions.Append(sequence, TweenSettingsExtensions.SetEase(ShortcutExtensions.DOScale(bubble.transform, bubbleScale, 0.35f), Ease.OutBack));
-            for (int i = 0; i < images.Length; i++)
+            TweenSettingsExtensions.AppendCallback(sequence, delegate
             {
-                if (i < emote.AnimationAssets.Length)
+                for (int i = 0; i < images.Length; i++)
                 {
-                    images[i].transform.localScale = bubbleScale;
+                    if (i < emote.AnimationAssets.Length)
+                    {
+                        images[i].transform.localScale = bubbleScale;
+                    }
                 }
-            }
+            });
             // onFinished runs after the bubble has scaled in, not when the emote disappears.
             TweenSettingsExtensions.AppendCallback(sequence, onFinished);
             TweenSettingsExtensions.AppendInterval(sequence, 2.8f);
