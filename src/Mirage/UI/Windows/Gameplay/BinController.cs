@@ -75,6 +75,12 @@ public class BinController : MonoBehaviour, IOnWindowInitialized
         originalDropboxWidth = dropboxRectTransform.sizeDelta.x;
     }
 
+    private void OnDestroy()
+    {
+        gameService.Reference.OnGameInitializedEvent -= OnGameInitialized;
+        gameService.Reference.OnGameTerminatedEvent -= OnGameTerminated;
+    }
+
     private void OnGameInitialized()
     {
         GameResultQueue queue = gameService.Reference.GameResultQueue;

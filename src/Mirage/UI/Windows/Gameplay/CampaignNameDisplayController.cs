@@ -26,6 +26,12 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay
             gameService.Reference.OnGameTerminatedEvent += OnGameTerminated;
         }
 
+        private void OnDestroy()
+        {
+            gameService.Reference.OnGameInitializedEvent -= OnGameInitialized;
+            gameService.Reference.OnGameTerminatedEvent -= OnGameTerminated;
+        }
+
         private void OnGameInitialized()
         {
             Display();

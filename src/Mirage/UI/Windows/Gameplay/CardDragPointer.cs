@@ -94,6 +94,12 @@ public class CardDragPointer : MonoBehaviour, IOnWindowInitialized
         gameService.Reference.OnGameTerminatedEvent += OnGameTerminated;
     }
 
+    private void OnDestroy()
+    {
+        gameService.Reference.OnGameInitializedEvent -= OnGameInitialized;
+        gameService.Reference.OnGameTerminatedEvent -= OnGameTerminated;
+    }
+
     private void OnGameInitialized()
     {
         gameService.Reference.OnLocalPlayerEndTurnEvent += OnLocalPlayerEndTurn;

@@ -145,6 +145,13 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay
 			button.onClick.AddListener(OnButtonClick);
 		}
 
+		private void OnDestroy()
+		{
+			gameService.Reference.OnGameInitializedEvent -= OnGameInitialized;
+			gameService.Reference.OnGameTerminatedEvent -= OnGameTerminated;
+			Service<ILocalizationService>.Instance.OnLanguageChangeEvent -= OnLanguageChanged;
+		}
+
 		/// <summary>
 		/// ChangeButtonState ignores a repeat of the current state, so a detour through NoButton
 		/// forces the label to be fetched again in the new language.

@@ -83,6 +83,12 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay
 			buttonComponent = windowOpenButton.GetComponent<AnimateOnOffScreen>();
 		}
 
+		private void OnDestroy()
+		{
+			gameService.Reference.OnGameInitializedEvent -= OnGameInitialized;
+			gameService.Reference.OnGameTerminatedEvent -= OnGameTerminated;
+		}
+
 		private void OnGameInitialized()
 		{
 			DeckTemplate deck = deckManager.Reference.GetDeck(gameDataService.Reference.SelectedDeckID);

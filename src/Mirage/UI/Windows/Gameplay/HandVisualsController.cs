@@ -82,6 +82,13 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay
 			handPosition = handAnchor.transform.localPosition;
         }
 
+        private void OnDestroy()
+        {
+            gameService.Reference.OnGameInitializedEvent -= OnGameInitialized;
+            gameService.Reference.OnGameTerminatedEvent -= OnGameTerminated;
+            Service<ILocalizationService>.Instance.OnLanguageChangeEvent -= OnLanguageChanged;
+        }
+
 
         private void OnLanguageChanged(ILocalizationService obj)
         {

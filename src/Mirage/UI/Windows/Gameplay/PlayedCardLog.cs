@@ -156,5 +156,11 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay
 
 			activeVisuals.Clear();
 		}
+
+		private void OnDestroy()
+		{
+			gameService.Reference.OnGameInitializedEvent -= OnGameInitialized;
+			gameService.Reference.OnGameTerminatedEvent -= OnGameTerminated;
+		}
 	}
 }

@@ -27,6 +27,12 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay
             asa.Reference.OnGameTerminatedEvent += OnGameTerminated;
         }
 
+        private void OnDestroy()
+        {
+            asa.Reference.OnGameInitializedEvent -= OnGameInitialized;
+            asa.Reference.OnGameTerminatedEvent -= OnGameTerminated;
+        }
+
         protected virtual void OnGameInitialized()
         {
             // Resolved on each game start, so a display always refers to the current match's
