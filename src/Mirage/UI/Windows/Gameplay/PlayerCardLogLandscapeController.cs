@@ -94,6 +94,12 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay
 			cardIconVisualsList.Clear();
 		}
 
+		private void OnDestroy()
+		{
+			gameService.Reference.OnGameInitializedEvent -= OnGameInitialized;
+			gameService.Reference.OnGameTerminatedEvent -= OnGameTerminated;
+		}
+
 
 		public virtual void OnWindowInitialized(Window window)
 		{
