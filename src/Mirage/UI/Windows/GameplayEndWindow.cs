@@ -72,7 +72,10 @@ namespace Pelsara.Mirage.UI.Windows
 
 		public void OnBackButtonPressed ()
 		{
-			continueButton.onClick.Invoke();
+			if (continueButton.interactable)
+			{
+				continueButton.onClick.Invoke();
+			}
 		}
 	}
 }
