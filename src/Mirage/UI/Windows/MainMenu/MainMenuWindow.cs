@@ -251,6 +251,7 @@ namespace Pelsara.Mirage.UI.Windows.MainMenu
 		{
 			// A language change redraws by re-running show, which also resubscribes after the
 			// handlers are first removed by hide.
+			OnWindowHide();
 			OnWindowShow();
 		}
 
