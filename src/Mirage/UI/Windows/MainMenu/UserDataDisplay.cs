@@ -43,7 +43,9 @@ namespace Pelsara.Mirage.UI.Windows.MainMenu
 
 		public void OnWindowInitialized(Window window)
 		{
-			changeNameButton.onClick.AddListener(OnDisplaynameChangeClicked);
+			if (changeNameButton != null) {
+				changeNameButton.onClick.AddListener(OnDisplaynameChangeClicked);
+			}
 		}
 
 		public void OnWindowShow()
