@@ -125,9 +125,9 @@ namespace Pelsara.Mirage.UI.Windows
             // Example: with 5 leagues and the player in league 2, this selects page 3.
             this.pageSwipe.SetPage(rankingService.Reference.AmountOfLeagues - currentLeague, true);
 
-            // shownLeague is compared with 1 here, after SetPage may already have set it through
+            // shownLeague is compared with -1 here, after SetPage may already have set it through
             // OnPageSwipe.
-            if (shownLeague == 1) { Display(); }
+            if (shownLeague == -1) { Display(); }
 
             // Removed again in OnWindowHide; each show adds exactly one handler.
             this.rankingService.Reference.OnRankResetEvent += this.Reset;
