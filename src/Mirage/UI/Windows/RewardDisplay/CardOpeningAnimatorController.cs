@@ -139,6 +139,7 @@ namespace Pelsara.Mirage.UI.Windows.RewardDisplay
 			if (cardVisuals != null)
 			{
 				visualsManager.Reference.ReleaseCardVisuals(cardVisuals);
+				cardVisuals = null;
 			}
 
 			// Get new visual.
@@ -160,6 +161,10 @@ namespace Pelsara.Mirage.UI.Windows.RewardDisplay
 
 			if (cardRewardData.RewardObject != null)
 			{
+				if (this.rewardObject != null && this.rewardObject != cardRewardData.RewardObject)
+				{
+					this.rewardObject.SetActive(false);
+				}
 				this.rewardObject = cardRewardData.RewardObject;
 				this.rewardObject.transform.SetParent(cardVisualRooTransform, false);
 				this.rewardObject.transform.localScale = Vector3.one;
@@ -318,9 +323,9 @@ namespace Pelsara.Mirage.UI.Windows.RewardDisplay
 		public void OnWindowInitialized(Window window)
 		{
 			DisableAllCardsShine();
-			// Only ScreenOrientation.Landscape counts as landscape here. Any other orientation
+			// Both landscape orientations count as landscape here. Any other orientation
 			// value sets 0.
-			animator.SetFloat(orientationParameter, Screen.orientation == ScreenOrientation.Landscape ? 1 : 0);
+			animator.SetFloat(orientationParameter, (Screen.orientation == ScreenOrientation.LandscapeLeft || Screen.orientation == ScreenOrientation.LandscapeRight) ? 1 : 0);
 		} // End of method.
 	} // End of class.
 } // End of namespace.
