@@ -620,8 +620,8 @@ namespace Pelsara.Mirage.UI.Windows.RewardDisplay
                     yield return new WaitForSeconds(1f);
                 }
 
-                // Throws if no card was shown, because currentIndex is still -1.
-                if (animationHolders[currentIndex] != null)
+                // Skipped if no card was shown, because currentIndex is still -1.
+                if (currentIndex >= 0 && animationHolders[currentIndex] != null)
                 {
                     animationHolders[currentIndex].HideCard();
                 }
