@@ -104,9 +104,8 @@ namespace Pelsara.Mirage.UI.Windows.RewardDisplay
                 int toTrophies = fromTrophies + direction;
                 int fromRank = rankingService.Reference.GetRankForTrophyCount(fromTrophies);
                 int toRank = rankingService.Reference.GetRankForTrophyCount(toTrophies);
-                // Every trophy after the first is treated as a bonus trophy, whatever the
-                // direction.
-                bool isBonus = i > 0;
+                // Every gained trophy after the first is treated as a bonus trophy.
+                bool isBonus = isGaining && i > 0;
                 // When losing, the rank drop plays before the trophy loss; when gaining, the rank
                 // rise plays after the trophy gain.
                 if (fromRank != toRank && !isGaining)
