@@ -24,6 +24,8 @@ namespace Pelsara.Mirage.UI.Windows.Shop
 
         private DataVisualizer<IProduct> childVisualizer;
 
+        private GameObject childVisual;
+
         private void Awake()
         {
             button.onClick.AddListener(OnClick);
@@ -32,6 +34,12 @@ namespace Pelsara.Mirage.UI.Windows.Shop
 
         protected override void OnInitialize(IProduct item)
         {
+            if (childVisual != null)
+            {
+                Destroy(childVisual);
+                childVisual = null;
+            }
+            childVisualizer = null;
             StoreOfferConfigItem config =
                   StoreOfferConfig.Values.FirstOrDefault(x => x.Id == this.Item.ProductId);
             if (config == null)
@@ -43,6 +51,7 @@ namespace Pelsara.Mirage.UI.Windows.Shop
             }
 
             GameObject visual = GameObject.Instantiate(config.VisualsPrefab, transform, false);
+            childVisual = visual;
             // Put first so the instantiated visuals render behind this tile's other children.
             visual.transform.SetAsFirstSibling();
 
