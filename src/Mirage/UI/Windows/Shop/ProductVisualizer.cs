@@ -73,6 +73,8 @@ namespace Pelsara.Mirage.UI.Windows.Shop
         private ServiceReference<ILocalizationService> localization;
 
         private Routine timerUpdateRoutine;
+        private float defaultMinWidth;
+        private GameObject offerVisuals;
         #endregion
 
         private void Awake()
@@ -80,6 +82,10 @@ namespace Pelsara.Mirage.UI.Windows.Shop
             // The listener is added once in Awake, so a pooled instance that is reinitialized with
             // another product keeps a single handler that always acts on the current Item.
             button.onClick.AddListener(OnBuyClicked);
+            if (layoutElement != null)
+            {
+                defaultMinWidth = layoutElement.minWidth;
+            }
             Create();
         }
 
@@ -178,6 +184,11 @@ namespace Pelsara.Mirage.UI.Windows.Shop
                 headerAlt.SetActive(false);
             }
 
+            if (layoutElement != null)
+            {
+                layoutElement.minWidth = defaultMinWidth;
+            }
+
             if (timerObjectAlt != null)
             {
                 timerObjectAlt.gameObject.SetActive(false);
@@ -221,12 +232,18 @@ namespace Pelsara.Mirage.UI.Windows.Shop
                 }
             }
 
+            if (offerVisuals != null)
+            {
+                Destroy(offerVisuals);
+                offerVisuals = null;
+            }
+
             if (offerVisualsParent != null && configItem != null)
             {
-                // A fresh visuals instance is created on each display and nothing here removes the
-                // previous one.
-                var go = GameObject.Instantiate(configItem.VisualsPrefab, offerVisualsParent, false);
-                SetToWidth(go);
+                // A fresh visuals instance is created on each display; the previous one is
+                // destroyed above.
+                offerVisuals = GameObject.Instantiate(configItem.VisualsPrefab, offerVisualsParent, false);
+                SetToWidth(offerVisuals);
             }
 
             // An offer that has already expired is shown but cannot be bought.
@@ -251,7 +268,7 @@ namespace Pelsara.Mirage.UI.Windows.Shop
                 return;
             }
 
-            if (layoutElement.minWidth != this.layoutElement.minWidth)
+            if (layoutElement.minWidth != defaultMinWidth)
             {
                 this.layoutElement.minWidth = layoutElement.minWidth;
                 descriptionAlt.text = description.text;
