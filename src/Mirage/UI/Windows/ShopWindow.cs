@@ -130,9 +130,13 @@ namespace Pelsara.Mirage.UI.Windows
 
         public void OnWindowHide()
         {
-            // Assumes the renderer exists; the handler was added in OnUserProductsReceived.
-            this.tabsPanel.PageView.Renderer.OnSelectedPageChanged -= this.OnShopTabChanged;
-            this.tabsPanel.Hide();
+            // The renderer may not exist yet, when the products have not arrived; the handler was
+            // added, and the tabs shown, in OnUserProductsReceived.
+            if (this.tabsPanel.PageView.Renderer != null)
+            {
+                this.tabsPanel.PageView.Renderer.OnSelectedPageChanged -= this.OnShopTabChanged;
+                this.tabsPanel.Hide();
+            }
         }
 
         private void UpdateUserProducts()
