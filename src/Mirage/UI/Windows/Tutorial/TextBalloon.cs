@@ -91,7 +91,7 @@ namespace Pelsara.Mirage.UI.Windows.Tutorial
                   gameObject.SetActive(false);
 
               }).
-              Play();
+              SetUpdate(true).Play();
         }
     }
 }
