@@ -235,6 +235,8 @@ namespace Pelsara.Mirage.UI.Windows
             // left.
             tutorial.EndTutorial();
             HideBalloon();
+            continueButton.onClick.RemoveAllListeners();
+            continueButton.gameObject.SetActive(false);
             Destroy(tutorial.gameObject);
         }
         #endregion
