@@ -152,7 +152,7 @@ namespace Obbetro
             var evS = new ObbetroEvent(new JSONObject(data));
             List<Action<ObbetroEvent>> listS;
             handlers.TryGetValue((ObbetroEventType)type, out listS);
-            if (listS != null)
+            if (listS != null && listS != list)
             {
                 Debug.Log("socketHandlers: " + listS.Count);
                 for (int j = 0; j < listS.Count; ++j)
