@@ -61,7 +61,8 @@ public class BoardGraphicsTests
     /// <summary>
     /// Boots the player and builds its game scene around a match whose unit U1 (strength 3) plays
     /// its ability with the bolt damage listener, unit U2 with a listener the ability effect data
-    /// does not hold, and whose hero H1 has strength 5.
+    /// does not hold, unit U3 with the push/pull damage listener, whose hero H1 has strength 5 and
+    /// whose hero H2 plays its ability with the swarm dragon listener.
     /// </summary>
     public BoardGraphicsTests()
     {
@@ -74,8 +75,12 @@ public class BoardGraphicsTests
         var cards = new RemoteCardConfigManager();
         cards.AddCardTemplate(Unit("U1", Visuals("{\"abilityEffectTypes\": [\"Enums/AbilityEffectData/GenericBoltDamageListener\"]}")));
         cards.AddCardTemplate(Unit("U2", Visuals("{\"abilityEffectTypes\": [{\"instanceID\": " + unknown.GetInstanceID() + "}]}")));
+        cards.AddCardTemplate(Unit("U3", Visuals("{\"abilityEffectTypes\": [\"Enums/AbilityEffectData/PushPullDamageAbilityEffectListener\"]}")));
         cards.AddCardTemplate(new HeroCardTemplate("H1", true, "Hero", Rarity.Common, Kingdom.Neutral, new List<UnitType>(), 4, 1,
             new List<CardLevel> { new HeroLevel(null, 5) }, Visuals("{\"tileObjectPoolType\": \"Enums/TileObjectPoolData/Hero\"}")));
+        cards.AddCardTemplate(new HeroCardTemplate("H2", true, "Hero", Rarity.Common, Kingdom.Neutral, new List<UnitType>(), 4, 1,
+            new List<CardLevel> { new HeroLevel(null, 5) }, Visuals("{\"tileObjectPoolType\": \"Enums/TileObjectPoolData/Hero\", " +
+                "\"abilityEffectTypes\": [\"Enums/AbilityEffectData/SwarmDragonAbilityEffectListener\"]}")));
         Service<ICardConfigManager>.Register(cards, true);
         new Pelsara.Mirage.Client.Player("p1", "Local", 3, 3, 1, 0, 0, Color.white);
         new Pelsara.Mirage.Client.Player("p2", "Remote", 3, 3, 1, 0, 0, Color.red);
@@ -112,13 +117,13 @@ public class BoardGraphicsTests
         Assert.True(host.RunUntil(() => finished, 20));
     }
 
-    private static GenericAbilityEffectResult Ability(string source, string sourceTile, string targetTile, int amount)
+    private static GenericAbilityEffectResult Ability(string source, string sourceTile, string targetTile, int amount, string effectType = "Damage")
     {
         return new GenericAbilityEffectResult(source, (int)AbilityTriggerType.OnPlay, "p1", new[]
         {
             new GenericAbilityEffectData
             {
-                effectType = "Damage", sourceTileIds = new[] { sourceTile },
+                effectType = effectType, sourceTileIds = new[] { sourceTile },
                 affectedTileData = new[] { new GenericAbilityEffectData.TileEffectData { tileId = targetTile, amount = amount } }
             }
         });
@@ -177,6 +182,18 @@ public class BoardGraphicsTests
         Play(new UnitSpawned("u1", "U1", 1, "p1", "x1-y1"), new HeroSpawned("h1", "H1", 1, "p2", "x1-y4"));
         Play(Ability("u1", "x1-y1", "x1-y4", 2));
         Assert.Contains("-2", ShownTexts());
+        host.Shutdown();
+    }
+
+    [Fact]
+    public void AnAbilityResultWithoutMoveDataStillFinishesAndShowsItsNumbers()
+    {
+        Play(new UnitSpawned("u3", "U3", 1, "p1", "x1-y1"), new HeroSpawned("h1", "H1", 1, "p2", "x1-y4"),
+            new HeroSpawned("h2", "H2", 1, "p1", "x2-y1"));
+        Play(Ability("u3", "x1-y1", "x1-y4", 2));
+        Assert.Contains("-2", ShownTexts());
+        Play(Ability("h2", "x2-y1", "x1-y1", 4, "Heal"));
+        Assert.Contains("4", ShownTexts());
         host.Shutdown();
     }
 
