@@ -35,6 +35,23 @@ public class HelperTests
         Assert.Equal(epoch.AddSeconds(2), DateTime.Now.FromUnixTimestamp(2000));
     }
 
+    [Fact]
+    public void ALocalTimeFromATimestampGivesItBackOnAClockEastOfUtc()
+    {
+        string zone = Environment.GetEnvironmentVariable("TZ");
+        Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+        TimeZoneInfo.ClearCachedData();
+        try
+        {
+            Assert.Equal(1500UL, DateTimeExtensions.FromUnixTimestamp(1500).ToUnixTimestamp());
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+        }
+    }
+
     private enum Kind { None, FirstKind, Other }
 
     [Fact]

@@ -28,5 +28,10 @@ public class AchievementTests
         Assert.Equal(2, reloaded.Data.Count);
         reloaded.IncreaseValue(1);
         Assert.Equal(0.75, reloaded.Data.percentCompleted);
+
+        // progress set without counting, as the campaign and rank achievements do, saves count 0
+        reloaded.SetValue(0);
+        reloaded.SetProgress(0.5f);
+        Assert.Equal(2, Load().Data.Count);
     }
 }

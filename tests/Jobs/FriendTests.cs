@@ -97,6 +97,7 @@ public class FriendTests : JobTestBase
         host.RunFrames(1);
         host.Execute("deeplink game://friends/" + bob.Uid);
         Assert.True(host.RunUntil(() => log.Count(l => l.Contains("[\"133\",1]")) == 1, 20));
+        Assert.DoesNotContain(log, l => l.Contains("friends/100000"));
         Assert.Equal("2", (string)bob.Next(333, host.Step)["status"][4]);
         var lines = log.ToList();
         int linked = lines.IndexOf("[DeeplinkService] Opened a link: game://friends/" + bob.Uid);

@@ -72,6 +72,23 @@ public class FriendRuleTests : JobTestBase
         Assert.Equal((Alice, false), ((string)answer["from"], (bool)answer["cancel"]));
     }
 
+    [Fact]
+    public void OfflineFriendsAreListedByName()
+    {
+        SignInFollowing();
+        using var bob = new Peer(port, "bob");
+        using var carol = new Peer(port, "carol");
+        bob.Send(133, new JsonObject { ["uid"] = Alice });
+        carol.Send(133, new JsonObject { ["uid"] = Alice });
+        Assert.True(host.RunUntil(() => Entry(bob.Uid) != null && Entry(carol.Uid) != null, 10));
+        Friends.RespondToRequest(bob.Uid, true);
+        Friends.RespondToRequest(carol.Uid, true);
+        bob.Dispose();
+        carol.Dispose();
+        Assert.True(host.RunUntil(() => Friends.Friends.All(f => f.ListStatus == FriendListStatus.Accepted && f.AvailabilityStatus == FriendAvaiabilityStatus.Offline), 10));
+        Assert.Equal(new[] { bob.Name, carol.Name }, Friends.Friends.Select(f => f.Name));
+    }
+
     /// <summary>
     /// As the main menu does once the welcome gift is shown.
     /// </summary>
