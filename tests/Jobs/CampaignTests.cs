@@ -1,6 +1,8 @@
 using System.Linq;
 using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.Multiplayer.Ranking;
+using Pelsara.Mirage.UI.Windows;
 using Player;
 using UnityEngine.UI;
 using Xunit;
@@ -71,6 +73,25 @@ public class CampaignTests : JobTestBase
         Tap();
         Assert.True(Shows("TutorialWindow/balloon/TextBalloon(Clone)/titleText"));
         Assert.Equal("Place a unit", Text("TutorialWindow/balloon/TextBalloon(Clone)/titleText"));
+    }
+
+    [Fact]
+    public void AStageTutorialEndedWithTheGameLeavesNoTapArmed()
+    {
+        SignInPastGift(debug: true);
+        OpenCampaign();
+        host.Execute("click CampaignGroupWindow/campaignGroup/tutorial");
+        host.Execute("click " + Stages + "training-1/button");
+        Assert.Equal("Destroy the enemy base to win.", Step("Stage1Tutorial(Clone)/baseGroup"));
+        Assert.True(Shows(Continue));
+
+        // the tutorial closes when the game ends, before the rewards show
+        host.Execute("click TweakPanel/Cheats/GameplayCheats/WinGame");
+        Assert.True(Shows("RewardDisplayWindow"));
+        TutorialWindow tutorials = Service<IWindowService>.Instance.GetWindow<TutorialWindow>();
+        Assert.False(tutorials.gameObject.activeSelf);
+        Assert.False(tutorials.transform.Find("continueButton").gameObject.activeSelf);
+        Assert.DoesNotContain(log, l => l.Contains("Exception"));
     }
 
     [Fact]

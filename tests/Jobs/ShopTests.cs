@@ -1,5 +1,6 @@
 using System;
 using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.Resources;
 using Pelsara.Mirage.UI.Windows;
 using Player;
@@ -146,6 +147,17 @@ public class ShopTests : JobTestBase
         data = NewDataPath();
         OpenShop(RuntimePlatform.WindowsEditor);
         Assert.Equal("K 99", Text(Gems + "buyButton/moneyField"));
+    }
+
+    [Fact]
+    public void TheShopReplacedBeforeItsProductsArriveHidesWithoutErrors()
+    {
+        SignInPastGift("alice");
+        host.Execute("click MainMenuWindow/shopButton");
+        Service<IWindowService>.Instance.Open(WindowID.MainMenuWindow);
+        host.RunFor(1);
+        Assert.Contains("focused: MainMenuWindow", host.Execute("windows"));
+        Assert.DoesNotContain(log, l => l.Contains("Exception"));
     }
 
     [Fact]

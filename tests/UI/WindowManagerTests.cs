@@ -105,6 +105,25 @@ public class WindowManagerTests
     }
 
     [Fact]
+    public void ASecondHideDuringTheFadeDispatchesTheHideOnce()
+    {
+        Window popup = Add(root, "RankRewardsPopupWindow", "Popup");
+        popup.gameObject.AddComponent<CanvasGroup>();
+        popup.gameObject.AddComponent<WidgetAnimationController>();
+        IWindowService service = Start<WindowManager>();
+        service.Open(popup);
+        int hides = 0;
+        popup.OnHideEvent += w => hides++;
+        popup.Hide();
+        popup.Hide();
+        // the fade runs on the clock
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        while (popup.State != WindowState.Hidden && clock.Elapsed.TotalSeconds < 2) PlayerLoop.RunFrame();
+        Assert.Equal(WindowState.Hidden, popup.State);
+        Assert.Equal(1, hides);
+    }
+
+    [Fact]
     public void WindowsOfTheOtherOrientationAreCulled()
     {
         Window portrait = Add(root, "OptionsWindow", "Background", "Portrait"), landscape = Add(root, "OptionsWindow", "Background", "Landscape");
