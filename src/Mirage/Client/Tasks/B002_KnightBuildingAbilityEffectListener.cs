@@ -43,9 +43,9 @@ namespace Pelsara.Mirage.Client.Tasks
 
         private IEnumerator ShowEffect(GenericAbilityEffectResult gameResult, System.Action onFinished)
         {
-            Vector3 startPosition = aog.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
+            Vector3 startPosition = visualsManager.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
             startPosition.y += startHeightOffset;
-            Vector3 targetPosition = aog.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
+            Vector3 targetPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
             targetPosition.y += endHeightOffset;
 
             yield return RotateBuildingAimingPart(gameResult.SourceTile, targetPosition);

@@ -35,12 +35,12 @@ namespace Pelsara.Mirage.Client.Tasks
             for (int i = 0; i < gameResult.AffectedTiles.Length; i++)
             {
                 Tile tile = gameResult.AffectedTiles[i];
-                Vector3 pos = aog.Reference.GetTileVisuals(tile).transform.position;
+                Vector3 pos = visualsManager.Reference.GetTileVisuals(tile).transform.position;
 
                 // Damage to a base is shown at the enemy base position instead of on its tile.
                 if (tile.Base != null)
                 {
-                    pos = aoh.Reference.GetEnemyBasePosition(tile.Base.Controller.GetPlayerType());
+                    pos = abilityEffectsService.Reference.GetEnemyBasePosition(tile.Base.Controller.GetPlayerType());
                 }
 
                 ShowIconPopup(EffectIconPoolDataItem.Damage, pos, gameResult.AffectedTileData[i]);

@@ -42,12 +42,12 @@ namespace Pelsara.Mirage.Client.Tasks
             List<IPromise> promises = new List<IPromise>();
             for (int i = 0; i < gameResult.AffectedTiles.Length; i++)
             {
-                Vector3 pos = aog.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+                Vector3 pos = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
 
                 if (gameResult.AffectedTiles[i].Base != null)
                 {
                     // Healing a base is shown at the acting player's base position.
-                    pos = aoh.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
+                    pos = abilityEffectsService.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
                 }
 
                 int damage = gameResult.AffectedTileData[i];

@@ -33,7 +33,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
             for (int i = 0; i < gameResult.AffectedTiles.Length; i++)
             {
-                Vector3 pos = aog.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+                Vector3 pos = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
                 ShowIconPopup(EffectIconPoolDataItem.Damage, pos, gameResult.AffectedTileData[i]);
             }
 

@@ -40,7 +40,7 @@ namespace Pelsara.Mirage.Client.Tasks
         {
             Vector3[] positions = new Vector3[gameResult.AffectedTiles.Length];
             // At least one affected tile is needed, otherwise the index is out of range.
-            positions[0] = aog.Reference.GetTileVisuals(gameResult.AffectedTiles[0]).transform.position;
+            positions[0] = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[0]).transform.position;
             SpawnEffectAtPosition(positions[0], VisualEffectsPoolDataItem.BoostingElixer, 0.1f, 0, 2.5f);
             yield return new WaitForSeconds(effectToChainTime);
 
@@ -48,7 +48,7 @@ namespace Pelsara.Mirage.Client.Tasks
             // come from.
             for (int i = 1; i < gameResult.AffectedTiles.Length; i++)
             {
-                positions[i] = aog.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+                positions[i] = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
                 SpawnChains(positions[0], positions[i], VisualEffectsPoolDataItem.KindredsGraceChain, 0.2f, 0.2f, 0f,
                     chainsDuration);
             }

@@ -84,7 +84,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
             for (int i = 0; i < gameResult.AffectedTiles.Length; i++)
             {
-                Vector3 pos = aog.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+                Vector3 pos = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
 
                 ShowIconPopup(EffectIconPoolDataItem.Heal, pos, gameResult.AffectedTileData[i]);
             }
@@ -97,7 +97,7 @@ namespace Pelsara.Mirage.Client.Tasks
         private IEnumerator ShowLink(Tile buildingTile, GenericAbilityEffectResult gameResult)
         {
             IntVector2 buildingCoords = buildingTile.Coordinates;
-            Vector3 startPosition = aog.Reference.GetTileVisuals(buildingTile).transform.position;
+            Vector3 startPosition = visualsManager.Reference.GetTileVisuals(buildingTile).transform.position;
             // Slots for tiles that are not linked stay at the zero vector.
             Vector3[] targetPositions = new Vector3[gameResult.AffectedTiles.Length];
             for (int i = 0; i < targetPositions.Length; i++)
@@ -109,7 +109,7 @@ namespace Pelsara.Mirage.Client.Tasks
                     !linkedTiles.Contains(gameResult.AffectedTiles[i]))
                 {
                     linkedTiles.Add(gameResult.AffectedTiles[i]);
-                    targetPositions[i] = aog.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+                    targetPositions[i] = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
                     SpawnChains(startPosition, targetPositions[i], VisualEffectsPoolDataItem.ConstructBuildingChain,
                         0.2f, 0.2f, 0f, chainsDuration);
                 }

@@ -44,19 +44,19 @@ namespace Pelsara.Mirage.Client.Tasks
 
         private IEnumerator ShowEffect(GenericAbilityEffectResult gameResult, Action onFinished)
         {
-            var heroPawn = aog.Reference.GetHeroVisuals(gameResult.SourceTile.Hero).SpawnedPawn;
+            var heroPawn = visualsManager.Reference.GetHeroVisuals(gameResult.SourceTile.Hero).SpawnedPawn;
             
             //Start the magic animation loop.
             heroPawn.StartAbilityLoop(new int[] { 2 });
 
             int damagePerBolt = gameResult.GenericAmount;
 
-            var fromPosition = aog.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
+            var fromPosition = visualsManager.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
 
             var positions = new List<Vector3>();
             for (int i = 0; i < gameResult.AffectedTiles.Length; i++)
             {
-                var toPosition = aog.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+                var toPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
 
                 if(gameResult.AffectedTiles[i].Base != null)
                 {

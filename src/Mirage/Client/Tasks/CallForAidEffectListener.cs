@@ -30,14 +30,14 @@ namespace Pelsara.Mirage.Client.Tasks
         private IEnumerator ShowEffect(GenericAbilityEffectResult gameResult, System.Action onFinished)
         {
             // SourceTile is used without a null check, unlike the knight building listener.
-            Vector3 startPosition = aog.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
+            Vector3 startPosition = visualsManager.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
             SpawnEffectAtPosition(startPosition, VisualEffectsPoolDataItem.CallForAidSource, 0.1f, 0);
             yield return new WaitForSeconds(effectToAreaTime);
 
             Vector3[] targetPositions = new Vector3[gameResult.AffectedTiles.Length];
             for (int i = 0; i < gameResult.AffectedTiles.Length; i++)
             {
-                targetPositions[i] = aog.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+                targetPositions[i] = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
                 SpawnEffectAtPosition(targetPositions[i], VisualEffectsPoolDataItem.GenericSpawnShape, 0.05f, 0);
             }
 

@@ -40,13 +40,13 @@ namespace Pelsara.Mirage.Client.Tasks
 
 		private IEnumerator ShowEffect(GenericAbilityEffectResult gameResult, System.Action onFinished)
 		{
-			Vector3 startPosition = aog.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
+			Vector3 startPosition = visualsManager.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
 			// Index 0 is the tile the chains gather at, so the loop starts at 1 and leaves
 			// routines[0] unset.
 			Routine[] routines = new Routine[gameResult.SourceTiles.Length];
 			for (int i = 1; i < gameResult.SourceTiles.Length; i++)
 			{
-				Vector3 chainsSourcePosition = aog.Reference.GetTileVisuals(gameResult.SourceTiles[i]).transform.position;
+				Vector3 chainsSourcePosition = visualsManager.Reference.GetTileVisuals(gameResult.SourceTiles[i]).transform.position;
 				routines[i] = SpawnChains(chainsSourcePosition, startPosition, VisualEffectsPoolDataItem.GenericSpawnChains, 0.2f, 0.2f, 0, chainsDuration);
 			}
 			// The bolts start only after every chain has finished.
@@ -56,7 +56,7 @@ namespace Pelsara.Mirage.Client.Tasks
 			Vector3[] targetPositions = new Vector3 [gameResult.AffectedTiles.Length];
 			for (int i = 0; i < gameResult.AffectedTiles.Length; i++)
 			{
-				targetPositions[i] = aog.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+				targetPositions[i] = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
 				boltRoutines[i] = FireBolt(startPosition, targetPositions[i], VisualEffectsPoolDataItem.GenericSpawnBolt, 0.5f, 0.1f, 0, boltDuration,2, false, false, false, 1, 0.5f);
 			}
 

@@ -54,7 +54,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
 			for (int i = 0; i < gameResult.AffectedTiles.Length; ++i)
 			{
-				Vector3 startPosition = aog.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+				Vector3 startPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
 
 				// Spawned slightly above the tile so the effect does not clip into the tile
 				// surface.
@@ -64,7 +64,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
 				if (gameResult.AffectedTiles[i].Unit != null)
 				{
-					Graphics.Squad squad = aog.Reference.GetUnitVisuals(gameResult.AffectedTiles[i].Unit).Squad;
+					Graphics.Squad squad = visualsManager.Reference.GetUnitVisuals(gameResult.AffectedTiles[i].Unit).Squad;
 					for (int j = 0; j < squad.PawnList.Count; j++)
 					{
 						transformsToRotate.Add(squad.PawnList[j].transform);
@@ -72,7 +72,7 @@ namespace Pelsara.Mirage.Client.Tasks
 				}
 				else if (gameResult.AffectedTiles[i].Hero != null)
 				{
-					transformsToRotate.Add(aog.Reference.GetHeroVisuals(gameResult.AffectedTiles[i].Hero).SpawnedPawn.transform);
+					transformsToRotate.Add(visualsManager.Reference.GetHeroVisuals(gameResult.AffectedTiles[i].Hero).SpawnedPawn.transform);
 				}
 
 				// The rotation routine is kept rather than awaited so the next tile can start

@@ -50,7 +50,7 @@ namespace Pelsara.Mirage.Client.Tasks
 			// them.
 			for (int i = 0; i < targetPositions.Length; i++)
 			{
-				targetPositions[i] = aog.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+				targetPositions[i] = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
 				SpawnChains(sourceTilePosition, targetPositions[i], VisualEffectsPoolDataItem.ConstructBuildingChain, 0.2f, 0.2f,0, chainsDuration);
 			}
 

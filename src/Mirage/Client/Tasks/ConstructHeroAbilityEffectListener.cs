@@ -50,8 +50,8 @@ namespace Pelsara.Mirage.Client.Tasks
                 abilityAudio.Play();
             }
 
-            var fromPosition = aog.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
-            var toPosition = aog.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
+            var fromPosition = visualsManager.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
+            var toPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
 
             var effect = SimplePool.SpawnType<VisualEffectsPoolDataItem>(
                 VisualEffectsPoolDataItem.ConstructHeroEffect,

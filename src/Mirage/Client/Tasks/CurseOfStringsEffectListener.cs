@@ -37,7 +37,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
 			for (int i = 0; i < gameResult.AffectedTiles.Length; ++i)
 			{
-				Vector3 startPosition = aog.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+				Vector3 startPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
 
 				PoolMember spawnedObject = SimplePool.SpawnType(VisualEffectsPoolDataItem.CurseOfStrings, startPosition + Vector3.up * 0.1f, Quaternion.identity);
 
@@ -51,7 +51,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
 				if (gameResult.AffectedTiles[i].Unit != null)
 				{
-					Squad squad = aog.Reference.GetUnitVisuals(gameResult.AffectedTiles[i].Unit).Squad;
+					Squad squad = visualsManager.Reference.GetUnitVisuals(gameResult.AffectedTiles[i].Unit).Squad;
 					for (int j = 0; j < squad.PawnList.Count; j++)
 					{
 						transformsToRotate.Add(squad.PawnList[j].transform);
@@ -59,7 +59,7 @@ namespace Pelsara.Mirage.Client.Tasks
 				}
 				else if (gameResult.AffectedTiles[i].Hero != null)
 				{
-					transformsToRotate.Add(aog.Reference.GetHeroVisuals(gameResult.AffectedTiles[i].Hero).SpawnedPawn.transform);
+					transformsToRotate.Add(visualsManager.Reference.GetHeroVisuals(gameResult.AffectedTiles[i].Hero).SpawnedPawn.transform);
 				}
 
 				Routine.Start(spawnedObject.GetComponent<ConvertRotator>().SetParentForRotationAnimation(transformsToRotate));

@@ -87,7 +87,7 @@ namespace Pelsara.Mirage.Client.Tasks
 				Tile tile = gameResult.AffectedTiles[i];
 				int damage = gameResult.AffectedTileData[i];
 
-				Vector3 popupPosition = aog.Reference.GetTileVisuals(tile).transform.position;
+				Vector3 popupPosition = visualsManager.Reference.GetTileVisuals(tile).transform.position;
 
 				// When the tile has a base, the popup is moved to the player's position.
 				if (tile.Base != null)

@@ -35,7 +35,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
 		private IEnumerator ShowEffect(GenericAbilityEffectResult gameResult, System.Action onFinished)
 		{
-			Vector3 targetPosition = aog.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
+			Vector3 targetPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
 			Vector3 lookDirection = Vector3.forward;
 			// For the remote player the effect faces back along the board, toward -forward.
 			if (gameResult.Player.GetPlayerType() == PlayerType.RemotePlayer)

@@ -58,7 +58,7 @@ namespace Pelsara.Mirage.Client.Tasks
             //After the animation finishes kill the pawn itself.
             Routine.WaitForSeconds(animationToDeathTime, () =>
             {
-                var heroVisuals = aog.Reference.GetHeroVisuals(gameResult.Source as Hero);
+                var heroVisuals = visualsManager.Reference.GetHeroVisuals(gameResult.Source as Hero);
                 // A pawn that has already been removed is skipped.
                 if (heroVisuals.SpawnedPawn != null)
                 {
@@ -66,7 +66,7 @@ namespace Pelsara.Mirage.Client.Tasks
                 }
             });
 
-            var startPosition = aog.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
+            var startPosition = visualsManager.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
 
             yield return new WaitForSeconds(animationToEffectTime);
 
@@ -75,7 +75,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
             for (int i = 0; i < gameResult.AffectedTiles.Length; i++)
             {
-                var endPosition = aog.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+                var endPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
                 var amount = gameResult.AffectedTileData[i];
 
                 // A zero amount means a spawn, no matter which side owns the tile.

@@ -39,8 +39,8 @@ namespace Pelsara.Mirage.Client.Tasks
 
 		private IEnumerator ShowEffect(GenericAbilityEffectResult gameResult, System.Action onFinished)
 		{
-			Vector3 startPosition = aog.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
-			Vector3 targetPosition = aog.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
+			Vector3 startPosition = visualsManager.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
+			Vector3 targetPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
 			TriggerBuildingAbilityAnimation(gameResult.SourceTile);
 			yield return new WaitForSeconds(animationToBoltTime);
 			// Yielding the bolt routine holds the heal effect until the bolt has arrived.

@@ -53,7 +53,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
 		private IEnumerator BoltAndHeal(GenericAbilityEffectResult gameResult, Action onFinished)
 		{
-			HeroPawn heroPawn = aog.Reference.GetHeroVisuals(gameResult.SourceTile.Hero).SpawnedPawn;
+			HeroPawn heroPawn = visualsManager.Reference.GetHeroVisuals(gameResult.SourceTile.Hero).SpawnedPawn;
 			heroPawn.StartAbilityLoop(2);
 				
 			yield return new WaitForSeconds(animationToEffectTime);
@@ -77,7 +77,7 @@ namespace Pelsara.Mirage.Client.Tasks
 			}
 			
 			gameResult.AbilityIterator++;
-			Vector3 targetPosition = aog.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
+			Vector3 targetPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
 
 			// Each bolt runs as its own routine, so bolts overlap in flight. Only the last
 			// iteration waits for a full flight, so the loop ends roughly when the last bolt
@@ -124,7 +124,7 @@ namespace Pelsara.Mirage.Client.Tasks
 			PlayerType playerType = gameResult.Player.GetPlayerType();
 			Vector3 startPoint = GetWorldPositionFromUI(playerType);
 
-			Vector3 targetPoint = aog.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
+			Vector3 targetPoint = visualsManager.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
 			// The bolt aims 1.2 units above the tile so it ends near the pawn's body and not at
 			// floor level.
 			targetPoint += 1.2f * Vector3.up;
@@ -183,7 +183,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
 		private IEnumerator ShowEffect(GenericAbilityEffectResult gameResult, Action onFinished)
 		{
-			HeroPawn heroPawn = aog.Reference.GetHeroVisuals(gameResult.SourceTile.Hero).SpawnedPawn;
+			HeroPawn heroPawn = visualsManager.Reference.GetHeroVisuals(gameResult.SourceTile.Hero).SpawnedPawn;
 			// The loop is ended only after onFinished has run, so play continues while the hero is
 			// still animating.
 			heroPawn.StartAbilityLoop(3, 4);
@@ -195,7 +195,7 @@ namespace Pelsara.Mirage.Client.Tasks
 			
 			for (int i = 0; i < gameResult.AffectedTiles.Length; i++)
 			{
-				tilePositions[i] = aog.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+				tilePositions[i] = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
 				
 				// Random.Range(-1, 1f) uses the float overload, so each component is anywhere in
 				// -1 to 1. The normalized direction puts endPos one unit from the tile in a random
@@ -240,7 +240,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
 			JSONObject jsonObject = JSONObject.Create(gameResult.GenericValue);
 			CardTemplate template = cardConfigManager.Reference.GenerateCardTemplate(jsonObject);
-			CardVisuals visuals = aog.Reference.GetCardVisuals(template, CardVisuals.Size.Small);
+			CardVisuals visuals = visualsManager.Reference.GetCardVisuals(template, CardVisuals.Size.Small);
 			Routine.Start(ShowEffect(gameResult, visuals, onFinished));
 		}
 
@@ -285,7 +285,7 @@ namespace Pelsara.Mirage.Client.Tasks
 			
 			// Both exit paths release the card visuals, which were taken from GetCardVisuals for
 			// this sequence only.
-			aog.Reference.ReleaseCardVisuals(visuals);
+			visualsManager.Reference.ReleaseCardVisuals(visuals);
 		}
 		
 		private IEnumerator RemotePlayerCardExit(CardVisuals visuals)
@@ -293,7 +293,7 @@ namespace Pelsara.Mirage.Client.Tasks
 			// Get enemy deck position
 			yield return visuals.AnimateTo(enemyCardToDeckTime, null, new Vector3(-600, 1300), Vector3.one * .4f, true, CardVisuals.Size.None, -1f, Ease.InQuad, false).WaitForCompletion();
 			
-			aog.Reference.ReleaseCardVisuals(visuals);
+			visualsManager.Reference.ReleaseCardVisuals(visuals);
 		}
 		
 	}
@@ -321,7 +321,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
 		private IEnumerator ShowAbility(GenericAbilityEffectResult gameResult, Action onFinished)
 		{
-			HeroPawn heroPawn = aog.Reference.GetHeroVisuals(gameResult.SourceTile.Hero).SpawnedPawn;
+			HeroPawn heroPawn = visualsManager.Reference.GetHeroVisuals(gameResult.SourceTile.Hero).SpawnedPawn;
 			heroPawn.StartAbilityLoop(3, 4);
 			
 			yield return new WaitForSeconds(animationToEffectTime);
@@ -374,7 +374,7 @@ namespace Pelsara.Mirage.Client.Tasks
 			Card card = ClientModel<Card>.FromId(cardGUIDs[0]);
 			// These visuals are persistent. The local branch gives them to the hand, and only the
 			// remote branch releases them.
-			CardVisuals visuals = aog.Reference.GetPersistentCardVisuals(card);
+			CardVisuals visuals = visualsManager.Reference.GetPersistentCardVisuals(card);
 			Routine.Start(ShowEffect(gameResult, visuals,onFinished));
 		}
 
@@ -410,7 +410,7 @@ namespace Pelsara.Mirage.Client.Tasks
 		{
 			yield return visuals.AnimateTo(opponentCardMoveDuration, null, new Vector3(0, 1300), Vector3.one * .4f, true, CardVisuals.Size.None, -1f, Ease.InQuad, false).WaitForCompletion();
 			
-			aog.Reference.ReleaseCardVisuals(visuals);
+			visualsManager.Reference.ReleaseCardVisuals(visuals);
 		}
 	}
 
@@ -453,7 +453,7 @@ namespace Pelsara.Mirage.Client.Tasks
 			IAbilityEffectData moveEffectData = gameResult[AbilityEffectType.Move];
 			IAbilityEffectData pushEffectData = gameResult[AbilityEffectType.Push];
 			
-			HeroVisuals heroVisuals = aog.Reference.GetHeroVisuals(gameResult.SourceTile.Hero);
+			HeroVisuals heroVisuals = visualsManager.Reference.GetHeroVisuals(gameResult.SourceTile.Hero);
 			// Tile index 1 of the move data is the hero's destination. At most one entry means no
 			// move is shown.
 			if (moveEffectData != null && moveEffectData.AffectedTiles.Count > 1)
@@ -558,12 +558,12 @@ namespace Pelsara.Mirage.Client.Tasks
 				
 				if (to is Unit)
 				{
-					impactPos = aog.Reference.GetUnitVisuals(to as Unit).WorldPosition;
+					impactPos = visualsManager.Reference.GetUnitVisuals(to as Unit).WorldPosition;
 				}
 
 				if (to is Hero)
 				{
-					impactPos = aog.Reference.GetHeroVisuals(to as Hero).WorldPosition;
+					impactPos = visualsManager.Reference.GetHeroVisuals(to as Hero).WorldPosition;
 				}
 				
 				SpawnEffectAtPosition(impactPos, 
@@ -611,7 +611,7 @@ namespace Pelsara.Mirage.Client.Tasks
 			}
 			yield return new WaitForSeconds(animationToEffectTime);
 
-			Vector3 tilePosition = aog.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
+			Vector3 tilePosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
 			SpawnEffectAtPosition(tilePosition, 
 				VisualEffectsPoolDataItem.SirenHeroCharmed,
 				0.1f, 0, 1f);

@@ -41,7 +41,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
             var building = gameResult.SourceTile.Building;
             // The source tile must hold a building for its visuals to be found.
-            var buildingVisuals = aog.Reference.GetBuildingVisuals(building);
+            var buildingVisuals = visualsManager.Reference.GetBuildingVisuals(building);
 
             buildingVisuals.DestroyBuilding(buildingVisuals.BuildingObject.AbilityAnimationTrigger);
 

@@ -48,9 +48,9 @@ namespace Pelsara.Mirage.Client.Tasks
 			IAbilityEffectData pushEffectData = gameResult[AbilityEffectType.Push];
 			IAbilityEffectData damageEffectData = gameResult[AbilityEffectType.Damage];
 			
-			Vector3 startPosition = aog.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
+			Vector3 startPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
 			PlayerType playerType = gameResult.Player.GetPlayerType();
-			Vector3 basePosition = aoh.Reference.GetPlayerBasePosition(playerType);
+			Vector3 basePosition = abilityEffectsService.Reference.GetPlayerBasePosition(playerType);
 			// Same column as the affected tile, on the base's row, at height 0.
 			Vector3 positionInLine = new Vector3(startPosition.x, 0, basePosition.z);
 
@@ -129,12 +129,12 @@ namespace Pelsara.Mirage.Client.Tasks
 					Vector3 damagePosition = default(Vector3);
 					if (tileObject is Unit)
 					{
-						damagePosition = aog.Reference.GetUnitVisuals(tileObject as Unit).WorldPosition;
+						damagePosition = visualsManager.Reference.GetUnitVisuals(tileObject as Unit).WorldPosition;
 					}
 
 					if (tileObject is Hero)
 					{
-						damagePosition = aog.Reference.GetHeroVisuals(tileObject as Hero).WorldPosition;
+						damagePosition = visualsManager.Reference.GetHeroVisuals(tileObject as Hero).WorldPosition;
 					}
 
 					// Damage shows one push step before the push ends, plus pushToDamageTime:

@@ -28,8 +28,6 @@ namespace Pelsara.Mirage.Client.Tasks {
 		protected ServiceReference<IAbilityEffectsService> abilityEffectsService;
 		protected ServiceReference<CameraController> cameraController;
 		protected ServiceReference<CameraEffects> cameraEffects;
-		protected ServiceReference<VisualsManager> aog { get { return visualsManager; } }
-		protected ServiceReference<IAbilityEffectsService> aoh { get { return abilityEffectsService; } }
 
 		public abstract bool ShowTrigger { get; }
 

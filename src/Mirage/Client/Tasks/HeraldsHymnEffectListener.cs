@@ -40,7 +40,7 @@ namespace Pelsara.Mirage.Client.Tasks
             // Incremented here and decremented only after the finish delay, so AbilityIterator
             // stays raised while this effect is playing.
             gameResult.AbilityIterator++;
-            finalLocation = aog.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
+            finalLocation = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
 
             //Get the position to play our final effect at.
             SpawnEffectAtPosition(finalLocation, Pooling.VisualEffectsPoolDataItem.HeraldsHymnAffected, 0.1f, 0, effectToHealTime + healToPopupTime + popupToFinishTime + finishToCommandTime);
@@ -62,7 +62,7 @@ namespace Pelsara.Mirage.Client.Tasks
             {
                 var tile = gameResult.AffectedTiles[i];
                 var value = gameResult.AffectedTileData[i];
-                var pos = aog.Reference.GetTileVisuals(tile).transform.position;
+                var pos = visualsManager.Reference.GetTileVisuals(tile).transform.position;
                 ShowIconPopup(Pooling.EffectIconPoolDataItem.Heal, pos, value, 0);
             }
 

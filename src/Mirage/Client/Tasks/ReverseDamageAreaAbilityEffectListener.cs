@@ -38,7 +38,7 @@ namespace Pelsara.Mirage.Client.Tasks
 			// The effect is placed on SourceTile, while the popup goes to AffectedTile.
 			SpawnEffectAtTile(gameResult.SourceTile, VisualEffectsPoolDataItem.ReverseDamageArea, 0.1f);
 			yield return new WaitForSeconds(effectToPopupTime);
-			Vector3 targetPosition = aog.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
+			Vector3 targetPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
 			ShowIconPopup(EffectIconPoolDataItem.Damage, targetPosition, gameResult.AffectedTileDataAmount);
 			yield return new WaitForSeconds(popUpToFinishTime);
 			onFinished();

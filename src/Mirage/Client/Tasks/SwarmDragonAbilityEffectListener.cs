@@ -69,7 +69,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
 			// Without move data the hero stays on the result's source tile, whose ability animation
 			// played above.
-			HeroVisuals hero = aog.Reference.GetHeroVisuals((moveEffectData != null ? moveEffectData.FirstSourceTile : gameResult.SourceTile).Hero);
+			HeroVisuals hero = visualsManager.Reference.GetHeroVisuals((moveEffectData != null ? moveEffectData.FirstSourceTile : gameResult.SourceTile).Hero);
 
 			// Index 1 is the destination; index 0 is taken to be the starting tile.
 			if (moveEffectData != null && moveEffectData.AffectedTiles.Count > 1)
@@ -84,7 +84,7 @@ namespace Pelsara.Mirage.Client.Tasks
 			{
 				// The position is captured per iteration, so each delayed callback keeps its own
 				// target.
-				Vector3 targetPosition = aog.Reference.GetTileVisuals(healEffectData.AffectedTiles[i]).transform.position;
+				Vector3 targetPosition = visualsManager.Reference.GetTileVisuals(healEffectData.AffectedTiles[i]).transform.position;
 
 				Routine.WaitForSeconds(timeBeforeBolt, delegate
 				{

@@ -54,7 +54,7 @@ namespace Pelsara.Mirage.Client.Tasks
 		private IEnumerator ShowEffect(Results.GenericAbilityEffectResult gameResult, Action onFinished)
 		{
 			//look at target
-			targetPosition = aog.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
+			targetPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
 			// AbilityIterator is bumped during the jump and restored afterwards. The heal data is
 			// read at the restored index, which suggests the iterator selects which effect entry
 			// is read.
@@ -63,7 +63,7 @@ namespace Pelsara.Mirage.Client.Tasks
 			// With a single affected tile there is no jump, and the heal plays on that tile.
 			if (gameResult.AffectedTiles.Length > 1)
 			{
-				targetPosition = aog.Reference.GetTileVisuals(gameResult.AffectedTiles[1]).transform.position;
+				targetPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[1]).transform.position;
 				Routine moveRoutine = Routine.Start(DoJump(gameResult));
 				yield return moveRoutine;
 			}
@@ -80,7 +80,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
 		private IEnumerator DoJump(Results.GenericAbilityEffectResult gameResult)
 		{
-			HeroVisuals hero = aog.Reference.GetHeroVisuals(gameResult.SourceTile.Hero);
+			HeroVisuals hero = visualsManager.Reference.GetHeroVisuals(gameResult.SourceTile.Hero);
 			hero.SpawnedPawn.LookAtTarget(targetPosition, lookAtDuration);
 			yield return new WaitForSeconds(lookAtDuration);
 			//show effect

@@ -52,7 +52,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
 		private IEnumerator ShowEffect(GenericAbilityEffectResult gameResult, Action onFinished)
 		{
-			HeroPawn casterPawn = aog.Reference.GetHeroVisuals(gameResult.SourceTile.Hero).SpawnedPawn;
+			HeroPawn casterPawn = visualsManager.Reference.GetHeroVisuals(gameResult.SourceTile.Hero).SpawnedPawn;
 
 			//start animation loop
 			casterPawn.StartAbilityLoop(2);
@@ -87,14 +87,14 @@ namespace Pelsara.Mirage.Client.Tasks
 			if (draw != null)
 			{
 				//copy card
-				visuals = aog.Reference.GetPersistentCardVisuals(draw);
+				visuals = visualsManager.Reference.GetPersistentCardVisuals(draw);
 				isInHand = true;
 			}
 			else
 			{
 				//create new card
 				var template = cardConfigManager.Reference.GetCardTemplate(gameResult.GenericValue, gameResult.GenericAmount);
-				visuals = aog.Reference.GetCardVisuals(template, LobbyCard.Size.Big);
+				visuals = visualsManager.Reference.GetCardVisuals(template, LobbyCard.Size.Big);
 				//try to spawn at bin
 				isInHand = false;
 			}
@@ -126,7 +126,7 @@ namespace Pelsara.Mirage.Client.Tasks
 			// Release only what was built here. Persistent hand visuals belong to the hand.
 			if (isInHand == false)
 			{
-				aog.Reference.ReleaseCardVisuals(visuals);
+				visualsManager.Reference.ReleaseCardVisuals(visuals);
 			}
 		}
 	}

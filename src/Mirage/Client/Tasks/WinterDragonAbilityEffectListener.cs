@@ -68,8 +68,8 @@ namespace Pelsara.Mirage.Client.Tasks
 			//after that show mana
 			if (destroyEffectData.AffectedTiles.Count > 0)
 			{
-				Vector3 initialLocation = aog.Reference.GetTileVisuals(destroyEffectData.FirstSourceTile).transform.position;
-				Vector3 targetLocation = aog.Reference.GetTileVisuals(destroyEffectData.AffectedTiles.Last()).transform.position;
+				Vector3 initialLocation = visualsManager.Reference.GetTileVisuals(destroyEffectData.FirstSourceTile).transform.position;
+				Vector3 targetLocation = visualsManager.Reference.GetTileVisuals(destroyEffectData.AffectedTiles.Last()).transform.position;
 
 				FireBolt(initialLocation, targetLocation, boltEffect, startVerticalOffset: 0f, duration: 1f, height: 0f, useSpeed: true, speed: speed, minDuration: 0.5f);
 

@@ -18,26 +18,26 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay
 
         protected Player player = null;
 
-        protected ServiceReference<IGameService> asa = ServiceReference<IGameService>.Create();
-        protected GameResultQueue resultQueue { get { return asa.Reference.GameResultQueue; } }
+        protected ServiceReference<IGameService> gameService = ServiceReference<IGameService>.Create();
+        protected GameResultQueue resultQueue { get { return gameService.Reference.GameResultQueue; } }
 
         public virtual void OnWindowInitialized(Window window)
         {
-            asa.Reference.OnGameInitializedEvent += OnGameInitialized;
-            asa.Reference.OnGameTerminatedEvent += OnGameTerminated;
+            gameService.Reference.OnGameInitializedEvent += OnGameInitialized;
+            gameService.Reference.OnGameTerminatedEvent += OnGameTerminated;
         }
 
         private void OnDestroy()
         {
-            asa.Reference.OnGameInitializedEvent -= OnGameInitialized;
-            asa.Reference.OnGameTerminatedEvent -= OnGameTerminated;
+            gameService.Reference.OnGameInitializedEvent -= OnGameInitialized;
+            gameService.Reference.OnGameTerminatedEvent -= OnGameTerminated;
         }
 
         protected virtual void OnGameInitialized()
         {
             // Resolved on each game start, so a display always refers to the current match's
             // player.
-            player = asa.Reference.GetPlayer(playerType);
+            player = gameService.Reference.GetPlayer(playerType);
         }
 
         protected virtual void OnGameTerminated()

@@ -10,8 +10,6 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay
         [SerializeField]
         private TextMeshProUGUI textLabel = null;
 
-        private ServiceReference<IGameService> gameService = ServiceReference<IGameService>.Create();
-
         protected override void OnGameInitialized()
         {
             base.OnGameInitialized();

@@ -50,7 +50,7 @@ namespace Pelsara.Mirage.UI.Windows.Tutorial
 
 		private void Awake()
 		{
-			this.tutorialWidgets = this.aqm.Reference.GetWindow<TutorialWindow>();
+			this.tutorialWidgets = this.windowService.Reference.GetWindow<TutorialWindow>();
 		}
 
 		private void FadeStepIn(TutorialStep step)

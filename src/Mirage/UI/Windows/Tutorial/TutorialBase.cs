@@ -22,10 +22,10 @@ namespace Pelsara.Mirage.UI.Windows.Tutorial
         /// <summary>
         /// Looked up on each access of tutorialWindow, not cached.
         /// </summary>
-        protected ServiceReference<IWindowService> aqm = new ServiceReference<IWindowService>(ServiceLocatorRelativeTo.Scene);
+        protected ServiceReference<IWindowService> windowService = new ServiceReference<IWindowService>(ServiceLocatorRelativeTo.Scene);
         protected TutorialWindow tutorialWindow
         {
-            get { return aqm.Reference.GetWindow<TutorialWindow>(); }
+            get { return windowService.Reference.GetWindow<TutorialWindow>(); }
         }
 
         private ServiceReference<IAnalyticsService> analyticsService =
