@@ -188,11 +188,11 @@ namespace Stubs.Server
             AnnounceStatus(account);
         }
 
-        private Challenge TakeChallenge(JsonNode request, Func<Challenge, bool> party)
+        private Challenge TakeChallenge(JsonNode request, Func<Challenge, bool> isParty)
         {
             var token = (string)request?["token"] ?? "";
             Challenge challenge;
-            if (!challenges.TryGetValue(token, out challenge) || !party(challenge))
+            if (!challenges.TryGetValue(token, out challenge) || !isParty(challenge))
                 throw new ServerError(400, INVALID_PARAMETERS, "Unknown challenge " + token);
             challenges.Remove(token);
             return challenge;

@@ -77,13 +77,13 @@ namespace Pelsara.Mirage.Friends
 		/// </summary>
 		void IOnRegister.OnRegister()
 		{
-			var mls = this.multiplayerService.Reference;
-			mls.GetListener<FriendListStatusListener>()       .AddCallback(this.OnFriendListStatus);
-			mls.GetListener<FriendStatusUpdateListener>()     .AddCallback(this.OnFriendStatusUpdate);
-			mls.GetListener<FriendRequestListener>()          .AddCallback(this.OnFriendRequest);
-			mls.GetListener<FriendRequestResponseListener>()  .AddCallback(this.OnFriendRequestResponse);
-			mls.GetListener<FriendChallengeListener>()        .AddCallback(this.OnFriendChallenge);
-			mls.GetListener<FriendUnfriendedListener>()       .AddCallback(this.OnFriendUnfriended);
+			var multiplayer = this.multiplayerService.Reference;
+			multiplayer.GetListener<FriendListStatusListener>()       .AddCallback(this.OnFriendListStatus);
+			multiplayer.GetListener<FriendStatusUpdateListener>()     .AddCallback(this.OnFriendStatusUpdate);
+			multiplayer.GetListener<FriendRequestListener>()          .AddCallback(this.OnFriendRequest);
+			multiplayer.GetListener<FriendRequestResponseListener>()  .AddCallback(this.OnFriendRequestResponse);
+			multiplayer.GetListener<FriendChallengeListener>()        .AddCallback(this.OnFriendChallenge);
+			multiplayer.GetListener<FriendUnfriendedListener>()       .AddCallback(this.OnFriendUnfriended);
 			this.deeplinkService.Reference.ListenTo(Activity.FRIENDS, this.OnFriendLink);
 			this.socketClient.Reference.OnObbetroEvent(ObbetroEventType.OPEN, this.OnConnectionOpened);
 		}

@@ -138,12 +138,12 @@ namespace Pelsara.Mirage.Client.Tasks
 
 			// Each bolt starts 0.5 units above the mana gain effect at 2.5 times scale and shrinks
 			// to 0.5 while it flies, over the same time it was spawned for.
-			PoolMember boluses = SimplePool.SpawnType(VisualEffectsPoolDataItem.GenericGainManaBolt,
+			PoolMember manaBolt = SimplePool.SpawnType(VisualEffectsPoolDataItem.GenericGainManaBolt,
 				startPoint + Vector3.up * 0.5f,
 				Quaternion.identity, manaFlightTime);
-			boluses.transform.localScale = 2.5f * Vector3.one;
-			sequence.Append(boluses.transform.DOMove(targetPoint, manaFlightTime));
-			sequence.Join(boluses.transform.DOScale(0.5f, manaFlightTime));
+			manaBolt.transform.localScale = 2.5f * Vector3.one;
+			sequence.Append(manaBolt.transform.DOMove(targetPoint, manaFlightTime));
+			sequence.Join(manaBolt.transform.DOScale(0.5f, manaFlightTime));
 			sequence.Play();
 			yield return sequence.WaitForCompletion();
 		}

@@ -109,20 +109,20 @@ namespace Pelsara.Mirage.UI.Windows
 				}
 				else
 				{
-					string bscLabel = localization.Reference.GetString("resource-soft", null).ToLower();
+					string softCurrencyLabel = localization.Reference.GetString("resource-soft", null).ToLower();
 					InfoPopupConfigItem.InsufficientCoins.Data.OverrideTitleFormatArguments(new object[]
 					{
-						bscLabel
+						softCurrencyLabel
 					}).OverrideMessageFormatArguments(new object[]
 					{
-						bscLabel,
+						softCurrencyLabel,
 						num
 					}).OverrideButton1Callback(delegate
 					{
 						ShopWindow.Show(ShopCategory.SoftCurrency);
 					}).OverrideButton1LabelFormatArguments(new object[]
 					{
-						bscLabel
+						softCurrencyLabel
 					}).Show();
 				}
 				this.cardFuseAnimatorController.Restart();

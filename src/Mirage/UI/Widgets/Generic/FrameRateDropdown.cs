@@ -63,11 +63,11 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
 
             for (int i = 0; i < GetSelectionCount(); i++)
             {
-                FrameRateUtil.FrameRatePreference cast = GetSelection(i);
-                dropdown.options.Add(new TMPro.TMP_Dropdown.OptionData(GetSelectionText(cast)));
+                FrameRateUtil.FrameRatePreference preference = GetSelection(i);
+                dropdown.options.Add(new TMPro.TMP_Dropdown.OptionData(GetSelectionText(preference)));
                 // Setting dropdown.value here can raise onValueChanged. Because selectedIndex is
                 // set on the line before, OnFrameRatePicked treats that call as no change.
-                if (FrameRateUtil.FrameRate == cast)
+                if (FrameRateUtil.FrameRate == preference)
                 {
                     selectedIndex = i;
                     dropdown.value = i;

@@ -191,21 +191,21 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
         private void OnDragEnd(PointerEventData eventData)
         {
             float[] momentumArray = dragMomentumQueue.ToArray();
-            float cum = 0;
+            float momentum = 0;
             for(int i = 0; i < momentumArray.Length; i++)
             {
-                cum += momentumArray[i];
+                momentum += momentumArray[i];
             }
             // If no drag samples were recorded, this divides 0 by 0 and gives NaN. The comparison
             // with the threshold then fails, and the page is chosen by camera position.
-            cum /= momentumArray.Length;
+            momentum /= momentumArray.Length;
 
             int pageIndexMoveTowards;
-            if(Mathf.Abs(cum) > swipeThreshold)
+            if(Mathf.Abs(momentum) > swipeThreshold)
             {
                 // Swiping right (positive delta) goes to the previous page, and swiping left goes
                 // to the next one, clamped to the existing pages.
-                pageIndexMoveTowards = ClampIndex(selectedPage + (cum > 0 ? -1 : 1));
+                pageIndexMoveTowards = ClampIndex(selectedPage + (momentum > 0 ? -1 : 1));
             }
             else
             {

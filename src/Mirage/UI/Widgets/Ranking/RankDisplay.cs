@@ -198,10 +198,10 @@ namespace Pelsara.Mirage.UI.Widgets.Ranking
             // Negative star counts are clamped to zero. The first earnedStars entries are marked
             // earned through the captured counter, so Select must run exactly once, and ToList
             // makes sure of that.
-            var stuff = new RankedStarData[Mathf.Max(0, stars)]
+            var starData = new RankedStarData[Mathf.Max(0, stars)]
                                 .Select(x => new RankedStarData(league, iterator++ < earnedStars)).ToList();
 
-            rankedStarLayoutGroup.Populate<RankedStarData, RankedStarVisualizer>(stuff, rankedStarVisualizer, null, true);
+            rankedStarLayoutGroup.Populate<RankedStarData, RankedStarVisualizer>(starData, rankedStarVisualizer, null, true);
 
             // ----------------------------------------------------------- //
 
