@@ -13,7 +13,7 @@ BLOCK = re.compile(r"(  <!-- Files left out of the build.*?-->\n  <ItemGroup>\n)
 ERR = re.compile(r"^(/[^(]+\.cs)\(\d+,\d+\): error (CS\d+): (.*?) \[")
 
 
-# the word the gap surveys write as [P] is masked in reasons: it is taken from a file name, not written here
+# the product's name is masked as [P] in reasons: it is taken from a file name, not written here
 MASK = next(f[4:-17] for f in os.listdir("src/Mirage/Pooling") if f.startswith("Base") and f.endswith("PoolController.cs"))
 
 
