@@ -42,7 +42,8 @@ public class LoginTests : JobTestBase
         Assert.Contains("701-0", Text(Popup + "messageText"));
         server = new GameServer();
         server.Start(port);
-        host.Execute("click " + PopupButton);
+        // back on a popup with only its button 1 acts as that button
+        host.Execute("key Escape");
         Assert.True(Shows("MainMenuWindow"));
 
         server.Maintenance = true;

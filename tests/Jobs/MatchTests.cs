@@ -1,3 +1,4 @@
+using System.Linq;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Multiplayer;
@@ -66,8 +67,21 @@ public class MatchTests : JobTestBase
         ContinueToMenu();
 
         StartRanked();
+        // progress made elsewhere: the win shows a gain of 3 on the first quest (1 → 4)
+        server.Accounts.Single().Quests[0].Progress = 3;
         host.Execute("click TweakPanel/Cheats/GameplayCheats/WinGame");
         Assert.True(Shows("RewardDisplayWindow/Victory/continueButton"));
+        // a tap while the progress counts up skips to its end
+        const string Quest = "RewardDisplayWindow/Quest/";
+        Assert.True(host.RunUntil(() =>
+        {
+            GameObject next = new[] { "Victory", "RankedWin", "Rank", "Gold" }.Select(n => Host.Find("RewardDisplayWindow/" + n + "/continueButton")).FirstOrDefault(g => g != null);
+            if (next != null)
+                host.Execute("click RewardDisplayWindow/" + next.transform.parent.name + "/continueButton");
+            return Host.Find(Quest + "visualizerGroup/visualizer(Clone)/progressText") != null && Text(Quest + "visualizerGroup/visualizer(Clone)/progressText") == "2 / 5";
+        }, 20));
+        host.Execute("click " + Quest + "continueButton");
+        Assert.Equal("4 / 5", Text(Quest + "visualizerGroup/visualizer(Clone)/progressText"));
         ContinueToMenu();
         Assert.Equal("560", Text("MainMenuWindow/Currency-soft/amountText"));
     }
