@@ -10,7 +10,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
     /// </summary>
     public class MessageSendAdWatched : BaseSocketMessage
     {
-        public override int MessageTypeID { get { return 220; } }
+        public override int MessageTypeID { get { return (int)SocketSendMessageType.REWARD_AD; } }
 
         public MessageSendAdWatched(string adId)
         {

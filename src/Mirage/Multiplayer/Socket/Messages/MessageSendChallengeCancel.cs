@@ -8,7 +8,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendChallengeCancel : BaseSocketMessage
 	{
-		public override int MessageTypeID => 142;
+		public override int MessageTypeID => (int)SocketSendMessageType.CHALLENGE_CANCEL;
 
 		public MessageSendChallengeCancel(string token)
 		{

@@ -8,7 +8,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendChallengeFriend : BaseSocketMessage
 	{
-		public override int MessageTypeID => 140;
+		public override int MessageTypeID => (int)SocketSendMessageType.CHALLENGE_FRIEND;
 
 		public MessageSendChallengeFriend(string uid, string selectedDeckId, string gameMode)
 		{

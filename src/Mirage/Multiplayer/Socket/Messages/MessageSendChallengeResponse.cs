@@ -8,7 +8,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendChallengeResponse : BaseSocketMessage
 	{
-		public override int MessageTypeID => 141;
+		public override int MessageTypeID => (int)SocketSendMessageType.CHALLENGE_RESPONSE;
 
 		public MessageSendChallengeResponse(string token, bool accept, string deckId)
 		{

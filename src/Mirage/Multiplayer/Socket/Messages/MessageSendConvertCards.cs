@@ -8,7 +8,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendConvertCards : BaseSocketMessage
 	{
-		public override int MessageTypeID => 72;
+		public override int MessageTypeID => (int)SocketSendMessageType.CONVERT_CARDS;
 
 		public MessageSendConvertCards()
 		{

@@ -10,7 +10,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendDeckCreate : BaseSocketMessage
 	{
-		public override int MessageTypeID { get { return 41; } }
+		public override int MessageTypeID { get { return (int)SocketSendMessageType.DECK_CREATE; } }
 
 		public MessageSendDeckCreate (DeckTemplate deck)
 		{

@@ -9,7 +9,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendDeckDelete : BaseSocketMessage
 	{
-		public override int MessageTypeID { get { return 43; } }
+		public override int MessageTypeID { get { return (int)SocketSendMessageType.DECK_DELETE; } }
 
 		public MessageSendDeckDelete (string deckId)
 		{

@@ -10,7 +10,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendDeckUpdate : BaseSocketMessage
 	{
-		public override int MessageTypeID { get { return 42; } }
+		public override int MessageTypeID { get { return (int)SocketSendMessageType.DECK_UPDATE; } }
 
 		public MessageSendDeckUpdate (DeckTemplate deck)
 		{

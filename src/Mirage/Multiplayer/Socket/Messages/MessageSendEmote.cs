@@ -8,7 +8,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendEmote : SendMatchMessage
 	{
-		public override int MessageTypeID => 86;
+		public override int MessageTypeID => (int)SocketSendMessageType.MATCH_EMOTE;
 
 		public MessageSendEmote(string matchId, string emoteId)
 		{

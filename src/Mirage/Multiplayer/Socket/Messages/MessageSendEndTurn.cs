@@ -8,7 +8,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendEndTurn : SendMatchMessage
 	{
-		public override int MessageTypeID => 81;
+		public override int MessageTypeID => (int)SocketSendMessageType.MATCH_END_TURN;
 
 		public MessageSendEndTurn(string matchId)
 		{

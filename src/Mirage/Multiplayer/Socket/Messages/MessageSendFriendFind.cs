@@ -8,7 +8,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendFriendFind : BaseSocketMessage
 	{
-		public override int MessageTypeID => 132;
+		public override int MessageTypeID => (int)SocketSendMessageType.FRIEND_FIND;
 
 		public MessageSendFriendFind(string uid)
 		{

@@ -8,7 +8,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendFriendRequest : BaseSocketMessage
 	{
-		public override int MessageTypeID => 133;
+		public override int MessageTypeID => (int)SocketSendMessageType.FRIEND_REQUEST;
 
 		public MessageSendFriendRequest(string uid)
 		{

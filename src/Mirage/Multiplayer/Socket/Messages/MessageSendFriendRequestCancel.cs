@@ -8,7 +8,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendFriendRequestCancel : BaseSocketMessage
 	{
-		public override int MessageTypeID => 135;
+		public override int MessageTypeID => (int)SocketSendMessageType.FRIEND_CANCEL;
 
 		public MessageSendFriendRequestCancel(string uid)
 		{

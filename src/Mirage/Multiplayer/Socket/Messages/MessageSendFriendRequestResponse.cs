@@ -8,7 +8,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendFriendRequestResponse : BaseSocketMessage
 	{
-		public override int MessageTypeID => 134;
+		public override int MessageTypeID => (int)SocketSendMessageType.FRIEND_ACCEPT;
 
 		public MessageSendFriendRequestResponse(string uid, bool accept)
 		{

@@ -9,7 +9,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendFriendUnfriend : BaseSocketMessage
 	{
-		public override int MessageTypeID => 137;
+		public override int MessageTypeID => (int)SocketSendMessageType.FRIEND_UNFRIEND;
 
 		public MessageSendFriendUnfriend(string uid)
 		{

@@ -8,7 +8,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendFriendUpdates : BaseSocketMessage
 	{
-		public override int MessageTypeID => 130;
+		public override int MessageTypeID => (int)SocketSendMessageType.FRIEND_UPDATES;
 
 		public MessageSendFriendUpdates(bool enabled)
 		{

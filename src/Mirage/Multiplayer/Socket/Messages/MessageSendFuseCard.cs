@@ -8,7 +8,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendFuseCard : BaseSocketMessage
 	{
-		public override int MessageTypeID => 70;
+		public override int MessageTypeID => (int)SocketSendMessageType.FUSE_CARD;
 
 		public MessageSendFuseCard(string templateId)
 		{

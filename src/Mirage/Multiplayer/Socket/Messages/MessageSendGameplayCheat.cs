@@ -10,7 +10,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 		/// <summary>
 		/// Sends a debug cheat command for a match.
 		/// </summary>
-		public override int MessageTypeID { get { return 1076; } }
+		public override int MessageTypeID { get { return (int)SocketSendMessageType.GAMEPLAY_CHEAT; } }
 
 		public MessageSendGameplayCheat (string cheat, string matchId)
 		{

@@ -10,7 +10,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendGetCards : BaseSocketMessage
 	{
-		public override int MessageTypeID { get { return 1071; } }
+		public override int MessageTypeID { get { return (int)SocketSendMessageType.GET_CARDS; } }
 
 		public MessageSendGetCards ()
 		{

@@ -7,7 +7,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 {
 	public class MessageSendGetResources : BaseSocketMessage
 	{
-		public override int MessageTypeID { get { return 1072; } }
+		public override int MessageTypeID { get { return (int)SocketSendMessageType.GET_RESOURCES; } }
 
 		/// <summary>
 		/// The resource field is left out when the string is null or empty; amount is always sent.

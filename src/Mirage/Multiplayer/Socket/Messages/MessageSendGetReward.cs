@@ -10,7 +10,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendGetReward : BaseSocketMessage
 	{
-		public override int MessageTypeID { get { return 1070; } }
+		public override int MessageTypeID { get { return (int)SocketSendMessageType.GET_REWARD; } }
 
 		public MessageSendGetReward (string rewardId)
 		{

@@ -10,7 +10,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendGetTrophies : BaseSocketMessage
 	{
-		public override int MessageTypeID { get { return 1080; } }
+		public override int MessageTypeID { get { return (int)SocketSendMessageType.GET_TROPHIES; } }
 
 		public MessageSendGetTrophies (int amount)
 		{

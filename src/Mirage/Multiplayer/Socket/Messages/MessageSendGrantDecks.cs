@@ -10,7 +10,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendGrantDecks : BaseSocketMessage
 	{
-		public override int MessageTypeID { get { return 1075; } }
+		public override int MessageTypeID { get { return (int)SocketSendMessageType.GRANT_DECKS; } }
 
 		public MessageSendGrantDecks ()
 		{

@@ -8,7 +8,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendMatchForfeit : SendMatchMessage
 	{
-		public override int MessageTypeID => 82;
+		public override int MessageTypeID => (int)SocketSendMessageType.MATCH_FORFEIT;
 
 		public MessageSendMatchForfeit(string matchId)
 		{

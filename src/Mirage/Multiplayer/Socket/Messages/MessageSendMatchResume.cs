@@ -8,7 +8,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendMatchResume : SendMatchMessage
 	{
-		public override int MessageTypeID => 85;
+		public override int MessageTypeID => (int)SocketSendMessageType.MATCH_RESUME;
 
 		public MessageSendMatchResume(string matchId)
 		{

@@ -7,7 +7,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendMatchmakingCancel : BaseSocketMessage
 	{
-		public override int MessageTypeID => 51;
+		public override int MessageTypeID => (int)SocketSendMessageType.MATCHMAKING_CANCEL;
 
 		public MessageSendMatchmakingCancel()
 		{

@@ -9,7 +9,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendMatchmakingStart : BaseSocketMessage
 	{
-		public override int MessageTypeID => 50;
+		public override int MessageTypeID => (int)SocketSendMessageType.MATCHMAKING_START;
 
 		public MessageSendMatchmakingStart(string selectedDeckId, string gameMode)
 		{

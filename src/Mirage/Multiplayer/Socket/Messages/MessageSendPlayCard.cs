@@ -9,7 +9,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendPlayCard : SendMatchMessage
 	{
-		public override int MessageTypeID => 83;
+		public override int MessageTypeID => (int)SocketSendMessageType.MATCH_PLAY_CARD;
 
 		public MessageSendPlayCard(string matchId, int cardIndex, int targetIndex)
 		{

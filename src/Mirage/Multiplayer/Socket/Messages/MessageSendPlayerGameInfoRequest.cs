@@ -5,7 +5,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 {
 	public class MessageSendPlayerGameInfoRequest : BaseSocketMessage
 	{
-		public override int MessageTypeID => 45;
+		public override int MessageTypeID => (int)SocketSendMessageType.PLAYER_GAME_INFO;
 
 		public MessageSendPlayerGameInfoRequest()
 		{

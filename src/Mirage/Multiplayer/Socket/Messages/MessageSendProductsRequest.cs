@@ -9,7 +9,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendProductsRequest : BaseSocketMessage
 	{
-		public override int MessageTypeID => 109;
+		public override int MessageTypeID => (int)SocketSendMessageType.SHOP_PRODUCTS;
 
 		public MessageSendProductsRequest(string shopId, string currency)
 		{

@@ -6,7 +6,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages {
 		/// Type id 30 tells the server which handler reads this message, so it must not collide
 		/// with another message's id.
 		/// </summary>
-		public override int MessageTypeID { get { return 30; } }
+		public override int MessageTypeID { get { return (int)SocketSendMessageType.SAVE_PROFILE; } }
 
 		public MessageSendProfile(UserData userData) {
 			this.data = new global::Obbetro.JSONObject();

@@ -8,7 +8,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendQuestCancel : BaseSocketMessage
 	{
-		public override int MessageTypeID => 112;
+		public override int MessageTypeID => (int)SocketSendMessageType.QUEST_CANCEL;
 
 		public MessageSendQuestCancel(int questIndex)
 		{

@@ -8,7 +8,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendQuestComplete : BaseSocketMessage
 	{
-		public override int MessageTypeID => 110;
+		public override int MessageTypeID => (int)SocketSendMessageType.QUEST_COMPLETE;
 
 		public MessageSendQuestComplete(int questIndex)
 		{

@@ -8,7 +8,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendQuestGet : BaseSocketMessage
 	{
-		public override int MessageTypeID => 114;
+		public override int MessageTypeID => (int)SocketSendMessageType.QUEST_GET;
 
 		public MessageSendQuestGet()
 		{

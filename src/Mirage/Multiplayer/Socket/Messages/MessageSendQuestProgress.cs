@@ -7,7 +7,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 {
 	public class MessageSendQuestProgress : BaseSocketMessage
 	{
-		public override int MessageTypeID { get { return 1078; } }
+		public override int MessageTypeID { get { return (int)SocketSendMessageType.QUEST_INCR; } }
 
 		/// <summary>
 		/// The quest id is sent under the key "index".

@@ -8,7 +8,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendQuestRefresh : BaseSocketMessage
 	{
-		public override int MessageTypeID => 116;
+		public override int MessageTypeID => (int)SocketSendMessageType.QUEST_REFRESH;
 
 		public MessageSendQuestRefresh()
 		{

@@ -8,7 +8,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendRecycleCard : SendMatchMessage
 	{
-		public override int MessageTypeID => 84;
+		public override int MessageTypeID => (int)SocketSendMessageType.MATCH_RECYCLE_CARD;
 
 		public MessageSendRecycleCard(string matchId, int cardIndex)
 		{

@@ -10,7 +10,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendResetTrophies : BaseSocketMessage
 	{
-		public override int MessageTypeID { get { return 1081; } }
+		public override int MessageTypeID { get { return (int)SocketSendMessageType.RESET_TROPHIES; } }
 
 		public MessageSendResetTrophies ()
 		{

@@ -10,7 +10,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendResetUser : BaseSocketMessage
 	{
-		public override int MessageTypeID { get { return 1077; } }
+		public override int MessageTypeID { get { return (int)SocketSendMessageType.RESET_USER; } }
 
 		public MessageSendResetUser ()
 		{

@@ -4,7 +4,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 {
 	public class MessageSendServerTimeRequest : BaseSocketMessage
 	{
-		public override int MessageTypeID => 20;
+		public override int MessageTypeID => (int)SocketSendMessageType.SERVER_TIME;
 
 		public MessageSendServerTimeRequest()
 		{

@@ -8,7 +8,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendShopBuy : BaseSocketMessage
 	{
-		public override int MessageTypeID => 100;
+		public override int MessageTypeID => (int)SocketSendMessageType.SHOP_BUY;
 
 		public MessageSendShopBuy(string packageID)
 		{

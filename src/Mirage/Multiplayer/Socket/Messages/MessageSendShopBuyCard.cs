@@ -8,7 +8,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendShopBuyCard : BaseSocketMessage
 	{
-		public override int MessageTypeID => 101;
+		public override int MessageTypeID => (int)SocketSendMessageType.SHOP_BUY_CARD;
 
 		public MessageSendShopBuyCard(int offerIndex)
 		{

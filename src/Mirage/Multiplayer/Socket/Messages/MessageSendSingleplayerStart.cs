@@ -8,7 +8,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendSingleplayerStart : BaseSocketMessage
 	{
-		public override int MessageTypeID => 55;
+		public override int MessageTypeID => (int)SocketSendMessageType.CAMPAIGN_START;
 
 		public MessageSendSingleplayerStart(string selectedDeckId, string stageId)
 		{

@@ -6,7 +6,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages {
 		/// Type id 40 identifies the startup message to the server and must stay unique among
 		/// message ids.
 		/// </summary>
-		public override int MessageTypeID { get { return 40; } }
+		public override int MessageTypeID { get { return (int)SocketSendMessageType.STARTUP_DATA; } }
 
 
 		public MessageSendStartupData(string configHash) {

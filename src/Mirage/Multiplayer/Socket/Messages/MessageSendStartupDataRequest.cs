@@ -5,7 +5,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 {
 	public class MessageSendStartupDataRequest : BaseSocketMessage
 	{
-		public override int MessageTypeID => 40;
+		public override int MessageTypeID => (int)SocketSendMessageType.STARTUP_DATA;
 
 		/// <summary>
 		/// Sends the cached config hash so the server can tell whether the client's config is

@@ -9,7 +9,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendSteamPurchaseRequest : BaseSocketMessage
 	{
-		public override int MessageTypeID => 103;
+		public override int MessageTypeID => (int)SocketSendMessageType.STORE_STEAM_REQUEST;
 
 		public MessageSendSteamPurchaseRequest(string productId, string productName, string language, string currency)
 		{

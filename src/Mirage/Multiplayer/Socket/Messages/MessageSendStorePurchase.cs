@@ -11,7 +11,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendStorePurchase : BaseSocketMessage
 	{
-		public override int MessageTypeID => 105;
+		public override int MessageTypeID => (int)SocketSendMessageType.STORE_PURCHASE;
 
 		public MessageSendStorePurchase(ReceiptData receipt)
 		{

@@ -8,7 +8,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendUnlockCard : BaseSocketMessage
 	{
-		public override int MessageTypeID => 71;
+		public override int MessageTypeID => (int)SocketSendMessageType.UNLOCK_CARD;
 
 		public MessageSendUnlockCard(string templateId)
 		{

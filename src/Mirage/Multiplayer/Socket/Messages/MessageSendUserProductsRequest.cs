@@ -8,7 +8,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendUserProductsRequest : BaseSocketMessage
 	{
-		public override int MessageTypeID => 108;
+		public override int MessageTypeID => (int)SocketSendMessageType.STORE_USER_PRODUCTS;
 
 		public MessageSendUserProductsRequest()
 		{

@@ -9,7 +9,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendValidateSteamReceipt : BaseSocketMessage
 	{
-		public override int MessageTypeID => 104;
+		public override int MessageTypeID => (int)SocketSendMessageType.STORE_STEAM_VALIDATE;
 
 		public MessageSendValidateSteamReceipt(ulong orderId, byte authorized)
 		{

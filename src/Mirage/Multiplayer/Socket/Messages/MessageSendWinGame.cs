@@ -10,7 +10,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 	/// </summary>
 	public class MessageSendWinGame : BaseSocketMessage
 	{
-		public override int MessageTypeID { get { return 1073; } }
+		public override int MessageTypeID { get { return (int)SocketSendMessageType.WIN_GAME; } }
 
 		public MessageSendWinGame (string matchId)
 		{
