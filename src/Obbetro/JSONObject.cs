@@ -73,7 +73,7 @@ namespace Obbetro
 
         public static JSONObject Create(int number)
         {
-            return new JSONObject((double)number);
+            return new JSONObject(number);
         }
 
         public static JSONObject Create(string json)
@@ -115,12 +115,12 @@ namespace Obbetro
 
         public void AddField(string name, int value)
         {
-            AddField(name, new JSONObject((double)value));
+            AddField(name, new JSONObject(value));
         }
 
         public void AddField(string name, float value)
         {
-            AddField(name, new JSONObject((double)value));
+            AddField(name, new JSONObject(value));
         }
 
         public void AddField(string name, bool value)
@@ -156,7 +156,7 @@ namespace Obbetro
             }
             else
             {
-                list[index] = new JSONObject((double)value);
+                list[index] = new JSONObject(value);
             }
         }
 

@@ -15,7 +15,7 @@ namespace Obbetro
             Dictionary<string, JSONObject> newDictionary = new Dictionary<string, JSONObject>();
             foreach (KeyValuePair<string, int> entry in data)
             {
-                newDictionary[entry.Key.ToString()] = new JSONObject((double)entry.Value);
+                newDictionary[entry.Key.ToString()] = new JSONObject(entry.Value);
             }
 
             JSONObject jsonObjectValue = new JSONObject(newDictionary);

@@ -310,7 +310,7 @@ namespace Stubs.Server
                 throw new ServerError(401, CANNOT_AUTHENTICATE, "Unknown service token");
             var index = (int)body["index"];
             if (index < 0 || index >= link.Candidates.Count)
-                throw new ServerError(400, 1001, "No account at index " + index);
+                throw new ServerError(400, INVALID_PARAMETERS, "No account at index " + index);
             var chosen = link.Candidates[index];
             services[link.Service] = new List<Account> { chosen };
             login.Account = chosen;

@@ -115,7 +115,7 @@ namespace Pelsara.Framework.Routines
         /// </summary>
         public static Routine WaitForSeconds(float seconds, bool realtime, Action callback)
         {
-            return Start(Then(realtime ? (object)new WaitForSecondsRealtime(seconds) : new UnityEngine.WaitForSeconds(seconds), callback));
+            return Start(Then(realtime ? new WaitForSecondsRealtime(seconds) : new UnityEngine.WaitForSeconds(seconds), callback));
         }
 
         /// <summary>

@@ -586,7 +586,7 @@ namespace Pelsara.Mirage.Analytics
           averageCardLevel += cardLevel;
           levelCount[cardLevel-1]++;
 
-          averageManaCost += (float) cardTemplate.ManaCost;
+          averageManaCost += cardTemplate.ManaCost;
 
           rarityCount[(int) cardTemplate.Rarity]++;
         }

@@ -46,7 +46,7 @@ namespace Pelsara.Mirage.Cinematics
 
         private float GetFov()
         {
-            aspect = (float) Screen.width / (float) Screen.height;
+            aspect = (float) Screen.width / Screen.height;
 
             // Below the swap ratio the vertical angle is widened so the horizontal angle stays at
             // widthFov.

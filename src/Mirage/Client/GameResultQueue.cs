@@ -94,7 +94,7 @@ namespace Pelsara.Mirage.Client {
             // The config value is in whole seconds, defaulting to 5.
             if(!compositeResultTask.IsFinished) {
                 resultStartingTime = DateTime.Now;
-                resultTimeoutRoutine = Routine.WaitForSeconds((float)GeneralConfig.GetIntFromConfig("result-timeout", 5), true, () => {
+                resultTimeoutRoutine = Routine.WaitForSeconds(GeneralConfig.GetIntFromConfig("result-timeout", 5), true, () => {
                     Debug.LogErrorFormat("<color=#B00000>RESULT IS TAKING EXCEPTIONALLY LONG:</color> <color=#FFFFFF>{0}</color>\n", gameResult.GetType().Name);
                 });
                 resultTimeoutRoutine.Start();

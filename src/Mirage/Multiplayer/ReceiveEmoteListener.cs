@@ -15,7 +15,7 @@ namespace Pelsara.Mirage.Multiplayer
             emote = Enum<EmoteVisualsDataItem>.GetEnumItemByName(message.emote);
             // The emote name is looked up in the visuals enum. An unknown name gives null, and
             // returning false then drops the message without producing a visual.
-            if ((EnumItem)emote == null)
+            if (emote == null)
             {
                 return false;
             }

@@ -58,7 +58,7 @@ namespace Pelsara.Mirage.Multiplayer
                 DiscountsConfigData discount = null;
                 config.discounts?.TryGetValue(product.Key, out discount);
                 startupData.ShopConfig[product.Key] = product.Value.type == TransactionType.StoreTransaction
-                    ? (IProduct)new StoreProduct(product.Key, product.Value, discount)
+                    ? new StoreProduct(product.Key, product.Value, discount)
                     : new ShopProduct(product.Key, product.Value, discount);
             }
 

@@ -18,8 +18,7 @@ namespace Pelsara.Mirage.Resources
             {
                 // Looks the id up on every access through the global service instance, so nothing
                 // is cached and the unused field is bypassed.
-                var resource = Service<IResourceService>.Instance.GetResource(resourceId);
-                return resource;
+                return Service<IResourceService>.Instance.GetResource(resourceId);
             }
         }
     }

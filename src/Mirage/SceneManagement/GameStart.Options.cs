@@ -25,7 +25,7 @@ namespace Pelsara.Mirage.SceneManagement
         static partial void RegisterOptionsServices()
         {
             bool appStore = Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer;
-            Service<IAnalyticsService>.Register(appStore ? new KongAnalyticsService() : (IAnalyticsService)new UnityAnalyticService(), true);
+            Service<IAnalyticsService>.Register(appStore ? new KongAnalyticsService() : new UnityAnalyticService(), true);
             Service<IMusicService>.Register(Persistent(new GameObject("MusicManager")).AddComponent<MusicManager>(), true);
             Service<ResolutionService>.Register(Persistent(new GameObject("ResolutionService")).AddComponent<ResolutionService>(), true);
         }

@@ -86,7 +86,7 @@ namespace Pelsara.Mirage.SceneManagement
         private static void RegisterPlatformServices()
         {
             bool android = Application.platform == RuntimePlatform.Android;
-            Service<IGameActivitiesProvider>.Register(android ? new AndroidGameActivitiesProvider() : (IGameActivitiesProvider)new EditorGameActivitiesProvider(), true);
+            Service<IGameActivitiesProvider>.Register(android ? new AndroidGameActivitiesProvider() : new EditorGameActivitiesProvider(), true);
             IStoreService store = null;
             switch (Application.platform)
             {
@@ -288,7 +288,7 @@ namespace Pelsara.Mirage.SceneManagement
                 {
                     GameObject prefab = new GameObject(type.Name, typeof(RectTransform));
                     prefab.transform.SetParent(holder.transform, false);
-                    templates[type] = template = type == typeof(GameObject) ? prefab : (Object)prefab.AddComponent(type);
+                    templates[type] = template = type == typeof(GameObject) ? prefab : prefab.AddComponent(type);
                     foreach (SubPrefab inner in prefab.GetComponentsInChildren<SubPrefab>(true))
                     {
                         pending.Enqueue(inner);

@@ -135,7 +135,7 @@ namespace UnityEngine
             {
                 // In a prefab asset, its own object named after the field is the one referred to.
                 Transform named = owner != null && owner.isPrefab ? owner.transform.Find(fieldName) : null;
-                if (named != null) return isComponent ? named.GetComponent(ft) : (Object)named.gameObject;
+                if (named != null) return isComponent ? named.GetComponent(ft) : named.gameObject;
                 GameObject go = new GameObject(fieldName, owner == null || owner.isPrefab);
                 if (owner != null)
                 {

@@ -103,7 +103,7 @@ namespace Pelsara.Mirage.Client.Cards
 		{
 			// Float division, for example 30 / 120 gives 0.25. A zero target gives infinity or NaN
 			// rather than throwing.
-			get { return (float)currentExperience / (float)TargetExperience; }
+			get { return (float)currentExperience / TargetExperience; }
 		}
 
 		public CollectionCard(CardTemplate cardTemplate, int level)

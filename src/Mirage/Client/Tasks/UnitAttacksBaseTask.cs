@@ -55,7 +55,7 @@ namespace Pelsara.Mirage.Client.Tasks
             int damage = Mathf.Min(result.attackerDamageResult.Amount, result.defenderDamageResult.Amount);
             // One resupply round per squad's worth of pawns. With MAX_PAWNS at 10, damage 23 gives
             // 3 rounds; damage 0 gives none, and only the base shader is toggled.
-            int amountOfResupplies = Mathf.CeilToInt((float)damage / (float)Squad.MAX_PAWNS);
+            int amountOfResupplies = Mathf.CeilToInt((float)damage / Squad.MAX_PAWNS);
 
             bool localPlayerOwner = unit.Controller.GetPlayerType() == PlayerType.LocalPlayer;
             // Local units attack toward +z and opposing units toward -z, so pawns move toward the

@@ -97,13 +97,13 @@ namespace Pelsara.Mirage.Multiplayer.Ranking
         public int? GetLeagueForTrophyCount(int trophyCount)
         {
             LeagueRewardData league = leagues.LastOrDefault(l => l.minTrophy <= trophyCount);
-            return league == null ? (int?)null : league.bracket;
+            return league == null ? null : league.bracket;
         }
 
         public int? GetMinTrophiesForLeague(int league)
         {
             LeagueRewardData data = leagues.FirstOrDefault(l => l.bracket == league);
-            return data == null ? (int?)null : data.minTrophy;
+            return data == null ? null : data.minTrophy;
         }
 
         /// <summary>

@@ -132,7 +132,7 @@ namespace Pelsara.Mirage.UI.CardVisualization
                     descriptionLines[i].gameObject.SetActive(true);
                     // With 30 characters per line, 45 characters give a full line and then a 0.5
                     // line, 250 wide with the default 100 to 400.
-                    float percentage = (float)Mathf.Min(charactersTotal, charactersPerLine) / (float)charactersPerLine;
+                    float percentage = (float)Mathf.Min(charactersTotal, charactersPerLine) / charactersPerLine;
 
                     float width = Mathf.Lerp(minWidthLine, maxWidthLine, percentage);
                     descriptionLines[i].preferredWidth = width;

@@ -64,7 +64,7 @@ namespace Pelsara.Mirage.UI.Scene
 									filledIndex = l;
 								}
 							}
-							playOptionVisuals.Add(SimplePool.SpawnType(GridVisualsPoolType.OuterCorner, cornerPosition + Vector3.up * 0.01f, Quaternion.Euler(90f, 0f, (float)(90 * filledIndex) + rotationOffset), 0f));
+							playOptionVisuals.Add(SimplePool.SpawnType(GridVisualsPoolType.OuterCorner, cornerPosition + Vector3.up * 0.01f, Quaternion.Euler(90f, 0f, 90 * filledIndex + rotationOffset), 0f));
 						}
 						else if (filledCount == 3)
 						{
@@ -76,7 +76,7 @@ namespace Pelsara.Mirage.UI.Scene
 									emptyIndex = m;
 								}
 							}
-							playOptionVisuals.Add(SimplePool.SpawnType(GridVisualsPoolType.InnerCorner, cornerPosition + Vector3.up * 0.01f, Quaternion.Euler(90f, 0f, (float)(90 * emptyIndex) + rotationOffset - 90f), 0f));
+							playOptionVisuals.Add(SimplePool.SpawnType(GridVisualsPoolType.InnerCorner, cornerPosition + Vector3.up * 0.01f, Quaternion.Euler(90f, 0f, 90 * emptyIndex + rotationOffset - 90f), 0f));
 						}
 						else if (filledCount == 2)
 						{
@@ -86,7 +86,7 @@ namespace Pelsara.Mirage.UI.Scene
 							int edgeIndex = -1;
 							for (int n = 0; n < neighbours.Length; n++)
 							{
-								int nextIndex = (int)Mathf.Repeat((float)(n + 1), (float)neighbours.Length);
+								int nextIndex = (int)Mathf.Repeat(n + 1, neighbours.Length);
 								if (neighbours[n] && neighbours[nextIndex])
 								{
 									edgeIndex = n;
@@ -94,12 +94,12 @@ namespace Pelsara.Mirage.UI.Scene
 							}
 							if (edgeIndex != -1)
 							{
-								playOptionVisuals.Add(SimplePool.SpawnType(GridVisualsPoolType.Straight, cornerPosition + Vector3.up * 0.01f, Quaternion.Euler(90f, 0f, (float)(90 * edgeIndex) + rotationOffset), 0f));
+								playOptionVisuals.Add(SimplePool.SpawnType(GridVisualsPoolType.Straight, cornerPosition + Vector3.up * 0.01f, Quaternion.Euler(90f, 0f, 90 * edgeIndex + rotationOffset), 0f));
 							}
 							else
 							{
 								edgeIndex = ((!neighbours[0]) ? 1 : 0);
-								playOptionVisuals.Add(SimplePool.SpawnType(GridVisualsPoolType.CrossSection, cornerPosition + Vector3.up * 0.01f, Quaternion.Euler(90f, 0f, (float)(90 * edgeIndex) + rotationOffset + 90f), 0f));
+								playOptionVisuals.Add(SimplePool.SpawnType(GridVisualsPoolType.CrossSection, cornerPosition + Vector3.up * 0.01f, Quaternion.Euler(90f, 0f, 90 * edgeIndex + rotationOffset + 90f), 0f));
 							}
 						}
 					}

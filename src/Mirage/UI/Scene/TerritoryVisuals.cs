@@ -66,7 +66,7 @@ namespace Pelsara.Mirage.UI.Scene
 			if (playerType == PlayerType.RemotePlayer)
 			{
 				Vector3 position = base.transform.position;
-				position.z = (float)gameService.Reference.GameBoard.Height - zOffset;
+				position.z = gameService.Reference.GameBoard.Height - zOffset;
 				base.transform.position = position;
 			}
 			// Same upper bound as the clamp in GetTerritoryValue, so the highest value fills the

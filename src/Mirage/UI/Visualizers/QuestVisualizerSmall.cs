@@ -67,7 +67,7 @@ namespace Pelsara.Mirage.UI.Visualizers
             if (progressBar != null)
             {
                 // A target of zero divides to infinity or NaN; fillAmount for 2 of 5 is 0.4.
-                progressBar.fillAmount = (float)Item.Progress / (float)Item.Target;
+                progressBar.fillAmount = (float)Item.Progress / Item.Target;
                 progressBarImage.color = itemSettings.ProgressColor;
             }
             bool isInProgress = Item.Progress < Item.Target && !Item.Granted;

@@ -123,11 +123,11 @@ namespace Pelsara.Mirage.UI.Windows
 			TimeSpan timeSpan = new TimeSpan(ticks);
 			// 28800 is 8 hours in seconds; e.g. 2 hours elapsed leaves 6:00:00. At or past 8 hours
 			// the result is zero.
-			if (timeSpan.TotalHours >= 8.0 || ready)
+			if (timeSpan.TotalHours >= FREE_REWARD_EVERY_X_HOURS || ready)
 			{
 				return new TimeSpan(0L);
 			}
-			return TimeSpan.FromSeconds(28800.0 - timeSpan.TotalSeconds);
+			return TimeSpan.FromSeconds(FREE_REWARD_EVERY_X_HOURS * SECONDS_IN_HOUR - timeSpan.TotalSeconds);
 		}
 
 		public void OnWindowShow()

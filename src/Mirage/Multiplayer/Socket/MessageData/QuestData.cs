@@ -38,7 +38,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.MessageData
         /// Returns progress over target, so 3 of 5 gives 0.6. A Target of zero gives infinity or
         /// NaN, since float division does not throw.
         /// </summary>
-        public float NormalizedProgress { get { return (float)this.Progress / (float)this.Target; } }
+        public float NormalizedProgress { get { return (float)this.Progress / this.Target; } }
 
         public bool Collected { get; set; }
 

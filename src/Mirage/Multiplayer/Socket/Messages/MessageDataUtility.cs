@@ -168,9 +168,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 
 			// Create the new match state object.
 			BoardLayout boardLayout = matchStateData.boardConfigId.ToLower().GetValue<BoardLayout>();
-			MatchState matchState = new MatchState(matchStateData.matchId, boardLayout, board, players, startingPlayer, activePlayer);
-
-			return matchState;
+			return new MatchState(matchStateData.matchId, boardLayout, board, players, startingPlayer, activePlayer);
 		}
 
 		/// <summary>
@@ -225,9 +223,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 
 			// Create new match state object.
 			BoardLayout boardLayout = matchStateData.boardConfigId.ToLower().GetValue<BoardLayout>();
-			MatchState matchState = new MatchState(matchStateData.matchId, boardLayout, board, players, activePlayer, localPlayer);
-
-			return matchState;
+			return new MatchState(matchStateData.matchId, boardLayout, board, players, activePlayer, localPlayer);
 		}
 
 		public static List<GameResult> ParseGameResultData(GameResultListData gameResultData)
@@ -250,7 +246,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 		private static GameResult CreateGameResult(GameResultData gameResultData)
 		{
 			// A nested result list becomes a composite, so results can nest to any depth.
-			if ((object) gameResultData is GameResultListData)
+			if (gameResultData is GameResultListData)
 				return new CompositeGameResult(CreateGameResults ((object) gameResultData as GameResultListData));
 
 			return gameResultData.CreateInstance();
@@ -545,8 +541,7 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 			}
 
 			// Create the userDataUpdate object
-			UserDataUpdate rewardData = new UserDataUpdate(trophyUpdate, rankReward, wonRankedMatch, hasBonusStar, hasFirstWin, userLevelData, resourceUpdate, cardUpdate, chests, questProgress);
-			return rewardData;
+			return new UserDataUpdate(trophyUpdate, rankReward, wonRankedMatch, hasBonusStar, hasFirstWin, userLevelData, resourceUpdate, cardUpdate, chests, questProgress);
 		}
 	}
 }

@@ -57,7 +57,7 @@ namespace Pelsara.Mirage.UI.Widgets.Buttons
         {
             // An all-zero color, fully transparent black, means unset and reads as null; it cannot
             // be chosen as a real color.
-            get { return labelColor == default(Color) ? null : (Color?)labelColor; }
+            get { return labelColor == default(Color) ? null : labelColor; }
             // Assigning null throws because the value is read with .Value.
             set { labelColor = value.Value; }
         }
@@ -70,7 +70,7 @@ namespace Pelsara.Mirage.UI.Widgets.Buttons
 
         public Color? ImageColor
         {
-            get { return imageColor == default(Color) ? null : (Color?)imageColor; }
+            get { return imageColor == default(Color) ? null : imageColor; }
             set { imageColor = value.Value; }
         }
 

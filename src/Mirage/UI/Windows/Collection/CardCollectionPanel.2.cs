@@ -386,7 +386,7 @@ namespace Pelsara.Mirage.UI.Windows.Collection
 			pageSwipe.SetPage(StartPage, false);
 			// Each page's feedback entry is its number of occupied rows, rounded up: 10 cards in 4
 			// columns gives 3.
-			List<SwipeFeedback.PageInfo> pageInfos = pages.Select(list => new SwipeFeedback.PageInfo(Mathf.CeilToInt((float)list.Count / (float)numberOfColumns))).ToList();
+			List<SwipeFeedback.PageInfo> pageInfos = pages.Select(list => new SwipeFeedback.PageInfo(Mathf.CeilToInt((float)list.Count / numberOfColumns))).ToList();
 			swipeFeedback.SetPages(pageInfos, StartPage);
 		}
 

@@ -49,7 +49,7 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay
 
 			// The panel slides 400 units right in landscape and 400 left otherwise. Example: inPos
 			// x=100 gives outPos x=500 in landscape.
-			float offsetX = ((OrientationID)windowManagerReference.Reference.GetOrientationID() == OrientationID.Landscape) ? 400 : -400;
+			float offsetX = (windowManagerReference.Reference.GetOrientationID() == OrientationID.Landscape) ? 400 : -400;
 			inPos = transform.localPosition;
 			outPos = inPos + Vector3.right * offsetX;
 			onButtonInPos = onButton.transform.localPosition;

@@ -64,7 +64,7 @@ namespace Pelsara.Mirage.UI.Windows.RewardDisplay
 
             // Victory box
             if (isBattleResult)
-                rewards.Add(matchWon? (Reward)new VictoryReward() : (Reward)new DefeatReward());
+                rewards.Add(matchWon? new VictoryReward() : new DefeatReward());
 
             // Card rewards
             var userDataUpdateRewards = userDataUpdate.Rewards;
