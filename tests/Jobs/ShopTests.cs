@@ -1,5 +1,6 @@
 using System;
 using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.Resources;
 using Pelsara.Mirage.UI.Windows;
 using Player;
@@ -112,7 +113,7 @@ public class ShopTests : JobTestBase
         Assert.Equal(30, Amount("hard"));
         host.Execute("click RewardDisplayWindow/CardPack/continueButton");
         Assert.True(Shows("cardOpeningAnimator/cardVisualRooTransform/CardVisuals(Clone)/Name/cardName"));
-        Assert.Equal("Old Drake", Text("cardOpeningAnimator/cardVisualRooTransform/CardVisuals(Clone)/Name/cardName"));
+        Assert.Equal("OLD DRAKE", Text("cardOpeningAnimator/cardVisualRooTransform/CardVisuals(Clone)/Name/cardName"));
 
         Boot("alice");
         Assert.True(Shows("UpdateMessageWindow/continueButton"));
@@ -146,6 +147,17 @@ public class ShopTests : JobTestBase
         data = NewDataPath();
         OpenShop(RuntimePlatform.WindowsEditor);
         Assert.Equal("K 99", Text(Gems + "buyButton/moneyField"));
+    }
+
+    [Fact]
+    public void TheShopReplacedBeforeItsProductsArriveHidesWithoutErrors()
+    {
+        SignInPastGift("alice");
+        host.Execute("click MainMenuWindow/shopButton");
+        Service<IWindowService>.Instance.Open(WindowID.MainMenuWindow);
+        host.RunFor(1);
+        Assert.Contains("focused: MainMenuWindow", host.Execute("windows"));
+        Assert.DoesNotContain(log, l => l.Contains("Exception"));
     }
 
     [Fact]

@@ -63,8 +63,8 @@ namespace Pelsara.Mirage.Friends
 
 			if (a.ListStatus == b.ListStatus)
 			{
-				if (a.AvailabilityStatus == FriendAvaiabilityStatus.Offline) { return 1; }
-				if (b.AvailabilityStatus == FriendAvaiabilityStatus.Offline) { return -1; }
+				if (a.AvailabilityStatus == FriendAvaiabilityStatus.Offline && b.AvailabilityStatus != FriendAvaiabilityStatus.Offline) { return 1; }
+				if (b.AvailabilityStatus == FriendAvaiabilityStatus.Offline && a.AvailabilityStatus != FriendAvaiabilityStatus.Offline) { return -1; }
 
 				return a.Name.CompareTo(b.Name);
 			}
@@ -77,13 +77,13 @@ namespace Pelsara.Mirage.Friends
 		/// </summary>
 		void IOnRegister.OnRegister()
 		{
-			var mls = this.multiplayerService.Reference;
-			mls.GetListener<FriendListStatusListener>()       .AddCallback(this.OnFriendListStatus);
-			mls.GetListener<FriendStatusUpdateListener>()     .AddCallback(this.OnFriendStatusUpdate);
-			mls.GetListener<FriendRequestListener>()          .AddCallback(this.OnFriendRequest);
-			mls.GetListener<FriendRequestResponseListener>()  .AddCallback(this.OnFriendRequestResponse);
-			mls.GetListener<FriendChallengeListener>()        .AddCallback(this.OnFriendChallenge);
-			mls.GetListener<FriendUnfriendedListener>()       .AddCallback(this.OnFriendUnfriended);
+			var multiplayer = this.multiplayerService.Reference;
+			multiplayer.GetListener<FriendListStatusListener>()       .AddCallback(this.OnFriendListStatus);
+			multiplayer.GetListener<FriendStatusUpdateListener>()     .AddCallback(this.OnFriendStatusUpdate);
+			multiplayer.GetListener<FriendRequestListener>()          .AddCallback(this.OnFriendRequest);
+			multiplayer.GetListener<FriendRequestResponseListener>()  .AddCallback(this.OnFriendRequestResponse);
+			multiplayer.GetListener<FriendChallengeListener>()        .AddCallback(this.OnFriendChallenge);
+			multiplayer.GetListener<FriendUnfriendedListener>()       .AddCallback(this.OnFriendUnfriended);
 			this.deeplinkService.Reference.ListenTo(Activity.FRIENDS, this.OnFriendLink);
 			this.socketClient.Reference.OnObbetroEvent(ObbetroEventType.OPEN, this.OnConnectionOpened);
 		}

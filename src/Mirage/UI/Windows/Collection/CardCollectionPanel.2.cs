@@ -145,6 +145,10 @@ namespace Pelsara.Mirage.UI.Windows.Collection
 			{
 				resolutionService.CachedReference.ResolutionChanged -= OnResolutionChanged;
 			}
+			if (localization.CachedReference != null)
+			{
+				localization.CachedReference.OnLanguageChangeEvent -= LocalizeFilters;
+			}
 		}
 
 		private void OnResolutionChanged ()
@@ -382,7 +386,7 @@ namespace Pelsara.Mirage.UI.Windows.Collection
 			pageSwipe.SetPage(StartPage, false);
 			// Each page's feedback entry is its number of occupied rows, rounded up: 10 cards in 4
 			// columns gives 3.
-			List<SwipeFeedback.PageInfo> pageInfos = pages.Select(list => new SwipeFeedback.PageInfo(Mathf.CeilToInt((float)list.Count / (float)numberOfColumns))).ToList();
+			List<SwipeFeedback.PageInfo> pageInfos = pages.Select(list => new SwipeFeedback.PageInfo(Mathf.CeilToInt((float)list.Count / numberOfColumns))).ToList();
 			swipeFeedback.SetPages(pageInfos, StartPage);
 		}
 
@@ -481,8 +485,7 @@ namespace Pelsara.Mirage.UI.Windows.Collection
 			{
 				OnCardDisplayRemoved(visualizers[cardIndex]);
 			}
-			// Slots beyond the page's card count are left untouched, keeping whatever state they
-			// already had.
+			// Slots beyond the page's card count are reset and hidden.
 			for (int cardIndex = visualizers.Count - 1; cardIndex >= 0; cardIndex--)
 			{
 				T animatedCollectionCardVisualizer = visualizers[cardIndex];
@@ -494,6 +497,11 @@ namespace Pelsara.Mirage.UI.Windows.Collection
 					animatedCollectionCardVisualizer.Initialize(collectionCard);
 					animatedCollectionCardVisualizer.Display();
 					OnCardDisplayCreated(animatedCollectionCardVisualizer);
+				}
+				else
+				{
+					animatedCollectionCardVisualizer.Reset();
+					animatedCollectionCardVisualizer.gameObject.SetActive(false);
 				}
 			}
 		}
@@ -597,7 +605,7 @@ namespace Pelsara.Mirage.UI.Windows.Collection
 		public void ApplyFilter (params Filter[] filters)
 		{
 			this.filters = filters;
-			SoftDisplay();
+			Display();
 		}
 
 		private void OnCardDisplayCreated (T collectionVisualizer)

@@ -82,6 +82,13 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay
 			handPosition = handAnchor.transform.localPosition;
         }
 
+        private void OnDestroy()
+        {
+            gameService.Reference.OnGameInitializedEvent -= OnGameInitialized;
+            gameService.Reference.OnGameTerminatedEvent -= OnGameTerminated;
+            Service<ILocalizationService>.Instance.OnLanguageChangeEvent -= OnLanguageChanged;
+        }
+
 
         private void OnLanguageChanged(ILocalizationService obj)
         {
@@ -102,6 +109,7 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay
             gameService.Reference.OnLocalPlayerEndTurnEvent += OnLocalPlayerEndTurn;
 
             timerService.Reference.LocalPlayerTimerEnded += OnLocalPlayerTimerEnded;
+            timerService.Reference.LocalPlayerTimerStarted += OnLocalPlayerTimerExtended;
             timerService.Reference.LocalPlayerTimerExtended += OnLocalPlayerTimerExtended;
 
             GameResultQueue results = gameService.Reference.GameResultQueue;
@@ -125,6 +133,7 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay
 			gameService.Reference.OnLocalPlayerEndTurnEvent -= OnLocalPlayerEndTurn;
 
             timerService.Reference.LocalPlayerTimerEnded -= OnLocalPlayerTimerEnded;
+            timerService.Reference.LocalPlayerTimerStarted -= OnLocalPlayerTimerExtended;
             timerService.Reference.LocalPlayerTimerExtended -= OnLocalPlayerTimerExtended;
 
 			Cleanup();
@@ -185,6 +194,10 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay
         private void OnLocalPlayerTimerExtended()
         {
             playerHasTime = true;
+            if (playersTurn && !isHandActive && !gameService.Reference.GameResultQueue.IsPlaying)
+            {
+                ActivateHand();
+            }
         }
 
         private void ActivateHand()

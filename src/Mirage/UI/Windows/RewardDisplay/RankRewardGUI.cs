@@ -104,9 +104,8 @@ namespace Pelsara.Mirage.UI.Windows.RewardDisplay
                 int toTrophies = fromTrophies + direction;
                 int fromRank = rankingService.Reference.GetRankForTrophyCount(fromTrophies);
                 int toRank = rankingService.Reference.GetRankForTrophyCount(toTrophies);
-                // Every trophy after the first is treated as a bonus trophy, whatever the
-                // direction.
-                bool isBonus = i > 0;
+                // Every gained trophy after the first is treated as a bonus trophy.
+                bool isBonus = isGaining && i > 0;
                 // When losing, the rank drop plays before the trophy loss; when gaining, the rank
                 // rise plays after the trophy gain.
                 if (fromRank != toRank && !isGaining)
@@ -163,8 +162,11 @@ namespace Pelsara.Mirage.UI.Windows.RewardDisplay
                 rankSequence.Clear();
             }
             rankText.text = (gaining ? rankingService.Reference.ConvertTrophiesToLeagueRank(minTrophiesForRank).ToString() : rankingService.Reference.ConvertTrophiesToLeagueRank(minTrophiesForNextRank).ToString());
-            rankIcon.sprite = leagueVisuals.RankPortrait;
-            trophyBar.SetColor(leagueVisuals.RankColor);
+            if (leagueVisuals != null)
+            {
+                rankIcon.sprite = leagueVisuals.RankPortrait;
+                trophyBar.SetColor(leagueVisuals.RankColor);
+            }
             // Trophies already counted into the current rank, capped at the bar size, e.g. 37
             // trophies with a rank minimum of 35 fills 2 slots.
             int currentTrophies = trophyAmount - (gaining ? minTrophiesForRank : minTrophiesForNextRank);
