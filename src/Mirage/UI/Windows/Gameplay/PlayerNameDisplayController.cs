@@ -1,4 +1,3 @@
-using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Client;
 using TMPro;
 using UnityEngine;
