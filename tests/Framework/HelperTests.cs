@@ -38,18 +38,7 @@ public class HelperTests
     [Fact]
     public void ALocalTimeFromATimestampGivesItBackOnAClockEastOfUtc()
     {
-        string zone = Environment.GetEnvironmentVariable("TZ");
-        Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
-        TimeZoneInfo.ClearCachedData();
-        try
-        {
-            Assert.Equal(1500UL, DateTimeExtensions.FromUnixTimestamp(1500).ToUnixTimestamp());
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("TZ", zone);
-            TimeZoneInfo.ClearCachedData();
-        }
+        JobTestBase.OnClockEastOfUtc(() => Assert.Equal(1500UL, DateTimeExtensions.FromUnixTimestamp(1500).ToUnixTimestamp()));
     }
 
     private enum Kind { None, FirstKind, Other }

@@ -47,6 +47,25 @@ public abstract class JobTestBase : IDisposable
         log.Enqueue(condition);
     }
 
+    /// <summary>
+    /// Runs the body on the clock of a zone east of UTC, then puts the machine's zone back.
+    /// </summary>
+    internal static void OnClockEastOfUtc(Action body)
+    {
+        string zone = Environment.GetEnvironmentVariable("TZ");
+        Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+        TimeZoneInfo.ClearCachedData();
+        try
+        {
+            body();
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+        }
+    }
+
     protected static string NewDataPath()
     {
         return Path.Combine(Path.GetTempPath(), "job-test-" + Guid.NewGuid().ToString("N"));

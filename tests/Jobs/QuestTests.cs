@@ -82,21 +82,13 @@ public class QuestTests : JobTestBase
     public void J27TheSeasonDecoratesTheMenuAndTheEventBannerOpensItsShop()
     {
         // on the clock of a zone east of UTC, as the server's times are UTC
-        string zone = Environment.GetEnvironmentVariable("TZ");
-        Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
-        TimeZoneInfo.ClearCachedData();
-        try
+        OnClockEastOfUtc(() =>
         {
             SignInAgain();
             Assert.True(Shows("MainMenuWindow/christmasDecoration/ChristmasDecoration(Clone)"));
             Assert.StartsWith("71:59:", Text("MainMenuWindow/EventDataDisplay/timerDisplay/timerText"));
             host.Execute("click MainMenuWindow/EventDataDisplay/button");
             Assert.True(host.RunUntil(() => host.Execute("windows").Contains("focused: ShopWindow"), 10));
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("TZ", zone);
-            TimeZoneInfo.ClearCachedData();
-        }
+        });
     }
 }

@@ -32,9 +32,7 @@ public class FriendRuleTests : JobTestBase
         SignInFollowing();
         using var bob = new Peer(port, "bob");
         using var carol = new Peer(port, "carol");
-        bob.Send(133, new JsonObject { ["uid"] = Alice });
-        carol.Send(133, new JsonObject { ["uid"] = Alice });
-        Assert.True(host.RunUntil(() => Entry(bob.Uid) != null && Entry(carol.Uid) != null, 10));
+        AskAlice(bob, carol);
         Assert.Equal(FriendListStatus.Request, Entry(bob.Uid).ListStatus);
 
         Friends.RespondToRequest(bob.Uid, true);
@@ -60,8 +58,7 @@ public class FriendRuleTests : JobTestBase
         SignInFollowing();
         using var bob = new Peer(port, "bob");
         bob.Send(130, new JsonObject { ["active"] = true });
-        bob.Send(133, new JsonObject { ["uid"] = Alice });
-        Assert.True(host.RunUntil(() => Entry(bob.Uid) != null, 10));
+        AskAlice(bob);
         Friends.RespondToRequest(bob.Uid, true);
         Assert.True(host.RunUntil(() => Entry(bob.Uid).ListStatus == FriendListStatus.Accepted, 10));
 
@@ -78,15 +75,23 @@ public class FriendRuleTests : JobTestBase
         SignInFollowing();
         using var bob = new Peer(port, "bob");
         using var carol = new Peer(port, "carol");
-        bob.Send(133, new JsonObject { ["uid"] = Alice });
-        carol.Send(133, new JsonObject { ["uid"] = Alice });
-        Assert.True(host.RunUntil(() => Entry(bob.Uid) != null && Entry(carol.Uid) != null, 10));
+        AskAlice(bob, carol);
         Friends.RespondToRequest(bob.Uid, true);
         Friends.RespondToRequest(carol.Uid, true);
         bob.Dispose();
         carol.Dispose();
         Assert.True(host.RunUntil(() => Friends.Friends.All(f => f.ListStatus == FriendListStatus.Accepted && f.AvailabilityStatus == FriendAvaiabilityStatus.Offline), 10));
         Assert.Equal(new[] { bob.Name, carol.Name }, Friends.Friends.Select(f => f.Name));
+    }
+
+    /// <summary>
+    /// Each peer asks alice to be friends; returns once all the requests are listed.
+    /// </summary>
+    private void AskAlice(params Peer[] peers)
+    {
+        foreach (Peer peer in peers)
+            peer.Send(133, new JsonObject { ["uid"] = Alice });
+        Assert.True(host.RunUntil(() => peers.All(p => Entry(p.Uid) != null), 10));
     }
 
     /// <summary>
