@@ -537,7 +537,7 @@ namespace Obbetro
 			{
 				return;
 			}
-			foreach (Action<ObbetroEvent> act in list)
+			foreach (Action<ObbetroEvent> act in list.ToArray())
 			{
 				act(ev);
 			}
@@ -550,7 +550,7 @@ namespace Obbetro
 			{
 				return;
 			}
-			foreach (Action<ObbetroEvent> act in list)
+			foreach (Action<ObbetroEvent> act in list.ToArray())
 			{
 				act(ev);
 			}

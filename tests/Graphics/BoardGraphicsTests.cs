@@ -61,7 +61,7 @@ public class BoardGraphicsTests
     /// <summary>
     /// Boots the player and builds its game scene around a match whose unit U1 (strength 3) plays
     /// its ability with the bolt damage listener, unit U2 with a listener the ability effect data
-    /// does not hold, unit U3 with the push/pull damage listener, whose hero H1 has strength 5 and
+    /// does not hold, unit U3 with the push/pull damage listener, unit U4 with the destroy bolt listener, whose hero H1 has strength 5 and
     /// whose hero H2 plays its ability with the swarm dragon listener.
     /// </summary>
     public BoardGraphicsTests()
@@ -76,6 +76,7 @@ public class BoardGraphicsTests
         cards.AddCardTemplate(Unit("U1", Visuals("{\"abilityEffectTypes\": [\"Enums/AbilityEffectData/GenericBoltDamageListener\"]}")));
         cards.AddCardTemplate(Unit("U2", Visuals("{\"abilityEffectTypes\": [{\"instanceID\": " + unknown.GetInstanceID() + "}]}")));
         cards.AddCardTemplate(Unit("U3", Visuals("{\"abilityEffectTypes\": [\"Enums/AbilityEffectData/PushPullDamageAbilityEffectListener\"]}")));
+        cards.AddCardTemplate(Unit("U4", Visuals("{\"abilityEffectTypes\": [\"Enums/AbilityEffectData/GenericDestroyBoltListener\"]}")));
         cards.AddCardTemplate(new HeroCardTemplate("H1", true, "Hero", Rarity.Common, Kingdom.Neutral, new List<UnitType>(), 4, 1,
             new List<CardLevel> { new HeroLevel(null, 5) }, Visuals("{\"tileObjectPoolType\": \"Enums/TileObjectPoolData/Hero\"}")));
         cards.AddCardTemplate(new HeroCardTemplate("H2", true, "Hero", Rarity.Common, Kingdom.Neutral, new List<UnitType>(), 4, 1,
@@ -194,6 +195,19 @@ public class BoardGraphicsTests
         Assert.Contains("-2", ShownTexts());
         Play(Ability("h2", "x2-y1", "x1-y1", 4, "Heal"));
         Assert.Contains("4", ShownTexts());
+        host.Shutdown();
+    }
+
+    [Fact]
+    public void ADestroyBoltAimedAtABaseFliesToTheBaseOfItsOwner()
+    {
+        var remoteBase = ((Component)Service<Pelsara.Mirage.Graphics.AbilityGraphics.IAbilityEffectsService>.Instance).transform.Find("remotePlayerPosition");
+        remoteBase.position = new Vector3(0, 0, 9);
+        ClientModel<Tile>.FromId("x1-y6").PlaceTileObject(new Base("b2", 10, game.RemotePlayer));
+        Play(new UnitSpawned("u4", "U4", 1, "p1", "x1-y1"));
+        Play(Ability("u4", "x1-y1", "x1-y6", 0));
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType(typeof(Pelsara.Mirage.Graphics.AbilityGraphics.PlayBoltEffect), true),
+            bolt => Vector3.Distance(((Component)bolt).transform.position, remoteBase.position + Vector3.up * 0.5f) < 0.01f);
         host.Shutdown();
     }
 

@@ -60,8 +60,14 @@ public class NetworkTests : IDisposable
         int latency = -1;
         client.OnEmit("latency", ev => latency = (int)ev.data.n);
         bool connected = false;
+        // a handler that leaves during its own dispatch lets the ones after it run
+        int opened = 0;
+        Action<ObbetroEvent> once = null;
+        once = ev => { opened++; client.OffObbetroEvent(ObbetroEventType.CONNECT, once); };
+        client.OnObbetroEvent(ObbetroEventType.CONNECT, once);
         client.Login(user).Then(() => connected = true);
         RunUntil(() => connected && client.SocketID != "" && latency >= 0);
+        Assert.Equal(1, opened);
 
         MessageReceiveServerTime time = null;
         MessageAcknowledgement error = null;

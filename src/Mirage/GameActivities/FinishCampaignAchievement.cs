@@ -18,6 +18,12 @@ namespace Pelsara.Mirage.GameActivities
 		private int completed;
 		private int total;
 
+		public override void Initialize()
+		{
+			base.Initialize();
+			Service<CampaignService>.WaitForInstance(this.OnCampaignServiceServiceReady);
+		}
+
 		private void OnCampaignServiceServiceReady(CampaignService instance)
 		{
 			this.campaignService.Reference.OnStageCompletedEvent += this.OnStageCompleted;

@@ -50,12 +50,12 @@ namespace Pelsara.Mirage.Client.Tasks
             {
                 Vector3 targetPosition = Services.Get<ITileGraphicsLocator>().Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
 
-                // A target tile holding a base is aimed at the acting player's own base position,
-                // not at the tile itself.
+                // A target tile holding a base is aimed at its owner's base position, not at the
+                // tile itself.
                 if (gameResult.AffectedTiles[i].Base != null)
                 {
                     targetPosition = Services.Get<IBoardLocator>().Reference
-                        .GetPlayerBasePosition(gameResult.Player.GetPlayerType());
+                        .GetPlayerBasePosition(gameResult.AffectedTiles[i].Base.Controller.GetPlayerType());
                 }
                 
                 // The bolt spawns at the raised start point, but the routine below is given the

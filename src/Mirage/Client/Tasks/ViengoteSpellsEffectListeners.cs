@@ -403,11 +403,11 @@ namespace Pelsara.Mirage.Client.Tasks
                     visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
 
                 // A tile with a base is not hit at the tile itself: the bolt flies to the player
-                // base position of gameResult.Player instead.
+                // base position of the base's owner instead.
                 if (gameResult.AffectedTiles[i].Base != null)
                 {
                     targetPosition = abilityEffectsService.Reference
-                        .GetPlayerBasePosition(gameResult.Player.GetPlayerType());
+                        .GetPlayerBasePosition(gameResult.AffectedTiles[i].Base.Controller.GetPlayerType());
                 }
 
                 Vector3 spawnPos = triggerPosition + Vector3.up * 0.5f;

@@ -95,6 +95,9 @@ namespace Pelsara.Mirage.UI.Windows
 		private void OnClickButton()
 		{
 			OnClickedEvent.Dispatch();
+			videoManager.Reference.ShowRewardedVideo(adPlacement)
+				.Then(() => OnRewardVideoCallback(true, AdUnavailabilityReason.None))
+				.Catch(exception => OnRewardVideoCallback(false, (AdUnavailabilityReason)Enum.Parse(typeof(AdUnavailabilityReason), videoManager.Reference.LastFeedback)));
 		}
 
 		/// <summary>

@@ -16,9 +16,10 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
 
         /// <summary>
         /// Both sequences are built once and kept alive with SetAutoKill(false), so OnEnable and
-        /// OnDisable can restart or complete them repeatedly.
+        /// OnDisable can restart or complete them repeatedly. They are built in Awake, which Unity
+        /// calls before the first OnEnable.
         /// </summary>
-        private void Start()
+        private void Awake()
         {
             openSequence = DOTween.Sequence();
             openSequence.SetAutoKill(false);
