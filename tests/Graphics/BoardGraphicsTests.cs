@@ -15,6 +15,7 @@ using Pelsara.Mirage.Configs.Decks;
 using Pelsara.Mirage.Configs.Players;
 using Pelsara.Mirage.Configs.Units;
 using Pelsara.Mirage.Graphics;
+using Pelsara.Mirage.Graphics.AbilityGraphics;
 using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.UI.CardVisualization;
 using Player;
@@ -61,8 +62,9 @@ public class BoardGraphicsTests
     /// <summary>
     /// Boots the player and builds its game scene around a match whose unit U1 (strength 3) plays
     /// its ability with the bolt damage listener, unit U2 with a listener the ability effect data
-    /// does not hold, unit U3 with the push/pull damage listener, unit U4 with the destroy bolt listener, whose hero H1 has strength 5 and
-    /// whose hero H2 plays its ability with the swarm dragon listener.
+    /// does not hold, unit U3 with the push/pull damage listener, unit U4 with the destroy bolt
+    /// listener, whose hero H1 has strength 5 and whose hero H2 plays its ability with the swarm
+    /// dragon listener.
     /// </summary>
     public BoardGraphicsTests()
     {
@@ -201,12 +203,12 @@ public class BoardGraphicsTests
     [Fact]
     public void ADestroyBoltAimedAtABaseFliesToTheBaseOfItsOwner()
     {
-        var remoteBase = ((Component)Service<Pelsara.Mirage.Graphics.AbilityGraphics.IAbilityEffectsService>.Instance).transform.Find("remotePlayerPosition");
+        var remoteBase = ((Component)Service<IAbilityEffectsService>.Instance).transform.Find("remotePlayerPosition");
         remoteBase.position = new Vector3(0, 0, 9);
         ClientModel<Tile>.FromId("x1-y6").PlaceTileObject(new Base("b2", 10, game.RemotePlayer));
         Play(new UnitSpawned("u4", "U4", 1, "p1", "x1-y1"));
         Play(Ability("u4", "x1-y1", "x1-y6", 0));
-        Assert.Contains(UnityEngine.Object.FindObjectsOfType(typeof(Pelsara.Mirage.Graphics.AbilityGraphics.PlayBoltEffect), true),
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType(typeof(PlayBoltEffect), true),
             bolt => Vector3.Distance(((Component)bolt).transform.position, remoteBase.position + Vector3.up * 0.5f) < 0.01f);
         host.Shutdown();
     }
